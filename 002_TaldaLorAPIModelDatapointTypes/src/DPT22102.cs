@@ -1,0 +1,136 @@
+using TaldaLor.API.Model.Templates;
+using TaldaLor.Common.Utils.CommonLogging;
+using TaldaLor.Interface;
+
+// ReSharper disable once CheckNamespace
+namespace TaldaLor.API.Model.DatapointTypes
+{
+    /// <summary>
+    /// Represents the DPT type structure for Status_CC
+    /// </summary>
+    public class DPTStatusCCType : DPTV16U8B16Type
+    {
+        /// <summary>
+        /// Temperatur Chiller
+        /// </summary>
+        public float TempChiller
+        {
+            // The temperature is stored in the V16 field of the base type.
+            get => ValueV16;
+            set => ValueV16 = value;
+        }
+
+        /// <summary>
+        /// Prewarmung Chiller
+        /// </summary>
+        public byte PrelChiller
+        {
+            get => ValueU8;
+            set => ValueU8 = value;
+        }
+
+        /// <summary>
+        /// Temperatur Chiller Flag Gültigkeit
+        /// </summary>
+        public bool TempChillerValid
+        {
+            // The flags share one 16-bit field: bit 0 here, then 1, 3, 4, 6, 8, 9 and 14 below;
+            // each setter changes only its own bit.
+            get => ValueB16.BitBoolValue(0);
+            set => ValueB16 = ValueB16.BoolToBit(0, value);
+        }
+
+        /// <summary>
+        /// Prewarmung Chiller Flag Gültigkeit
+        /// </summary>
+        public bool PrelChillerValid
+        {
+            get => ValueB16.BitBoolValue(1);
+            set => ValueB16 = ValueB16.BoolToBit(1, value);
+        }
+        /// <summary>
+        /// Status
+        /// </summary>
+        public bool Status
+        {
+            get => ValueB16.BitBoolValue(6);
+            set => ValueB16 = ValueB16.BoolToBit(6, value);
+        }
+        /// <summary>
+        /// Fehler
+        /// </summary>
+        public bool Fault
+        {
+            get => ValueB16.BitBoolValue(3);
+            set => ValueB16 = ValueB16.BoolToBit(3, value);
+        }
+
+        /// <summary>
+        /// Bit 14 of the flag field.
+        /// </summary>
+        public bool OffPerm
+        {
+            get => ValueB16.BitBoolValue(14);
+            set => ValueB16 = ValueB16.BoolToBit(14, value);
+        }
+
+        /// <summary>
+        /// Bit 9 of the flag field.
+        /// </summary>
+        public bool ReqNextStage
+        {
+            get => ValueB16.BitBoolValue(9);
+            set => ValueB16 = ValueB16.BoolToBit(9, value);
+        }
+
+        /// <summary>
+        /// Bit 4 of the flag field.
+        /// </summary>
+        public bool ReqNextChiller
+        {
+            get => ValueB16.BitBoolValue(4);
+            set => ValueB16 = ValueB16.BoolToBit(4, value);
+        }
+
+        /// <summary>
+        /// Bit 8 of the flag field.
+        /// </summary>
+        public bool ReducedAvailability
+        {
+            get => ValueB16.BitBoolValue(8);
+            set => ValueB16 = ValueB16.BoolToBit(8, value);
+        }
+    }
+
+    /// <summary>
+    /// Represents the DPT structure for Status_CC
+    /// </summary>
+    public class DPTStatusCC : DPTV16U8B16<DPTStatusCCType>
+    {
+        /// <summary>
+        /// One logger shared by every instance, created once when the type is first used.
+        /// </summary>
+        private static readonly LogManagerFactory Log = LogManager.GetLogger<DPTStatusCC>();
+
+        public DPTStatusCC() : base("", "", 19, new ValueLimit(18, 19), new ValueLimit(0, 2))
+        {
+        }
+
+        /// <inheritdoc />
+        public override bool HandleTelegram(byte[] payload)
+        {
+            // Only payloads that pass the base check reach the index checks below.
+            if (!base.HandleTelegram(payload)) return false;
+
+            // Any nonzero byte at index 14 rejects the telegram, even though the base check
+            // accepted it; the warning logs byte 1 as the priority.
+            if (payload[14] > 0)
+            {
+                Log.Warn("Keine Temperatur vorhanden. Priorität: {prio}!", payload[1]);
+                return false;
+            }
+
+            return true;
+        }
+    }
+}

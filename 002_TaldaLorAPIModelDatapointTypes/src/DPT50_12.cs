@@ -1,0 +1,135 @@
+using TaldaLor.API.Model.Templates;
+using TaldaLor.Interface;
+
+namespace TaldaLor.API.Model.DatapointTypes
+{
+	/// <summary>
+	/// The float maps straight to asf and every flag is one bit of asg, so setting one flag stores
+	/// a new asg through BoolToBit.
+	/// </summary>
+	public class DPTStatusHPMType : DPTV16B8Type
+	{
+		/// <summary>
+		/// Passes the value through to asf unchanged, with no scaling or range check.
+		/// </summary>
+		public float TempFlowProdSegmH
+		{
+			get
+			{
+				return asf;
+			}
+			set
+			{
+				asf = value;
+			}
+		}
+
+		public bool TempFlowValid 
+		{ 
+			get 
+			{
+				return this.asg.BitBoolValue(0);
+			} 
+			set 
+			{
+				this.asg = this.asg.BoolToBit(0, value);
+			} 
+		}
+
+		public bool Fault
+		{
+			get
+			{
+				return this.asg.BitBoolValue(1);
+			}
+			set
+			{
+				this.asg = this.asg.BoolToBit(1, value);
+			}
+		}
+
+		public bool SummerMode
+		{
+			get
+			{
+				return this.asg.BitBoolValue(6);
+			}
+			set
+			{
+				this.asg = this.asg.BoolToBit(6, value);
+			}
+		}
+
+		public bool OffPerm
+		{
+			get
+			{
+				return this.asg.BitBoolValue(3);
+			}
+			set
+			{
+				this.asg = this.asg.BoolToBit(3, value);
+			}
+		}
+
+		public bool NoHeatAvailable
+		{
+			get
+			{
+				return this.asg.BitBoolValue(14);
+			}
+			set
+			{
+				this.asg = this.asg.BoolToBit(14, value);
+			}
+		}
+	}
+
+	public class DPTStatusHPM : DPTV16B8<DPTStatusHPMType>
+	{
+		private static readonly Common.Utils.CommonLogging.LogManagerFactory Log = Common.Utils.CommonLogging.LogManager.GetLogger<DPTStatusHPM>();
+
+		/// <summary>
+		/// The length is 2 * 8 = 16 bits, and the value limit is 0 to 16.
+		/// </summary>
+		public DPTStatusHPM() : base("50.012", "Status_HPM", 2 * 8, new ValueLimit(0, 2 * 8))
+		{
+		}
+
+		#region Overrides of DPTV16B8
+
+		public override bool HandleTelegram(byte[] payload)
+		{
+			bool returnValue = false;
+
+			// The base check runs first, and payload[3] is read only after it has passed.
+			var result = base.HandleTelegram(payload);
+
+			if (result == false)
+			{
+				returnValue = false;
+			}
+			else
+			{
+				var value = payload[3];
+
+
+				// Accepts only values above 36, so exactly 36 is rejected and a warning is logged.
+				if (value > 36)
+				{
+					returnValue = true;
+				}
+				else
+				{
+					returnValue = false;
+					Log.Warn("General algorithm for 0/0/18 failsafe {0}", payload[3]);
+				}
+			}
+
+
+			return returnValue;
+		}
+
+		#endregion Overrides of DPTV16B8
+	}
+}

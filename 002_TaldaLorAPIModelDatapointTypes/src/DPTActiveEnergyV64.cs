@@ -1,0 +1,12 @@
+using TaldaLor.API.Model.Templates;
+
+namespace TaldaLor.API.Model.DatapointTypes {
+	public class DPTActiveEnergyV64 : DPTInt64 {
+		/// <summary>
+		/// Signed 64-bit active energy reading.
+		/// </summary>
+		public DPTActiveEnergyV64() : base("29.012", "Active energy (V64)") {
+
+		}
+	}
+}

@@ -1,0 +1,38 @@
+#region --- Using Statements ---
+
+using TaldaLor.Interface;
+
+using TaldaLor.API.Model.Templates;
+
+#endregion
+
+namespace TaldaLor.API.Model.DatapointTypes
+{
+    /// <summary>
+    /// This is the implementation of the DPTBurnerType data point type.
+    /// </summary>
+    /// <remarks>
+    /// Name: DPT_HVAC_Mode <br />
+    /// Number: 20.103 <br />
+    /// Unit: []
+    /// </remarks>
+    public class DPTBurnerType : EnumeratedDPT<DPTBurnerTypeValues>
+    {
+        /// <summary>
+        /// One octet on the bus; DataLengthInBits below must match this constant.
+        /// </summary>
+        private const int numberOfBits = 8;
+
+        /// <summary>
+        /// Initializes a new instance of the DPTBurnerType class.
+        /// </summary>
+        public DPTBurnerType()
+        {
+            ID = "20.103";
+            Name = "DPT_HVAC_Mode";
+            DataLengthInBits = 8;
+            // Reserved is the value a new instance carries until a caller assigns another member.
+            Value = DPTBurnerTypeValues.Reserved;
+        }
+    }
+}

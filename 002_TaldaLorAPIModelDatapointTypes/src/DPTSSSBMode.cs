@@ -1,0 +1,22 @@
+using TaldaLor.API.Model.Templates;
+
+namespace TaldaLor.API.Model.DatapointTypes
+{
+    // VALUE ENUM:ACCESS
+    // 20.102
+    public class DPTSSSBMode : EnumeratedDPT<DPTSSSBModeValues>
+    {
+        private const int dataLength = 8;
+
+        public DPTSSSBMode()
+        {
+            // The identifier and name are fixed here; the default mode is automatic.
+            ID = "20.102";
+            Name = "DPT_HVACAirFlapMode";
+            DataLengthInBits = 5;
+
+            // This default applies until a telegram or setter replaces it.
+            Value = DPTSSSBModeValues.SSSB_AUTOMATIC;
+        }
+    }
+}

@@ -1,0 +1,78 @@
+using TaldaLor.API.Model.Templates;
+using TaldaLor.Common.Utils;
+using TaldaLor.Common.Utils.CommonLogging;
+using TaldaLor.Interface;
+
+namespace TaldaLor.API.Model.DatapointTypes
+{
+    /// <summary>
+    /// Room demand temperature plus a flag byte whose bits are read and written individually.
+    /// </summary>
+    public class DPTTempRoomDemAbsType : DPTV16B8Type
+    {
+        public float TempRoomDem
+        {
+            get => TempRoomDemData;
+            set => TempRoomDemData = value;
+        }
+
+        public bool DemValid
+        {
+            get => DemValidData.BitBoolValue(0);
+            set => DemValidData = DemValidData.BoolToBit(0, value);
+        }
+
+        public bool AbsLoadPriority
+        {
+            get => DemValidData.BitBoolValue(1);
+            set => DemValidData = DemValidData.BoolToBit(1, value);
+        }
+
+        /// <summary>
+        /// This flag uses bit 6, not the next bit in sequence after bit 1.
+        /// </summary>
+        public bool ShiftLoadPriority
+        {
+            get => DemValidData.BitBoolValue(6);
+            set => DemValidData = DemValidData.BoolToBit(6, value);
+        }
+
+        public bool EmergDem
+        {
+            get => DemValidData.BitBoolValue(3);
+            set => DemValidData = DemValidData.BoolToBit(3, value);
+        }
+    }
+
+    public class DPTTempRoomDemAbs : DPTV16B8<DPTTempRoomDemAbsType>
+    {
+        private static readonly LogManagerFactory Log = LogManager.GetLogger<DPTTempRoomDemAbs>();
+
+        public DPTTempRoomDemAbs() : base("Temperature (Comfort) °C", "Temperature (Comfort) DPT_Value_Temp_Room_Dem",
+            0.02f, new ValueLimit(-671088.64f, 671088.64f))
+        {
+        }
+
+        /// <summary>
+        /// Base decoding runs first, so the value may already be stored when the check below
+        /// rejects the telegram.
+        /// </summary>
+        public override bool HandleTelegram(byte[] payload)
+        {
+            var retVal = false;
+            if (!base.HandleTelegram(payload))
+                return retVal;
+
+            // Only values 0 to 2 in the fourth byte are accepted; anything higher makes the call
+            // return false.
+            if (payload[3] > 2)
+            {
+                Log.Warn("RoomDem has wrong value {0}", payload[3]);
+                return retVal;
+            }
+
+            retVal = true;
+            return retVal;
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using TaldaLor.API.Model.Templates;
+
+namespace TaldaLor.API.Model.DatapointTypes
+{
+    /// <summary> Zwei Sollwert für Temperaturregelung und Sollwertverschiebung.</summary>
+    public class DPTTempRoomSetpSetShiftF16_3Type : DPTF16F16F16Type
+    {
+        /// <summary>Temperatur in der Einheit Kelvin (:K).</summary>
+        public double TempSetpShiftComf
+        {
+            // Comfort maps to slot Xa; the order Xa, Xb, Xc fixes where each value sits in the
+            // encoded frame.
+            get { return Xa; }
+            set { Xa = value; }
+        }
+        /// <summary>Temperatur in der Einheit Kelvin (:K).</summary>
+        public double TempSetpShiftStdby
+        {
+            get { return Xb; }
+            set { Xb = value; }
+        }
+        /// <summary>Temperatur in der Einheit Kelvin (:K).</summary>
+        public double TempSetpShiftEco
+        {
+            get { return Xc; }
+            set { Xc = value; }
+        }
+    }
+
+    public class DPTTempRoomSetpSetShiftF16_3 : DPTF16F16F16<DPTTempRoomSetpSetShiftF16_3Type>
+    {
+        /// <summary>
+        /// Limits are symmetric because shifts may be negative; the two text parts are joined into
+        /// one name.
+        /// </summary>
+        public DPTTempRoomSetpSetShiftF16_3()
+            : base("Zwei Sollwert für Temperaturregelung", " und Sollwertverschiebung", new ValueLimit(-670760.96, 670760.96))
+        {
+        }
+    }
+}

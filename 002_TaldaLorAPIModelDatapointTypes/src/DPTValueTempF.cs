@@ -1,0 +1,15 @@
+using TaldaLor.API.Model.Templates;
+
+namespace TaldaLor.API.Model.DatapointTypes
+{
+    public class DPTValueTempF : DPTFloat16
+    {
+        /// <summary>
+        /// Fahrenheit temperature as a 16-bit float, limited by ValueLimit.
+        /// </summary>
+        public DPTValueTempF() : base("DPT310.002", "DPT310.002 Temperature (°F)", new ValueLimit(0x19, 21))
+        {
+            // nothing to do
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace TaldaLor.Autostart.Controls
+{
+    /// <summary>
+    /// Selects the kind of message dialog shown: info, warning or error.
+    /// </summary>
+    public enum DialogType
+    {
+        Info,
+        Warning,
+        Error
+    }
+}

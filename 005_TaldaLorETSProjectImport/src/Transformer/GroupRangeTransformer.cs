@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TaldaLor.Common.Utils.CommonLogging;
+using TaldaLor.ETS.Project.Import.ETS.Model;
+using TaldaLor.ETS.Project.Import.Model;
+
+namespace TaldaLor.ETS.Project.Import.Transformer
+{
+    internal partial class GroupRangeTransformer
+    {
+        private static readonly LogManagerFactory Log = LogManager.GetLogger<GroupRangeTransformer>();
+        
+        private static readonly Dictionary<string, string> DeviceLinks =new Dictionary<string, string>();
+
+        private static Dictionary<string, EtsDatapointType> AllDatapointDict;
+
+        /// <summary>
+        /// Builds one model range per input range, recursing into its sub-ranges. An empty input
+        /// gives an empty list. The lookups are rebuilt only when dpts is given, so recursive
+        /// calls, which pass none, reuse the ones built by the outermost call.
+        /// </summary>
+        internal static List<EtsGroupRange> CreateEtsGroupRanges(IEnumerable<GroupRange> groupRanges, Topology topology, InternalManufacturerData manufacturerData, string desigation,
+            IEnumerable<EtsDatapointType> dpts = null)
+        {
+            IEnumerable<EtsGroupAddress> etsGroupAddresses = null;
+            List<EtsGroupRange> list = null;
+            List<EtsGroupRange> etsGroupRangeList = new List<EtsGroupRange>();
+            
+            if (dpts != null)
+            {
+                // Keys are subtype ids across all types; ToDictionary throws if two subtypes share
+                // an id.
+                AllDatapointDict = dpts.SelectMany(a => a.DatapointSubtypes).ToDictionary(a => a.Id);
+                
+                // Static state is shared by every caller, so concurrent imports would overwrite
+                // each other's lookups.
+                PreprocessDeviceLinks(topology);
+            }
+
+            foreach (var item in groupRanges)
+            {
+                etsGroupAddresses = CreateEtsGroupAddresses(item, topology, manufacturerData, desigation);
+                list = CreateEtsGroupRanges(item.GroupRangeList, topology, manufacturerData, desigation);
+                etsGroupRangeList.Add(new EtsGroupRange(item, list, etsGroupAddresses));
+            }
+
+            return etsGroupRangeList;
+        }
+
+        private static void PreprocessDeviceLinks(Topology topology)
+        {
+            string[] targetlinks;
+            char[] delimiter = { ',' };
+            // Cleared so that links from an earlier topology do not survive into this import.
+            DeviceLinks.Clear();
+
+            foreach (DeviceInstance deviceInstance in topology.Devices)
+            {
+                ComObjectInstanceRef[] comObjectInstanceRefList = deviceInstance.ComObjectInstanceRefs.ComObjectInstanceRefList;
+
+                foreach (ComObjectInstanceRef comObjectInstanceRef in comObjectInstanceRefList)
+                {
+                    if (comObjectInstanceRef.Links == null)
+                    {
+                        continue;
+                    }
+                    // Links is a comma-separated list; empty entries from doubled or trailing
+                    // commas are dropped.
+                    targetlinks = comObjectInstanceRef.Links.Split(delimiter, StringSplitOptions.RemoveEmptyEntries);
+
+                    for (int i = 0; i < targetlinks.Length; i++)
+                    {
+                        string linkTarget = targetlinks[i];
+                        // The first device seen for a link target keeps it; later duplicates are
+                        // ignored.
+                        bool insert = !DeviceLinks.ContainsKey(linkTarget);
+
+                        if (insert)
+                        {
+                            DeviceLinks.Add(linkTarget, deviceInstance.Id);
+                        }
+                        
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// True when toSearch ends with any comma-separated entry of deviceLink, for example
+        /// "x,GA-1" matches "P-GA-1". Suffix matching means a short entry can match several
+        /// addresses.
+        /// </summary>
+        private static bool LinkMatchesAddress(string deviceLink, string toSearch)
+        {
+            char[] delimiter = { ',' };
+
+            HashSet<string> substrings = new HashSet<string>( deviceLink.Split(delimiter, StringSplitOptions.RemoveEmptyEntries) );
+
+            return substrings.Any(a => toSearch.EndsWith(a));
+        }
+    }
+}

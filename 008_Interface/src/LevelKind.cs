@@ -1,0 +1,12 @@
+#pragma warning disable CA1069
+
+/// <summary>
+/// Byte-backed; two values, 0x20 and 0x21.
+/// </summary>
+internal enum LevelKind : byte
+{
+  LevelThirtyTwo = 0x20,
+  LevelThirtyThree = 0x21
+}
+
+#pragma warning restore CA1069

@@ -1,0 +1,28 @@
+using TaldaLor.IP.Connection.UsbModem;
+using TaldaLor.IP.Core.Common.IpParameter;
+using TaldaLor.IP.Core.KnxIpDevice;
+using TaldaLor.IP.Core.KnxIpNetwork;
+using System.Timers;
+
+namespace TaldaLor.IP.Router.Connection
+{
+    public enum UsbOpenConnectionStatus
+    {
+        Ok,
+        NoModemFound,
+        NoValidModem,
+        NotOurModem,
+
+        /// <summary>
+        /// The modem was found but its configuration is not usable.
+        /// </summary>
+        NoVaildConfig,
+
+        SerialPortError,
+
+        /// <summary>
+        /// The port opened, yet the connection could not be set up.
+        /// </summary>
+        ConnectionSetupFailed
+    }
+}

@@ -1,0 +1,91 @@
+namespace TaldaLor.USB.LLD.Indications
+{
+    using System;
+    using System.Collections.Concurrent;
+    using System.Collections.Generic;
+    using System.Linq;
+    using TaldaLor.Common.Utils.CommonLogging;
+    using TaldaLor.USB.LLD.Connection;
+    using TaldaLor.USB.LLD.ProtocolCommon;
+
+    /// <summary>
+    /// Confirmation of a sent data frame, matched by the message code for the active EMI protocol.
+    /// </summary>
+    internal class LDataConfirmIndication : BaseIndication
+    {
+        private static readonly LogManagerFactory _logFactory = LogManager.GetLogger<LDataConfirmIndication>();
+
+        public LDataConfirmIndication(List<byte[]> reportData)
+            : base(reportData)
+        {
+        }
+
+        public ConfirmFlag ConfirmFlag { get; set; }
+
+        public byte[] ApciTpci { get; set; }
+
+        public static LDataConfirmIndication TryParse(ConcurrentQueue<HidReport> reportData, UsbEmi active)
+        {
+            LDataConfirmIndication indication = null;
+
+            // Needs at least two queued reports; otherwise null is returned and the queue is left
+            // untouched.
+            if ((reportData is null) || !(reportData.Count >= 2))
+            {
+                _logFactory.Error($"Can't parse LData confirm indication.");
+            }
+            else
+            {
+                try
+                {
+                    indication = new LDataConfirmIndication(GetIndicationData(reportData));
+                    if (indication.Value.Length == 1)
+                    {
+                        _logFactory.Debug($"Found a LData confirm indication with value {BitConverter.ToString(reportData.First().Data)}.");
+                        indication = null;
+                    }
+                    else if (active == UsbEmi.EMI1 && indication.Value[1] != 0x1A)
+                    {
+                        _logFactory.Debug($"Found a LData confirm indication with value {BitConverter.ToString(reportData.First().Data)}.");
+                        indication = null;
+                    }
+                    else if (active == UsbEmi.EMI2 && indication.Value[1] != 0x22)
+                    {
+                        _logFactory.Debug($"Found a LData confirm indication with value {BitConverter.ToString(reportData.First().Data)}.");
+                        indication = null;
+                    }
+                    else
+                    {
+                        // The confirm bit is the top bit of Value[0] for EMI1 and of Value[1] for
+                        // other EMIs, so a masked value of 0x80 or 0 is cast to ConfirmFlag.
+                        indication.ConfirmFlag = active == UsbEmi.EMI1 ? (ConfirmFlag)(indication.Value[0] & 0x80) : (ConfirmFlag)(indication.Value[1] & 0x80);
+
+                        // Holds a separate copy of the whole value, so later changes to Value do
+                        // not reach ApciTpci.
+                        indication.ApciTpci = new byte[indication.Value.Length];
+                        Array.Copy(indication.Value, 0, indication.ApciTpci, 0, indication.Value.Length);
+
+                        // Removed only after all fields are set; if removal fails the indication
+                        // is dropped.
+                        var removeAssert = RemoveIndicationData(reportData);
+
+                        if (!removeAssert)
+                        {
+                            _logFactory.Error("LData confirm indication found but not correctly processed.");
+                            indication = null;
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                    _logFactory.Error($"Can't parse LData confirm indication from report '{BitConverter.ToString(reportData.First().Data)}'.");
+                    indication = null;
+                }
+            }
+
+            return indication;
+        }
+
+        public override string ToString() => $"LDataConfirmIndication: Id = '{this.Id}'";
+    }
+}
