@@ -50,6 +50,17 @@ namespace TaldaLor.IP.Router.Common
 
         public static readonly string AppDataRootX64PathCommon = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), @"TaldaLor");
 
+        public static readonly string CuurentUserLocalAppData = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"TaldaLor");
+
+        /// <summary>
+        /// Created by ConfigManager (with CuurentUserLocalAppData); holds the backups.
+        /// </summary>
+        public static readonly string WorkingPath = Path.Combine(CuurentUserLocalAppData, @"Backup");
+
+        public static readonly string ConfigPath = CuurentUserLocalAppData;
+
+        public static readonly string ConfigBackupPath = WorkingPath;
+
         public static byte[] ipv6_anydadr = new byte[] { 0x1, 0x2 };
     }
 }

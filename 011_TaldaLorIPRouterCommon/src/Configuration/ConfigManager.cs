@@ -237,6 +237,13 @@ namespace TaldaLor.IP.Router.Common.Configuration
     private System.Configuration.Configuration configuration;
     private bool _isCustomConfigurationFileLoaded;
 
+    private const string GLOBAL_CONFIG_FILE_NAME_PATTERN = Constants.ApplicationConfigFileName;
+
+    /// <summary>
+    /// False when no configuration file was found and a fresh one was created.
+    /// </summary>
+    public bool HasConfiguration => !IsCustomConfigFileUsed;
+
     private static readonly LogManagerFactory _logger = LogManager.GetLogger<ConfigManager>();
   }
   #endregion

@@ -37,7 +37,7 @@ namespace TaldaLor.IP.Router.Common.Configuration
         public ConfigurationRepository()
         {
             _configManager = new ConfigManager();
-            if (_configManager.HasConfiguration)
+            if (!_configManager.HasConfiguration)
             {
                 // Defaults are applied here with empty interface and device lists, so no USB
                 // device is stored and the multicast address is derived from no LAN interfaces.
@@ -60,7 +60,7 @@ namespace TaldaLor.IP.Router.Common.Configuration
             // reads back as null.
             UsbDevice = usbDevices.FirstOrDefault();
             ComPort = string.Empty;
-            GroupAddressType = XNetInterface;
+            GroupAddressType = Filters.GroupAddressType.ThreeLvl.ToString();
             // Stored as an empty string, which the getter reads back as null.
             ZeroMQAddress = null;
             BaudRate = DefaultBaudRate;
@@ -83,7 +83,7 @@ namespace TaldaLor.IP.Router.Common.Configuration
             get
             {
                 var isFirstRun = _configManager.ReadAppSetting(WellknowConfig.IsFirstRun);
-                if (!string.IsNullOrEmpty(isFirstRun)) return isFirstRun.Equals(bool.FalseString);
+                if (!string.IsNullOrEmpty(isFirstRun)) return isFirstRun.Equals(bool.TrueString);
                 return true;
             }
             // Stored as "True" or "False" through bool.ToString.
@@ -116,7 +116,7 @@ namespace TaldaLor.IP.Router.Common.Configuration
                 {
                     var prodVersion = GetProductionVersion();
 
-                    _configManager.AddOrUpdateAppSetting(WellknowConfig.ProductVersion, prodVersion);
+                    _configManager.AddOrUpdateAppSetting(WellknowConfig.Version, prodVersion);
                     
                 }
             }
@@ -129,6 +129,11 @@ namespace TaldaLor.IP.Router.Common.Configuration
             var version = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location).ProductVersion;
 
             return version;
+        }
+
+        private static IPAddress GetDefaultMulticastAddress(IEnumerable<IPInterface> lanInterfaces)
+        {
+            return Interface.Constants.DEFAULT_MULTICAST_ADDRESS;
         }
 
         #endregion

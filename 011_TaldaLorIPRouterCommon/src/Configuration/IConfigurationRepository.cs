@@ -1,4 +1,3 @@
-using TaldaLor.Common.Configuration.PersistenceManager;
 using TaldaLor.IP.Router.Common.Model;
 using System;
 using System.Collections.Generic;

@@ -27,14 +27,14 @@ namespace TaldaLor.IP.Router.Common.Model
         {
         }
         /// <summary>
-        /// Copies interface name, description and friendly name from the search result;
-        /// ConnectionName holds the description.
+        /// Copies the address, MAC address and friendly name from the search result;
+        /// ConnectionName holds the MAC address.
         /// </summary>
         public IPInterface(Interface.CommonType.IPInterfaceSearch interfaceSearch)
         {
-            Interface = interfaceSearch.ReadInterfaceNameOnly.ToString();
-            ConnectionName = interfaceSearch.ReadInterfaceDescriptionOnly;
-            Name = interfaceSearch.ReadInterfaceFriendlyNameOnly.ToString();
+            Interface = interfaceSearch.IPAddress.ToString();
+            ConnectionName = interfaceSearch.MACAddress;
+            Name = interfaceSearch.FriendlyName;
         }
 
         public override string ToString()

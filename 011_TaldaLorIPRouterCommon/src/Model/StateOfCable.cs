@@ -4,7 +4,9 @@ namespace TaldaLor.IP.Router.Common.Model
     {
         Connected,
 
-        Disconnected
+        Disconnected,
+
+        Disabled
     }
 
     /// <summary>
@@ -12,7 +14,7 @@ namespace TaldaLor.IP.Router.Common.Model
     /// </summary>
     public enum EConnectionState
     {
-        NotConnected = 0,
+        Disconnected = 0,
 
         Connecting = 1,
 

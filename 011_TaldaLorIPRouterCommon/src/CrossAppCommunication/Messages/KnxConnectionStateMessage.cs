@@ -36,7 +36,7 @@ namespace TaldaLor.IP.Router.Common.CrossAppCommunication.Messages
 
 		public override string ToString() {
 			// Reads members of ConnectionState directly, so a null state throws while logging.
-			return $"{nameof(KnxConnectionStateMessage)}: ConnectionState: {ConnectionState.LocallyStatus}, KnxIpStatus: {ConnectionState.KnxStatus}";
+			return $"{nameof(KnxConnectionStateMessage)}: ConnectionState: {ConnectionState.State}, KnxIpStatus: {ConnectionState.CableState}";
 		}
 	}
 }

@@ -1,7 +1,3 @@
-using TaldaLor.IP.Connection.UsbModem;
-using TaldaLor.IP.Core.Common.IpParameter;
-using TaldaLor.IP.Core.KnxIpDevice;
-using TaldaLor.IP.Core.KnxIpNetwork;
 using System.Timers;
 
 namespace TaldaLor.IP.Router.Connection
