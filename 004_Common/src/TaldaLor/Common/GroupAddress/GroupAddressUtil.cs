@@ -70,7 +70,7 @@ namespace TaldaLor.Common.GroupAddress
 
         public static string GroupAddressToString(byte[] groupAddress, int levelOfHierarchy)
         {
-            if (levelOfHierarchy < 1 && levelOfHierarchy > 9) throw new ArgumentException(nameof(levelOfHierarchy) + " muss grösser gleich 2 oder kleiner gleich 9 sein");
+            if (levelOfHierarchy < 1 || levelOfHierarchy > 9) throw new ArgumentException(nameof(levelOfHierarchy) + " muss grösser gleich 2 oder kleiner gleich 9 sein");
 
             var partsOfGroupAddress = levelOfHierarchy;
 

@@ -412,5 +412,24 @@ namespace TaldaLor.Common.Utils.CommonLogging
 		{
 			Logger.Fatal(exception, EncodeMailAddress(message), RemoveEmailFromPropertyValues(propertyValues));
 		}
+
+		/// <summary>
+		/// Format-style calls: {0}, {1} ... bind by position, as Serilog binds them, and Info and
+		/// Warn mask as their plain forms do.
+		/// </summary>
+		public void DebugFormat(string format, params object[] args)
+		{
+			Debug(format, args);
+		}
+
+		public void InfoFormat(string format, params object[] args)
+		{
+			Info(format, args);
+		}
+
+		public void WarnFormat(string format, params object[] args)
+		{
+			Warn(format, args);
+		}
 	}
 }
