@@ -230,7 +230,7 @@ namespace TaldaLor.Interface.Driver
 		{
 			// Builds an L_DATA_REQ (request) service from this telegram's current field values and
 			// encodes it, so every property should be set before calling.
-			byte[] encoded = CEmiTelegramHandler.TelegramToLDataService(this, CEmiMessageCode.L_DATA_REQ).Encode();
+			byte[] encoded = CEmiTelegramHandler.TelegramToLDataService(this, CEmiMessageCode.L_Data_Req).Encode();
 			return encoded;
 		}
 
@@ -267,7 +267,7 @@ namespace TaldaLor.Interface.Driver
 			string address;
 			// Only an individual (physical) destination is decoded into its address form; any
 			// other type, such as a group address, is shown as raw hyphen-separated hex bytes.
-			if (DestinationAddressType == DestinationAddressType.PhysicalAdress)
+			if (DestinationAddressType == DestinationAddressType.IndividualAddress)
 			{
 				// Parsing depends on DestinationAddress holding bytes that IndividualAddress.Parse
 				// accepts; a null array or one of the wrong length is not checked here.

@@ -103,7 +103,7 @@ namespace TaldaLor.Interface.Driver.CEmi {
 
             if (objectType == CEmiObjectType.DeviceObject) {
                 return GetPropertyID_DeviceObject(message);
-            } else if (objectType == CEmiObjectType.KNXnetIPParameterObject) {
+            } else if (objectType == CEmiObjectType.InterfaceObject) {
                 return GetPropertyID_KNXnetIPParameterObject(message);
             }
 
@@ -291,7 +291,7 @@ namespace TaldaLor.Interface.Driver.CEmi {
             // The message code and source are changed on a copy, so the caller's service is left
             // unaltered.
             var lDataConfirm = lDataService.CreateCopy();
-            lDataConfirm.MessageCode = CEmiMessageCode.LDataConfirm;
+            lDataConfirm.MessageCode = CEmiMessageCode.L_Data_Con;
             lDataConfirm.SourceAddress = sourceAddress;
             byte[] encodedLDataConfirm = lDataConfirm.Encode();
             
@@ -419,7 +419,7 @@ namespace TaldaLor.Interface.Driver.CEmi {
             }
 
             switch (property) {
-                case KNXNetIPParameterPID.ROUTING_MULTI_CAST_ADDRESS:
+                case KNXNetIPParameterPID.ROUTING_MULTICAST_ADDRESS:
                     propertyId = CEmiProperty.ROUTING_MULTI_CAST_ADDRESS;
                     break;
 
@@ -432,7 +432,6 @@ namespace TaldaLor.Interface.Driver.CEmi {
                     break;
 
                 // These ids are known but not mapped; they are logged and 0 is returned.
-                case KNXNetIPParameterPID.TUNNEL_CONNECTIONS_INTERFACE_OBJECT:
                 case KNXNetIPParameterPID.FFAC_KNXNET_IP_PARAMETER_OBJECT_TABLE:
                 case KNXNetIPParameterPID.FFAF_KNX_INDIVIDUAL_ADDRESS_MASK:
                     log.Warn("PropertyID of received PropertResponse not implemented in Telegramhandler: {0}", BitConverter.ToString(message));

@@ -1,0 +1,7 @@
+namespace TaldaLor.Interface.CommonType
+{
+    public enum Status
+    {
+        NotConnected
+    }
+}

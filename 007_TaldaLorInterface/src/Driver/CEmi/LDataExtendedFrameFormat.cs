@@ -1,0 +1,7 @@
+namespace TaldaLor.Interface.Driver.CEmi
+{
+    public enum LDataExtendedFrameFormat
+    {
+        StandardFrame = 0
+    }
+}

@@ -1,0 +1,7 @@
+namespace TaldaLor.Interface.Driver.PID
+{
+    public enum IndependentPropertiesPID : byte
+    {
+        ObjectType = 1
+    }
+}
