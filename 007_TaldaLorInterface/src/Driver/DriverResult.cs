@@ -15,10 +15,10 @@ namespace TaldaLor.Interface.Driver
 		#region cTor
 
 		/// <summary>
-		/// The default result counts as a failure with no message.
+		/// The default result counts as a success with no message; failures pass false.
 		/// </summary>
 		public DriverResult()
-			: this(false, null)
+			: this(true, null)
 		{
 		}
 

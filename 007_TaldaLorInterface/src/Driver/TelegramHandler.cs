@@ -112,7 +112,8 @@ namespace TaldaLor.Interface.Driver
 
             var index = 0;
 
-            encodedTelegramBytes[index] = (byte)0b00100000;
+            // Bit 4 of a TP1 L_Data control field is always set; bits 7, 5 and 3-2 follow.
+            encodedTelegramBytes[index] = (byte)0b00010000;
             encodedTelegramBytes[index] = encodedTelegramBytes[index]
                 .AddBitsToByte(7, (byte)telegram.FrameType);
             encodedTelegramBytes[index] = encodedTelegramBytes[index]

@@ -307,9 +307,9 @@ namespace TaldaLor.Interface.Driver.CEmi {
             Telegram telegram = null;
 
             try {
-                // Any frame type other than 0x00 is mapped to Extended.
+                // Bit 7 set (FrameType.Standard) is a standard frame; anything else is Extended.
                 telegram = new Telegram {
-                    FrameType = (byte)lDataService.FrameType == 0x00 ? TelegramFrameType.Standard : TelegramFrameType.Extended,
+                    FrameType = lDataService.FrameType == FrameType.Standard ? TelegramFrameType.Standard : TelegramFrameType.Extended,
                     DestinationAddressType = lDataService.DestinationAddressType,
                     SourceAddress = lDataService.SourceAddress,
                     DestinationAddress = lDataService.DestinationAddress,
@@ -361,10 +361,9 @@ namespace TaldaLor.Interface.Driver.CEmi {
         public static byte[] EncodeMaskVersion(CEmiMaskVersion maskVersion) {
             var bytes = new byte[2];
 
-            // Only the low nibble of each byte is kept. Example: 0x0705 encodes as 0x07, 0x05, but
-            // 0x1234 becomes 0x02, 0x04.
-            bytes[0] = (byte)(((int)maskVersion >> 8) & 0x0F);
-            bytes[1] = (byte)((int)maskVersion & 0x0F);
+            // High byte first. Example: 0x07B0 encodes as 0x07, 0xB0.
+            bytes[0] = (byte)(((int)maskVersion >> 8) & 0xFF);
+            bytes[1] = (byte)((int)maskVersion & 0xFF);
 
             return bytes;
         }

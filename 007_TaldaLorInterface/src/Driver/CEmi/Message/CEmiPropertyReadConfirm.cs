@@ -136,9 +136,9 @@ namespace TaldaLor.Interface.Driver.CEmi.Message
             message.ObjectType =  (CEmiObjectType)data[index++];
             message.ObjectInstance = data[index++];
             message.PropertyId = data[index++];
-            // Only the top bit of this byte is kept, so the decoded count is always 0 or 1; a
-            // count of 0 is what the error-code rule tests.
-            message.NumberOfElements = data[index] >> 7;
+            // The element count is the high nibble of this byte; a count of 0 is what the
+            // error-code rule tests.
+            message.NumberOfElements = data[index] >> 4;
             // The start index is 12 bits: the low nibble of this byte is the high part and the
             // next byte the low part, e.g. 0x12, 0x34 gives 0x234.
             message.StartIndex = ((data[index++] & 0x0f) << 8) | (data[index++]);

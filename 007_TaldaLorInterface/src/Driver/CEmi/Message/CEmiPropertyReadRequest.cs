@@ -104,9 +104,8 @@ namespace TaldaLor.Interface.Driver.CEmi.Message
             message.ObjectType = (CEmiObjectType)data[index++];
             message.ObjectInstance = data[index++];
             message.PropertyId = data[index++];
-            // Only the top bit survives here, so a request encoded with a larger count decodes as
-            // 0 or 1 and does not round-trip.
-            message.NumberOfElements = data[index] >> 7;
+            // The element count is the high nibble of this byte, as Encode writes it.
+            message.NumberOfElements = data[index] >> 4;
             // Twelve-bit start index split over two bytes, e.g. 0x0A, 0xFF gives 0xAFF.
             message.StartIndex = ((data[index++] & 0x0f) << 8) | (data[index++]);
             return message;
