@@ -3,16 +3,16 @@ namespace TaldaLor.Autostart {
     using System.IO;
     using System.Windows;
 
-    using Common.Logging;
-    using Common.Logging.Configuration;
-    using Common.Logging.Log4Net;
+    using global::Common.Logging;
+    using global::Common.Logging.Configuration;
+    using global::Common.Logging.Log4Net;
 
     using GalaSoft.MvvmLight.Threading;
 
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     using TaldaLor.Autostart.MainView;
-    using TaldaLor.Autostart.Utils;
+    using TaldaLor.Installer.Utilities;
 
     /// <summary>
     /// Interaction logic for App.xaml
@@ -26,8 +26,8 @@ namespace TaldaLor.Autostart {
             AppDomain.CurrentDomain.UnhandledException += this.CurrentDomain_UnhandledException;
             InitializeLog();
 
-            log = LogManager.GetLogger("TaldaLor.Installer.App");
-            log.InfoFormat("TaldaLor Installer version {0}", VersionUtil.GetProductionVersion());
+            log = LogManager.GetLogger("TaldaLor.Autostart.App");
+            log.InfoFormat("TaldaLor Autostart version {0}", VersionUtil.GetProductionVersion());
 
             // Runs in the constructor on the UI thread, so DispatcherHelper records the UI
             // dispatcher for later UI calls.

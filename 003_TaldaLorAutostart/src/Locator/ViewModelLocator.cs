@@ -1,10 +1,10 @@
 using GalaSoft.MvvmLight.Ioc;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using TaldaLor.Autostart.MainView;
 using TaldaLor.Autostart.Pages.Documentation;
 using TaldaLor.Autostart.Pages.Installation;
-using TaldaLor.Autostart.Services.DialogManagement;
-using TaldaLor.Autostart.Services.MessageDialog;
+using TaldaLor.Installer.Services.DialogManagement;
+using TaldaLor.Installer.Services.MessageDialog;
 using TaldaLor.Autostart.Services.Localization;
 
 namespace TaldaLor.Autostart.Locator

@@ -1,6 +1,5 @@
 namespace TaldaLor.Autostart.MainView {
-    using TaldaLor.Autostart.Controls;
-    using Controls;
+    using TaldaLor.Installer.Controls;
     using MvvmLight = GalaSoft.MvvmLight.Messaging;
     using System.Windows;
     using System.Windows.Controls;

@@ -1,5 +1,5 @@
 using GalaSoft.MvvmLight.Ioc;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using TaldaLor.Common.Services.MailService;
 using TaldaLor.Installer.About;
 using TaldaLor.Installer.MainView;
@@ -24,10 +24,10 @@ namespace TaldaLor.Installer.Locator
             SimpleIoc.Default.Register<MainViewModel>();
             SimpleIoc.Default.Register<EtsImportViewModel>();
             SimpleIoc.Default.Register<WelcomeViewModel>();
-            SimpleIoc.Default.Register<InstallationViewModel>();
+            SimpleIoc.Default.Register<InstallationViewModel>(true);
             SimpleIoc.Default.Register<FinishViewModel>();
             SimpleIoc.Default.Register<AboutViewModel>();
-            SimpleIoc.Default.Register<RegistrationViewModel>();
+            SimpleIoc.Default.Register<RegistrationViewModel>(true);
         }
 
         private void InitializeService()

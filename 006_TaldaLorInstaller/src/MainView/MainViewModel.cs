@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -124,7 +125,7 @@ namespace TaldaLor.Installer.MainView
                 }
             };
 
-            this.dialogService.ShowMessageDialog("Title", DialogType.Info, "AreYouSureYouWantToCloseApplication", "Yes", yesAction, "No", () => this.dialogService.HideMessageDialog());
+            this.dialogService.ShowMessageDialog("Title", DialogType.Info, "AreYouSureYouWantToCloseApplication", "Yes", yesAction, "No", () => this.dialogService.HideMessageDialog(), true);
 
         }
 

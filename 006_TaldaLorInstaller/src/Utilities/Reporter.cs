@@ -8,7 +8,7 @@ namespace TaldaLor.Installer.Utilities
     using System.Reflection;
     using System.IO;
     using System.Globalization;
-    using Common.Logging;
+    using global::Common.Logging;
 
     /// <summary>
     /// Provides methods to start extern reporter tool.

@@ -7,7 +7,8 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
 using Microsoft.Win32;
-using TaldaLor.Autostart.Services.MessageDialog;
+using TaldaLor.Installer.Services.MessageDialog;
+using Controls = TaldaLor.Installer.Controls;
 using System.Threading;
 using GalaSoft.MvvmLight.Threading;
 using TaldaLor.Autostart.Services.Localization;
@@ -119,14 +120,14 @@ namespace TaldaLor.Autostart.Pages.Installation
                             {
                                 // A failed installer run right after a fresh runtime install is
                                 // reported as needing a restart.
-                                dialogService.ShowConfirmationDialog(Controls.DialogType.Info, "PcMustBeRestarted");
+                                dialogService.ShowConfirmationDialog(Controls.DialogType.Info, "PcMustBeRestarted", true);
                             }
                         }
                         else
                         {
                             DispatcherHelper.CheckBeginInvokeOnUI(() =>
                             {
-                                dialogService.ShowConfirmationDialog(Controls.DialogType.Warning, "NetInstallationFailed");
+                                dialogService.ShowConfirmationDialog(Controls.DialogType.Warning, "NetInstallationFailed", true);
                             });
                         }
                         // The busy flag is cleared on every path back through the UI thread,
@@ -141,7 +142,7 @@ namespace TaldaLor.Autostart.Pages.Installation
                     dialogService.HideMessageDialog();
                     // Cancel runs on the UI thread, so the flag can be reset directly.
                     InstallInstaller = false;
-                });
+                }, true);
             }
             else
             {
@@ -263,14 +264,14 @@ namespace TaldaLor.Autostart.Pages.Installation
                         {
                             if (!StartEtsPatcher())
                             {
-                                dialogService.ShowConfirmationDialog(Controls.DialogType.Info, "PcMustBeRestarted");
+                                dialogService.ShowConfirmationDialog(Controls.DialogType.Info, "PcMustBeRestarted", true);
                             }
                         }
                         else
                         {
                             DispatcherHelper.CheckBeginInvokeOnUI(() =>
                             {
-                                dialogService.ShowConfirmationDialog(Controls.DialogType.Warning, "NetInstallationFailed");
+                                dialogService.ShowConfirmationDialog(Controls.DialogType.Warning, "NetInstallationFailed", true);
                             });
                         }
                         DispatcherHelper.CheckBeginInvokeOnUI(() =>
@@ -282,7 +283,7 @@ namespace TaldaLor.Autostart.Pages.Installation
                 {
                     dialogService.HideMessageDialog();
                     InstallEtsPatch = false;
-                });
+                }, true);
             }
             else
             {

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Input;
 using GalaSoft.MvvmLight.Threading;
 
-namespace TaldaLor.Autostart.Controls
+namespace TaldaLor.Installer.Controls
 {
     public class DraggableWindow : Window
     {

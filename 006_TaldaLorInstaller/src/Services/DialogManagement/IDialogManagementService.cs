@@ -1,7 +1,7 @@
 using GalaSoft.MvvmLight;
 using System.Windows;
 
-namespace TaldaLor.Autostart.Services.DialogManagement
+namespace TaldaLor.Installer.Services.DialogManagement
 {
     /// <summary>
     /// Shows and hides application dialog windows, optionally kept always visible.

@@ -1,4 +1,4 @@
-namespace TaldaLor.Autostart.Controls
+namespace TaldaLor.Installer.Controls
 {
     /// <summary>
     /// Selects the kind of message dialog shown: info, warning or error.

@@ -2,7 +2,7 @@ using System.Windows.Controls;
 using System.Windows;
 using GalaSoft.MvvmLight.Threading;
 
-namespace TaldaLor.Autostart.Controls
+namespace TaldaLor.Installer.Controls
 {
     /// <summary>
     /// A window that cannot stay maximized; it snaps back to Normal whenever it gets maximized.

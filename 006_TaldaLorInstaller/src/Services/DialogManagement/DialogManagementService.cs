@@ -1,10 +1,10 @@
- namespace TaldaLor.Autostart.Services.DialogManagement {
+ namespace TaldaLor.Installer.Services.DialogManagement {
      using System;
      using System.Collections.Generic;
      using System.Linq;
      using System.Windows;
 
-     using Common.Logging;
+     using global::Common.Logging;
 
      using GalaSoft.MvvmLight;
 

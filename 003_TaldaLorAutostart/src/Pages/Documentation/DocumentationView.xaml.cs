@@ -1,0 +1,10 @@
+namespace TaldaLor.Autostart.Pages.Documentation
+{
+    public partial class DocumentationView
+    {
+        public DocumentationView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace TaldaLor.Installer.About
+{
+    public partial class AboutView
+    {
+        public AboutView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

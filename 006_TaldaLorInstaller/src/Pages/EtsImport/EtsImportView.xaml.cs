@@ -1,0 +1,10 @@
+namespace TaldaLor.Installer.Pages.EtsImport
+{
+    public partial class EtsImportView
+    {
+        public EtsImportView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

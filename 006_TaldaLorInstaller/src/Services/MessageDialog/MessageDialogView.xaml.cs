@@ -1,0 +1,10 @@
+namespace TaldaLor.Installer.Services.MessageDialog
+{
+    public partial class MessageDialogView
+    {
+        public MessageDialogView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}
