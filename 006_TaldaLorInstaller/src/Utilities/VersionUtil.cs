@@ -9,7 +9,7 @@ namespace TaldaLor.Installer.Utilities
     {
         public static string GetProductionVersion()
         {
-            var version = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location).ProductVersion;
+            var version = FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().Location).ProductVersion;
             return string.Concat(version.Reverse()
                 .Skip(2)
                 .Reverse());
