@@ -58,7 +58,7 @@ namespace Common.Logging.Log4Net
 
         protected override void WriteInternal(LogLevel level, object message, Exception exception)
         {
-            this.logger.Log(typeof(Log4NetLogger), ToLevel(level), message, exception);
+            this.logger.Log(typeof(AbstractLogger), ToLevel(level), message, exception);
         }
 
         public override bool IsTraceEnabled { get { return this.logger.IsEnabledFor(Level.Trace); } }
