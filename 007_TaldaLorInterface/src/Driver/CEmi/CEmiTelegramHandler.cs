@@ -103,7 +103,7 @@ namespace TaldaLor.Interface.Driver.CEmi {
 
             if (objectType == CEmiObjectType.DeviceObject) {
                 return GetPropertyID_DeviceObject(message);
-            } else if (objectType == CEmiObjectType.KNXnetIPParameterObject) {
+            } else if (objectType == CEmiObjectType.InterfaceObject) {
                 return GetPropertyID_KNXnetIPParameterObject(message);
             }
 
@@ -291,7 +291,7 @@ namespace TaldaLor.Interface.Driver.CEmi {
             // The message code and source are changed on a copy, so the caller's service is left
             // unaltered.
             var lDataConfirm = lDataService.CreateCopy();
-            lDataConfirm.MessageCode = CEmiMessageCode.LDataConfirm;
+            lDataConfirm.MessageCode = CEmiMessageCode.L_Data_Con;
             lDataConfirm.SourceAddress = sourceAddress;
             byte[] encodedLDataConfirm = lDataConfirm.Encode();
             
@@ -307,9 +307,9 @@ namespace TaldaLor.Interface.Driver.CEmi {
             Telegram telegram = null;
 
             try {
-                // Any frame type other than 0x00 is mapped to Extended.
+                // Bit 7 set (FrameType.Standard) is a standard frame; anything else is Extended.
                 telegram = new Telegram {
-                    FrameType = (byte)lDataService.FrameType == 0x00 ? TelegramFrameType.Standard : TelegramFrameType.Extended,
+                    FrameType = lDataService.FrameType == FrameType.Standard ? TelegramFrameType.Standard : TelegramFrameType.Extended,
                     DestinationAddressType = lDataService.DestinationAddressType,
                     SourceAddress = lDataService.SourceAddress,
                     DestinationAddress = lDataService.DestinationAddress,
@@ -361,10 +361,9 @@ namespace TaldaLor.Interface.Driver.CEmi {
         public static byte[] EncodeMaskVersion(CEmiMaskVersion maskVersion) {
             var bytes = new byte[2];
 
-            // Only the low nibble of each byte is kept. Example: 0x0705 encodes as 0x07, 0x05, but
-            // 0x1234 becomes 0x02, 0x04.
-            bytes[0] = (byte)(((int)maskVersion >> 8) & 0x0F);
-            bytes[1] = (byte)((int)maskVersion & 0x0F);
+            // High byte first. Example: 0x07B0 encodes as 0x07, 0xB0.
+            bytes[0] = (byte)(((int)maskVersion >> 8) & 0xFF);
+            bytes[1] = (byte)((int)maskVersion & 0xFF);
 
             return bytes;
         }
@@ -419,7 +418,7 @@ namespace TaldaLor.Interface.Driver.CEmi {
             }
 
             switch (property) {
-                case KNXNetIPParameterPID.ROUTING_MULTI_CAST_ADDRESS:
+                case KNXNetIPParameterPID.ROUTING_MULTICAST_ADDRESS:
                     propertyId = CEmiProperty.ROUTING_MULTI_CAST_ADDRESS;
                     break;
 
@@ -432,7 +431,6 @@ namespace TaldaLor.Interface.Driver.CEmi {
                     break;
 
                 // These ids are known but not mapped; they are logged and 0 is returned.
-                case KNXNetIPParameterPID.TUNNEL_CONNECTIONS_INTERFACE_OBJECT:
                 case KNXNetIPParameterPID.FFAC_KNXNET_IP_PARAMETER_OBJECT_TABLE:
                 case KNXNetIPParameterPID.FFAF_KNX_INDIVIDUAL_ADDRESS_MASK:
                     log.Warn("PropertyID of received PropertResponse not implemented in Telegramhandler: {0}", BitConverter.ToString(message));
