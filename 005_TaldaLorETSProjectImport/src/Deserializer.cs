@@ -96,11 +96,10 @@ namespace TaldaLor.ETS.Project.Import
             regZipPattern = regHW2Pattern + ".zip";
             char pathChar = System.IO.Path.DirectorySeparatorChar;
             pathSeparator = pathChar.ToString();
-            // The directory separator is built in at run time, so "Manufacturer-" must be followed
-            // by the platform's separator character. On Windows this gives ".*Manufacturer-\".
-            // Inside a regex, that backslash escapes whatever character comes next.
-            regManu10PatternStart = @".*Manufacturer-" + pathSeparator;
-            regManu10PatternEnd = @".*Manufacturer-" + pathSeparator + @".*-Catalog.xml";
+            // "Manufacturer-" must be followed by a directory separator: '\' in extracted Windows
+            // paths, '/' in zip entry names and other platforms.
+            regManu10PatternStart = @".*Manufacturer-[\\/]";
+            regManu10PatternEnd = regManu10PatternStart + @".*-Catalog.xml";
         }
 
         /// <summary>
@@ -178,6 +177,33 @@ namespace TaldaLor.ETS.Project.Import
             // This is reached only when no entry is encrypted and no nested "P-" archive is
             // encrypted. An archive with no entries also returns false.
             return false;
+        }
+
+        /// <summary>
+        /// Reads the project Guid from the project file, or from the one in the nested project zip
+        /// of a password-protected file, without extracting the rest.
+        /// </summary>
+        /// <param name="path">The path.</param>
+        /// <param name="password">The password to open the zip. <c>null</c> if not password protected</param>
+        internal static string GetProjectGuid(string path, string password)
+        {
+            using (var fs = File.OpenRead(path))
+            using (var zipFile = new ZipFile(fs))
+            {
+                zipFile.Password = password;
+                foreach (ZipEntry entry in zipFile)
+                {
+                    if (Regex.IsMatch(entry.Name, regZipPattern))
+                    {
+                        return GetProjectGuidWithPassword(zipFile, entry, password);
+                    }
+                    if (Regex.IsMatch(entry.Name, regManu10PatternEnd))
+                    {
+                        return GetProjectGuid(zipFile, entry);
+                    }
+                }
+            }
+            return null;
         }
 
         private static string GetProjectGuidWithPassword(ZipFile zipFile, ZipEntry entry, string password)
@@ -385,25 +411,25 @@ namespace TaldaLor.ETS.Project.Import
             // into.
             DeserializerModel dModel = new DeserializerModel
             {
-                TargetNamespace = GetTargetNamespace(regManu10HitStart),
-                KNX = new KNX()
+                IdDefinition = GetTargetNamespace(regManu10HitStart),
+                RawData = new KNX()
             };
 
             if (!String.IsNullOrEmpty(regManu10HitStart))
             {
                 // When such a file exists, it replaces the default KNX, and the parts read next
                 // are merged into it.
-                dModel.KNX = GetKNXElement(regManu10HitStart);
+                dModel.RawData = GetKNXElement(regManu10HitStart);
             }
             if (!String.IsNullOrEmpty(regMasterHit))
             {
-                dModel.KNX.MasterData = GetKNXElement(regMasterHit).MasterData;
+                dModel.RawData.MasterData = GetKNXElement(regMasterHit).MasterData;
             }
             if (!String.IsNullOrEmpty(regManu10HitEnd))
             {
                 // The ProjectInformation is copied from the "-Catalog.xml" match into the model's
                 // Project.
-                dModel.KNX.Project.ProjectInformation = GetKNXElement(regManu10HitEnd).Project.ProjectInformation;
+                dModel.RawData.Project.ProjectInformation = GetKNXElement(regManu10HitEnd).Project.ProjectInformation;
             }
 
             foreach (string item in regHW2ProductHits)
@@ -413,7 +439,7 @@ namespace TaldaLor.ETS.Project.Import
                 // hardware list comes from the first Hardware.xml file with a manufacturer of the
                 // same RefId.
                 mData.HardwareList = GetHardwareList(mData.RefId, regHW2ManuHits).ToList();
-                dModel.KNX.ManufacturerData.Manufacturers.Add(mData);
+                dModel.RawData.ManufacturerData.Manufacturers.Add(mData);
             }
             // get and add hardware2
             IEnumerable<ManufacturerData> hardwareList = GetHardwareManufacturerData(regHW2ManuHits);
@@ -422,10 +448,10 @@ namespace TaldaLor.ETS.Project.Import
                 // Manufacturers from Hardware.xml files are added only when no entry with the same
                 // RefId exists. Product-file manufacturers therefore take priority, and duplicates
                 // are added once.
-                bool any = dModel.KNX.ManufacturerData.Manufacturers.Any(x => x.RefId == item.RefId);
+                bool any = dModel.RawData.ManufacturerData.Manufacturers.Any(x => x.RefId == item.RefId);
                 if (!any)
                 {
-                    dModel.KNX.ManufacturerData.Manufacturers.Add(item);
+                    dModel.RawData.ManufacturerData.Manufacturers.Add(item);
                 }
             }
 

@@ -37,7 +37,7 @@ namespace TaldaLor.ETS.Project.Import
                 // protected.
                 var container = des.GetProjectData(fileName, password);
                 var transformer = new KnxProjectTransformer(container);
-                return transformer.DataModel;
+                return transformer.EtsProjectData;
             }
 
             if (fileName.EndsWith(ESF, StringComparison.OrdinalIgnoreCase))

@@ -124,6 +124,14 @@ namespace TaldaLor.ETS.Project.Import.Model
 		}
 
 		/// <summary>
+		/// Two addresses are equal when name, address and length match.
+		/// </summary>
+		public new bool Equals(object x, object y)
+		{
+			return x is EtsGroupAddress a && y is EtsGroupAddress b && a.Name == b.Name && a.Address == b.Address && a.Length == b.Length;
+		}
+
+		/// <summary>
 		/// Combines name, address and length so that equal addresses hash alike; it reads this
 		/// instance's fields, not obj's, and throws if Name or Address is null.
 		/// </summary>

@@ -48,6 +48,39 @@ namespace TaldaLor.ETS.Project.Import.Transformer
             return etsGroupRangeList;
         }
 
+        /// <summary>
+        /// One model address per address of the range. The datapoint type comes from the address;
+        /// without one, the length is read off the object size of the first device linked to it.
+        /// </summary>
+        private static IEnumerable<EtsGroupAddress> CreateEtsGroupAddresses(GroupRange groupRange, Topology topology, InternalManufacturerData manufacturerData, string desigation)
+        {
+            var result = new List<EtsGroupAddress>();
+
+            foreach (GroupAddress groupAddress in groupRange.GroupAddressesList)
+            {
+                EtsDatapointType dpst = null;
+                if (!string.IsNullOrEmpty(groupAddress.DatapointType))
+                {
+                    AllDatapointDict.TryGetValue(groupAddress.DatapointType.Split(' ')[0], out dpst);
+                }
+                else
+                {
+                    string deviceId = DeviceLinks.FirstOrDefault(x => LinkMatchesAddress(x.Key, groupAddress.Id)).Value;
+                    DeviceInstance device = topology.Devices.FirstOrDefault(x => x.Id == deviceId);
+                    ComObjectInstanceRef comObjectInstanceRef = device?.ComObjectInstanceRefs.ComObjectInstanceRefList.FirstOrDefault(x => x.Links != null && LinkMatchesAddress(x.Links, groupAddress.Id));
+                    if (comObjectInstanceRef != null)
+                    {
+                        manufacturerData.ApplicationProgramRefs.TryGetValue(device.Hardware2ProgramRefId ?? string.Empty, out string appProgRefId);
+                        groupAddress.Length = ManufacturerTransformer.GetGroupAddressLength(device, comObjectInstanceRef, manufacturerData, appProgRefId);
+                    }
+                }
+
+                result.Add(new EtsGroupAddress(groupAddress, dpst));
+            }
+
+            return result;
+        }
+
         private static void PreprocessDeviceLinks(Topology topology)
         {
             string[] targetlinks;

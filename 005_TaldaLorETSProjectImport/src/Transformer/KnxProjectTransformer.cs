@@ -61,6 +61,17 @@ namespace TaldaLor.ETS.Project.Import.Transformer
         }
 
         /// <summary>
+        /// The building parts under the Buildings elements (schema 12-14) followed by the spaces
+        /// under the Locations elements (schema 20 on); the wrapper elements themselves are dropped.
+        /// </summary>
+        private List<EtsBuildingPart> GetBuildingParts(Installation installation, EtsTopology topology, List<EtsGroupAddress> groupAddresses, string idDefinition, List<SpaceUsage> spaceUsages)
+        {
+            List<EtsBuildingPart> parts = BuildingPartTransformer.CreateEtsBuidlingParts(installation.Buildings.SelectMany(x => x.BuildingPartsList).ToList(), topology, groupAddresses);
+            parts.AddRange(BuildingPartTransformer.CreateEtsBuidlingParts(installation.LocationsList.SelectMany(x => x.SpaceList).ToList(), topology, groupAddresses, spaceUsages));
+            return parts;
+        }
+
+        /// <summary>
         /// Depth-first flattening: a range's nested ranges come before its own addresses. An empty
         /// or null-free tree yields an empty list.
         /// </summary>

@@ -51,6 +51,43 @@ namespace TaldaLor.ETS.Project.Import.Transformer
         }
 
         /// <summary>
+        /// Finds the catalog ComObjectRef behind an instance ref and the ComObject it refers to.
+        /// Schema 12-14 give the full id; from schema 20 the id is relative to the application
+        /// program, or to one of its modules when it starts with the module id ("MD-1_M-1_MI-1_O-3-1_R-2").
+        /// Either item is null when the catalog does not hold it.
+        /// </summary>
+        internal static Tuple<ComObjectRef, ComObject> GetComObjectByRefId(DeviceInstance deviceInstance, ComObjectInstanceRef comObjectInstanceRef, InternalManufacturerData intManufacturerData, string appProgRefId)
+        {
+            string refId = comObjectInstanceRef.RefId;
+            ComObjectRef comObjectRef = null;
+            if (!intManufacturerData.ComObjectRefs.TryGetValue(refId, out comObjectRef) && appProgRefId != null)
+            {
+                if (refId.StartsWith("MD-"))
+                {
+                    ModuleDef module = intManufacturerData.ModuleDefs.Values.FirstOrDefault(m => m.Id.StartsWith(appProgRefId + "_") && IsTargetModule(comObjectInstanceRef, m));
+                    string objectPart = refId.Substring(refId.IndexOf("_O-"));
+                    comObjectRef = module?.Static.ComObjectRefs.ComObjectsRefList.FirstOrDefault(r => r.Id.EndsWith(objectPart));
+                }
+                else
+                {
+                    intManufacturerData.ComObjectRefs.TryGetValue(appProgRefId + "_" + refId, out comObjectRef);
+                }
+            }
+
+            ComObject comObject = null;
+            if (comObjectRef != null)
+            {
+                intManufacturerData.ComObjects.TryGetValue(comObjectRef.RefId, out comObject);
+            }
+            else
+            {
+                Logger.Warn($"ComObjectRef {refId} of device {deviceInstance.Id} not found in the catalog");
+            }
+
+            return Tuple.Create(comObjectRef, comObject);
+        }
+
+        /// <summary>
         /// Strips each side's mask id followed by "_A" before comparing, so ids that differ only in
         /// that prefix count as equal.
         /// </summary>

@@ -56,6 +56,50 @@ namespace TaldaLor.ETS.Project.Import.Transformer
             return lines;
         }
 
+        /// <summary>
+        /// One model device per device of the line, with one datapoint per linked communication
+        /// object: through Links from schema 20 on, through Connectors before.
+        /// </summary>
+        private static IEnumerable<EtsDevice> CreateEtsDevices(Area rawArea, Line rawLine, Dictionary<string, List<EtsGroupAddress>> groupAddressDictionary, InternalManufacturerData manufacturerData, List<Product> productList, IEnumerable<EtsDatapointType> etsDatapointTypeList, string ets_version)
+        {
+            bool linksV20 = ets_version != Deserializer.NS_Project12 && ets_version != Deserializer.NS_Project13 && ets_version != Deserializer.NS_Project14;
+            List<EtsDevice> devices = new List<EtsDevice>();
+
+            foreach (DeviceInstance device in rawLine.DeviceInstanceList)
+            {
+                List<EtsDatapoint> datapoints = new List<EtsDatapoint>();
+                manufacturerData.ApplicationProgramRefs.TryGetValue(device.Hardware2ProgramRefId ?? string.Empty, out string appProgRefId);
+
+                foreach (ComObjectInstanceRef comObjectInstanceRef in device.ComObjectInstanceRefs?.ComObjectInstanceRefList ?? new ComObjectInstanceRef[0])
+                {
+                    Tuple<ComObjectRef, ComObject> reffedComObject = ManufacturerTransformer.GetComObjectByRefId(device, comObjectInstanceRef, manufacturerData, appProgRefId);
+                    if (reffedComObject.Item1 == null || reffedComObject.Item2 == null)
+                    {
+                        continue;
+                    }
+
+                    KeepOneDPTIfThereIsMore(reffedComObject.Item1);
+                    if (linksV20)
+                    {
+                        EtsDatapoint datapoint = CreateEtsDatapointsLinkedToComObjectV20(comObjectInstanceRef, reffedComObject.Item1, reffedComObject.Item2, groupAddressDictionary, manufacturerData.DictionaryApGs, etsDatapointTypeList, device);
+                        if (datapoint != null)
+                        {
+                            datapoints.Add(datapoint);
+                        }
+                    }
+                    else
+                    {
+                        datapoints.AddRange(CreateEtsDatapointsLinkedToComObject(comObjectInstanceRef, reffedComObject.Item1, reffedComObject.Item2, groupAddressDictionary, manufacturerData.DictionaryApGs, etsDatapointTypeList, device));
+                    }
+                }
+
+                string deviceType = ManufacturerTransformer.GetIndividualAddressDescription(device.ProductRefId, productList);
+                devices.Add(new EtsDevice(device, new EtsIndividualAddress(device, rawLine, rawArea), deviceType, datapoints));
+            }
+
+            return devices;
+        }
+
         private static void KeepOneDPTIfThereIsMore(ComObjectRef comObjectRef)
         {
             if (!string.IsNullOrEmpty(comObjectRef.DatapointType))

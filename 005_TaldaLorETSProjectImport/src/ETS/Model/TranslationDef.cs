@@ -29,6 +29,12 @@ namespace TaldaLor.ETS.Project.Import.ETS.Model
 	/// </summary>
 	public class TranslationElement
 	{
+		/// <summary>
+		/// AttributeName of the translation of a communication object's text and function text.
+		/// </summary>
+		public const string ATTRIBUTE_NAME = "Text";
+		public const string ATTRIBUTE_FUNCTION_TEXT = "FunctionText";
+
 		private List<Translation> intTranslationList;
 
 		public TranslationElement()
