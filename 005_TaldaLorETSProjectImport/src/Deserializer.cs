@@ -146,10 +146,10 @@ namespace TaldaLor.ETS.Project.Import
                 {
                     return true;
                 }
-                // An entry whose name contains "P-" is treated as a nested archive. It is copied
-                // to a temp file and checked the same way, because the outer archive can be
-                // unencrypted while the inner one is protected.
-                if (entry.Name.Contains("P-"))
+                // A nested project zip ("P-0A1B.zip") is copied to a temp file and checked the
+                // same way, because the outer archive can be unencrypted while the inner one is
+                // protected.
+                if (Regex.IsMatch(entry.Name, regZipPattern))
                 {
                     Stream inputStream = zipFile.GetInputStream(entry);
                     var tmp2 = Path.GetTempFileName();
@@ -252,7 +252,7 @@ namespace TaldaLor.ETS.Project.Import
                 // The library's password failure is recognised only by its message text. That
                 // failure becomes an InvalidPasswordException, and any other exception is
                 // rethrown.
-                if (ex.Message.Contains("password supplied"))
+                if (ex is ZipException && ex.Message.Contains("password"))
                 {
                     throw new InvalidPasswordException("password supplied");
                 }
@@ -284,9 +284,9 @@ namespace TaldaLor.ETS.Project.Import
                 // The temp folder is removed on failure too, before the error is translated, so a
                 // failed import leaves no extracted files behind.
                 DeleteTempDirectory(tempPath);
-                // A wrong password is again detected by message text, here "Invalid password".
-                // Every other error is rethrown unchanged.
-                var badPassword = ex.Message.Contains("Invalid password");
+                // A wrong or missing password is again detected by message text ("Invalid
+                // password", "No password available"). Every other error is rethrown unchanged.
+                var badPassword = ex is ZipException && ex.Message.Contains("password");
                 if (badPassword)
                 {
                     throw new InvalidPasswordException("Invalid password");
@@ -303,15 +303,14 @@ namespace TaldaLor.ETS.Project.Import
         /// <param name="password">The password the open the zip. <c>null</c> if not password protected</param>
         private void ExtractProject(string path, string password)
         {
-            // A non-empty password is taken to mean the archive holds a second, inner zip that
-            // needs the same password.
-            bool isProtected = !string.IsNullOrEmpty(password);
+            // A protected archive holds a second, inner zip that needs the same password; without
+            // one, its encrypted entries fail like a wrong password.
             CreateTempDirectory(tempPath);
             ExtractFile(path, tempPath, password);
-            if (isProtected)
+            string[] files = Directory.GetFiles(tempPath, "*.zip", SearchOption.AllDirectories);
+            string zipFile = files.Where(x => regZip.IsMatch(x)).FirstOrDefault();
+            if (zipFile != null)
             {
-                string[] files = Directory.GetFiles(tempPath, "*.zip", SearchOption.AllDirectories);
-                string zipFile = files.Where(x => regZip.IsMatch(x)).FirstOrDefault();
                 // The last 4 characters (".zip") are cut off to get the target folder. For
                 // example, "…/P-0A1B.zip" is extracted into "…/P-0A1B", next to the zip file.
                 string extension = zipFile.Substring(0, zipFile.Length - 4); // ZipExtenstion is 4 chars

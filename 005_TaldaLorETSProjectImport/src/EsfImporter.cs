@@ -42,6 +42,8 @@ namespace TaldaLor.ETS.Project.Import
 
             try
             {
+                // Windows-1252 is served by the code pages provider on .NET.
+                Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
                 using FileStream fileStream = File.Open(etsProjectFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 var streamReader = new StreamReader(fileStream, Encoding.GetEncoding("Windows-1252"));
                 string line;

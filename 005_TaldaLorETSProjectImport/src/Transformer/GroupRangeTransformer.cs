@@ -84,7 +84,7 @@ namespace TaldaLor.ETS.Project.Import.Transformer
         private static void PreprocessDeviceLinks(Topology topology)
         {
             string[] targetlinks;
-            char[] delimiter = { ',' };
+            char[] delimiter = { ',', ' ' };
             // Cleared so that links from an earlier topology do not survive into this import.
             DeviceLinks.Clear();
 
@@ -98,8 +98,8 @@ namespace TaldaLor.ETS.Project.Import.Transformer
                     {
                         continue;
                     }
-                    // Links is a comma-separated list; empty entries from doubled or trailing
-                    // commas are dropped.
+                    // Links is a space-separated list (commas are accepted too); empty entries
+                    // from doubled or trailing separators are dropped.
                     targetlinks = comObjectInstanceRef.Links.Split(delimiter, StringSplitOptions.RemoveEmptyEntries);
 
                     for (int i = 0; i < targetlinks.Length; i++)
@@ -120,13 +120,13 @@ namespace TaldaLor.ETS.Project.Import.Transformer
         }
 
         /// <summary>
-        /// True when toSearch ends with any comma-separated entry of deviceLink, for example
-        /// "x,GA-1" matches "P-GA-1". Suffix matching means a short entry can match several
+        /// True when toSearch ends with any space- or comma-separated entry of deviceLink, for
+        /// example "x GA-1" matches "P-GA-1". Suffix matching means a short entry can match several
         /// addresses.
         /// </summary>
         private static bool LinkMatchesAddress(string deviceLink, string toSearch)
         {
-            char[] delimiter = { ',' };
+            char[] delimiter = { ',', ' ' };
 
             HashSet<string> substrings = new HashSet<string>( deviceLink.Split(delimiter, StringSplitOptions.RemoveEmptyEntries) );
 
