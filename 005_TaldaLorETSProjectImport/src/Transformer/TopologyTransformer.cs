@@ -179,11 +179,12 @@ namespace TaldaLor.ETS.Project.Import.Transformer
 
             // Union drops a ref that appears in both the receive and send lists, so a group
             // address is matched once.
-            List<string> linkedGroupAddresses = receivingGroupAddressesRawValues.Union(sendingGroupAddressesRawValues).ToList();
+            List<string> linkedGroupAddresses = receivingGroupAddressesRawValues.Union(sendingGroupAddressesRawValues).Select(x => x.Split('_').Last()).ToList();
 
 
-            // Connector refs are matched against dictionary keys, so a key collected from several
-            // group addresses yields all of them. A ref id with no matching key yields nothing.
+            // Connector refs hold full ids ("P-01_GA-7"), matched by the same suffix as the
+            // dictionary keys, so a key collected from several group addresses yields all of
+            // them. A ref id with no matching key yields nothing.
             IEnumerable<EtsGroupAddress> linkedEtsGroupAddress = groupAddressDictionary.Where(x => linkedGroupAddresses.Contains(x.Key)).SelectMany(x => x.Value);
 
             return linkedEtsGroupAddress;

@@ -27,7 +27,10 @@ namespace TaldaLor.ETS.Project.Import.Tests
         };
 
         private const string ProjectEntry = "Manufacturer-/0-Catalog.xml";
-        private static readonly string ProjectXml = Ns + $"""<Project Id="P-0001"><ProjectInformation Name="Test project" GroupAddressStyle="ThreeLevel" Guid="{Guid}" ProjectId="P-0001" DeviceCount="1" /><Installations><Installation Name=""><Topology><Area Id="P-0001-0_A-1" Name="Area" Address="1"><Line Id="P-0001-0_L-1" Name="Line" Address="1"><DeviceInstance Id="P-0001-0_DI-1" Name="Dimmer" Address="5" ProductRefId="M-0001_H-1_P-1" Hardware2ProgramRefId="M-0001_H-1_HP-0001-01-ABCD"><ComObjectInstanceRefs><ComObjectInstanceRef RefId="O-1_R-1" Links="GA-1 GA-2" /></ComObjectInstanceRefs></DeviceInstance></Line></Area></Topology><GroupAddresses><GroupRanges><GroupRange Id="P-0001-0_GR-1" Name="Lights" RangeStart="2048" RangeEnd="4095"><GroupRange Id="P-0001-0_GR-2" Name="Ground floor" RangeStart="2048" RangeEnd="2303"><GroupAddress Id="P-0001-0_GA-1" Address="2049" Name="Light on/off" DatapointType="DPST-1-1" /><GroupAddress Id="P-0001-0_GA-2" Address="2050" Name="Light status" /></GroupRange></GroupRange></GroupRanges></GroupAddresses><Buildings><BuildingPart Id="P-0001-0_BP-1" Name="House" Type="Building"><BuildingPart Id="P-0001-0_BP-2" Name="Office" Type="Room"><DeviceInstanceRef RefId="P-0001-0_DI-1" /><Function Id="P-0001-0_F-1" Name="Light" Type="SwitchableLight"><GroupAddressRef Id="P-0001-0_F-1_GAR-1" RefId="P-0001-0_GA-1" /></Function></BuildingPart></BuildingPart></Buildings></Installation></Installations></Project></KNX>""";
+        // Schema 20 links objects to addresses with Links; schema 14 with Connectors and full ids.
+        private const string Links = """<ComObjectInstanceRef RefId="O-1_R-1" Links="GA-1 GA-2" />""";
+        private const string Connectors = """<ComObjectInstanceRef RefId="M-0001_A-0001-01-ABCD_O-1_R-1"><Connectors><Send GroupAddressRefId="P-0001-0_GA-1" /><Receive GroupAddressRefId="P-0001-0_GA-2" /></Connectors></ComObjectInstanceRef>""";
+        private static readonly string ProjectXml = Ns + $"""<Project Id="P-0001"><ProjectInformation Name="Test project" GroupAddressStyle="ThreeLevel" Guid="{Guid}" ProjectId="P-0001" DeviceCount="1" /><Installations><Installation Name=""><Topology><Area Id="P-0001-0_A-1" Name="Area" Address="1"><Line Id="P-0001-0_L-1" Name="Line" Address="1"><DeviceInstance Id="P-0001-0_DI-1" Name="Dimmer" Address="5" ProductRefId="M-0001_H-1_P-1" Hardware2ProgramRefId="M-0001_H-1_HP-0001-01-ABCD"><ComObjectInstanceRefs>{Links}</ComObjectInstanceRefs></DeviceInstance></Line></Area></Topology><GroupAddresses><GroupRanges><GroupRange Id="P-0001-0_GR-1" Name="Lights" RangeStart="2048" RangeEnd="4095"><GroupRange Id="P-0001-0_GR-2" Name="Ground floor" RangeStart="2048" RangeEnd="2303"><GroupAddress Id="P-0001-0_GA-1" Address="2049" Name="Light on/off" DatapointType="DPST-1-1" /><GroupAddress Id="P-0001-0_GA-2" Address="2050" Name="Light status" /></GroupRange></GroupRange></GroupRanges></GroupAddresses><Buildings><BuildingPart Id="P-0001-0_BP-1" Name="House" Type="Building"><BuildingPart Id="P-0001-0_BP-2" Name="Office" Type="Room"><DeviceInstanceRef RefId="P-0001-0_DI-1" /><Function Id="P-0001-0_F-1" Name="Light" Type="SwitchableLight"><GroupAddressRef Id="P-0001-0_F-1_GAR-1" RefId="P-0001-0_GA-1" /></Function></BuildingPart></BuildingPart></Buildings></Installation></Installations></Project></KNX>""";
 
         private static void WriteZip(string path, (string Name, byte[] Data)[] entries, string password = null)
         {
@@ -39,10 +42,11 @@ namespace TaldaLor.ETS.Project.Import.Tests
             }
         }
 
-        private static string MakeProject(string dir, string password)
+        private static string MakeProject(string dir, string password, bool schema14 = false)
         {
             var files = Catalog.Select(x => (x.Item1, Encoding.UTF8.GetBytes(x.Item2))).ToList();
-            byte[] project = Encoding.UTF8.GetBytes(ProjectXml);
+            string xml = schema14 ? ProjectXml.Replace("project/20", "project/14").Replace(Links, Connectors) : ProjectXml;
+            byte[] project = Encoding.UTF8.GetBytes(xml);
             if (password == null)
             {
                 files.Add(("P-0001/" + ProjectEntry, project));
@@ -59,14 +63,15 @@ namespace TaldaLor.ETS.Project.Import.Tests
         }
 
         [Theory]
-        [InlineData(null)]
-        [InlineData("secret")]
-        public void ImportKnxprojBuildsModel(string password)
+        [InlineData(null, false)]
+        [InlineData("secret", false)]
+        [InlineData(null, true)]
+        public void ImportKnxprojBuildsModel(string password, bool schema14)
         {
             string dir = Directory.CreateTempSubdirectory().FullName;
             try
             {
-                string file = MakeProject(dir, password);
+                string file = MakeProject(dir, password, schema14);
                 Assert.Equal(password != null, Importer.IsPasswordProtected(file));
                 Assert.Equal(Guid, Importer.GetProjectGuid(file, password));
 
@@ -78,8 +83,8 @@ namespace TaldaLor.ETS.Project.Import.Tests
                 Assert.Equal("Ground floor", middle.Name);
                 Assert.Equal(new[] { "2049", "2050" }, middle.GroupAddresses.Select(x => x.Address));
                 Assert.Equal("DPST-1-1", middle.GroupAddresses[0].DatapointType.Id);
-                // Without a datapoint type the length comes from the linked object's size.
-                Assert.Equal(1, middle.GroupAddresses[1].Length);
+                // Without a datapoint type the length comes from the object Links ties to it.
+                Assert.Equal(schema14 ? EtsGroupAddress.InvalidAddressLength : 1, middle.GroupAddresses[1].Length);
 
                 EtsDevice device = data.Topology.Areas.Single().Lines.Single().Devices.Single();
                 Assert.Equal((1, 1, 5), (device.PhysicalAddress.Area, device.PhysicalAddress.Line, device.PhysicalAddress.DeviceAddress.Value));
