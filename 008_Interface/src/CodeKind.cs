@@ -3,14 +3,14 @@
 /// </summary>
 internal enum CodeKind : byte
 {
-  CodeOne = 1,
-  CodeTwo = 2,
-  CodeThree = 3,
-  CodeFour = 4,
-  CodeFive = 5,
-  CodeSix = 6,
-  CodeSeven = 7,
-  CodeEight = 8,
-  CodeNine = 9,
-  CodeTen = 10
+  SearchRequest = 1,
+  SearchResponse = 2,
+  DescriptionRequest = 3,
+  DescriptionResponse = 4,
+  ConnectRequest = 5,
+  ConnectResponse = 6,
+  ConnectionStateRequest = 7,
+  ConnectionStateResponse = 8,
+  DisconnectRequest = 9,
+  DisconnectResponse = 10
 }

@@ -32,7 +32,7 @@ internal class ConnectedRouterStatusIndication : BaseIndication
 
         int index = 0;
         var response = new ConnectedRouterStatusIndication(data);
-        index = IndicationHelper.CheckResponseHeader(data, ProtocolData.ServiceFamily.ServiceType.ROUTING, StatusKind.ROUTER_STATUS);
+        index = IndicationHelper.CheckResponseHeader(data, TaldaLor.IP.Interface.ProtocolData.ServiceFamily.ServiceType.BelriniaIpRouter, StatusKind.ConnectedRouterStatus);
         bool headerError = index == -1;
         if (headerError)
         {

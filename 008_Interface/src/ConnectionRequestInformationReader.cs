@@ -39,7 +39,7 @@ internal class ConnectionRequestInformationReader
         // The connection type is taken relative to the device management type: an offset of 0
         // selects device management and an offset of 1 selects tunnelling. The byte subtraction is
         // done in int, so types below the base give negative offsets and fall to default.
-        switch ((byte)connectionType - (byte)ConnectionType.DEVICE_MGMT_CONNECTION)
+        switch ((byte)connectionType - (byte)ConnectionType.DeviceManagementConnection)
         {
             case 0:
                 connectionRequestInformation = new DeviceManagementConnectionRequestInformation();

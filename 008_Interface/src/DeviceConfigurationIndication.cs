@@ -30,7 +30,7 @@ internal class DeviceConfigurationIndication : BaseIndication
             {
                 // The header check returns the offset just past the header, or -1 when the service
                 // family or request kind does not match.
-                position = IndicationHelper.CheckResponseHeader(data, ServiceType.DeviceManagement, ResultKind.DeviceConfigurationRequest);
+                position = IndicationHelper.CheckResponseHeader(data, ServiceType.Routing, ResultKind.RoutingLostMessage);
                 invalidMessage = position == -1;
                 if (invalidMessage) { logger.Warn("Invalid message structure", BitConverter.ToString(data)); ret = null; }
                 else

@@ -5,8 +5,8 @@
 /// </summary>
 internal enum LevelKind : byte
 {
-  LevelThirtyTwo = 0x20,
-  LevelThirtyThree = 0x21
+  TunnellingRequest = 0x20,
+  TunnellingAck = 0x21
 }
 
 #pragma warning restore CA1069

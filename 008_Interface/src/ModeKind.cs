@@ -3,6 +3,6 @@
 /// </summary>
 internal enum ModeKind : byte
 {
-  ModeSixteen = 0x10,
-  ModeSeventeen = 0x11
+  DeviceConfigurationRequest = 0x10,
+  DeviceConfigurationAck = 0x11
 }

@@ -5,8 +5,8 @@
 /// </summary>
 internal enum PriorityKind
 {
-  PriorityOne = 1,
-  PriorityTwo = 2
+  IPv4UDP = 1,
+  IPv4TCP = 2
 }
 
 #pragma warning restore CA1069

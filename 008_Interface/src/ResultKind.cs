@@ -3,7 +3,7 @@
 /// </summary>
 internal enum ResultKind : byte
 {
-  ResultZero = 48,
-  ResultOne = 49,
-  ResultTwo = 50
+  RoutingIndication = 48,
+  RoutingLostMessage = 49,
+  RoutingBusy = 50
 }

@@ -3,9 +3,9 @@
 /// </summary>
 internal enum StatusKind : byte
 {
-  StatusOne = 1,
-  StatusTwo = 2,
-  StatusThree = 3,
-  StatusFour = 4,
-  StatusFive = 5
+  ConnectedRouterTest = 1,
+  ConnectedRouterTelegram = 2,
+  ConnectedRouterSynchronizeRequest = 3,
+  ConnectedRouterStatus = 4,
+  ConnectedRouterDelete = 5
 }

@@ -38,7 +38,7 @@ namespace TaldaLor.IP.Interface.Commands
         {
             var controlEndpointBytes = controlEndpoint.Encode(isNat);
             var dataEndpointBytes = dataEndpoint.Encode(isNat);
-            var crData = connectionRequestInformation.GetCRIProtocolData();
+            var crData = connectionRequestInformation.Encode();
 
             // The total length includes the header itself. For example, two 8-byte endpoints and a
             // 4-byte request block give 6 + 8 + 8 + 4 = 26.

@@ -1,7 +1,7 @@
 using System;
 using System.Net;
 
-using static TaldaLor.IP.Interface.ProtocolData.ResponseStatus;
+using TaldaLor.IP.Interface.ProtocolData.ResponseStatus;
 
 namespace TaldaLor.IP.Interface.Commands
 {

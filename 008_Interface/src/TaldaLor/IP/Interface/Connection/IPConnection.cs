@@ -329,6 +329,7 @@ namespace TaldaLor.IP.Interface.Connection
 		/// <param name="reason"></param>
 		void OnConnectionStateChanged(ConnectionStateChangedReason reason)
 		{
+			_lastReason = reason;
 			var handler = ConnectionStateChanged;
 			// Raise the event by using the () operator.
 			if (handler != null)

@@ -34,7 +34,7 @@ namespace TaldaLor.IP.Interface.Indications
             var parsed = new DisconnectResponseIndication(data);
             var index = 0;
             // On success, index points just past the header, at the channel byte.
-            index = IndicationHelper.CheckResponseHeader(data, ServiceType.DisconnectResponse, CodeKind.DisconnectResponse);
+            index = IndicationHelper.CheckResponseHeader(data, ServiceType.Core, CodeKind.DisconnectResponse);
             if (index == -1)
             {
                 Logger.Warn(StringResources.GetString(29393), BitConverter.ToString(data));

@@ -74,16 +74,16 @@ namespace TaldaLor.IP.Interface.Indications
 					// the header itself.
 					indication = ParseCoreIndication((CodeKind)busType, data);
 					break;
-				case ServiceType.Device_Management:
+				case ServiceType.DeviceManagement:
 					indication = ParseDeviceConfigIndication((ModeKind)busType, data);
 					break;
-				case ServiceType.Tunneling:
+				case ServiceType.Tunnelling:
 					indication = ParseTunnelingIndication((LevelKind)busType, data);
 					break;
 				case ServiceType.Routing:
 					indication = ParseRoutingIndication((ResultKind)busType, data);
 					break;
-				case ServiceType.Interconnection:
+				case ServiceType.BelriniaIpRouter:
 					indication = ParseInterconnectionIndication((StatusKind)busType, data);
 					break;
 				default:

@@ -31,7 +31,7 @@ namespace TaldaLor.IP.Interface.Indications
                 ret = new TunnellingAckIndication(data);
                 try
                 {
-                    position = IndicationHelper.CheckResponseHeader(data, ServiceType.Tunneling, LevelKind.TunnelingAck);
+                    position = IndicationHelper.CheckResponseHeader(data, ServiceType.Tunnelling, LevelKind.TunnellingAck);
                     invalidMessage = position == -1;
                     if (invalidMessage) { logger.Warn("Invalid message structure", BitConverter.ToString(data)); ret = null; }
                     else

@@ -48,7 +48,7 @@ namespace TaldaLor.IP.Interface.Indications
 
             // CheckResponseHeader gives -1 on failure, otherwise the index of the first byte after
             // the header.
-            index = IndicationHelper.CheckResponseHeader(data, ProtocolData.ServiceFamily.ServiceType.TUNNELLING, LevelKind.TUNNELLING_REQUEST);
+            index = IndicationHelper.CheckResponseHeader(data, ProtocolData.ServiceFamily.ServiceType.Tunnelling, LevelKind.TunnellingRequest);
             bool headerError = index == -1;
             if (headerError)
             {

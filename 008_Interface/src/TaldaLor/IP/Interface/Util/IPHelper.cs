@@ -1,6 +1,11 @@
 using TaldaLor.Common.Utils.CommonLogging;
 using TaldaLor.IP.Interface.Models;
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 

@@ -67,6 +67,26 @@ namespace TaldaLor.IP.Interface.Connection.TCP
         }
 
         /// <summary>
+        /// Sends <paramref name="data"/>, length-prefixed, to the connected client at
+        /// <paramref name="remoteEndPoint"/>; an unknown client is only logged.
+        /// </summary>
+        public void Send(IPEndPoint remoteEndPoint, byte[] data)
+        {
+            SocketConnection client;
+            lock (_tcpClients)
+            {
+                client = _tcpClients.Find(c => c.RemoteEndPoint.Equals(remoteEndPoint));
+            }
+            if (client is null)
+            {
+                Log.Warn("No connected client {0} to send to", remoteEndPoint);
+                return;
+            }
+            var buffer = FrameAssembler.Concatenate(data);
+            client.ClientSocket.BeginSend(buffer, 0, buffer.Length, SocketFlags.None, SendToClientCallback, client);
+        }
+
+        /// <summary>
         /// Send to client callback
         /// </summary>
         /// <param name="ar"></param>
@@ -212,7 +232,7 @@ namespace TaldaLor.IP.Interface.Connection.TCP
                     // Raw chunks go to the worker for framing; a chunk may hold part of a frame or
                     // several frames, so the event is raised from WorkerDataReceived rather than
                     // here.
-                    worker.Frames.Add(data);
+                    worker.Frames.Write(data);
 
                     //Repeat the receiving hook
                     worker.ClientSocket.BeginReceive(worker.Buffer, 0, worker.Buffer.Length, SocketFlags.None, ReceiveCallback, worker);

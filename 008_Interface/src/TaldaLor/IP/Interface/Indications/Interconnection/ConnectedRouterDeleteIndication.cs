@@ -38,7 +38,7 @@ namespace TaldaLor.IP.Interface.Indications.Interconnection
             }
 
             var response = new ConnectedRouterDeleteIndication(data);
-            index = IndicationHelper.CheckResponseHeader(data, ProtocolData.ServiceFamily.ServiceType.ROUTING, StatusKind.ROUTER_DELETE);
+            index = IndicationHelper.CheckResponseHeader(data, ProtocolData.ServiceFamily.ServiceType.BelriniaIpRouter, StatusKind.ConnectedRouterDelete);
             var headerError = index == -1;
             if (headerError)
             {

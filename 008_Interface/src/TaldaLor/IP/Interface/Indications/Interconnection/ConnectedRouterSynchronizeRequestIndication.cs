@@ -61,8 +61,8 @@ namespace TaldaLor.IP.Interface.Indications.Interconnection
                     return null;
                 }
 
-                // Only protocol version 0x05 is accepted.
-                if (data[index++] != 0x05)
+                // Only the router interconnection service family is accepted.
+                if (data[index++] != (byte)ProtocolData.ServiceFamily.ServiceType.BelriniaIpRouter)
                 {
                     logger.Warn("failed to decode protocol version field to ip address <{data}> ", BitConverter.ToString(data));
                     return null;

@@ -38,7 +38,7 @@ namespace TaldaLor.IP.Interface.Indications.Interconnection
 
             var response = new ConnectedRouterTelegramIndication(data);
             int index = 0;
-            index = IndicationHelper.CheckResponseHeader(data, ProtocolData.ServiceFamily.ServiceType.ROUTING, StatusKind.ROUTER_TELEGRAM);
+            index = IndicationHelper.CheckResponseHeader(data, ProtocolData.ServiceFamily.ServiceType.BelriniaIpRouter, StatusKind.ConnectedRouterTelegram);
             bool headerError = index == -1;
             if (headerError)
             {

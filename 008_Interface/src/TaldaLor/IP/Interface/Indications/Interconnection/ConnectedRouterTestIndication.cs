@@ -31,7 +31,7 @@ namespace TaldaLor.IP.Interface.Indications.Interconnection
 
             int index = 0;
             var response = new ConnectedRouterTestIndication(data);
-            index = IndicationHelper.CheckResponseHeader(data, ProtocolData.ServiceFamily.ServiceType.ROUTING, StatusKind.ROUTER_TEST);
+            index = IndicationHelper.CheckResponseHeader(data, ProtocolData.ServiceFamily.ServiceType.BelriniaIpRouter, StatusKind.ConnectedRouterTest);
             bool error = index == -1;
             if (error)
             {

@@ -1,5 +1,6 @@
 using TaldaLor.Common.Utils.CommonLogging;
 using System;
+using TaldaLor.IP.Interface.ProtocolData.CRI;
 
 namespace TaldaLor.IP.Interface.ProtocolData.CRD
 {

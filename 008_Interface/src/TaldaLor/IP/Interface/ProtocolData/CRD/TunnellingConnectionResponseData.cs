@@ -1,6 +1,7 @@
 using TaldaLor.Common.Utils.CommonLogging;
 using TaldaLor.Interface.Driver;
 using System;
+using TaldaLor.IP.Interface.ProtocolData.CRI;
 using System.Linq;
 
 namespace TaldaLor.IP.Interface.ProtocolData.CRD

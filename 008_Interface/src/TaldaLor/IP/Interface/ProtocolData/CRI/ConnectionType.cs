@@ -14,7 +14,7 @@ namespace TaldaLor.IP.Interface.ProtocolData.CRI
     /// <summary>
     /// The tunnel connection
     /// </summary>
-    TunnelConnection = 0x04,
+    TunnellingConnection = 0x04,
 
     /// <summary>
     /// The remote logging connection

@@ -23,7 +23,7 @@ namespace TaldaLor.IP.Interface.ProtocolData.CRI
             var arrayPosition = 0;
 
             ip4Tunneling[arrayPosition++] = DEVICE_MANAGEMENT_CONNECTION_RESPONSE_INFORMATION_DATA_BLOCK_LENGTH;
-            ip4Tunneling[arrayPosition++] = (byte)ConnectionType.DEVICE_MGMT_CONNECTION;
+            ip4Tunneling[arrayPosition++] = (byte)ConnectionType.DeviceManagementConnection;
 
             return ip4Tunneling;
         }

@@ -51,7 +51,7 @@ namespace TaldaLor.IP.Interface.ProtocolData.HPAI
                     // The port is big-endian: bytes 0x0E 0x57 give 3671.
                     hpai.PortNumber = (data[idx++] << 8) | data[idx++];
                     break;
-                case PriorityKind.IPv6UDP:
+                case PriorityKind.IPv4TCP:
                     // not supported now
                     return null;
                 // Any protocol code other than IPv4 UDP yields null, so callers must handle a null

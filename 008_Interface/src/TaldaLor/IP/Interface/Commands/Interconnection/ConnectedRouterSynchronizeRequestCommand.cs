@@ -4,15 +4,17 @@ using TaldaLor.Interface;
 using TaldaLor.IP.Interface;
 using TaldaLor.IP.Interface.Commands;
 
+namespace TaldaLor.IP.Interface.Commands.Interconnection;
+
 /// <summary>
-/// Builds the connect frame once at construction. Its layout is the header, then the total length,
+/// Builds the router synchronize request frame once at construction. Its layout is the header, then the total length,
 /// address, port and connection data.
 /// </summary>
-internal class ConnectRequestCommand : BaseCommand
+internal class ConnectedRouterSynchronizeRequestCommand : BaseCommand
 {
 	private const byte connectionHeaderLength = 0x08;
 
-	internal ConnectRequestCommand(IPAddress aIPAddress, int aPort, byte[] aConnectionData) : base(null, null)
+	internal ConnectedRouterSynchronizeRequestCommand(IPAddress aIPAddress, int aPort, byte[] aConnectionData) : base(null, null)
 	{
 		// A null aConnectionData throws when its Length is read. An empty array adds no bytes.
 		CommandData = ProvideCommandData(aIPAddress, aPort, aConnectionData);
