@@ -7,6 +7,7 @@ using TaldaLor.IP.Interface.Indications;
 using TaldaLor.IP.Interface.ProtocolData.CRD;
 using TaldaLor.IP.Interface.ProtocolData.CRI;
 using TaldaLor.IP.Interface.ProtocolData.HPAI;
+using TaldaLor.IP.Interface.ProtocolData.ResponseStatus;
 using System.Linq;
 
 /// <summary>
@@ -24,7 +25,7 @@ internal class ConnectHandler : ConnectionStateBase
 
         // With an existing connection no connect request is sent; the state reports success and
         // moves on at once.
-        if (Context.Settings.IsConnected)
+        if (Context.Settings.IsDiscovering)
         {
             Context.Settings.Connection.Connect();
             Context.OnMessageReceived(new OpenConnectionInitializationFinishedMessage(true));
@@ -36,16 +37,16 @@ internal class ConnectHandler : ConnectionStateBase
             new ConnectRequestCommand(
                 new HostProtocolAddressInformation(Context.Settings.Connection.LocalEndPoint),
                 new HostProtocolAddressInformation(Context.Settings.Connection.LocalEndPoint),
-                Context.Settings.ConnectionType,
+                Context.Settings.IsListening,
                 new TunnellingConnectionRequestInformation(),
                 Context.Settings.Connection.LocalEndPoint,
-                Context.Settings.RequestTimeout
+                Context.Settings.RemoteEndPoint
             )
         );
         }
     }
 
-    internal override void ProcessIndication(BaseIndication aIndication)
+    internal override void HandleIndication(BaseIndication aIndication)
     {
         Log.Info(StringResources.GetString(5526), aIndication);
 
@@ -67,7 +68,7 @@ internal class ConnectHandler : ConnectionStateBase
     {
         // A response that arrives while already connected has no pending connect request, so it is
         // dropped.
-        if (Context.Settings.IsConnected)
+        if (Context.Settings.IsDiscovering)
         {
             Log.Warn("State machine not in WaitingForCommandDelayed-state, ignoring incoming response...");
             return;
@@ -85,7 +86,7 @@ internal class ConnectHandler : ConnectionStateBase
 
         // Any status other than E_NO_ERROR closes the connection and reports that initialization
         // failed.
-        if (aConnectResponseIndication.Status == ErrorCode.E_NO_ERROR)
+        if (aConnectResponseIndication.Status == ConnectResponseStatus.NoError)
         {
             var ret = aConnectResponseIndication.ConnectionResponseData is TunnellingConnectionResponseData;
 
@@ -94,6 +95,7 @@ internal class ConnectHandler : ConnectionStateBase
             Context.SendSequence = 0x00;
             Context.ExpectedSequence = 0x00;
             Context.ChannelId = aConnectResponseIndication.CommunicationChannelID;
+            Context.SetDataEndPoint(aConnectResponseIndication);
 
             // On success with the wrong response data the counters and channel id are still set,
             // but no state change or finished message follows.
@@ -126,7 +128,7 @@ internal class ConnectHandler : ConnectionStateBase
 
             Context.StopHeartbeat();
 
-            ((IConnection)Context.Settings.Connection).Disconnect(aConnectResponseIndication.Status == ErrorCode.E_INVERTED_CONFIRM ? ConnectionStateChangedReason.RuntimeException : ConnectionStateChangedReason.ConnectionTimeout);
+            ((IConnection)Context.Settings.Connection).Disconnect(aConnectResponseIndication.Status == ConnectResponseStatus.ConnectionTypeError ? ConnectionStateChangedReason.RuntimeException : ConnectionStateChangedReason.ConnectionTimeout);
 
             Context.OnMessageReceived(new OpenConnectionInitializationFinishedMessage(false));
         }

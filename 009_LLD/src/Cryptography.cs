@@ -1,14 +1,6 @@
 using System.Security.Cryptography;
 using System.IO;
 
-enum Phase
-{
-    None,
-    Initial,
-    Middle,
-    Final
-}
-
 // https://learn.microsoft.com/de-de/dotnet/api/System.Security.Cryptography.Aes?view=net-8.0#examples
 class AesStreamDecryptor
 {

@@ -30,12 +30,12 @@ internal class DeviceConfigurationHandler : ConnectionStateBase
                 Context.SendSequence++,
                 data,
                 Context.Settings.Connection.LocalEndPoint,
-                Context.Settings.RequestTimeout
+                Context.DataEndPoint
             )
         );
     }
 
-    internal override void ProcessIndication(BaseIndication aIndication)
+    internal override void HandleIndication(BaseIndication aIndication)
     {
         if (aIndication is DeviceConfigurationAckIndication)
         {

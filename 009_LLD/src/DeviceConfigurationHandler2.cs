@@ -23,7 +23,7 @@ internal class DeviceConfigurationHandler2 : ConfigurationHandlerBase
 
         // The post-increment sends the current SendSequence and reserves the next one for the
         // following request.
-        Context.Channel.EnqueueCommand(new DeviceConfigurationRequestCommand(Context.ChannelId, Context.SendSequence++, bytes, Context.Settings.Connection.LocalEndPoint, Context.Settings.RemoteEndPoint));
+        Context.Channel.EnqueueCommand(new DeviceConfigurationRequestCommand(Context.ChannelId, Context.SendSequence++, bytes, Context.Settings.Connection.LocalEndPoint, Context.DataEndPoint));
     }
 
     protected override void OnDeviceConfigurationRequest(DeviceConfigurationRequestIndication deviceConfigurationRequestIndication)
@@ -69,10 +69,10 @@ internal class DeviceConfigurationHandler2 : ConfigurationHandlerBase
                         // re-enters this method, which repeats the write until the addresses
                         // match.
                         bytes = new CEmiPropertyWriteRequest(CEmiObjectType.KnxIpParameter, 1, (byte)CEmiPropertyId.IndividualAddress, 1, 1, Context.TargetAddress.EncodeAddress()).Encode();
-                        Context.Channel.EnqueueCommand(new DeviceConfigurationRequestCommand(Context.ChannelId, Context.SendSequence++, bytes, Context.Settings.Connection.LocalEndPoint, Context.Settings.RemoteEndPoint));
+                        Context.Channel.EnqueueCommand(new DeviceConfigurationRequestCommand(Context.ChannelId, Context.SendSequence++, bytes, Context.Settings.Connection.LocalEndPoint, Context.DataEndPoint));
 
                         bytes = new CEmiPropertyReadRequest(CEmiObjectType.KnxIpParameter, 1, (byte)CEmiPropertyId.IndividualAddress, 1, 1).Encode();
-                        Context.Channel.EnqueueCommand(new DeviceConfigurationRequestCommand(Context.ChannelId, Context.SendSequence++, bytes, Context.Settings.Connection.LocalEndPoint, Context.Settings.RemoteEndPoint));
+                        Context.Channel.EnqueueCommand(new DeviceConfigurationRequestCommand(Context.ChannelId, Context.SendSequence++, bytes, Context.Settings.Connection.LocalEndPoint, Context.DataEndPoint));
                         break;
                     default:
                         break;

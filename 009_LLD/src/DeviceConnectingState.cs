@@ -16,7 +16,7 @@ internal class DeviceConnectingState : ConnectionStateBase
         base.ProcessTransition(context);
         // Compares the flag with the table value at index 0; when they match, a disconnect for the
         // current channel is queued ahead of the connect request.
-        var disconnectFirst = (Context.Settings.pb ? 1 : 0) == ConstantTables.GetInt(0);
+        var disconnectFirst = (Context.Settings.IsDiscovering ? 1 : 0) == ConstantTables.GetInt(0);
         // Heartbeat stops before reconnecting so it does not run against a channel that is about
         // to be replaced.
         Context.StopHeartbeat();
@@ -24,20 +24,20 @@ internal class DeviceConnectingState : ConnectionStateBase
         {
             Context.Channel.EnqueueCommand(new DisconnectRequestCommand(
                 Context.ChannelId,
-                new HostProtocolAddressInformation(Context.Settings.oy.LocalEndPoint),
-                Context.Settings.pa,
+                new HostProtocolAddressInformation(Context.Settings.Connection.LocalEndPoint),
+                Context.Settings.IsListening,
                 (ConnectionStateChangedReason) ConstantTables.GetInt(2),
-                Context.Settings.oy.LocalEndPoint,
-                Context.Settings.oz));
+                Context.Settings.Connection.LocalEndPoint,
+                Context.Settings.RemoteEndPoint));
         }
         // Queued after any disconnect, so responses reach the queue head in that order.
         Context.Channel.EnqueueCommand(new ConnectRequestCommand(
-            new HostProtocolAddressInformation(Context.Settings.oy.LocalEndPoint),
-            new HostProtocolAddressInformation(Context.Settings.oy.LocalEndPoint),
-            Context.Settings.pa,
+            new HostProtocolAddressInformation(Context.Settings.Connection.LocalEndPoint),
+            new HostProtocolAddressInformation(Context.Settings.Connection.LocalEndPoint),
+            Context.Settings.IsListening,
             new DeviceManagementConnectionRequestInformation(),
-            Context.Settings.oy.LocalEndPoint,
-            Context.Settings.oz));
+            Context.Settings.Connection.LocalEndPoint,
+            Context.Settings.RemoteEndPoint));
     }
 
     internal override void HandleIndication(BaseIndication indication)
@@ -75,12 +75,13 @@ internal class DeviceConnectingState : ConnectionStateBase
         if (!succeeded)
         {
             Log.Info<ConnectResponseStatus>(StringResources.GetString(4385), indication.Status);
-            ((IConnection) Context.Settings.oy).Disconnect((ConnectionStateChangedReason) ConstantTables.GetInt(10));
+            ((IConnection) Context.Settings.Connection).Disconnect((ConnectionStateChangedReason) ConstantTables.GetInt(10));
             return;
         }
 
         var phase = Context.Phase;
         Context.ChannelId = indication.CommunicationChannelID;
+        Context.SetDataEndPoint(indication);
         Log.Info<Phase>(StringResources.GetString(4206), Context.Phase);
         // The phase is read before the channel update and offset by the table value at index 1;
         // the three following phases each pick a handler, and any other phase only logs and stays

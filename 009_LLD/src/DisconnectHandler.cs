@@ -4,6 +4,7 @@ using TaldaLor.IP.Interface;
 using TaldaLor.IP.Interface.Commands;
 using TaldaLor.IP.Interface.Indications;
 using TaldaLor.IP.Interface.ProtocolData.HPAI;
+using TaldaLor.IP.Interface.ProtocolData.ResponseStatus;
 using System.Linq;
 
 /// <summary>
@@ -36,15 +37,15 @@ internal class DisconnectHandler : ConnectionStateBase
             new DisconnectRequestCommand(
                 Context.ChannelId,
                 new HostProtocolAddressInformation(Context.Settings.Connection.LocalEndPoint),
-                Context.Settings.ConnectionType,
+                Context.Settings.IsListening,
                 ConnectionStateChangedReason.CONNECTION_USER_CALL,
                 Context.Settings.Connection.LocalEndPoint,
-                Context.Settings.RequestTimeout
+                Context.Settings.RemoteEndPoint
             )
         );
     }
 
-    internal override void ProcessIndication(BaseIndication aIndication)
+    internal override void HandleIndication(BaseIndication aIndication)
     {
         if (aIndication is DisconnectResponseIndication)
         {
@@ -64,7 +65,7 @@ internal class DisconnectHandler : ConnectionStateBase
     {
         // While IsConnected is still true the connection has not been released, so this response
         // belongs to no pending disconnect and is dropped.
-        if (Context.Settings.IsConnected)
+        if (Context.Settings.IsDiscovering)
         {
             Log.Warn("State machine not in WaitingForCommandDelayed-state, ignoring incoming response...");
             return;
@@ -83,7 +84,7 @@ internal class DisconnectHandler : ConnectionStateBase
         // Clearing WaitResponse releases the queued command even when the status reports an error.
         command.WaitResponse = false;
 
-        var ret = aDisconnectResponseIndication.Status == ErrorCode.E_NO_ERROR;
+        var ret = aDisconnectResponseIndication.Status == ConnectionStateResponseStatus.NoError;
 
         // Only a successful status closes the connection; on error the connection stays as it is.
         if (ret)

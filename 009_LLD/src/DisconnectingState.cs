@@ -15,11 +15,11 @@ internal class DisconnectingState : ConnectionStateBase
         base.ProcessTransition(context);
         Context.Channel.EnqueueCommand(new DisconnectRequestCommand(
             Context.ChannelId,
-            new HostProtocolAddressInformation(Context.Settings.oy.LocalEndPoint),
-            Context.Settings.pa,
+            new HostProtocolAddressInformation(Context.Settings.Connection.LocalEndPoint),
+            Context.Settings.IsListening,
             (ConnectionStateChangedReason) ConstantTables.GetInt(2),
-            Context.Settings.oy.LocalEndPoint,
-            Context.Settings.oz));
+            Context.Settings.Connection.LocalEndPoint,
+            Context.Settings.RemoteEndPoint));
     }
 
     internal override void HandleIndication(BaseIndication indication)
@@ -46,7 +46,7 @@ internal class DisconnectingState : ConnectionStateBase
         command.WaitResponse = ConstantTables.GetInt(0) != 0;
         // Uses the same flag test as the device connect, so a disconnect queued there leads back
         // to a tunnel connect here.
-        var reconnectTunnel = (Context.Settings.pb ? 1 : 0) == ConstantTables.GetInt(0);
+        var reconnectTunnel = (Context.Settings.IsDiscovering ? 1 : 0) == ConstantTables.GetInt(0);
         if (reconnectTunnel)
             Context.ChangeState(new TunnelConnectingState());
         else
@@ -57,7 +57,7 @@ internal class DisconnectingState : ConnectionStateBase
         if ((int) Context.Phase == ConstantTables.GetInt(1))
         {
             Log.Info(StringResources.GetString(4662));
-            Context.Settings.oy.Connect();
+            Context.Settings.Connection.Connect();
             Context.OnMessageReceived(new OpenConnectionInitializationFinishedMessage(ConstantTables.GetInt(1) != 0));
         }
     }

@@ -17,7 +17,7 @@ abstract internal class ConfigurationHandlerBase : ConnectionStateBase
 {
     private static readonly LogManagerFactory Log = LogManager.GetLogger<ConfigurationHandlerBase>();
 
-    internal override void Handle(TaldaLor.IP.Interface.Indications.BaseIndication indication)
+    internal override void HandleIndication(TaldaLor.IP.Interface.Indications.BaseIndication indication)
     {
         if (indication is DeviceConfigurationAckIndication)
         {
@@ -90,8 +90,8 @@ internal class ConfigurationHandler : ConfigurationHandlerBase
             Context.ChannelId,
             Context.SendSequence++,
             configData,
-            Context.Settings.TransportLayer.LocalEndPoint,
-            Context.Settings.DataEndPoint));
+            Context.Settings.Connection.LocalEndPoint,
+            Context.DataEndPoint));
     }
 
     protected override void OnDeviceConfigurationRequest(DeviceConfigurationRequestIndication indication)
@@ -129,8 +129,8 @@ internal class ConfigurationHandler : ConfigurationHandlerBase
                     Context.ChannelId,
                     Context.SendSequence++,
                     propertyData,
-                    Context.Settings.TransportLayer.LocalEndPoint,
-                    Context.Settings.DataEndPoint));
+                    Context.Settings.Connection.LocalEndPoint,
+                    Context.DataEndPoint));
 
                 return;
             }
@@ -188,8 +188,8 @@ internal class ConfigurationHandler : ConfigurationHandlerBase
                         Context.ChannelId,
                         Context.SendSequence++,
                         data,
-                        Context.Settings.TransportLayer.LocalEndPoint,
-                        Context.Settings.DataEndPoint));
+                        Context.Settings.Connection.LocalEndPoint,
+                        Context.DataEndPoint));
                     return;
 
                 }
@@ -206,8 +206,8 @@ internal class ConfigurationHandler : ConfigurationHandlerBase
                         Context.ChannelId,
                         Context.SendSequence++,
                         data,
-                        Context.Settings.TransportLayer.LocalEndPoint,
-                        Context.Settings.DataEndPoint));
+                        Context.Settings.Connection.LocalEndPoint,
+                        Context.DataEndPoint));
             return;
         }
     }

@@ -16,7 +16,7 @@ internal class IndicationHandler : ConnectionStateBase
 {
     private static readonly LogManagerFactory _log = LogManager.GetLogger<IndicationHandler>();
 
-    internal override void DoIndication(BaseIndication indication)
+    internal override void HandleIndication(BaseIndication indication)
     {
         _log.Info<BaseIndication>("Indication received {0}", indication);
 
@@ -56,7 +56,7 @@ internal class IndicationHandler : ConnectionStateBase
     {
         var log = _log;
 
-        if (Context.Settings.IsRouting)
+        if (Context.Settings.IsDiscovering)
         {
             log.Warn("No channel waiting for ConnectionStateResponse");
             return;
@@ -88,16 +88,18 @@ internal class IndicationHandler : ConnectionStateBase
         // Statuses not listed here still release the pending request but raise no status message.
         switch (connectionState)
         {
-            case ConnectionStateResponseStatus.E_NO_ERROR:
+            case ConnectionStateResponseStatus.NoError:
                 Context.OnMessageReceived(new ServerKnxStatusMessage(ConnectionState.Online));
                 break;
 
-            case ConnectionStateResponseStatus.E_CONNECTION_OWNER:
-            case ConnectionStateResponseStatus.E_DATA_CONNECTION:
+            case ConnectionStateResponseStatus.ConnectionIDError:
+            case ConnectionStateResponseStatus.DataConnectionError:
                 Context.OnMessageReceived(new ConnectionStateMessage(ConnectionState.ConnectionBroken, KNXCableState.Broken, ConnectionStateChangedReason.DisconnectRequest));
+                // The server no longer holds the channel: open a new one.
+                Context.Channel.StopSession();
                 break;
 
-            case ConnectionStateResponseStatus.E_KNX_CONNECTION:
+            case ConnectionStateResponseStatus.KNXConnectionError:
                 Context.OnMessageReceived(new ServerKnxStatusMessage(ConnectionState.ConnectionBroken));
                 break;
         }
@@ -107,7 +109,7 @@ internal class IndicationHandler : ConnectionStateBase
     {
         var log = _log;
 
-        if (Context.Settings.IsRouting)
+        if (Context.Settings.IsDiscovering)
         {
             log.Warn("No channel waiting");
             return;
@@ -130,7 +132,7 @@ internal class IndicationHandler : ConnectionStateBase
     {
         var log = _log;
 
-        if (Context.Settings.IsRouting)
+        if (Context.Settings.IsDiscovering)
         {
             log.Warn("No channel waiting");
             return;
@@ -147,7 +149,7 @@ internal class IndicationHandler : ConnectionStateBase
         workingBaseCommand.ResponseData = disconnectResponseIndication.IndicationData;
         // Only a NoError reply closes the link; any other status just releases the waiting
         // command.
-        var responsed = disconnectResponseIndication.Status == DisconnectResponseStatus.NoError;
+        var responsed = disconnectResponseIndication.Status == ConnectionStateResponseStatus.NoError;
         workingBaseCommand.WaitResponse = false;
 
         if (responsed)
@@ -167,7 +169,7 @@ internal class IndicationHandler : ConnectionStateBase
     {
         var log = _log;
 
-        if (Context.Settings.IsRouting)
+        if (Context.Settings.IsDiscovering)
         {
             log.Warn("No channel waiting");
             return;
@@ -205,7 +207,7 @@ internal class IndicationHandler : ConnectionStateBase
     {
         var log = _log;
 
-        if (Context.Settings.IsRouting)
+        if (Context.Settings.IsDiscovering)
         {
             log.Warn("No channel waiting");
             return;
@@ -250,7 +252,7 @@ internal class IndicationHandler : ConnectionStateBase
     {
         var log = _log;
 
-        if (Context.Settings.IsRouting == false)
+        if (Context.Settings.IsDiscovering == false)
         {
             log.Warn("No channel waiting for routing messages");
             return;

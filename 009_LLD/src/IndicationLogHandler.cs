@@ -10,7 +10,7 @@ internal class IndicationLogHandler : ConnectionStateBase
 
     #region Overrides
 
-    internal override void ProcessIndication(BaseIndication aIndication)
+    internal override void HandleIndication(BaseIndication aIndication)
     {
         Log.Info(StringResources.GetString(5686), aIndication);
         Log.Info(StringResources.GetString(5727), aIndication);

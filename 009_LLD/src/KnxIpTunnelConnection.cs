@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Net;
 using System.Threading;
 using TaldaLor.Common.Utils.CommonLogging;
 using TaldaLor.Interface.Driver;
@@ -31,6 +32,20 @@ internal class KnxIpTunnelConnection : IDisposable
     internal IndividualAddress TargetAddress { get; set; } = null;
 
     internal Phase Phase { get; set; }
+
+    /// <summary>
+    /// Where tunnelling and device configuration frames of the open channel go: the data endpoint of
+    /// the connect response, or the control endpoint for a NAT client or a server answering 0.0.0.0:0.
+    /// </summary>
+    internal IPEndPoint DataEndPoint { get; private set; }
+
+    internal void SetDataEndPoint(ConnectResponseIndication response)
+    {
+        var endpoint = response.ResponseEndpoint;
+        this.DataEndPoint = this.Settings.IsListening || endpoint == null || endpoint.PortNumber == 0 || IPAddress.Any.Equals(endpoint.IPAddress)
+            ? this.Settings.RemoteEndPoint
+            : new IPEndPoint(endpoint.IPAddress, endpoint.PortNumber);
+    }
 
     private Timer heartbeatTimer = null;
 
@@ -112,7 +127,7 @@ internal class KnxIpTunnelConnection : IDisposable
                 byte channelId = this.ChannelId;
                 byte sequence = this.SendSequence;
                 this.SendSequence = (byte)(sequence + 1);
-                command = new TunnellingRequestCommand(channelId, sequence, CEmiTelegramHandler.TelegramToLDataService(telegram, CEmiMessageCode.L_DATA_IND).Encode(), this.Settings.Connection.LocalEndPoint, this.Settings.RemoteEndPoint);
+                command = new TunnellingRequestCommand(channelId, sequence, CEmiTelegramHandler.TelegramToLDataService(telegram, CEmiMessageCode.L_DATA_IND).Encode(), this.Settings.Connection.LocalEndPoint, this.DataEndPoint);
             }
             else
             {
@@ -222,7 +237,7 @@ internal class KnxIpTunnelConnection : IDisposable
     {
         // While the connection is disconnected each tick does nothing, but the timer keeps running
         // until StopHeartbeat or Dispose.
-        if (((TaldaLor.Interface.Connection.IConnection)this.Settings.Connection).State == TaldaLor.Interface.Connection.State.Disconnected)
+        if (((TaldaLor.Interface.Connection.IConnection)this.Settings.Connection).State == TaldaLor.Interface.Connection.ConnectionState.Disconnected)
         {
             log.Info("Heartbeat iteration skipped because connection is not established.");
             return;
@@ -278,12 +293,18 @@ internal class KnxIpTunnelConnection : IDisposable
 
                 /* We always need to confirm with an ack, as otherwise we will run into trouble with the device we are connecting to.
                  */
-                BaseCommand tunnellingAck = new TunnellingAckCommand(indication.CommunicationChannelID, indication.SequenceCounter, TunnellingStatus.NoError, this.Settings.Connection.LocalEndPoint, this.Settings.RemoteEndPoint);
+                BaseCommand tunnellingAck = new TunnellingAckCommand(indication.CommunicationChannelID, indication.SequenceCounter, TunnellingStatus.NoError, this.Settings.Connection.LocalEndPoint, this.DataEndPoint);
                 // The ack goes straight to the connection, ahead of anything waiting in the
                 // command queue.
                 this.Settings.Connection.SendData(tunnellingAck.Destination, tunnellingAck.CommandData);
                 log.Debug("TUNNELING: Handle Incoming Request");
                 Thread.Sleep(ConstantTables.GetInt(10));
+                break;
+            case SearchResponseIndication indication:
+                this.OnInterfaceFound(IndicationHelper.GetIPInterface(indication));
+                break;
+            case DescriptionResponseIndication indication:
+                this.OnInterfaceDescriptionReceived(IndicationHelper.GetIPInterfaceDescription(indication));
                 break;
             case DeviceConfigurationRequestIndication indication:
                 if (!indication.CommunicationChannelID.Equals(this.ChannelId))
@@ -303,7 +324,7 @@ internal class KnxIpTunnelConnection : IDisposable
                 /* We always need to confirm with an ack, as otherwise we will run 
                  * into trouble with the device we are connecting to.
                  */
-                BaseCommand deviceConfigurationAck = new DeviceConfigurationAckCommand(indication.CommunicationChannelID, indication.SequenceCounter, DeviceConfigurationStatus.NoError, this.Settings.Connection.LocalEndPoint, this.Settings.RemoteEndPoint);
+                BaseCommand deviceConfigurationAck = new DeviceConfigurationAckCommand(indication.CommunicationChannelID, indication.SequenceCounter, DeviceConfigurationStatus.NoError, this.Settings.Connection.LocalEndPoint, this.DataEndPoint);
                 this.Settings.Connection.SendData(deviceConfigurationAck.Destination, deviceConfigurationAck.CommandData);
                 log.Debug("DEVICE_CONFIGURATION: Handle Incoming Request");
                 Thread.Sleep(ConstantTables.GetInt(10));

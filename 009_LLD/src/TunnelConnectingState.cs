@@ -15,12 +15,12 @@ internal class TunnelConnectingState : ConnectionStateBase
     {
         base.ProcessTransition(context);
         Context.Channel.EnqueueCommand(new ConnectRequestCommand(
-            new HostProtocolAddressInformation(Context.Settings.oy.LocalEndPoint),
-            new HostProtocolAddressInformation(Context.Settings.oy.LocalEndPoint),
-            Context.Settings.pa,
+            new HostProtocolAddressInformation(Context.Settings.Connection.LocalEndPoint),
+            new HostProtocolAddressInformation(Context.Settings.Connection.LocalEndPoint),
+            Context.Settings.IsListening,
             new TunnellingConnectionRequestInformation(),
-            Context.Settings.oy.LocalEndPoint,
-            Context.Settings.oz));
+            Context.Settings.Connection.LocalEndPoint,
+            Context.Settings.RemoteEndPoint));
     }
 
     internal override void HandleIndication(BaseIndication indication)
@@ -52,11 +52,12 @@ internal class TunnelConnectingState : ConnectionStateBase
         if (!succeeded)
         {
             Log.Info(StringResources.GetString(4429));
-            ((IConnection) Context.Settings.oy).Disconnect((ConnectionStateChangedReason) ConstantTables.GetInt(10));
+            ((IConnection) Context.Settings.Connection).Disconnect((ConnectionStateChangedReason) ConstantTables.GetInt(10));
             return;
         }
 
         Context.ChannelId = indication.CommunicationChannelID;
+        Context.SetDataEndPoint(indication);
         // Casting with 'as' gives null for any other response data type, and reading
         // IndividualAddress then throws.
         Context.PhysicalAddress = (indication.ConnectionResponseData as TunnellingConnectionResponseData).IndividualAddress;

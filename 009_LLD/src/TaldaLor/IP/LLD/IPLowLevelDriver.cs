@@ -13,7 +13,6 @@ using TaldaLor.IP.Interface.Commands;
 using TaldaLor.IP.Interface.CommonType;
 using TaldaLor.IP.Interface.Connection;
 using TaldaLor.IP.Interface.Indications;
-using TaldaLor.IP.Interface.Messages;
 using TaldaLor.IP.Interface.ProtocolData.HPAI;
 using TaldaLor.IP.Interface.Util;
 using TaldaLor.IP.LLD.Queue;
