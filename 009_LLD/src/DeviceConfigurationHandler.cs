@@ -21,7 +21,7 @@ internal class DeviceConfigurationHandler : ConnectionStateBase
         base.ProcessTransition(aConnection);
 
         // Read individual physical address
-        var data = new CEmiPropertyReadRequest(CEmiObjectType.OT_DEVICE_OBJECT, 0x01, 0x0C, 1, 1).Encode();
+        var data = new CEmiPropertyReadRequest(CEmiObjectType.DeviceObject, 0x01, 0x0C, 1, 1).Encode();
         // SendSequence is used and then incremented, so the ack for this request must echo the
         // value before the increment.
         Context.Channel.EnqueueCommand(
@@ -109,7 +109,7 @@ internal class DeviceConfigurationHandler : ConnectionStateBase
         // The counter advances for every in-sequence request, even one that is not the expected
         // property read confirmation below.
         Context.ExpectedSequence++;
-        ret = CEmiTelegramHandler.GetMessageCode(aDeviceConfigurationRequestIndication.CEmiMessage) == CEmiMessageCode.M_PROP_READ_CON;
+        ret = CEmiTelegramHandler.GetMessageCode(aDeviceConfigurationRequestIndication.CEmiMessage) == CEmiMessageCode.PropertyReadConfirmation;
         if (!ret)
         {
             return;

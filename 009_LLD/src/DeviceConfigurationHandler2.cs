@@ -19,7 +19,7 @@ internal class DeviceConfigurationHandler2 : ConfigurationHandlerBase
 
         // Property read of the individual address on the KNX IP parameter object, instance 1, one
         // element from start index 1.
-        byte[] bytes = new CEmiPropertyReadRequest(CEmiObjectType.KnxIpParameter, 1, (byte)CEmiPropertyId.IndividualAddress, 1, 1).Encode();
+        byte[] bytes = new CEmiPropertyReadRequest(CEmiObjectType.InterfaceObject, 1, (byte)CEmiProperty.KNX_INDIVIDUAL_ADDRESS, 1, 1).Encode();
 
         // The post-increment sends the current SendSequence and reserves the next one for the
         // following request.
@@ -48,11 +48,11 @@ internal class DeviceConfigurationHandler2 : ConfigurationHandlerBase
 
         switch (CEmiTelegramHandler.GetMessageCode(deviceConfigurationRequestIndication.CEmiMessage))
         {
-            case CEmiMessageCode.MPropReadCon:
+            case CEmiMessageCode.PropertyReadConfirmation:
 
                 switch (CEmiTelegramHandler.GetInterfaceObjectProperty(deviceConfigurationRequestIndication.CEmiMessage))
                 {
-                    case CEmiPropertyId.IndividualAddress:
+                    case CEmiProperty.KNX_INDIVIDUAL_ADDRESS:
                         var physicalAddress = CEmiTelegramHandler.GetIndividualAddress(deviceConfigurationRequestIndication.CEmiMessage);
                         // Success is only declared when a read confirmation returns the target
                         // address; a write alone is never taken as proof.
@@ -68,10 +68,10 @@ internal class DeviceConfigurationHandler2 : ConfigurationHandlerBase
                         // Write and read-back are queued together; the read-back's confirmation
                         // re-enters this method, which repeats the write until the addresses
                         // match.
-                        bytes = new CEmiPropertyWriteRequest(CEmiObjectType.KnxIpParameter, 1, (byte)CEmiPropertyId.IndividualAddress, 1, 1, Context.TargetAddress.EncodeAddress()).Encode();
+                        bytes = new CEmiPropertyWriteRequest(CEmiObjectType.InterfaceObject, 1, (byte)CEmiProperty.KNX_INDIVIDUAL_ADDRESS, 1, 1, Context.TargetAddress.EncodeAddress()).Encode();
                         Context.Channel.EnqueueCommand(new DeviceConfigurationRequestCommand(Context.ChannelId, Context.SendSequence++, bytes, Context.Settings.Connection.LocalEndPoint, Context.DataEndPoint));
 
-                        bytes = new CEmiPropertyReadRequest(CEmiObjectType.KnxIpParameter, 1, (byte)CEmiPropertyId.IndividualAddress, 1, 1).Encode();
+                        bytes = new CEmiPropertyReadRequest(CEmiObjectType.InterfaceObject, 1, (byte)CEmiProperty.KNX_INDIVIDUAL_ADDRESS, 1, 1).Encode();
                         Context.Channel.EnqueueCommand(new DeviceConfigurationRequestCommand(Context.ChannelId, Context.SendSequence++, bytes, Context.Settings.Connection.LocalEndPoint, Context.DataEndPoint));
                         break;
                     default:

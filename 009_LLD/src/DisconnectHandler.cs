@@ -24,10 +24,10 @@ internal class DisconnectHandler : ConnectionStateBase
 
         // When the link is already down, no request can reach the device, so the connection is
         // closed locally and no request is queued.
-        if (((IConnection)Context.Settings.Connection).State == ConnectionState.CONNECTION_DOWN)
+        if (((IConnection)Context.Settings.Connection).State == ConnectionState.Disconnected)
         {
             Log.Info(StringResources.GetString(4716));
-            ((IConnection)Context.Settings.Connection).Disconnect(ConnectionStateChangedReason.CONNECTION_USER_CALL);
+            ((IConnection)Context.Settings.Connection).Disconnect(ConnectionStateChangedReason.UserRequest);
             return;
         }
 
@@ -38,7 +38,7 @@ internal class DisconnectHandler : ConnectionStateBase
                 Context.ChannelId,
                 new HostProtocolAddressInformation(Context.Settings.Connection.LocalEndPoint),
                 Context.Settings.IsListening,
-                ConnectionStateChangedReason.CONNECTION_USER_CALL,
+                ConnectionStateChangedReason.UserRequest,
                 Context.Settings.Connection.LocalEndPoint,
                 Context.Settings.RemoteEndPoint
             )
@@ -89,7 +89,7 @@ internal class DisconnectHandler : ConnectionStateBase
         // Only a successful status closes the connection; on error the connection stays as it is.
         if (ret)
         {
-            ((IConnection)Context.Settings.Connection).Disconnect(ConnectionStateChangedReason.CONNECTION_USER_CALL);
+            ((IConnection)Context.Settings.Connection).Disconnect(ConnectionStateChangedReason.UserRequest);
         }
     }
 

@@ -82,7 +82,7 @@ internal class ConfigurationHandler : ConfigurationHandlerBase
 
         // The first read asks for one element at start index 0, which returns the count of
         // additional individual addresses.
-        byte[] configData = new CEmiPropertyReadRequest((CEmiObjectType)0x0B, 0x01, 0x15, 0x01, 0x00).Encode();
+        byte[] configData = new CEmiPropertyReadRequest((CEmiObjectType)0x0B, 0x01, 0x35, 0x01, 0x00).Encode();
 
         // SendSequence is advanced as each command is enqueued, so every request carries its own
         // counter for the ack check.
@@ -113,16 +113,16 @@ internal class ConfigurationHandler : ConfigurationHandlerBase
 
         byte[] propertyData = null;
 
-        if (CEmiTelegramHandler.GetMessageCode(indication.CEmiMessage) == CEMITelegram.MessageCodes.PropertyReadConfirmation)
+        if (CEmiTelegramHandler.GetMessageCode(indication.CEmiMessage) == CEmiMessageCode.PropertyReadConfirmation)
         {
           
             int startIndex = CEmiTelegramHandler.GetStartIndex(indication.CEmiMessage);
             // A start index of 0 returns the element count of the address property, not an
             // address; it sets how many entries the next read asks for.
-            if (CEmiTelegramHandler.GetInterfaceObjectProperty(indication.CEmiMessage) == CEmiDeviceObjectProperties.Address && startIndex == 0)
+            if (CEmiTelegramHandler.GetInterfaceObjectProperty(indication.CEmiMessage) == CEmiProperty.ADDITIONAL_INDIVIDUAL_ADDRESSES && startIndex == 0)
             {
                 var additionalIndAddressCount = CEmiTelegramHandler.GetAdditionalIndividualAddressCount(indication.CEmiMessage);
-                propertyData = new CEmiPropertyReadRequest((CEmiObjectType)0x0B, 0x01, 0x15, additionalIndAddressCount, 
+                propertyData = new CEmiPropertyReadRequest((CEmiObjectType)0x0B, 0x01, 0x35, additionalIndAddressCount, 
                     0x01).Encode();
 
                 Context.Channel.EnqueueCommand(new DeviceConfigurationRequestCommand(
@@ -134,7 +134,7 @@ internal class ConfigurationHandler : ConfigurationHandlerBase
 
                 return;
             }
-            else if (CEmiTelegramHandler.GetInterfaceObjectProperty(indication.CEmiMessage) == CEmiDeviceObjectProperties.Address && startIndex > 0)
+            else if (CEmiTelegramHandler.GetInterfaceObjectProperty(indication.CEmiMessage) == CEmiProperty.ADDITIONAL_INDIVIDUAL_ADDRESSES && startIndex > 0)
             {
                 // A start index above zero marks the reply to the follow-up read, so this holds
                 // the entries from index 1 up to the count read first.
@@ -181,7 +181,7 @@ internal class ConfigurationHandler : ConfigurationHandlerBase
                     {
                         newAdds.Add(a.Equals(Context.PhysicalAddress) ? Context.TargetAddress : a);
                     }
-                    byte[] data = new CEmiPropertyWriteRequest((CEmiObjectType)0x0B, 0x01, 0x15, newAdds.Count,
+                    byte[] data = new CEmiPropertyWriteRequest((CEmiObjectType)0x0B, 0x01, 0x35, newAdds.Count,
                     0x01, CEmiTelegramHandler.EncodeAddresses(newAdds)).Encode();
 
                     Context.Channel.EnqueueCommand(new DeviceConfigurationRequestCommand(
@@ -195,12 +195,12 @@ internal class ConfigurationHandler : ConfigurationHandlerBase
                 }
             }
         }
-        else if (CEmiTelegramHandler.GetMessageCode(indication.CEmiMessage) == CEMITelegram.MessageCodes.PropertyWriteConfirmation
-            && CEmiTelegramHandler.GetInterfaceObjectProperty(indication.CEmiMessage) == CEmiDeviceObjectProperties.Address)
+        else if (CEmiTelegramHandler.GetMessageCode(indication.CEmiMessage) == CEmiMessageCode.PropertyWriteConfirmation
+            && CEmiTelegramHandler.GetInterfaceObjectProperty(indication.CEmiMessage) == CEmiProperty.ADDITIONAL_INDIVIDUAL_ADDRESSES)
         {
             // After a write the list is read again from index 0, so the result is checked by the
             // same path and ends in one of the branches above.
-            byte[] data = new CEmiPropertyReadRequest((CEmiObjectType)0x0B, 0x01, 0x15, 0x01, 0x00).Encode();
+            byte[] data = new CEmiPropertyReadRequest((CEmiObjectType)0x0B, 0x01, 0x35, 0x01, 0x00).Encode();
 
             Context.Channel.EnqueueCommand(new DeviceConfigurationRequestCommand(
                         Context.ChannelId,

@@ -89,12 +89,12 @@ internal class IndicationHandler : ConnectionStateBase
         switch (connectionState)
         {
             case ConnectionStateResponseStatus.NoError:
-                Context.OnMessageReceived(new ServerKnxStatusMessage(ConnectionState.Online));
+                Context.OnMessageReceived(new ServerKnxStatusMessage(ConnectionState.Connected));
                 break;
 
             case ConnectionStateResponseStatus.ConnectionIDError:
             case ConnectionStateResponseStatus.DataConnectionError:
-                Context.OnMessageReceived(new ConnectionStateMessage(ConnectionState.ConnectionBroken, KNXCableState.Broken, ConnectionStateChangedReason.DisconnectRequest));
+                Context.OnMessageReceived(new ConnectionStateMessage(ConnectionState.ConnectionBroken, KNXCableState.NotOperational, ConnectionStateChangedReason.DisconnectRequest));
                 // The server no longer holds the channel: open a new one.
                 Context.Channel.StopSession();
                 break;

@@ -72,17 +72,17 @@ internal class IpCommandQueue : ICommandQueue
         DriverResult result;
 
         // if connection already closed, disconnect directly
-        if (_connectionSettings.Connection.State == ConnectionState.Closed)
+        if (_connectionSettings.Connection.State == ConnectionState.Disconnected)
         {
             string error = "Schließen der Verbindung gestarted";
             _logger.Info(error);
-            _connectionSettings.Connection.Disconnect(ConnectionStateChangedReason.ClosedByUser);
+            _connectionSettings.Connection.Disconnect(ConnectionStateChangedReason.UserRequest);
             result = new DriverResult(false, error);
         }
         // while discovering there is no tunnel to close => direct disconnect
         else if (_connectionSettings.IsDiscovering)
         {
-            _connectionSettings.Connection.Disconnect(ConnectionStateChangedReason.ClosedByUser);
+            _connectionSettings.Connection.Disconnect(ConnectionStateChangedReason.UserRequest);
             result = new DriverResult();
         }
         // otherwise start close sequence
@@ -158,7 +158,7 @@ internal class IpCommandQueue : ICommandQueue
             return result = new DriverResult(false, error);
         }
 
-        if (_connectionSettings.Connection.State == ConnectionState.Closed)
+        if (_connectionSettings.Connection.State == ConnectionState.Disconnected)
         {
             string error = "no bus connection to send telegram";
             _logger.Error(error);
@@ -387,7 +387,7 @@ internal class IpCommandQueue : ICommandQueue
                 NetworkChange.NetworkAddressChanged -= OnNetworkAddressChanged;
                 // The close sequence is started before the worker stops, but the worker gets at
                 // most 10 s via Join to run it.
-                CloseConnection(ConnectionStateChangedReason.ClosedByDispose);
+                CloseConnection(ConnectionStateChangedReason.DriverDisposed);
                 _processCommands = false;
 
                 if (_workerThread != null)

@@ -127,7 +127,7 @@ internal class KnxIpTunnelConnection : IDisposable
                 byte channelId = this.ChannelId;
                 byte sequence = this.SendSequence;
                 this.SendSequence = (byte)(sequence + 1);
-                command = new TunnellingRequestCommand(channelId, sequence, CEmiTelegramHandler.TelegramToLDataService(telegram, CEmiMessageCode.L_DATA_IND).Encode(), this.Settings.Connection.LocalEndPoint, this.DataEndPoint);
+                command = new TunnellingRequestCommand(channelId, sequence, CEmiTelegramHandler.TelegramToLDataService(telegram, CEmiMessageCode.LDataInd).Encode(), this.Settings.Connection.LocalEndPoint, this.DataEndPoint);
             }
             else
             {

@@ -13,7 +13,7 @@ namespace TaldaLor.IP.Interface.Connection
 		/// <summary>
 		/// Starts the receive loop on the bound socket. It raises <see cref="DataReceived"/> for each
 		/// datagram except the echo of our own last send, completes Connecting and Disconnecting,
-		/// and sets Closed when the socket ends.
+		/// and sets Disconnected when the socket ends.
 		/// </summary>
 		void StartListening()
 		{
@@ -59,8 +59,8 @@ namespace TaldaLor.IP.Interface.Connection
 			{
 				if (!_disposed && !_disposing)
 					_logger.Warn("Receiving stopped with exception {0}.", ex);
-				State = ConnectionState.Closed;
-				OnConnectionStateChanged(_disposed || _disposing ? ConnectionStateChangedReason.ClosedByDispose : ConnectionStateChangedReason.ConnectionLost);
+				State = ConnectionState.Disconnected;
+				OnConnectionStateChanged(_disposed || _disposing ? ConnectionStateChangedReason.DriverDisposed : ConnectionStateChangedReason.ConnectionLost);
 			}
 		}
 	}
