@@ -242,13 +242,9 @@ namespace TaldaLor.TP.LLD
                 return new DriverResult(false, noNormalModeString);
             }
 
-            // The result only reports queuing; the command has not been sent yet.
-            var result = EnqueueCommand(new SetAddressCommand(address));
-
-            // therefore always notify that the operation is ready
-            DoMessageEvent(new SetPhysicalAddressResponseMessage(true, address));
-
-            return result;
+            // The result only reports queuing; SetPhysicalAddressResponseMessage follows once
+            // the command has been sent.
+            return EnqueueCommand(new SetAddressCommand(address));
         }
         #endregion
 
@@ -463,6 +459,8 @@ namespace TaldaLor.TP.LLD
                 {
                     logger.Info("Received KNX telegram does not indicate acknowledge by KNX but it contains the data of the sent request therefore being the acknowledge for our request.");
                     pendingRequest.Buffer = pendingRequest.Payload;
+                    pendingRequest.IsExtended = true;
+                    pendingRequest.IsEnabled = false;
                 }
                 else
                 {
@@ -585,7 +583,9 @@ namespace TaldaLor.TP.LLD
 
                 // The command stays at the head of the queue until completed, so the receive
                 // handler always finds the request it is answering with First().
-                _connection.SendData(request);  // send the data and check whether it has been received
+                var sent = _connection.SendData(request);  // send the data and check whether it has been received
+                if (currentCommand is SetAddressCommand setAddress)
+                    DoMessageEvent(new SetPhysicalAddressResponseMessage(sent.Success, setAddress.address));
 
                 currentCommand.IsPending = true;
                 // Milliseconds since year 1, e.g. 10,000 ticks is 1 ms; Constants.Ticks is

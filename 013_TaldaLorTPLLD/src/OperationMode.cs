@@ -9,7 +9,7 @@ namespace TaldaLor.TP.LLD
         /// The normal
         /// The default
         /// </summary>
-        Operation = 0,
+        Normal = 0,
 
         /// <summary>
         /// The busmonitor

@@ -58,7 +58,7 @@ namespace TaldaLor.TP.LLD
             // SerialPortParameters. The queue must be built last, because it needs the connection.
             var serialPort = new SerialPort();
             logger.Info(ResourceStrings.GetString(38385));
-            serialConnection = new SerialConnection(serialPort);
+            serialConnection = new SerialPortConnection(serialPort);
             logger.Info(ResourceStrings.GetString(38327));
             commandQueue = new CommandQueue(serialConnection);
 
@@ -131,18 +131,18 @@ namespace TaldaLor.TP.LLD
         {
             // One handler is attached to two sources: bus messages from the command queue and
             // state changes from the serial connection. Subscribers must therefore handle both
-            // kinds of BaseMessage. Both objects exist only after Initialize, so subscribing
-            // earlier throws.
+            // kinds of BaseMessage. Both objects exist only after Initialize and until Dispose;
+            // outside that time nothing is attached or removed.
             add
             {
-                commandQueue.MessageEvent += value;
-                serialConnection.ConnectionStateChanged += value;
+                commandQueue?.MessageEvent += value;
+                serialConnection?.ConnectionStateChanged += value;
             }
             remove
             {
                 // Removal mirrors add, so a handler added once leaves both sources together.
-                commandQueue.MessageEvent -= value;
-                serialConnection.ConnectionStateChanged -= value;
+                commandQueue?.MessageEvent -= value;
+                serialConnection?.ConnectionStateChanged -= value;
             }
         }
 

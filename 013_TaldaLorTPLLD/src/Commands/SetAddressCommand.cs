@@ -6,7 +6,7 @@ namespace TaldaLor.TP.LLD.Commands
 
     internal class SetAddressCommand : BaseCommand
     {
-        private IndividualAddress address;
+        internal IndividualAddress address;
 
         public SetAddressCommand(IndividualAddress address) : base()
         {

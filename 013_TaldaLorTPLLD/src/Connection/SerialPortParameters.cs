@@ -33,6 +33,11 @@ namespace TaldaLor.TP.LLD.Connection
         public Parity Parity { get; set; }
 
         /// <summary>
+        /// Seconds after opening within which a closed connection is retried (10 by default).
+        /// </summary>
+        public int ReconnectionPeriode { get; set; } = 10;
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="SerialPortParameters" /> class.
         /// </summary>
         /// <param name="portName">Name the port.</param>

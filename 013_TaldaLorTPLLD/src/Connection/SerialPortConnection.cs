@@ -14,11 +14,14 @@ namespace TaldaLor.TP.LLD.Connection
     /// Wraps an ISerialPort. lockPort serialises writes, the read drain and closing, so a send
     /// never runs while another thread closes the port or empties its buffer.
     /// </summary>
-    internal class SerialConnection : ISerialConnection
+    internal class SerialPortConnection : ISerialConnection
     {
+        /// <summary>Longest APDU of a TP standard frame (its length field has four bits).</summary>
+        internal const int MAX_APDU_LENGTH_DL = 15;
+
         #region Fields
 
-        private static readonly LogManagerFactory log = LogManager.GetLogger<SerialConnection>();
+        private static readonly LogManagerFactory log = LogManager.GetLogger<SerialPortConnection>();
 
         private bool disposed = false;
 
@@ -34,7 +37,7 @@ namespace TaldaLor.TP.LLD.Connection
 
         #region Constructors
 
-        public SerialConnection(ISerialPort serialPort)
+        public SerialPortConnection(ISerialPort serialPort)
         {
             this.disposed = false;
             this.isMonitoring = false;

@@ -1,0 +1,19 @@
+namespace TaldaLor.TP.LLD.Indications
+{
+    internal partial class StateIndication
+    {
+        /// <summary>
+        /// The flags are bits 7 to 3 of the state byte (slave collision, receive error,
+        /// transmitter error, protocol error, temperature warning).
+        /// </summary>
+        public StateIndication(byte data)
+            : base(new[] { data })
+        {
+            FirstFlag = (data & 0x80) != 0;
+            SecondFlag = (data & 0x40) != 0;
+            ThirdFlag = (data & 0x20) != 0;
+            FourthFlag = (data & 0x10) != 0;
+            FifthFlag = (data & 0x08) != 0;
+        }
+    }
+}
