@@ -70,7 +70,7 @@ namespace TaldaLor.TP.LLD
 
         public DriverResult CloseConnection()
         {
-            return _connection.Disconnect(ConnectionStateChangedReason.ClosingRequested);
+            return _connection.Disconnect(ConnectionStateChangedReason.UserRequest);
         }
 
         public DriverResult SendTelegram(Telegram telegram)
@@ -82,7 +82,7 @@ namespace TaldaLor.TP.LLD
                 return new DriverResult(false, missingTelegram);
             }
 
-            if (_connection.State == ConnectionState.Closed || _connection.KNXCableState == KNXCableState.NotOperational)
+            if (_connection.State == ConnectionState.Disconnected || _connection.KNXCableState == KNXCableState.NotOperational)
             {
                 string notConnectedString = "Connection is closed or KNX cable is not operational.";
                 logger.Error(notConnectedString);
@@ -559,7 +559,7 @@ namespace TaldaLor.TP.LLD
 
             // While the connection is closed, one queued command is discarded per call, so the
             // queue empties over successive 10 ms rounds.
-            if (_connection.State == ConnectionState.Closed)
+            if (_connection.State == ConnectionState.Disconnected)
             {
                 // remove queued task
                 while (_commandQueue.IsEmpty == false)

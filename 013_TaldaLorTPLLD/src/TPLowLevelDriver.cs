@@ -99,7 +99,7 @@ namespace TaldaLor.TP.LLD
             // Only the closed state is rejected here; any other state, including a half-open one,
             // goes to the command queue. Calling this before Initialize throws, since
             // serialConnection is still null.
-            if (serialConnection.State == ConnectionState.Closed)
+            if (serialConnection.State == ConnectionState.Disconnected)
             {
                 string message = "Connection can't be closed as it is already closed.";
                 logger.Info(message);

@@ -113,7 +113,7 @@ namespace TaldaLor.TP.LLD.Connection
         /// </summary>
         public DriverResult KnxCableStateChanged(bool isPlugged)
         {
-            this.KNXCableState = isPlugged ? KNXCableState.PlugIn : KNXCableState.PlugOut;
+            this.KNXCableState = isPlugged ? KNXCableState.PlugIn : KNXCableState.NotOperational;
 
             DriverResult driverResult = null;
 
