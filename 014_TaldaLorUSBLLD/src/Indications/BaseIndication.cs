@@ -36,6 +36,14 @@ namespace TaldaLor.USB.LLD.Indications
         public UsbDeviceFeatureService DeviceFeatureService { get; set; }
         public byte[] ConnHeader { get; set; }
         public byte[] Data { get; set; }
+        /// <summary>
+        /// The EMI or service id byte of the first report (byte 8), as sent.
+        /// </summary>
+        public byte IndicationId { get; set; }
+        /// <summary>
+        /// Connection header followed by the body; Value[1] is the service code the parsers match.
+        /// </summary>
+        public byte[] Value => this.ConnHeader.Concat(this.Data).ToArray();
 
         public abstract override string ToString();
 
@@ -113,7 +121,8 @@ namespace TaldaLor.USB.LLD.Indications
             // Big-endian 16-bit length, e.g. bytes 0x00 0x2A give 42.
             this.DataLength = (firstEl[arrayIdx++] << 8) | firstEl[arrayIdx++];
             this.Protocol = (UsbProtocol)firstEl[arrayIdx++];
-            bool isData = (this.Protocol == UsbProtocol.DATA);
+            this.IndicationId = firstEl[arrayIdx];
+            bool isData = (this.Protocol == UsbProtocol.Emi);
             if (isData == true)
             {
                 this.EMI = (UsbEmi)firstEl[arrayIdx++];
@@ -121,7 +130,7 @@ namespace TaldaLor.USB.LLD.Indications
             }
             else
             {
-                bool isDeviceCommand = (this.Protocol == UsbProtocol.USB_CHANNEL_DEVICE_COMMAND);
+                bool isDeviceCommand = (this.Protocol == UsbProtocol.Device);
                 if (isDeviceCommand)
                 {
                     this.EMI = (UsbEmi)0;
@@ -142,9 +151,9 @@ namespace TaldaLor.USB.LLD.Indications
             arrayIdx += 2;
 
             this.Data = new byte[this.DataLength];
-            // The first report carries at most 31 payload bytes, and never more than it actually
-            // holds after the header.
-            var length = Math.Min(this.DataLength, (1 << 5) - 1);
+            // The first report carries at most FirstLimit (64 - 11) payload bytes, and never more than it
+            // actually holds after the header.
+            var length = Math.Min(this.DataLength, Constants.FirstLimit);
             length = Math.Min(length, Math.Max(0, firstEl.Length - arrayIdx));
             Array.Copy(firstEl, arrayIdx, this.Data, 0, length);
             int adjIdx = length;

@@ -48,7 +48,7 @@ namespace TaldaLor.USB.LLD.Indications
                 }
                 // Only a device command of service USB_CONFIGURATION whose first payload byte is
                 // 0x03 is accepted as a bus power report.
-                if (csi.Protocol != UsbProtocol.USB_CHANNEL_DEVICE_COMMAND || csi.DeviceFeatureService != UsbDeviceFeatureService.USB_CONFIGURATION || csi.Data[0] != 0x03)
+                if (csi.Protocol != UsbProtocol.Device || csi.DeviceFeatureService != UsbDeviceFeatureService.UsbConfiguration || csi.Data[0] != 0x03)
                 {
                     Logger.Debug("unexpected indication: {0}", BitConverter.ToString(reports.First().Content));
                     return null;

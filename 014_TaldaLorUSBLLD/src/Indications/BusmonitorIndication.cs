@@ -18,6 +18,13 @@ namespace TaldaLor.USB.LLD.Indications
         }
 
         /// <summary>
+        /// The monitored frames of this indication (one per indication) and the frame length.
+        /// </summary>
+        public List<byte[]> SequencesInfoPayload => new List<byte[]> { this.Data };
+
+        public int SequencesInfoLength => this.DataLength;
+
+        /// <summary>
         /// parse the indicationdata 
         /// </summary>
         /// <param name="reports">Queue of the HID-Device</param>

@@ -25,9 +25,9 @@ namespace TaldaLor.USB.LLD.Indications
         {
             GetPropertyIndication indication = null;
 
-            // Needs at least two queued reports; fewer counts as unparseable and returns null
+            // Needs at least one queued report; none counts as unparseable and returns null
             // without touching the queue.
-            if ((reportData is null) || !(reportData.Count >= 2))
+            if ((reportData is null) || !(reportData.Count >= 1))
             {
                 _logFactory.Error($"Can't parse Get Property indication.");
             }
@@ -40,13 +40,13 @@ namespace TaldaLor.USB.LLD.Indications
                     // the data is logged and left in the queue.
                     if (indication.Value.Length == 1)
                     {
-                        _logFactory.Debug($"Found a Property indication with value {BitConverter.ToString(reportData.First().Data)}.");
+                        _logFactory.Debug($"Found a Property indication with value {BitConverter.ToString(reportData.First().Content)}.");
                         indication = null;
                     }
-                    else if ((active == UsbEmi.EMI1 && indication.Value[1] != 0x20)
-                          || (active == UsbEmi.EMI2 && indication.Value[1] != 0x21))
+                    else if ((active == UsbEmi.Emi1 && indication.Value[1] != 0x20)
+                          || (active == UsbEmi.Emi2 && indication.Value[1] != 0x21))
                     {
-                        _logFactory.Debug($"Found a Property indication with value {BitConverter.ToString(reportData.First().Data)}.");
+                        _logFactory.Debug($"Found a Property indication with value {BitConverter.ToString(reportData.First().Content)}.");
                         indication = null;
                     }
                     else
@@ -62,7 +62,7 @@ namespace TaldaLor.USB.LLD.Indications
                 }
                 catch (Exception)
                 {
-                    _logFactory.Error($"Can't parse Get Property indication from report '{BitConverter.ToString(reportData.First().Data)}'.");
+                    _logFactory.Error($"Can't parse Get Property indication from report '{BitConverter.ToString(reportData.First().Content)}'.");
                     indication = null;
                 }
             }
@@ -70,6 +70,6 @@ namespace TaldaLor.USB.LLD.Indications
             return indication;
         }
 
-        public override string ToString() => $"GetPropertyIndication: Id = '{this.Id}'";
+        public override string ToString() => $"GetPropertyIndication: Id = '{this.IndicationId}'";
     }
 }

@@ -36,7 +36,7 @@ namespace TaldaLor.USB.LLD.Indications
         {
             GetSupportedEMITypeIndication indication = null;
 
-            if ((reportData is null) || !(reportData.Count >= 2))
+            if ((reportData is null) || !(reportData.Count >= 1))
             {
                 _logFactory.Error($"Can't parse Get Supported EMI Type indication.");
             }
@@ -49,12 +49,12 @@ namespace TaldaLor.USB.LLD.Indications
                     // already thrown before this check.
                     if (indication.Value.Length == 1)
                     {
-                        _logFactory.Debug($"Found a Supported EMI Type indication with value {BitConverter.ToString(reportData.First().Data)}.");
+                        _logFactory.Debug($"Found a Supported EMI Type indication with value {BitConverter.ToString(reportData.First().Content)}.");
                         indication = null;
                     }
                     else if (indication.IndicationId != 0x1E || indication.Value[0] != 0x02 || indication.Value[1] != 0x08)
                     {
-                        _logFactory.Debug($"Found a Supported EMI Type indication with value {BitConverter.ToString(reportData.First().Data)}.");
+                        _logFactory.Debug($"Found a Supported EMI Type indication with value {BitConverter.ToString(reportData.First().Content)}.");
                         indication = null;
                     }
                     else
@@ -70,7 +70,7 @@ namespace TaldaLor.USB.LLD.Indications
                 }
                 catch (Exception)
                 {
-                    _logFactory.Error($"Can't parse Get Supported EMI Type indication from report '{BitConverter.ToString(reportData.First().Data)}'.");
+                    _logFactory.Error($"Can't parse Get Supported EMI Type indication from report '{BitConverter.ToString(reportData.First().Content)}'.");
                     indication = null;
                 }
             }
@@ -78,6 +78,6 @@ namespace TaldaLor.USB.LLD.Indications
             return indication;
         }
 
-        public override string ToString() => $"GetSupportedEMITypeIndication: Id = '{this.Id}'";
+        public override string ToString() => $"GetSupportedEMITypeIndication: Id = '{this.IndicationId}'";
     }
 }

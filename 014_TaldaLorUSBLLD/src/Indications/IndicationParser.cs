@@ -122,7 +122,7 @@ namespace TaldaLor.USB.LLD.Indications
             // Reached for commands with no parser here, or in set-property mode when no
             // bus-monitor frame matched. Reads the first report, so it throws if the queue is null
             // or empty.
-            _logFactory.Warn($"No implementation for '{command?.GetType().Name ?? "unknown command"}', raw data: {BitConverter.ToString(reportData.First().Data)}");
+            _logFactory.Warn($"No implementation for '{command?.GetType().Name ?? "unknown command"}', raw data: {BitConverter.ToString(reportData.First().Content)}");
             return null;
         }
     }

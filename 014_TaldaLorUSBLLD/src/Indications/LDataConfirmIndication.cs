@@ -28,9 +28,9 @@ namespace TaldaLor.USB.LLD.Indications
         {
             LDataConfirmIndication indication = null;
 
-            // Needs at least two queued reports; otherwise null is returned and the queue is left
+            // Needs at least one queued report; otherwise null is returned and the queue is left
             // untouched.
-            if ((reportData is null) || !(reportData.Count >= 2))
+            if ((reportData is null) || !(reportData.Count >= 1))
             {
                 _logFactory.Error($"Can't parse LData confirm indication.");
             }
@@ -41,24 +41,24 @@ namespace TaldaLor.USB.LLD.Indications
                     indication = new LDataConfirmIndication(GetIndicationData(reportData));
                     if (indication.Value.Length == 1)
                     {
-                        _logFactory.Debug($"Found a LData confirm indication with value {BitConverter.ToString(reportData.First().Data)}.");
+                        _logFactory.Debug($"Found a LData confirm indication with value {BitConverter.ToString(reportData.First().Content)}.");
                         indication = null;
                     }
-                    else if (active == UsbEmi.EMI1 && indication.Value[1] != 0x1A)
+                    else if (active == UsbEmi.Emi1 && indication.Value[1] != 0x1A)
                     {
-                        _logFactory.Debug($"Found a LData confirm indication with value {BitConverter.ToString(reportData.First().Data)}.");
+                        _logFactory.Debug($"Found a LData confirm indication with value {BitConverter.ToString(reportData.First().Content)}.");
                         indication = null;
                     }
-                    else if (active == UsbEmi.EMI2 && indication.Value[1] != 0x22)
+                    else if (active == UsbEmi.Emi2 && indication.Value[1] != 0x22)
                     {
-                        _logFactory.Debug($"Found a LData confirm indication with value {BitConverter.ToString(reportData.First().Data)}.");
+                        _logFactory.Debug($"Found a LData confirm indication with value {BitConverter.ToString(reportData.First().Content)}.");
                         indication = null;
                     }
                     else
                     {
                         // The confirm bit is the top bit of Value[0] for EMI1 and of Value[1] for
-                        // other EMIs, so a masked value of 0x80 or 0 is cast to ConfirmFlag.
-                        indication.ConfirmFlag = active == UsbEmi.EMI1 ? (ConfirmFlag)(indication.Value[0] & 0x80) : (ConfirmFlag)(indication.Value[1] & 0x80);
+                        // other EMIs, shifted down to 0 (NoError) or 1 (Error).
+                        indication.ConfirmFlag = active == UsbEmi.Emi1 ? (ConfirmFlag)(indication.Value[0] >> 7) : (ConfirmFlag)(indication.Value[1] >> 7);
 
                         // Holds a separate copy of the whole value, so later changes to Value do
                         // not reach ApciTpci.
@@ -78,7 +78,7 @@ namespace TaldaLor.USB.LLD.Indications
                 }
                 catch (Exception)
                 {
-                    _logFactory.Error($"Can't parse LData confirm indication from report '{BitConverter.ToString(reportData.First().Data)}'.");
+                    _logFactory.Error($"Can't parse LData confirm indication from report '{BitConverter.ToString(reportData.First().Content)}'.");
                     indication = null;
                 }
             }
@@ -86,6 +86,6 @@ namespace TaldaLor.USB.LLD.Indications
             return indication;
         }
 
-        public override string ToString() => $"LDataConfirmIndication: Id = '{this.Id}'";
+        public override string ToString() => $"LDataConfirmIndication: Id = '{this.IndicationId}'";
     }
 }

@@ -22,7 +22,7 @@ internal enum UsbDeviceFeatureService : byte
     /// </summary>
     Reserved3 = 0x03,
     /// <summary>
-    /// The reserved
+    /// The USB configuration service (bus connection status reports)
     /// </summary>
-    Reserved4 = 0x04
+    UsbConfiguration = 0x04
 }

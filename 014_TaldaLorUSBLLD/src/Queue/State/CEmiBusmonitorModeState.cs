@@ -10,6 +10,7 @@ using TaldaLor.USB.LLD.ProtocolCommon;
 using System;
 using System.Linq;
 using LogManager = TaldaLor.Common.Utils.CommonLogging.LogManager;
+using TaldaLor.USB.LLD.Queue.State.Enum;
 
 namespace TaldaLor.USB.LLD.Queue.State
 {
@@ -45,19 +46,19 @@ namespace TaldaLor.USB.LLD.Queue.State
             {
                 if (indication is BusConnectionStatusIndication)
                 {
-                    DoKnxCableStateChangedEvent(((BusConnectionStatusIndication)indication).Status);
+                    DoKnxCableStateChangedEvent(((BusConnectionStatusIndication)indication).KnxCableState);
                     return;
                 }
 
                 if (indication is BusmonitorIndication)
                 {
                     BusmonitorIndication busmonIndication = (BusmonitorIndication)indication;
-                    // Single() throws unless Cab holds exactly one element, which lands in the
+                    // Single() throws unless SequencesInfoPayload holds exactly one element, which lands in the
                     // catch below and drops the state back to idle.
-                    logger.Info<string>("Busmonitor indication received: {0}", BitConverter.ToString(busmonIndication.Cab.Single()));
-                    // Only the first BusmonitorMessageLength bytes form the frame; Take stops
+                    logger.Info<string>("Busmonitor indication received: {0}", BitConverter.ToString(busmonIndication.SequencesInfoPayload.Single()));
+                    // Only the first SequencesInfoLength bytes form the frame; Take stops
                     // early without error if the buffer is shorter.
-                    DoMessageEvent(new BusmonMessage(busmonIndication.Cab.Single().Take(busmonIndication.BusmonitorMessageLength).ToArray()));
+                    DoMessageEvent(new BusmonMessage(busmonIndication.SequencesInfoPayload.Single().Take(busmonIndication.SequencesInfoLength).ToArray()));
                     return;
                 }
 
@@ -83,7 +84,7 @@ namespace TaldaLor.USB.LLD.Queue.State
 
         private void HandleSetPropertyindication(SetPropertyIndication indication)
         {
-            CEmiPropertyWriteConfirm propertyWriteConfirm = CEmiPropertyWriteConfirm.Decode(indication.Cab);
+            CEmiPropertyWriteConfirm propertyWriteConfirm = CEmiPropertyWriteConfirm.Decode(indication.Data);
 
             if (propertyWriteConfirm.ObjectType != CEmiObjectType.CEmiServer)
             {

@@ -11,6 +11,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using LogManager = TaldaLor.Common.Utils.CommonLogging.LogManager;
+using TaldaLor.USB.LLD.Queue.State.Enum;
 
 namespace TaldaLor.USB.LLD.Queue.State
 {
@@ -47,13 +48,13 @@ namespace TaldaLor.USB.LLD.Queue.State
             {
                 if (indication is BusConnectionStatusIndication)
                 {
-                    DoKnxCableStateChangedEvent(((BusConnectionStatusIndication)indication).Status);
+                    DoKnxCableStateChangedEvent(((BusConnectionStatusIndication)indication).KnxCableState);
                     return;
                 }
 
                 if (indication is LDataIndication)
                 {
-                    Telegram telegram = CEmiTelegramHandler.LDataServiceToTelegram(LDataService.Decode(((LDataIndication)indication).LDataService));
+                    Telegram telegram = CEmiTelegramHandler.LDataServiceToTelegram(LDataService.Decode(((LDataIndication)indication).Data));
                     if (TelegramOk(telegram))
                     {
                         logger.Debug<Telegram>("Telegram received: {0}", telegram);
@@ -65,13 +66,13 @@ namespace TaldaLor.USB.LLD.Queue.State
                 if (indication is LDataConfirmIndication)
                 {
                     // Status 1 marks a failed send; any other status only finalizes the command.
-                    if ((int)((LDataConfirmIndication)indication).Status == 1)
+                    if ((int)((LDataConfirmIndication)indication).ConfirmFlag == 1)
                     {
                         logger.Warn("Sending the telegram failed");
                         // The failed telegram is read from the head of the command queue, so this
                         // relies on an LDataCommand being first; otherwise the cast yields null
                         // and the access throws into the catch below.
-                        DoMessageEvent(new TelegramFailedMessage((Commands.First() as LDataCommand).Telegram));
+                        DoMessageEvent(new TelegramFailedMessage((CommandQueue.First() as LDataCommand).Telegram));
                     }
                     // Runs after the failure report, since finalizing removes the command whose
                     // telegram is reported above.
@@ -131,7 +132,7 @@ namespace TaldaLor.USB.LLD.Queue.State
 
         private void HandleSetPropertyindication(SetPropertyIndication indication)
         {
-            CEmiPropertyWriteConfirm confirm = CEmiPropertyWriteConfirm.Decode(indication.Cab);
+            CEmiPropertyWriteConfirm confirm = CEmiPropertyWriteConfirm.Decode(indication.Data);
 
             if (confirm.ObjectType != CEmiObjectType.CEmiServer)
             {

@@ -8,6 +8,7 @@ using TaldaLor.Common.Utils.CommonLogging;
 using TaldaLor.USB.LLD.Commands;
 using TaldaLor.USB.LLD.Indications;
 using TaldaLor.USB.LLD.ProtocolCommon;
+using TaldaLor.USB.LLD.Queue.State.Enum;
 
 namespace TaldaLor.USB.LLD.Queue.State
 {
@@ -39,7 +40,7 @@ namespace TaldaLor.USB.LLD.Queue.State
       this.SubnetAddress = (byte) 0;
       this.DeviceAddress = (byte) 0;
       this.MediumType = (CEmiServerMediumType) 0;
-      this.EnqueueCommand((BaseCommand) new ResetSystemStateCommand(UsbEmi.Undefined));
+      this.EnqueueCommand((BaseCommand) new ResetSystemStateCommand(UsbEmi.CEmi));
     }
 
     internal override void HandleIndication(BaseIndication indication)
@@ -49,7 +50,7 @@ namespace TaldaLor.USB.LLD.Queue.State
         switch (indication)
         {
           case BusConnectionStatusIndication connectionStatusIndication:
-            this.DoKnxCableStateChangedEvent(connectionStatusIndication.Connected);
+            this.DoKnxCableStateChangedEvent(connectionStatusIndication.KnxCableState);
             break;
           case LDataIndication _:
             CEmiInitializeUsbConnectionState._logger.Info<BaseIndication>("Recieved LDataIndication message before bus attached: {indication}", indication);
@@ -91,7 +92,7 @@ namespace TaldaLor.USB.LLD.Queue.State
       {
         // Writes a single zero byte to CEmiServer property 52. The confirm is handled in
         // HandleSetPropertyindication, which reads the property back.
-        this.EnqueueCommand((BaseCommand) new SetPropertyCommand(UsbEmi.Undefined, new CEmiPropertyWriteRequest(CEmiObjectType.CEmiServer, (byte) 1, (byte) 52, 1, 1, new byte[1]).Encode(), true));
+        this.EnqueueCommand((BaseCommand) new SetPropertyCommand(UsbEmi.CEmi, new CEmiPropertyWriteRequest(CEmiObjectType.CEmiServer, (byte) 1, (byte) 52, 1, 1, new byte[1]).Encode(), true));
       }
       else
       {
@@ -101,7 +102,7 @@ namespace TaldaLor.USB.LLD.Queue.State
 
     private void HandleGetPropertyIndication(GetPropertyIndication gpIndication)
     {
-      CEmiPropertyReadConfirm emiPropertyReadConfirm = CEmiPropertyReadConfirm.Decode(gpIndication.NetAdapterReceiveData);
+      CEmiPropertyReadConfirm emiPropertyReadConfirm = CEmiPropertyReadConfirm.Decode(gpIndication.Data);
       CEmiObjectType objectType = emiPropertyReadConfirm.ObjectType;
       if (objectType == CEmiObjectType.DeviceObject)
       {
@@ -129,7 +130,7 @@ namespace TaldaLor.USB.LLD.Queue.State
         this.DeviceAddress = gpResponse.Data[0];
         // Property 58 is the last address byte, so the medium type read (CEmiServer property 51)
         // is chained from here.
-        this.EnqueueCommand((BaseCommand) new GetPropertyCommand(UsbEmi.Undefined, new CEmiPropertyReadRequest(CEmiObjectType.CEmiServer, (byte) 1, (byte) 51, 1, 1).Encode()));
+        this.EnqueueCommand((BaseCommand) new GetPropertyCommand(UsbEmi.CEmi, new CEmiPropertyReadRequest(CEmiObjectType.CEmiServer, (byte) 1, (byte) 51, 1, 1).Encode()));
         byte[] numArray = new byte[2];
         numArray[0] = this.SubnetAddress;
         numArray[1] = this.DeviceAddress;
@@ -143,7 +144,7 @@ namespace TaldaLor.USB.LLD.Queue.State
         // branch of HandleResetSystemStateIndication only if this value or the medium type is
         // non-zero.
         this.ManufacturerId = TaldaLor.Interface.Extensions.DecodeUInt16(gpResponse.Data, 0);
-        this.EnqueueCommand((BaseCommand) new ResetSystemStateCommand(UsbEmi.Undefined));
+        this.EnqueueCommand((BaseCommand) new ResetSystemStateCommand(UsbEmi.CEmi));
       }
       else
       {
@@ -162,8 +163,8 @@ namespace TaldaLor.USB.LLD.Queue.State
         {
           // Both reads are queued together. Their replies are expected in this order, since 58
           // combines with the value stored by 57.
-          this.EnqueueCommand((BaseCommand) new GetPropertyCommand(UsbEmi.Undefined, new CEmiPropertyReadRequest(CEmiObjectType.DeviceObject, (byte) 1, (byte) 57, 1, 1).Encode()));
-          this.EnqueueCommand((BaseCommand) new GetPropertyCommand(UsbEmi.Undefined, new CEmiPropertyReadRequest(CEmiObjectType.DeviceObject, (byte) 1, (byte) 58, 1, 1).Encode()));
+          this.EnqueueCommand((BaseCommand) new GetPropertyCommand(UsbEmi.CEmi, new CEmiPropertyReadRequest(CEmiObjectType.DeviceObject, (byte) 1, (byte) 57, 1, 1).Encode()));
+          this.EnqueueCommand((BaseCommand) new GetPropertyCommand(UsbEmi.CEmi, new CEmiPropertyReadRequest(CEmiObjectType.DeviceObject, (byte) 1, (byte) 58, 1, 1).Encode()));
         }
         else
         {
@@ -174,7 +175,7 @@ namespace TaldaLor.USB.LLD.Queue.State
       else if (gpResponse.PropertyId == (byte) 51)
       {
         this.MediumType = this.GetMediumType(gpResponse);
-        this.EnqueueCommand((BaseCommand) new GetPropertyCommand(UsbEmi.Undefined, new CEmiPropertyReadRequest(CEmiObjectType.DeviceObject, (byte) 1, (byte) 12, 1, 1).Encode()));
+        this.EnqueueCommand((BaseCommand) new GetPropertyCommand(UsbEmi.CEmi, new CEmiPropertyReadRequest(CEmiObjectType.DeviceObject, (byte) 1, (byte) 12, 1, 1).Encode()));
       }
       else
       {
@@ -185,7 +186,7 @@ namespace TaldaLor.USB.LLD.Queue.State
 
     private void HandleSetPropertyindication(SetPropertyIndication spIndication)
     {
-      CEmiPropertyWriteConfirm emiPropertyWriteConfirm = CEmiPropertyWriteConfirm.Decode(spIndication.NetAdapterReceiveData);
+      CEmiPropertyWriteConfirm emiPropertyWriteConfirm = CEmiPropertyWriteConfirm.Decode(spIndication.Data);
       CEmiObjectType objectType = emiPropertyWriteConfirm.ObjectType;
       if (objectType == CEmiObjectType.CEmiServer)
       {
@@ -193,7 +194,7 @@ namespace TaldaLor.USB.LLD.Queue.State
         {
           // Only the confirm for the property 52 write is accepted; the value is then verified by
           // reading it back.
-          this.EnqueueCommand((BaseCommand) new GetPropertyCommand(UsbEmi.Undefined, new CEmiPropertyReadRequest(CEmiObjectType.CEmiServer, (byte) 1, (byte) 52, 1, 1).Encode()));
+          this.EnqueueCommand((BaseCommand) new GetPropertyCommand(UsbEmi.CEmi, new CEmiPropertyReadRequest(CEmiObjectType.CEmiServer, (byte) 1, (byte) 52, 1, 1).Encode()));
           return;
         }
         CEmiInitializeUsbConnectionState._logger.Warn<CEmiObjectType>("Unknown object type received: {ObjectType}", emiPropertyWriteConfirm.ObjectType);

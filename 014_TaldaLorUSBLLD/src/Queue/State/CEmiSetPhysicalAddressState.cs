@@ -9,6 +9,7 @@ using TaldaLor.USB.LLD.Indications;
 using TaldaLor.USB.LLD.Queue.State;
 using System;
 using System.Collections.Generic;
+using TaldaLor.USB.LLD.Queue.State.Enum;
 
 namespace TaldaLor.USB.LLD.Queue.State
 {
@@ -93,7 +94,7 @@ namespace TaldaLor.USB.LLD.Queue.State
             // state does not reuse the last read.
             mState = State.WaitResetStatusConfirm;
             // Reset system Status Command
-            EnqueueCommand(new ResetSystemStateCommand(ProtocolCommon.UsbEmi.Cemi));
+            EnqueueCommand(new ResetSystemStateCommand(ProtocolCommon.UsbEmi.CEmi));
         }
         
         /// <summary>
@@ -107,7 +108,7 @@ namespace TaldaLor.USB.LLD.Queue.State
                 if (indication is BusConnectionStatusIndication busStatus)
                 {
                     // Bus power changed
-                    DoKnxCableStateChangedEvent(busStatus.ConnectionStatus);
+                    DoKnxCableStateChangedEvent(busStatus.KnxCableState);
                 }
                 else if (indication is LDataIndication)
                 {
@@ -162,8 +163,8 @@ namespace TaldaLor.USB.LLD.Queue.State
                         // Properties 17 and 18 of device object instance 1 are read as one element
                         // at start index 1. The order matters because the parse waits for 18 to
                         // combine it with the byte stored from 17.
-                        EnqueueCommand(new GetPropertyCommand(ProtocolCommon.UsbEmi.Cemi, new CEmiPropertyReadRequest(CEmiObjectType.DeviceObject, 1, 17, 1, 1).Encode()));
-                        EnqueueCommand(new GetPropertyCommand(ProtocolCommon.UsbEmi.Cemi, new CEmiPropertyReadRequest(CEmiObjectType.DeviceObject, 1, 18, 1, 1).Encode()));
+                        EnqueueCommand(new GetPropertyCommand(ProtocolCommon.UsbEmi.CEmi, new CEmiPropertyReadRequest(CEmiObjectType.DeviceObject, 1, 17, 1, 1).Encode()));
+                        EnqueueCommand(new GetPropertyCommand(ProtocolCommon.UsbEmi.CEmi, new CEmiPropertyReadRequest(CEmiObjectType.DeviceObject, 1, 18, 1, 1).Encode()));
 
                         // Wait for indications
                         mState = State.ReadIndividualAddress;
@@ -195,7 +196,7 @@ namespace TaldaLor.USB.LLD.Queue.State
         /// <param name="getPropConfirm">The get property confirmation.</param>
         private void HandleGetPropertyIndication(GetPropertyIndication getPropConfirm)
         {
-            var getPropertyConfirm = CEmiPropertyReadConfirm.Decode(getPropConfirm.ApciData);
+            var getPropertyConfirm = CEmiPropertyReadConfirm.Decode(getPropConfirm.Data);
 
             if (getPropertyConfirm.ObjectType == CEmiObjectType.DeviceObject)
             {
@@ -252,7 +253,7 @@ namespace TaldaLor.USB.LLD.Queue.State
                 mkLogger.Info("Current Address <{0}> already matches requested Address <{1}>", SourceAddress, DestAddress);
                 mState = State.SetPhysicalAddressCompleted;
                 Programming = true;
-                EnqueueCommand(new ResetSystemStateCommand(ProtocolCommon.UsbEmi.Cemi));
+                EnqueueCommand(new ResetSystemStateCommand(ProtocolCommon.UsbEmi.CEmi));
             }
             else
             {
@@ -273,13 +274,13 @@ namespace TaldaLor.USB.LLD.Queue.State
                             // the order used when the address is read.
                             data[0] = DestAddress.EncodeAddress()[0];
 
-                            EnqueueCommand(new SetPropertyCommand(ProtocolCommon.UsbEmi.Cemi, new CEmiPropertyWriteRequest(CEmiObjectType.DeviceObject, objectInstance, propertyId, numberOfElements, startIndex, data).Encode(), true));
+                            EnqueueCommand(new SetPropertyCommand(ProtocolCommon.UsbEmi.CEmi, new CEmiPropertyWriteRequest(CEmiObjectType.DeviceObject, objectInstance, propertyId, numberOfElements, startIndex, data).Encode(), true));
 
                             propertyId = 18;
                             data = new byte[1];
                             data[0] = DestAddress.EncodeAddress()[1];
 
-                            EnqueueCommand(new SetPropertyCommand(ProtocolCommon.UsbEmi.Cemi, new CEmiPropertyWriteRequest(CEmiObjectType.DeviceObject, objectInstance, propertyId, numberOfElements, startIndex, data).Encode(), true));
+                            EnqueueCommand(new SetPropertyCommand(ProtocolCommon.UsbEmi.CEmi, new CEmiPropertyWriteRequest(CEmiObjectType.DeviceObject, objectInstance, propertyId, numberOfElements, startIndex, data).Encode(), true));
 
                             mState = State.WriteIndividualAddress;
                             break;
@@ -290,7 +291,7 @@ namespace TaldaLor.USB.LLD.Queue.State
 
                             mState = State.SetPhysicalAddressCompleted;
                             Programming = false;
-                            EnqueueCommand(new ResetSystemStateCommand(ProtocolCommon.UsbEmi.Cemi));
+                            EnqueueCommand(new ResetSystemStateCommand(ProtocolCommon.UsbEmi.CEmi));
                             break;
                         }
                     default:
@@ -309,7 +310,7 @@ namespace TaldaLor.USB.LLD.Queue.State
 
         private void HandleSetPropertyindication(SetPropertyIndication setPropertyInd)
         {
-            var confirm = CEmiPropertyWriteConfirm.Decode(setPropertyInd.ApciData);
+            var confirm = CEmiPropertyWriteConfirm.Decode(setPropertyInd.Data);
 
             if (confirm.ObjectType == CEmiObjectType.DeviceObject)
             {
@@ -322,8 +323,8 @@ namespace TaldaLor.USB.LLD.Queue.State
                     {
                         // We are not interested in the corrupt response, because we must first be able to read out the assigned IA,
                         // so we continue here with the reading out of the IA
-                        EnqueueCommand(new GetPropertyCommand(ProtocolCommon.UsbEmi.Cemi, new CEmiPropertyReadRequest(CEmiObjectType.DeviceObject, 1, 17, 1, 1).Encode()));
-                        EnqueueCommand(new GetPropertyCommand(ProtocolCommon.UsbEmi.Cemi, new CEmiPropertyReadRequest(CEmiObjectType.DeviceObject, 1, 18, 1, 1).Encode()));
+                        EnqueueCommand(new GetPropertyCommand(ProtocolCommon.UsbEmi.CEmi, new CEmiPropertyReadRequest(CEmiObjectType.DeviceObject, 1, 17, 1, 1).Encode()));
+                        EnqueueCommand(new GetPropertyCommand(ProtocolCommon.UsbEmi.CEmi, new CEmiPropertyReadRequest(CEmiObjectType.DeviceObject, 1, 18, 1, 1).Encode()));
 
                         // ReadIndividualAddressConfirm makes the next completed read-back a
                         // verification. If the address still differs, the differing branch reports
@@ -339,7 +340,7 @@ namespace TaldaLor.USB.LLD.Queue.State
 
                         mState = State.SetPhysicalAddressCompleted;
                         Programming = false;
-                        EnqueueCommand(new ResetSystemStateCommand(ProtocolCommon.UsbEmi.Cemi));
+                        EnqueueCommand(new ResetSystemStateCommand(ProtocolCommon.UsbEmi.CEmi));
                     }
                 }
             }

@@ -8,6 +8,7 @@ using TaldaLor.Interface.Messages;
 using TaldaLor.USB.LLD.Commands;
 using TaldaLor.USB.LLD.Indications;
 using TaldaLor.USB.LLD.ProtocolCommon;
+using TaldaLor.USB.LLD.Queue.State.Enum;
 
 namespace TaldaLor.USB.LLD.Queue.State
 {

@@ -8,6 +8,7 @@ using TaldaLor.Interface.Messages;
 using TaldaLor.USB.LLD.Commands;
 using TaldaLor.USB.LLD.Indications;
 using TaldaLor.USB.LLD.ProtocolCommon;
+using TaldaLor.USB.LLD.Queue.State.Enum;
 
 namespace TaldaLor.USB.LLD.Queue.State
 {
@@ -91,7 +92,7 @@ namespace TaldaLor.USB.LLD.Queue.State
 
                     case GetPropertyIndication getPropertyIndication:
                         var response =
-                            Emi1PcGetValueConfirm.Decode(getPropertyIndication.Value);
+                            Emi1PcGetValueConfirm.Decode(getPropertyIndication.Data);
 
                         // The get command is finalized before the address is checked, so an
                         // unexpected address still completes it before the state ends.
@@ -139,9 +140,9 @@ namespace TaldaLor.USB.LLD.Queue.State
         private void HandleLDataRequestResponse(LDataConfirmIndication dataConfirmIndication)
         {
             LDataCommand ldataConfirmCommand;
-            switch (dataConfirmIndication.ErrorCode)
+            switch (dataConfirmIndication.ConfirmFlag)
             {
-                case ErrorCode.CN_ErrNoFurtherData:
+                case ConfirmFlag.Error:
                     // Assumes the confirm belongs to the command at the head of the queue; First
                     // throws on an empty queue, which the catch turns into a return to idle.
                     ldataConfirmCommand = CommandQueue.First() as LDataCommand;
@@ -152,10 +153,10 @@ namespace TaldaLor.USB.LLD.Queue.State
                         break;
                     }
 
-                    Logger.Warn("An Error occurred on Connection!{0}",ldataConfirmCommand.RequiredTelegram);
+                    Logger.Warn("An Error occurred on Connection!{0}",ldataConfirmCommand.Telegram);
                     // Listeners get a failed-message event for the telegram of the pending command
                     // in addition to the success flag being cleared.
-                    DoMessageEvent(new TelegramFailedMessage(ldataConfirmCommand.RequiredTelegram));
+                    DoMessageEvent(new TelegramFailedMessage(ldataConfirmCommand.Telegram));
                     ldataConfirmCommand.TelegramSendSuccessful = false;
                     
                     break;
@@ -172,7 +173,7 @@ namespace TaldaLor.USB.LLD.Queue.State
 
                     // Any error code other than OK, apart from the no-further-data case handled
                     // above, marks the send as failed without raising a failed message.
-                    ldataConfirmCommand.TelegramSendSuccessful = dataConfirmIndication.ErrorCode == ErrorCode.OK;
+                    ldataConfirmCommand.TelegramSendSuccessful = dataConfirmIndication.ConfirmFlag == ConfirmFlag.NoError;
                     break;
             }
         }

@@ -36,7 +36,7 @@ namespace TaldaLor.USB.LLD.Queue.State
                     case BusConnectionStatusIndication busConnectionStatusIndication:
                         // Cable state changes are passed on without ending this state, since they
                         // may arrive before the EMI type answer.
-                        DoKnxCableStateChangedEvent(busConnectionStatusIndication.IsBusConnected);
+                        DoKnxCableStateChangedEvent(busConnectionStatusIndication.KnxCableState);
                         break;
                     case LDataIndication _:
                         // Bus telegrams can arrive during setup; they are logged and ignored, not
@@ -48,7 +48,7 @@ namespace TaldaLor.USB.LLD.Queue.State
                         FinalizeCommand(typeof (GetSupportedEMITypeCommand));
                             // Preference order is cEMI, then EMI1, then EMI2; if neither cEMI nor
                             // EMI1 is reported, EMI2 is picked even if unsupported.
-                            ActiveUsbEmi = getSupportedEmIindication.SupportsCEmi ? UsbEmi.Emi3 : getSupportedEmIindication.SupportsEmi1 ? UsbEmi.Emi1 : UsbEmi.Emi2;
+                            ActiveUsbEmi = getSupportedEmIindication.ContainsEmi3 ? UsbEmi.CEmi : getSupportedEmIindication.ContainsEmi1 ? UsbEmi.Emi1 : UsbEmi.Emi2;
                             // The choice is sent to the adapter before switching state, so the
                             // next state starts with the mode already requested.
                             EnqueueCommand(new SetActiveEMITypeCommand(ActiveUsbEmi));
@@ -57,7 +57,7 @@ namespace TaldaLor.USB.LLD.Queue.State
                                 case UsbEmi.Emi1:
                                     DoStateExecutionFinishedEvent(new Emi1InitializeUsbConnectionState());
                                     break;
-                                case UsbEmi.Emi3:
+                                case UsbEmi.CEmi:
                                     DoStateExecutionFinishedEvent(new CEmiInitializeUsbConnectionState());
                                     break;
                                 // EMI2 has no setup state, so choosing it ends in the failed
