@@ -45,6 +45,11 @@ internal interface IUSBConnection : IConnection, IDisposable
     DriverResult SilentReconnect();
 
     /// <summary>
+    /// Sets the connection and cable state and raises ConnectionStateChanged.
+    /// </summary>
+    void SetState(ConnectionState state, KNXCableState knxCableState, ConnectionStateChangedReason reason);
+
+    /// <summary>
     /// Try to reconnect if connection is lost.
     /// </summary>
     event EventHandler ConnectionDropped;

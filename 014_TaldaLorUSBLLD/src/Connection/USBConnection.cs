@@ -72,11 +72,12 @@ internal class USBConnection : IUSBConnection
         ConnectionStateChanged?.Invoke(this, new ConnectionStateMessage(state, knxCableState, reason));
     }
 
-    public void Disconnect(ConnectionStateChangedReason reason)
+    public DriverResult Disconnect(ConnectionStateChangedReason reason)
     {
         CloseStream();
-        if (State != ConnectionState.Closed)
-            SetState(ConnectionState.Closed, KNXCableState, reason);
+        if (State != ConnectionState.Disconnected)
+            SetState(ConnectionState.Disconnected, KNXCableState, reason);
+        return new DriverResult(true);
     }
 
     private void CloseStream()
@@ -116,5 +117,5 @@ internal class USBConnection : IUSBConnection
         }
     }
 
-    public void Dispose() => Disconnect(ConnectionStateChangedReason.UserRequest);
+    public void Dispose() => Disconnect(ConnectionStateChangedReason.DriverDisposed);
 }

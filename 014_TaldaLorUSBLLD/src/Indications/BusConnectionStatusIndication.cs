@@ -53,8 +53,8 @@ namespace TaldaLor.USB.LLD.Indications
                     Logger.Debug("unexpected indication: {0}", BitConverter.ToString(reports.First().Content));
                     return null;
                 }
-                // Bit 0 of the second payload byte: set means Supply.
-                csi.KnxCableState = csi.Data[1].BitBoolValue(0) ? KNXCableState.Supply : KNXCableState.NoSupply;
+                // Bit 0 of the second payload byte: set means bus power (PlugIn).
+                csi.KnxCableState = csi.Data[1].BitBoolValue(0) ? KNXCableState.PlugIn : KNXCableState.NotOperational;
                 // The reports are dequeued only after a successful parse, so rejected ones stay
                 // queued for other parsers.
                 if (RemoveIndicationData(reports) == false)

@@ -274,7 +274,7 @@ namespace TaldaLor.USB.LLD.Queue
 
         private void OnKnxCableStateChanged(object sender, KNXCableState cableState)
         {
-            connection.SetState(connection.State, cableState, ConnectionStateChangedReason.KNXCableStateChanged);
+            connection.SetState(connection.State, cableState, ConnectionStateChangedReason.PlugChanged);
         }
 
         private void DoMessageEvent(BaseMessage message) => MessageEvent?.Invoke(this, message);

@@ -180,9 +180,9 @@ namespace TaldaLor.USB.LLD.Queue.State
 
         private void HandleSystemStateResponse(Emi1PcGetValueConfirm response)
         {
-            // Only a single data byte equal to 0x01 counts as ready; any other length or value
-            // ends the state and returns to idle.
-            if (response.Data.Length == 1 && response.Data[0] == 0x01)
+            // Only the single mode byte written in Start (data link layer) counts as ready; any other
+            // length or value ends the state and returns to idle.
+            if (response.Data.Length == 1 && response.Data[0] == (byte)Emi1Type.DataLinkLayer)
             {
                 Logger.Info("Mediums ready");
                 return;
