@@ -21,7 +21,10 @@ namespace KnxUsbStandIn
         private KnxUsbStandInStream current;
         private byte activeEmi;
 
-        /// <summary>The device memory read and written by EMI1 get/set value (address = 2 bytes, high first).</summary>
+        /// <summary>
+        /// The device memory read and written by EMI1 get/set value (address = 2 bytes, high first);
+        /// its user loads the image (mask type, PEI type, address table, individual address).
+        /// </summary>
         public byte[] Memory { get; } = new byte[0x10000];
 
         /// <summary>The L_Data request bodies received (without the 0x11 message code), in order.</summary>

@@ -62,6 +62,10 @@ namespace TaldaLor.USB.LLD.Queue.State
             {
                 switch (indication)
                 {
+                    case BusConnectionStatusIndication busConnectionStatusIndication:
+                        DoKnxCableStateChangedEvent(busConnectionStatusIndication.KnxCableState);
+                        break;
+
                     case LDataIndication lDataIndication:
                         // The first byte of the indication data is dropped before decoding; data
                         // of length zero makes the array size negative, which throws and drops the
