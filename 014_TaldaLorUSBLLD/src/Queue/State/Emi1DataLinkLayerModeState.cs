@@ -175,8 +175,7 @@ namespace TaldaLor.USB.LLD.Queue.State
                         break;
                     }
 
-                    // Any error code other than OK, apart from the no-further-data case handled
-                    // above, marks the send as failed without raising a failed message.
+                    // Only a confirm flag of NoError marks the send as successful.
                     ldataConfirmCommand.TelegramSendSuccessful = dataConfirmIndication.ConfirmFlag == ConfirmFlag.NoError;
                     break;
             }
