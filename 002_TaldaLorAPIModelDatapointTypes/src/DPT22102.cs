@@ -16,8 +16,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         public float TempChiller
         {
             // The temperature is stored in the V16 field of the base type.
-            get => ValueV16;
-            set => ValueV16 = value;
+            get => power;
+            set => power = value;
         }
 
         /// <summary>
@@ -25,8 +25,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public byte PrelChiller
         {
-            get => ValueU8;
-            set => ValueU8 = value;
+            get => b4;
+            set => b4 = value;
         }
 
         /// <summary>
@@ -36,8 +36,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             // The flags share one 16-bit field: bit 0 here, then 1, 3, 4, 6, 8, 9 and 14 below;
             // each setter changes only its own bit.
-            get => ValueB16.BitBoolValue(0);
-            set => ValueB16 = ValueB16.BoolToBit(0, value);
+            get => b8.BitBoolValue(0);
+            set => b8 = b8.BoolToBit(0, value);
         }
 
         /// <summary>
@@ -45,24 +45,24 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public bool PrelChillerValid
         {
-            get => ValueB16.BitBoolValue(1);
-            set => ValueB16 = ValueB16.BoolToBit(1, value);
+            get => b8.BitBoolValue(1);
+            set => b8 = b8.BoolToBit(1, value);
         }
         /// <summary>
         /// Status
         /// </summary>
         public bool Status
         {
-            get => ValueB16.BitBoolValue(6);
-            set => ValueB16 = ValueB16.BoolToBit(6, value);
+            get => b8.BitBoolValue(6);
+            set => b8 = b8.BoolToBit(6, value);
         }
         /// <summary>
         /// Fehler
         /// </summary>
         public bool Fault
         {
-            get => ValueB16.BitBoolValue(3);
-            set => ValueB16 = ValueB16.BoolToBit(3, value);
+            get => b8.BitBoolValue(3);
+            set => b8 = b8.BoolToBit(3, value);
         }
 
         /// <summary>
@@ -70,8 +70,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public bool OffPerm
         {
-            get => ValueB16.BitBoolValue(14);
-            set => ValueB16 = ValueB16.BoolToBit(14, value);
+            get => b8.BitBoolValue(14);
+            set => b8 = b8.BoolToBit(14, value);
         }
 
         /// <summary>
@@ -79,8 +79,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public bool ReqNextStage
         {
-            get => ValueB16.BitBoolValue(9);
-            set => ValueB16 = ValueB16.BoolToBit(9, value);
+            get => b8.BitBoolValue(9);
+            set => b8 = b8.BoolToBit(9, value);
         }
 
         /// <summary>
@@ -88,8 +88,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public bool ReqNextChiller
         {
-            get => ValueB16.BitBoolValue(4);
-            set => ValueB16 = ValueB16.BoolToBit(4, value);
+            get => b8.BitBoolValue(4);
+            set => b8 = b8.BoolToBit(4, value);
         }
 
         /// <summary>
@@ -97,8 +97,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public bool ReducedAvailability
         {
-            get => ValueB16.BitBoolValue(8);
-            set => ValueB16 = ValueB16.BoolToBit(8, value);
+            get => b8.BitBoolValue(8);
+            set => b8 = b8.BoolToBit(8, value);
         }
     }
 

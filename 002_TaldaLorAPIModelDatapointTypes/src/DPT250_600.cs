@@ -88,6 +88,22 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// Creates a byte array from the DPT for use with KNX telegrams.
         /// </summary>
         /// <returns>Returns the DPT as a byte array</returns>
+        public override bool HandleTelegram(byte[] payload)
+        {
+            if (payload.Length != GetDataLength())
+            {
+                logger.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+                return false;
+            }
+
+            var value = new DPTCombinedPositionType();
+            value.HeightPosition = (byte)Math.Round(payload[1] * PERCENT_CALC / (decimal)PERCENT_MAX);
+            value.SlatsPosition = (byte)Math.Round(payload[2] * PERCENT_CALC / (decimal)PERCENT_MAX);
+            value.ValidHeightPos = payload[3].BitBoolValue(0);
+            value.ValidSlatsPos = payload[3].BitBoolValue(1);
+            return SetValue(value);
+        }
+
         public override byte[] GetData()
         {
             // 24 / 8 + 1 gives four bytes; byte 0 stays zero and the data starts at byte 1.

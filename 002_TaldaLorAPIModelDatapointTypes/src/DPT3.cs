@@ -1,4 +1,5 @@
 using TaldaLor.API.Model.Templates;
+using TaldaLor.Interface;
 using TaldaLor.Common.Utils.CommonLogging;
 using System.Diagnostics;
 
@@ -68,6 +69,20 @@ namespace TaldaLor.API.Model.DatapointTypes
             buffer[0] = (byte)(((int)GetValue().BlindsDirection << (dataLength - 1)) | GetValue().BlindsStep);
             return buffer;
 }
+        public override bool HandleTelegram(byte[] payload)
+        {
+            if (payload.Length != GetDataLength())
+            {
+                logger.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+                return false;
+            }
+
+            var value = new DPTControlBlindsType();
+            value.BlindsDirection = (BlindsDirection)payload[0].BitIntValue(dataLength - 1);
+            value.BlindsStep = payload[0] & maxBlindMovesteps;
+            return SetValue(value);
+        }
+
         internal override bool ValidateValue(DPTControlBlindsType defValue)
         {
             // Steps outside 0..7 do not fit the three-bit field and are rejected.

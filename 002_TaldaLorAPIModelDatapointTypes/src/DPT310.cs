@@ -1,4 +1,3 @@
-using TaldaLor.API.Model.Interface;
 using TaldaLor.API.Model.Templates;
 using TaldaLor.Common.Utils.CommonLogging;
 using TaldaLor.Interface;
@@ -16,25 +15,25 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// 16 Bit floating point value. Value representing the water temperature.
         /// Unit is: degree C
         /// </summary>
-        public new float TempWater { get => _floatValue; set => _floatValue = value; }
+        public new float TempWater { get => power; set => power = value; }
 
         /// <summary>
         /// Value valid indicator.
         /// If the water temperature value is valid.
         /// </summary>
-        public new bool TempWaterValid { get => _status.BitBoolValue(0); set => _status = _status.BoolToBit(0, value); }
+        public new bool TempWaterValid { get => b8.BitBoolValue(0); set => b8 = b8.BoolToBit(0, value); }
 
         /// <summary>
         /// Fault indicator, means a malfunction of the device
         /// A fault of a specific device is not further divided.
         /// The resulting behavior of the device might have different consequences in different systems. 
         /// </summary>
-        public bool Fault { get => _status.BitBoolValue(1); set => _status = _status.BoolToBit(1, value); }
+        public bool Fault { get => b8.BitBoolValue(1); set => b8 = b8.BoolToBit(1, value); }
 
         ///<summary>
         /// Write state or flow control.
         /// </summary>
-        public OnOffValue CtrlStatus { get => (OnOffValue)_status.BitIntValue(2); set => _status = _status.IntToBit(2, (int)value); }
+        public OnOffValue CtrlStatus { get => (OnOffValue)b8.BitIntValue(2); set => b8 = b8.IntToBit(2, (int)value); }
     }
 
     /// <summary>
@@ -51,7 +50,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         private static readonly ValueLimit _limit = new ValueLimit(-671088.64, 670760.96);
 
-        public DPTStatusWTC() : base("310.100", "DPT_Status_WTC_Text", _unit, _limit)
+        public DPTStatusWTC() : base("310.100", "DPT_Status_WTC_Text", 100, _limit)
         {
         }
 

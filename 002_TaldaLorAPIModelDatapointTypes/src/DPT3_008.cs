@@ -1,4 +1,5 @@
 using TaldaLor.API.Model.Templates;
+using TaldaLor.Interface;
 using TaldaLor.Common.Utils.CommonLogging;
 using System.Diagnostics;
 
@@ -66,6 +67,20 @@ namespace TaldaLor.API.Model.DatapointTypes
             buffer[0] = (byte)(((int)GetValue().DimmingDirection << (dataLength - 1)) | GetValue().DimmingStep);
             return buffer;
 }
+        public override bool HandleTelegram(byte[] payload)
+        {
+            if (payload.Length != GetDataLength())
+            {
+                logger.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+                return false;
+            }
+
+            var value = new DPTControlDimmingType();
+            value.DimmingDirection = (DimmingDirection)payload[0].BitIntValue(dataLength - 1);
+            value.DimmingStep = payload[0] & maxDimmingSteps;
+            return SetValue(value);
+        }
+
         internal override bool ValidateValue(DPTControlDimmingType defValue)
         {
             // Only 0..7 are accepted, since larger steps would overwrite the direction bit.

@@ -31,9 +31,9 @@ namespace TaldaLor.API.Model.DatapointTypes
 
 			returnValue = returnValue.BoolToBit(0, this.OutOfService);
 			returnValue = returnValue.BoolToBit(1, this.Fault);
-			returnValue = returnValue.BoolToBit(6, this.Overriden);
+			returnValue = returnValue.BoolToBit(2, this.Overriden);
 			returnValue = returnValue.BoolToBit(3, this.InAlarm);
-			returnValue = returnValue.BoolToBit(14, this.AlarmUnAck);
+			returnValue = returnValue.BoolToBit(4, this.AlarmUnAck);
 
 			return returnValue;
 		}
@@ -44,9 +44,9 @@ namespace TaldaLor.API.Model.DatapointTypes
 
 			value.OutOfService = input.BitBoolValue(0);
 			value.Fault = input.BitBoolValue(1);
-			value.Overriden = input.BitBoolValue(6);
+			value.Overriden = input.BitBoolValue(2);
 			value.InAlarm = input.BitBoolValue(3);
-			value.AlarmUnAck = input.BitBoolValue(14);
+			value.AlarmUnAck = input.BitBoolValue(4);
 
 			return value;
 		}
@@ -67,18 +67,28 @@ namespace TaldaLor.API.Model.DatapointTypes
 			this.Value = new DPTStatusGenType();
 		}
 
-		const int dataLength = 8;
 		/// <summary>
-		/// Returns dataLength bytes with the status byte at index 1; all other bytes stay zero.
+		/// Returns GetDataLength() bytes with the status byte at index 1.
 		/// </summary>
 		public override byte[] GetData()
 		{
 			byte[] returnValue = null;
 
-			returnValue = new byte[dataLength];
+			returnValue = new byte[GetDataLength()];
 			returnValue[1] = GetValue().GetByte();
 
 			return returnValue;
+		}
+
+		public override bool HandleTelegram(byte[] payload)
+		{
+			if (payload.Length != GetDataLength())
+			{
+				Log.Warn("Telegram wrong length. Length: {0}; DataLength: {1}!", payload.Length, GetDataLength());
+				return false;
+			}
+
+			return SetValue(DPTStatusGenType.FromByte(payload[1]));
 		}
 	}
 }

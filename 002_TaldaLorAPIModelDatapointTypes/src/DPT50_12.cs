@@ -4,23 +4,23 @@ using TaldaLor.Interface;
 namespace TaldaLor.API.Model.DatapointTypes
 {
 	/// <summary>
-	/// The float maps straight to asf and every flag is one bit of asg, so setting one flag stores
-	/// a new asg through BoolToBit.
+	/// The float maps straight to power and every flag is one bit of b8, so setting one flag stores
+	/// a new b8 through BoolToBit.
 	/// </summary>
 	public class DPTStatusHPMType : DPTV16B8Type
 	{
 		/// <summary>
-		/// Passes the value through to asf unchanged, with no scaling or range check.
+		/// Passes the value through to power unchanged, with no scaling or range check.
 		/// </summary>
 		public float TempFlowProdSegmH
 		{
 			get
 			{
-				return asf;
+				return power;
 			}
 			set
 			{
-				asf = value;
+				power = value;
 			}
 		}
 
@@ -28,11 +28,11 @@ namespace TaldaLor.API.Model.DatapointTypes
 		{ 
 			get 
 			{
-				return this.asg.BitBoolValue(0);
+				return this.b8.BitBoolValue(0);
 			} 
 			set 
 			{
-				this.asg = this.asg.BoolToBit(0, value);
+				this.b8 = this.b8.BoolToBit(0, value);
 			} 
 		}
 
@@ -40,11 +40,11 @@ namespace TaldaLor.API.Model.DatapointTypes
 		{
 			get
 			{
-				return this.asg.BitBoolValue(1);
+				return this.b8.BitBoolValue(1);
 			}
 			set
 			{
-				this.asg = this.asg.BoolToBit(1, value);
+				this.b8 = this.b8.BoolToBit(1, value);
 			}
 		}
 
@@ -52,11 +52,11 @@ namespace TaldaLor.API.Model.DatapointTypes
 		{
 			get
 			{
-				return this.asg.BitBoolValue(6);
+				return this.b8.BitBoolValue(6);
 			}
 			set
 			{
-				this.asg = this.asg.BoolToBit(6, value);
+				this.b8 = this.b8.BoolToBit(6, value);
 			}
 		}
 
@@ -64,11 +64,11 @@ namespace TaldaLor.API.Model.DatapointTypes
 		{
 			get
 			{
-				return this.asg.BitBoolValue(3);
+				return this.b8.BitBoolValue(3);
 			}
 			set
 			{
-				this.asg = this.asg.BoolToBit(3, value);
+				this.b8 = this.b8.BoolToBit(3, value);
 			}
 		}
 
@@ -76,11 +76,11 @@ namespace TaldaLor.API.Model.DatapointTypes
 		{
 			get
 			{
-				return this.asg.BitBoolValue(14);
+				return this.b8.BitBoolValue(14);
 			}
 			set
 			{
-				this.asg = this.asg.BoolToBit(14, value);
+				this.b8 = this.b8.BoolToBit(14, value);
 			}
 		}
 	}

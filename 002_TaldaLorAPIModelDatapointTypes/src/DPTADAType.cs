@@ -16,7 +16,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "1.014";
             Name = "DPT_ADA";
             DataLengthInBits = 8;
-            Value = DPTADATypeValues.Type_1;
+            Value = DPTADATypeValues.AirDamper;
         }
 
     }

@@ -79,7 +79,7 @@ namespace TaldaLor.API.Model.DatapointTypes {
 		/// Each digit must be 0-9 so one nibble holds one decimal digit; Index must be 0-15 to fit
 		/// the low nibble.
 		/// </summary>
-		internal override bool checkArgument(DPTAccessDataType value) {
+		internal override bool ValidateValue(DPTAccessDataType value) {
 			if(value.D4 < 0) return false;
 			if(value.D3 > 9) return false;
 			if(value.D3 < 0) return false;

@@ -18,11 +18,11 @@ namespace TaldaLor.API.Model.DatapointTypes
             {
                 // The position byte is kept apart from the flag byte, so setting a flag never
                 // changes the position.
-                return U8Value; // U8
+                return ByteVal; // U8
             }
             set
             {
-                U8Value = value;
+                ByteVal = value;
             }
         }
 
@@ -34,15 +34,15 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             get
             {
-                // Bits 0 to 3 of the same B8Value byte hold DemValid, AbsLoadPriority,
+                // Bits 0 to 3 of the same StatusCommandVal byte hold DemValid, AbsLoadPriority,
                 // ShiftLoadPriority and EmergDem, so each flag must keep its own bit index.
-                return Extensions.BitBoolValue(B8Value, 0); // B1
+                return Extensions.BitBoolValue(StatusCommandVal, 0); // B1
             }
             set
             {
-                // Only bit 0 of B8Value changes; the other flag bits are carried over from the
+                // Only bit 0 of StatusCommandVal changes; the other flag bits are carried over from the
                 // current byte, so the four flags can be set in any order.
-                B8Value = Extensions.BoolToBit(B8Value, 0, value);
+                StatusCommandVal = Extensions.BoolToBit(StatusCommandVal, 0, value);
             }
         }
 
@@ -54,11 +54,11 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             get
             {
-                return Extensions.BitBoolValue(B8Value, 1); // B1
+                return Extensions.BitBoolValue(StatusCommandVal, 1); // B1
             }
             set
             {
-                B8Value = Extensions.BoolToBit(B8Value, 1, value);
+                StatusCommandVal = Extensions.BoolToBit(StatusCommandVal, 1, value);
             }
         }
 
@@ -70,11 +70,11 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             get
             {
-                return Extensions.BitBoolValue(B8Value, 2); // B1
+                return Extensions.BitBoolValue(StatusCommandVal, 2); // B1
             }
             set
             {
-                B8Value = Extensions.BoolToBit(B8Value, 2, value);
+                StatusCommandVal = Extensions.BoolToBit(StatusCommandVal, 2, value);
             }
         }
 
@@ -86,11 +86,11 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             get
             {
-                return Extensions.BitBoolValue(B8Value, 3); // B1
+                return Extensions.BitBoolValue(StatusCommandVal, 3); // B1
             }
             set
             {
-                B8Value = Extensions.BoolToBit(B8Value, 3, value);
+                StatusCommandVal = Extensions.BoolToBit(StatusCommandVal, 3, value);
             }
         }
     }

@@ -17,7 +17,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             Name = "DPT_Actuator_Connect";
             DataLengthInBits = 8;
             // A new instance starts as connected until a value is set or received.
-            Value = DPTActuatorConnectTypeValues.connected;
+            Value = DPTActuatorConnectTypeValues.SensorConnection;
         }
     }
 }

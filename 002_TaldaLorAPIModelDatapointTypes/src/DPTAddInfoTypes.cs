@@ -15,7 +15,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "1.013";
             Name = "DPT_AddInfo_Ena";
             DataLengthInBits = 8;
-            Value = DPTAddInfoTypesValues.Fade_Timebase_enabled;
+            Value = DPTAddInfoTypesValues.PLMediumDomainAddress;
         }
 
     }

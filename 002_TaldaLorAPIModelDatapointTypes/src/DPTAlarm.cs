@@ -15,7 +15,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             Name = "DPT_Alarm";
             // Only one bit is used, and a new instance starts as inactive.
             DataLengthInBits = 1;
-            Value = DPTAlarmValues.inactive;
+            Value = DPTAlarmValues.NoAlarm;
         }
     }
 }

@@ -16,7 +16,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "1.014";
             Name = "DPT_AlarmClass";
             DataLengthInBits = 8;
-            Value = DPTAlarmClassTypeValues.Type_1;
+            Value = DPTAlarmClassTypeValues.SimpleAlarm;
         }
     }
 }

@@ -15,7 +15,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             Name = "DPT_Alarm_Control";
             // Two bits are used, and the default means no individual acknowledgement is needed.
             DataLengthInBits = 2;
-            Value = DPTAlarmControlValues.no_individual_ack_needed;
+            Value = DPTAlarmControlValues.NoControl_0;
         }
 
     }

@@ -20,9 +20,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             ID = "219.001";
             Name = "DPT_AlarmInfo";
-            // This bit length is set apart from the 48-bit constant above and from the seven bytes
-            // that GetData returns.
-            DataLengthInBits = 10;
+            DataLengthInBits = AlarmInfoTypeDATALENGTH;
             Value = new DPTAlarmInfoType();
         }
 
@@ -31,6 +29,29 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// Returns raw bytes of the Value of an DPT
         /// </summary>
         /// <returns></returns>
+        public override bool HandleTelegram(byte[] payload)
+        {
+            if (payload.Length != GetDataLength())
+            {
+                _logger.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+                return false;
+            }
+
+            var value = new DPTAlarmInfoType();
+            value.LogNumber = payload[1];
+            value.AlarmPriority = (AlarmPriority)payload[2];
+            value.ApplicationArea = (DPTApplicationAreaValues)payload[3];
+            value.ErrorClass = payload[4];
+            value.AckSup = payload[5].BitBoolValue(0);
+            value.TimeStampSup = payload[5].BitBoolValue(1);
+            value.AlarmTextSup = payload[5].BitBoolValue(2);
+            value.ErrorCodeSup = payload[5].BitBoolValue(3);
+            value.InAlarm = payload[6].BitBoolValue(0);
+            value.AlarmUnAck = payload[6].BitBoolValue(1);
+            value.Locked = payload[6].BitBoolValue(2);
+            return SetValue(value);
+        }
+
         public override byte[] GetData()
         {
             // The array is seven bytes: byte 0 is always zero, then log number, priority,

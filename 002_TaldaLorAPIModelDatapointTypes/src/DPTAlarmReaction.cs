@@ -17,7 +17,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "2.4";
             Name = "DPT_AlarmReaction";
             DataLengthInBits = 2;
-            Value = DPTAlarmReactionValues.request_sending_alarm_message_on_dataline;
+            Value = DPTAlarmReactionValues.NoAlarm;
         }
 
     }

@@ -34,7 +34,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             DataLengthInBits = 8;
             // SystemTools is the value a freshly constructed instance carries until a caller
             // assigns another member.
-            Value = DPTApplicationAreaValues.SystemTools;
+            Value = DPTApplicationAreaValues.System;
         }
     }
 }

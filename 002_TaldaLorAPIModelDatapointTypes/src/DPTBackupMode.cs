@@ -33,7 +33,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             Name = "DPT_BackupMode";
             DataLengthInBits = 8;
             // Sensor is the value a new instance carries until a caller assigns another member.
-            Value = DPTBackupModeValues.Sensor;
+            Value = DPTBackupModeValues.BackupValue;
         }
     }
 }

@@ -33,7 +33,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             DataLengthInBits = 8;
             // CalmSmokeVerticle is used as the starting value, so a new instance reports it until
             // set otherwise.
-            Value = DPTBeaufortWindForceScaleValues.CalmSmokeVerticle;
+            Value = DPTBeaufortWindForceScaleValues.Calm;
         }
     }
 }

@@ -33,7 +33,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             Name = "DPT_BehaviourBusPowerUpDown";
             DataLengthInBits = 8;
             // Restore is the value a new instance carries until a caller assigns another member.
-            Value = DPTBehaviourBusPowerUpDownValues.Restore;
+            Value = DPTBehaviourBusPowerUpDownValues.Last;
         }
     }
 }

@@ -33,7 +33,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             DataLengthInBits = 8;
             // ForceUnlock is the starting value of every new instance until a caller assigns
             // another member.
-            Value = DPTBehaviourLockUnlockValues.ForceUnlock;
+            Value = DPTBehaviourLockUnlockValues.Off;
         }
     }
 }

@@ -32,7 +32,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             Name = "DPT_BinaryValue";
             DataLengthInBits = 1;
             // Off is the value a new instance reports before anything is assigned.
-            Value = DPTBinaryValueValues.Off;
+            Value = DPTBinaryValueValues.Low;
         }
     }
 }

@@ -33,7 +33,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             DataLengthInBits = 2;
             // controlled_forced_off is the starting value, so a new instance already carries the
             // control bit combination it names.
-            Value = DPTBinaryValueControlValues.controlled_forced_off;
+            Value = DPTBinaryValueControlValues.Low;
         }
     }
 }

@@ -33,7 +33,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             DataLengthInBits = 8;
             // NoOperation is the value a new instance carries until a caller assigns another
             // member.
-            Value = DPTBlinkingModeValues.NoOperation;
+            Value = DPTBlinkingModeValues.BlinkingDisabled;
         }
     }
 }

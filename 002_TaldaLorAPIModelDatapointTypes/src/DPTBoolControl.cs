@@ -33,7 +33,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             DataLengthInBits = 2;
             // controlled_forced_false is the starting value a new instance carries until set
             // otherwise.
-            Value = DPTBoolControlValues.controlled_forced_false;
+            Value = DPTBoolControlValues.False;
         }
     }
 }

@@ -141,6 +141,24 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// if the byte array could not be generated or a ValidationException if the validation
         /// of the values was not successful.
         /// </summary>
+        public override bool HandleTelegram(byte[] payload)
+        {
+            if (payload.Length != GetDataLength())
+            {
+                log.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+                return false;
+            }
+
+            var value = new DPTBrightnessColourTemperatureControlType();
+            value.CodeColourTemperatureStep = (byte)(payload[1] & 0x07);
+            value.CodeColourTemperature = (CodeValue)payload[1].BitIntValue(3);
+            value.CodeBrightnessStep = (byte)(payload[2] & 0x07);
+            value.CodeBrightness = (CodeValue)payload[2].BitIntValue(3);
+            value.CodeBrightnessValid = (CodeValid)payload[3].BitIntValue(0);
+            value.CodeColourTemperatureValid = (CodeValid)payload[3].BitIntValue(1);
+            return SetValue(value);
+        }
+
         public override Byte[] GetData()
         {
             // Index 0 is never written; the three octets are at indices 1..3.

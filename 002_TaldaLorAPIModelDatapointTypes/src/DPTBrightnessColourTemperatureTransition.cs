@@ -97,6 +97,24 @@ namespace TaldaLor.API.Model.DatapointTypes
 
         /// <summary>Convert the current value to a byte array using the Datapoint Type definition from the KNX specification.
         /// This method throws an Exception if the byte array could not be generated or a ValidationException if the validation of the values was not successful.</summary>
+        public override bool HandleTelegram(byte[] payload)
+        {
+            if (payload.Length != GetDataLength())
+            {
+                log.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+                return false;
+            }
+
+            var value = new DPTBrightnessColourTemperatureTransitionType();
+            value.TimePeriod = payload.DecodeUInt16(1) / 10.0;
+            value.AbsoluteColourTemperature = payload.DecodeUInt16(3);
+            value.AbsoluteBrightness = (int)Math.Round(payload[5] * 100m / 255);
+            value.AbsoluteBrightnessValid = (ValueValid)payload[6].BitIntValue(0);
+            value.AbsoluteColourTemperatureValid = (ValueValid)payload[6].BitIntValue(1);
+            value.TimePeriodValid = (ValueValid)payload[6].BitIntValue(2);
+            return SetValue(value);
+        }
+
         public override Byte[] GetData()
         {
             // Seven bytes are allocated for 48 bits; index 0 stays zero and the payload takes

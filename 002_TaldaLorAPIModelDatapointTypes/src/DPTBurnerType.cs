@@ -32,7 +32,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             Name = "DPT_HVAC_Mode";
             DataLengthInBits = 8;
             // Reserved is the value a new instance carries until a caller assigns another member.
-            Value = DPTBurnerTypeValues.Reserved;
+            Value = DPTBurnerTypeValues.OneStage;
         }
     }
 }

@@ -63,30 +63,30 @@ namespace TaldaLor.API.Model.DatapointTypes
 		/// </summary>
 		public DPTChannelActivation24Type()
 		{
-			Channel1 = ChannelState.NotUsed;
-			Channel2 = ChannelState.NotUsed;
-			Channel3 = ChannelState.NotUsed;
-			Channel4 = ChannelState.NotUsed;
-			Channel5 = ChannelState.NotUsed;
-			Channel6 = ChannelState.NotUsed;
-			Channel7 = ChannelState.NotUsed;
-			Channel8 = ChannelState.NotUsed;
-			Channel9 = ChannelState.NotUsed;
-			Channel10 = ChannelState.NotUsed;
-			Channel11 = ChannelState.NotUsed;
-			Channel12 = ChannelState.NotUsed;
-			Channel13 = ChannelState.NotUsed;
-			Channel14 = ChannelState.NotUsed;
-			Channel15 = ChannelState.NotUsed;
-			Channel16 = ChannelState.NotUsed;
-			Channel17 = ChannelState.NotUsed;
-			Channel18 = ChannelState.NotUsed;
-			Channel19 = ChannelState.NotUsed;
-			Channel20 = ChannelState.NotUsed;
-			Channel21 = ChannelState.NotUsed;
-			Channel22 = ChannelState.NotUsed;
-			Channel23 = ChannelState.NotUsed;
-			Channel24 = ChannelState.NotUsed;
+			Channel1 = ChannelState.Inactive;
+			Channel2 = ChannelState.Inactive;
+			Channel3 = ChannelState.Inactive;
+			Channel4 = ChannelState.Inactive;
+			Channel5 = ChannelState.Inactive;
+			Channel6 = ChannelState.Inactive;
+			Channel7 = ChannelState.Inactive;
+			Channel8 = ChannelState.Inactive;
+			Channel9 = ChannelState.Inactive;
+			Channel10 = ChannelState.Inactive;
+			Channel11 = ChannelState.Inactive;
+			Channel12 = ChannelState.Inactive;
+			Channel13 = ChannelState.Inactive;
+			Channel14 = ChannelState.Inactive;
+			Channel15 = ChannelState.Inactive;
+			Channel16 = ChannelState.Inactive;
+			Channel17 = ChannelState.Inactive;
+			Channel18 = ChannelState.Inactive;
+			Channel19 = ChannelState.Inactive;
+			Channel20 = ChannelState.Inactive;
+			Channel21 = ChannelState.Inactive;
+			Channel22 = ChannelState.Inactive;
+			Channel23 = ChannelState.Inactive;
+			Channel24 = ChannelState.Inactive;
 		}
 
 		public override string ToString()

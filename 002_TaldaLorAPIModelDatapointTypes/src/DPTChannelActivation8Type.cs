@@ -110,14 +110,14 @@ namespace TaldaLor.API.Model.DatapointTypes
         public DPTChannelActivation8Type()
         {
             // Each channel starts as NotUsed until a telegram or a caller assigns it.
-            Channel1 = ChannelState.NotUsed;
-            Channel2 = ChannelState.NotUsed;
-            Channel3 = ChannelState.NotUsed;
-            Channel4 = ChannelState.NotUsed;
-            Channel5 = ChannelState.NotUsed;
-            Channel6 = ChannelState.NotUsed;
-            Channel7 = ChannelState.NotUsed;
-            Channel8 = ChannelState.NotUsed;
+            Channel1 = ChannelState.Inactive;
+            Channel2 = ChannelState.Inactive;
+            Channel3 = ChannelState.Inactive;
+            Channel4 = ChannelState.Inactive;
+            Channel5 = ChannelState.Inactive;
+            Channel6 = ChannelState.Inactive;
+            Channel7 = ChannelState.Inactive;
+            Channel8 = ChannelState.Inactive;
         }
 
         /// <summary>

@@ -53,7 +53,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// <returns>
         /// The <see cref="bool"/>.
         /// </returns>
-        internal override bool IsCharacterInRange(char c)
+        internal override bool ValidateValue(char c)
         {
             // This allows 0 to 127, which includes control characters.
             return c <= MaxValueAsByte;

@@ -165,6 +165,26 @@ namespace TaldaLor.API.Model.DatapointTypes
 			Value = new DPTColourRGBWType();
 		}
 
+		public override bool HandleTelegram(byte[] payload)
+		{
+			if (payload.Length != GetDataLength())
+			{
+				Log.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+				return false;
+			}
+
+			var value = new DPTColourRGBWType();
+			value.R = (byte)Math.Round(payload[1] * (decimal)DB_MAX_BYTE / DB_MAX_PERCENT);
+			value.G = (byte)Math.Round(payload[2] * (decimal)DB_MAX_BYTE / DB_MAX_PERCENT);
+			value.B = (byte)Math.Round(payload[3] * (decimal)DB_MAX_BYTE / DB_MAX_PERCENT);
+			value.W = (byte)Math.Round(payload[4] * (decimal)DB_MAX_BYTE / DB_MAX_PERCENT);
+			value.ValueValidWhite = (ValueValid)payload[6].BitIntValue(0);
+			value.ValueValidBlue = (ValueValid)payload[6].BitIntValue(1);
+			value.ValueValidGreen = (ValueValid)payload[6].BitIntValue(2);
+			value.ValueValidRed = (ValueValid)payload[6].BitIntValue(3);
+			return SetValue(value);
+		}
+
 		public override byte[] GetData()
 		{
 			// Byte 0 is never written here and stays zero; the channels begin at index 1, so the
@@ -311,6 +331,24 @@ namespace TaldaLor.API.Model.DatapointTypes
 			Value = new DPTColourTransitionXyYType();
 		}
 
+		public override bool HandleTelegram(byte[] payload)
+		{
+			if (payload.Length != GetDataLength())
+			{
+				Log.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+				return false;
+			}
+
+			var value = new DPTColourTransitionXyYType();
+			value.TimePeriod = payload.DecodeUInt16(1);
+			value.X = payload.DecodeUInt16(3);
+			value.Y = payload.DecodeUInt16(5);
+			value.Brightness = (byte)Math.Round(payload[7] * (decimal)DB_MAX_BYTE / DB_MAX_PERCENT);
+			value.ValueValidBrightness = (ValueValid)payload[8].BitIntValue(0);
+			value.ValueValidColour = (ValueValid)payload[8].BitIntValue(1);
+			return SetValue(value);
+		}
+
 		public override byte[] GetData()
 		{
 			// Byte 0 stays zero. The time period fills 1-2, X fills 3-4, Y fills 5-6, brightness
@@ -451,6 +489,23 @@ namespace TaldaLor.API.Model.DatapointTypes
 			Name = "colour xyY.606";
 			DataLengthInBits = DB_DATALENGTH_IN_BITS;
 			Value = new DPTColourXyYType();
+		}
+
+		public override bool HandleTelegram(byte[] payload)
+		{
+			if (payload.Length != GetDataLength())
+			{
+				Log.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+				return false;
+			}
+
+			var value = new DPTColourXyYType();
+			value.X = payload.DecodeUInt16(1);
+			value.Y = payload.DecodeUInt16(3);
+			value.Brightness = (byte)Math.Round(payload[5] * (decimal)DB_MAX_BYTE / DB_MAX_PERCENT);
+			value.ValueValidBrightness = (ValueValid)payload[6].BitIntValue(0);
+			value.ValueValidColour = (ValueValid)payload[6].BitIntValue(1);
+			return SetValue(value);
 		}
 
 		public override byte[] GetData()

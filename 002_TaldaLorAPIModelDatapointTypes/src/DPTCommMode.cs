@@ -19,7 +19,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             Name = "DPT_CommMode";
             DataLengthInBits = dataLength;
             // Starts with this mode so the value is never unset before the first write.
-            Value = DPTCommModeValues.DataLinkLayerCommunicationSBCImmediate;
+            Value = DPTCommModeValues.DataLinkLayer;
         }
     }
 }

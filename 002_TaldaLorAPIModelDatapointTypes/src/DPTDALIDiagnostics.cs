@@ -1,7 +1,5 @@
 using System.Diagnostics;
-using TaldaLor.API.Model.Constants;
 using TaldaLor.API.Model.Templates;
-using TaldaLor.API.Model.Telegram;
 using TaldaLor.Common.Utils.CommonLogging;
 using TaldaLor.Interface;
 
@@ -120,7 +118,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             return ret;
         }
 
-        internal override bool ValueOutOfRange(DPTDALIDiagnosticsType value)
+        internal override bool ValidateValue(DPTDALIDiagnosticsType value)
         {
             // Returns true only for an address in 0..63, the six bits the telegram has room for.
             if ((value.DeviceAddress < 0) || (value.DeviceAddress > 63))

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using TaldaLor.API.Model.Constants;
 using TaldaLor.API.Model.Templates;
-using TaldaLor.API.Model.Telegram;
 using TaldaLor.Common.Utils.CommonLogging;
 
 namespace TaldaLor.API.Model.DatapointTypes

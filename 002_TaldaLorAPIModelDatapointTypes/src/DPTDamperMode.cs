@@ -1,4 +1,3 @@
-using TaldaLor.API.Model.Constants;
 using TaldaLor.API.Model.Templates;
 using TaldaLor.Interface;
 
@@ -14,7 +13,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             Name = "DamperMode";
             DataLengthInBits = 5;
             // A new instance starts at ManuallyAdjusted.
-            Value = DPTDamperModeValues.ManuallyAdjusted;
+            Value = DPTDamperModeValues.FreshAir;
         }
     }
 }

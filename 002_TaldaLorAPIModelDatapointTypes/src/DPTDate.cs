@@ -1,7 +1,5 @@
 using System.Diagnostics;
-using TaldaLor.API.Model.Constants;
 using TaldaLor.API.Model.Templates;
-using TaldaLor.API.Model.Telegram;
 using TaldaLor.Common.Utils.CommonLogging;
 
 namespace TaldaLor.API.Model.DatapointTypes
@@ -89,7 +87,22 @@ namespace TaldaLor.API.Model.DatapointTypes
             return payload;
         }
 
-        internal override bool ValueOutOfRange(DPTDateType value)
+        public override bool HandleTelegram(byte[] payload)
+        {
+            if (payload.Length != GetDataLength())
+            {
+                Log.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+                return false;
+            }
+
+            // Inverse of GetData: two-digit years 90 to 99 are 1990 to 1999, the others 2000 to 2089.
+            var year = payload[3] & 0x7F;
+            var value = new DPTDateType { Day = payload[1] & 0x1F, Month = payload[2] & 0x0F };
+            value.Year = year >= 90 ? 1900 + year : 2000 + year;
+            return SetValue(value);
+        }
+
+        internal override bool ValidateValue(DPTDateType value)
         {
             // Returns true only for day 1..31, month 1..12 and year 1990..2089. The year bounds
             // keep the two-digit year written by GetData within 0..99.

@@ -79,7 +79,35 @@ namespace TaldaLor.API.Model.DatapointTypes
 		/// </summary>
 		/// <param name="dataPointType">The data point value.</param>
 		/// <returns></returns>
-		internal override Boolean IsValidData(DPTDateTimeType dataPointType)
+		public override bool HandleTelegram(byte[] payload)
+		{
+			if (payload.Length != GetDataLength())
+			{
+				_logger.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+				return false;
+			}
+
+			var value = new DPTDateTimeType();
+			value.Year = payload[1] + _yearCorrection;
+			value.Month = payload[2];
+			value.Day = payload[3];
+			value.DayInWeek = (DayInWeek)(payload[4] >> 5);
+			value.Hour = payload[4] & 0x1F;
+			value.Minutes = payload[5];
+			value.Seconds = payload[6];
+			value.DateTimeFault = (DateTimeFault)((payload[7] >> 7) & 1);
+			value.WorkingDay = (WorkingDay)((payload[7] >> 6) & 1);
+			value.WorkingDayValid = (WorkingDayValid)((payload[7] >> 5) & 1);
+			value.YearValid = (YearValid)((payload[7] >> 4) & 1);
+			value.MonthAndDayValid = (MonthAndDayValid)((payload[7] >> 3) & 1);
+			value.DayInWeekValid = (DayInWeekValid)((payload[7] >> 2) & 1);
+			value.TimeValid = (TimeValid)((payload[7] >> 1) & 1);
+			value.Suti = (Suti)(payload[7] & 1);
+			value.QualityOfClock = (QualityOfClock)(payload[8] >> 7);
+			return SetValue(value);
+		}
+
+		internal override Boolean ValidateValue(DPTDateTimeType dataPointType)
 		{
 			// Hour 24 is accepted only as 24:00:00 exactly. Day is checked against 31 for every
 			// month, so a date such as 31 February passes.

@@ -54,14 +54,14 @@ namespace TaldaLor.API.Model.DatapointTypes
 			Minutes = 0;
 			Seconds = 0;
 			DateTimeFault = DateTimeFault.NoFault;
-			WorkingDay = WorkingDay.BankDay;
-			WorkingDayValid = WorkingDayValid.Valid;
-			YearValid = YearValid.Valid;
-			MonthAndDayValid = MonthAndDayValid.Valid;
-			DayInWeekValid = DayInWeekValid.Valid;
-			TimeValid = TimeValid.Valid;
+			WorkingDay = WorkingDay.NoWorkingDay;
+			WorkingDayValid = WorkingDayValid.WorkingDayValid;
+			YearValid = YearValid.YearValid;
+			MonthAndDayValid = MonthAndDayValid.MonthAndDayValid;
+			DayInWeekValid = DayInWeekValid.DayInWeekValid;
+			TimeValid = TimeValid.TimeValid;
 			Suti = Suti.StandardTime;
-			QualityOfClock = QualityOfClock.WithoutSyncSignal;
+			QualityOfClock = QualityOfClock.NoSynchronisation;
 		}
 
 		public override string ToString()

@@ -1,4 +1,3 @@
-using TaldaLor.API.Model.Enumerations;
 using TaldaLor.API.Model.Templates;
 
 namespace TaldaLor.API.Model.DatapointTypes

@@ -1,5 +1,4 @@
 using TaldaLor.Common.Utils.CommonLogging;
-using TaldaLor.API.Model.Interfaces;
 using TaldaLor.API.Model.Templates;
 using TaldaLor.Interface;
 using System;
@@ -89,6 +88,17 @@ namespace TaldaLor.API.Model.DatapointTypes
             Name = "DPT_Device_Control";
             DataLengthInBits = DATA_LENGTH;
             Value = new DPTDeviceControlType();
+        }
+
+        public override bool HandleTelegram(byte[] payload)
+        {
+            if (payload.Length != GetDataLength())
+            {
+                _logger.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+                return false;
+            }
+
+            return SetValue(DPTDeviceControlType.FromByte(payload[1]));
         }
 
         public override byte[] GetData()

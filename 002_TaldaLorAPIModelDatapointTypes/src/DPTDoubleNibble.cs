@@ -1,5 +1,4 @@
 using TaldaLor.Common.Utils.CommonLogging;
-using TaldaLor.API.Model.Interfaces;
 using TaldaLor.API.Model.Templates;
 using System;
 
@@ -133,7 +132,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// Each nibble holds 0 to 15, so a byte above 0x0F in either property cannot be packed
         /// without overlapping the other.
         /// </summary>
-        internal override bool IsValid(DPTDoubleNibbleType vt)
+        internal override bool ValidateValue(DPTDoubleNibbleType vt)
         {
             return vt.Busy <= 0xf && vt.Nak <= 0xf;
         }

@@ -1,5 +1,4 @@
 using TaldaLor.Common.Utils.CommonLogging;
-using TaldaLor.API.Model.Interfaces;
 using TaldaLor.API.Model.Templates;
 
 namespace TaldaLor.API.Model.DatapointTypes

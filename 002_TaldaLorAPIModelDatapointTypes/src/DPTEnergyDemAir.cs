@@ -23,7 +23,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         //+++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++++
         public override byte[] GetData()
         {
-            byte[] ret = GetValue().ToPayload();
+            byte[] ret = GetValue().ToByte();
 
             return ret;
         }
@@ -45,7 +45,7 @@ namespace TaldaLor.API.Model.DatapointTypes
                 return ret;
             }
 
-            // Enum fields are checked before FromPayload runs, so the stored value never holds an
+            // Enum fields are checked before FromByte runs, so the stored value never holds an
             // undefined ContrModeAct or emergency mode.
             if (!Enum.IsDefined(typeof(ContrModeActValues), (int)payload[6]))
             {
@@ -62,7 +62,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             // Parsing goes into a fresh instance and only reaches SetValue after every check
             // passes, so a rejected telegram leaves the current value untouched.
             var tmp = new DPTEnergyDemAirType();
-            tmp.FromPayload(payload);
+            tmp.FromByte(payload);
             return ret = SetValue(tmp);
         }
 
@@ -70,7 +70,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// Accepts an EnergyDem from 0 to 100 inclusive. For example, 100 passes and 101 is
         /// rejected.
         /// </summary>
-        internal override bool __n5af0acca57065538ce20fc86(DPTEnergyDemAirType value)
+        internal override bool ValidateValue(DPTEnergyDemAirType value)
         {
             if (value.EnergyDem < 0 || !(value.EnergyDem <= 100)) 
                 return false;

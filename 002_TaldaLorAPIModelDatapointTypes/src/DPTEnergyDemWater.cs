@@ -96,7 +96,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// The valid demand range is 0 to 100 inclusive. SetValue relies on this check to refuse
         /// out-of-range demands.
         /// </summary>
-        internal override bool __n5af0acca57065538ce20fc86(DPTEnergyDemWaterType value)
+        internal override bool ValidateValue(DPTEnergyDemWaterType value)
         {
             if (value.EnergyDem < 0 || !(value.EnergyDem <= 100)) return false;
             return true;

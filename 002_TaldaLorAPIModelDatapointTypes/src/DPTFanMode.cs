@@ -18,7 +18,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "160.001";
             Name = "DPT_FanMode";
             DataLengthInBits = 5;
-            Value = DPTFanModeValues.OFF;
+            Value = DPTFanModeValues.NotRunning;
         }
     }
 }

@@ -43,10 +43,24 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             ID = "223.100";
             Name = "DPT_FlaggedScaling";
-            DataLengthInBits = 7;
+            DataLengthInBits = DataLength;
             Value = new DPTFlaggedScalingType();
         }
         
+        public override bool HandleTelegram(byte[] payload)
+        {
+            if (payload.Length != GetDataLength())
+            {
+                log.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+                return false;
+            }
+
+            var value = new DPTFlaggedScalingType();
+            value.SetValue = (byte)Math.Round(payload[1] * (decimal)LIMIT_DEMAND_POWER_MAX / byte.MaxValue);
+            value.ChannelActivation = (ChannelActivation)payload[2].BitIntValue(0);
+            return SetValue(value);
+        }
+
         /// <returns>Return a byte[] in which we have all parameters</returns>
         public override byte[] GetData()
         {
@@ -60,7 +74,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ret[1] = (byte)Math.Round((decimal)(GetValue().SetValue * byte.MaxValue) / LIMIT_DEMAND_POWER_MAX);
 
             //ChannelActivation
-            ret[6] = ret[6].IntToBit(0, (int)GetValue().ChannelActivation);
+            ret[2] = ret[2].IntToBit(0, (int)GetValue().ChannelActivation);
 
             return ret;
         }

@@ -1,5 +1,4 @@
 using TaldaLor.API.Model.Templates;
-using TaldaLor.API.SamCEMI;
 using TaldaLor.Common.Utils;
 using TaldaLor.Common.Utils.CommonLogging;
 using System;
@@ -31,7 +30,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             // stay zero.
             byte[] result = new byte[MAXIMUM_ALLOWED_LENGTH];
 
-            result[1] = GetValue().GetData();
+            result[1] = GetValue().ToPayload();
 
             return result;
         } /* GetData */
@@ -58,7 +57,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             }
 
             toBeSet = new DPTForceSignType();
-            toBeSet.HandleData(payload[1]);
+            toBeSet.FromPayload(payload[1]);
             // The result of SetValue decides the return value, so a rejected value also reports
             // false.
             validationSucceeded = SetValue(toBeSet);

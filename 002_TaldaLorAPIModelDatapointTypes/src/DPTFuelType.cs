@@ -14,7 +14,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "HVAC.Fuel_Type";
             Name = "Fuel Type (DPT 29.010)";
             DataLengthInBits = 5;
-            Value = DPTFuelTypeValues.ANY_OR_UNKNOWN_FUEL_TYPE;
+            Value = DPTFuelTypeValues.Auto;
         } /* DPTFuelType */
     } /* DPTFuelType */
 } /* namespace */

@@ -14,7 +14,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "HVAC_Contr_Mode";
             Name = "HVAC Contr Mode";
             DataLengthInBits = 5;
-            Value = DPTHVACContrModeValues.AUTO;
+            Value = DPTHVACContrModeValues.Auto;
         } /* DPTHVACContrMode */
     } /* DPTHVACContrMode */
 } /* namespace */

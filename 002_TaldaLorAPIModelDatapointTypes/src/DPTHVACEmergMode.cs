@@ -14,7 +14,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "HVAC_Emerg_Mode";
             Name = "HVAC Emerg Mode";
             DataLengthInBits = 5;
-            Value = DPTHVACEmergModeValues.NORMAL;
+            Value = DPTHVACEmergModeValues.Normal;
         } /* DPTHVACEmergMode */
     } /* DPTHVACEmergMode */
 } /* namespace */

@@ -1,5 +1,4 @@
 using TaldaLor.API.Model.Templates;
-using TaldaLor.API.SamCEMI;
 using TaldaLor.Common.Utils;
 using TaldaLor.Common.Utils.CommonLogging;
 
@@ -17,7 +16,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "HVAC_Mode";
             Name = "HVAC Mode (DPT 20.102)";
             DataLengthInBits = 5;
-            Value = DPTHVACModeValues.AUTO;
+            Value = DPTHVACModeValues.Auto;
         } /* Constructor */
     } /* DPTHVACMode */
 } /* namespace */

@@ -17,7 +17,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             Name = "HVAC Pb Action (DPT 21.101)";
             // The bit length is 6, while MAXIMUM_ALLOWED_LENGTH is 2.
             DataLengthInBits = 6;       /* 2 bits specified but total 6 bits processed */
-            Value = DPTHVACPBActionValues.AUTO;
+            Value = DPTHVACPBActionValues.BuildingProt_Auto;
         } /* Constructor */
     } /* DPTHVACPBAction */
 } /* namespace */

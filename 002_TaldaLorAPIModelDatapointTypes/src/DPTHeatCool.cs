@@ -14,7 +14,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "Heat_Cool";
             Name = "Heat/Cool";
             DataLengthInBits = 1;
-            Value = DPTHeatCoolValues.COOLING;
+            Value = DPTHeatCoolValues.Cooling;
         } /* DPTHeatCool */
     } /* DPTHeatCool */
 } /* namespace */

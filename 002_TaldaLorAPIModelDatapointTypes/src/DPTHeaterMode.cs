@@ -14,7 +14,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "Heater_Mode";
             Name = "Heater Mode";
             DataLengthInBits = 5;
-            Value = DPTHeaterModeValues.HEAT_STAGE_A_ON_OFF;
+            Value = DPTHeaterModeValues.HeatStageAOn_Off;
         } /* DPTHeaterMode */
     } /* DPTHeaterMode */
 } /* namespace */

@@ -15,7 +15,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "Input_Source";
             Name = "Input Source (DPT 2.110)";
             DataLengthInBits = 1;
-            Value = DPTInputSourceValues.CONTROLLER;
+            Value = DPTInputSourceValues.Calculated;
         } /* DPTInputSource */
     } /* DPTInputSource */
 } /* namespace */

@@ -39,7 +39,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             // one bit.
             DataLengthInBits = 2;
             // A new instance starts as NotUsed until a value is set or a telegram is handled.
-            Value = DPTInvertControlValues.NotUsed;  
+            Value = DPTInvertControlValues.NoControl_0;  
         }
     }
 

@@ -25,7 +25,7 @@ namespace TaldaLor.API.Model.DatapointTypes
 
         public override byte[] GetData()
         {
-            return GetValue().GetData();
+            return GetValue().GetDataBytes();
         }
 
         public override bool HandleTelegram(byte[] payload)
@@ -58,7 +58,7 @@ namespace TaldaLor.API.Model.DatapointTypes
                         // the checks pass.
                         var value = new DPTLightActuatorErrorInfoType();
 
-                        value.SetData(payload);
+                        value.SetDataBytes(payload);
 
                         return SetValue(value);
 

@@ -17,7 +17,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "216.17000";
             Name = "DPTLightApplicationMode";
             DataLengthInBits = DataLength;
-            Value = DPTLightApplicationModeValues.Reset;
+            Value = DPTLightApplicationModeValues.Normal;
         }
     }
 }

@@ -17,7 +17,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "221.17002";
             Name = "DPTLightControlMode";
             DataLengthInBits = DataLength;
-            Value = DPTLightControlModeValues.CurrentControl;
+            Value = DPTLightControlModeValues.AutomaticLightControl;
         }
     }
 }

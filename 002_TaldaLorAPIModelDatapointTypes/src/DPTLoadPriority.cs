@@ -17,7 +17,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "220.1200";
             Name = "DPTLoadPriority";
             DataLengthInBits = DataLength;
-            Value = DPTLoadPriorityValues.NotUsed;
+            Value = DPTLoadPriorityValues.None;
         }
     }
 }

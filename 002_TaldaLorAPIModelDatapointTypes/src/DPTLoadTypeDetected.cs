@@ -17,7 +17,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "207.1200";
             Name = "DPTLoadTypeDetected";
             DataLengthInBits = DataLength;
-            Value = DPTLoadTypeDetectedValues.NotUsed;
+            Value = DPTLoadTypeDetectedValues.Undefined;
         }
     }
 }

@@ -17,7 +17,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "206.1200";
             Name = "DPTLoadTypeSet";
             DataLengthInBits = DataLength;
-            Value = DPTLoadTypeSetValues.R;
+            Value = DPTLoadTypeSetValues.Automatic;
         }
     }
 }

@@ -38,7 +38,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             {
                 // Both lookups are by key, so a code missing from either table throws instead of
                 // returning a name.
-                return string.Format("{0}_{1}", DPTLanguageCodeAlpha2ASCII.LANGUAGE_CODE_ALPHA2_ASCII[GetValue().Substring(0, 2)],
+                return string.Format("{0}_{1}", DPTLanguageCodeAlpha2ASCII.GetLanguageNames()[GetValue().Substring(0, 2)],
                                                 DPTRegionCodeAlpha2ASCII.REGIN_CODE_ALPHA2_ASCII[GetValue().Substring(2, 2)]);
             }
         }

@@ -9,11 +9,11 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             get
             {
-                return U8Value;
+                return ByteVal;
             }
             set
             {
-                U8Value = value;
+                ByteVal = value;
             }
         }
 
@@ -21,12 +21,12 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             get
             {
-                // Bit 0 of B8Value holds the lock request.
-                return Extensions.BitBoolValue(B8Value, 0);
+                // Bit 0 of StatusCommandVal holds the lock request.
+                return Extensions.BitBoolValue(StatusCommandVal, 0);
             }
             set
             {
-                B8Value = Extensions.BoolToBit(B8Value, 0, value);
+                StatusCommandVal = Extensions.BoolToBit(StatusCommandVal, 0, value);
             }
         }
 
@@ -34,13 +34,13 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             get
             {
-                // Type is read from and written to B8Value at position 1, apart from the lock flag
+                // Type is read from and written to StatusCommandVal at position 1, apart from the lock flag
                 // at bit 0.
-                return (CriticalValues)Extensions.BitIntValue(B8Value, 1);
+                return (CriticalValues)Extensions.BitIntValue(StatusCommandVal, 1);
             }
             set
             {
-                B8Value = Extensions.IntToBit(B8Value, 1, (int)value);
+                StatusCommandVal = Extensions.IntToBit(StatusCommandVal, 1, (int)value);
             }
         }
     }

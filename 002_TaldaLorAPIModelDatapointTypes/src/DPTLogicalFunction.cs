@@ -20,7 +20,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "235.001";
             Name = "DPTLogicalFunction";
             DataLengthInBits = DataLength;
-            Value = DPTLogicalFunctionValues.Or;
+            Value = DPTLogicalFunctionValues.OR;
         }
     }
 }

@@ -17,7 +17,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "217.1201";
             Name = "DPTMasterSlaveMode";
             DataLengthInBits = DataLength;
-            Value = DPTMasterSlaveModeValues.Error;
+            Value = DPTMasterSlaveModeValues.Autonomous;
         }
     }
 }

@@ -32,7 +32,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             result[2] = TaldaLor.Interface.Extensions.BoolToBit(result[2], 4, this.RF);
             result[2] = TaldaLor.Interface.Extensions.BoolToBit(result[2], 1, this.TP1);
             result[0] = (byte)0;
-            result[2] = TaldaLor.Interface.Extensions.BoolToBit(result[2], 9, this.KNXIP);
+            result[2] = TaldaLor.Interface.Extensions.BoolToBit(result[2], 5, this.KNXIP);
             result[1] = (byte)0;
             return result;
         }
@@ -44,7 +44,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         internal static DPTMediaType FromByteArray(byte[] payload)
         {
             var result = new DPTMediaType();
-            result.KNXIP = TaldaLor.Interface.Extensions.BitBoolValue(payload[2], 9);
+            result.KNXIP = TaldaLor.Interface.Extensions.BitBoolValue(payload[2], 5);
             result.TP1 = TaldaLor.Interface.Extensions.BitBoolValue(payload[2], 1);
             result.PL110 = TaldaLor.Interface.Extensions.BitBoolValue(payload[2], 2);
             result.RF = TaldaLor.Interface.Extensions.BitBoolValue(payload[2], 4);
@@ -59,7 +59,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             ID = "DPT_Media";
             Name = "Media";
-            DataLengthInBits = 7;
+            DataLengthInBits = MediaBits;
             Value = new DPTMediaType();
 
         }
@@ -72,6 +72,17 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// <summary>
         /// The returned array is built fresh from the current value on every call.
         /// </summary>
+        public override bool HandleTelegram(byte[] payload)
+        {
+            if (payload.Length != GetDataLength())
+            {
+                Logger.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+                return false;
+            }
+
+            return SetValue(DPTMediaType.FromByteArray(payload));
+        }
+
         public override byte[] GetData()
         {
             var result = GetValue().ConvertToByteArray();

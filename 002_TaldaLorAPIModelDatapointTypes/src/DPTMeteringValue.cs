@@ -1,5 +1,6 @@
 namespace TaldaLor.API.Model.DatapointTypes {
     using TaldaLor.API.Model.Templates;
+using TaldaLor.Interface;
     using TaldaLor.Common.Utils.CommonLogging;
     using System;
 
@@ -28,6 +29,20 @@ namespace TaldaLor.API.Model.DatapointTypes {
             this.isReadDatapoint = isReadDatapoint;
         }
 
+        public override bool HandleTelegram(byte[] payload)
+        {
+            // Inverse of GetData's eight bytes: counter in 1-4, status in 5, value information in 7.
+            if (payload.Length != 8)
+            {
+                logger.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, 8);
+                return false;
+            }
+
+            var value = new DPTMeteringValueType(isReadDatapoint) { CountVal = payload.DecodeInt32(1), ValInfField = payload[7] };
+            value.StatusCommand = StatusCommand.FromByte(isReadDatapoint, payload[5]);
+            return SetValue(value);
+        }
+
         public override byte[] GetData()
         {
             var data = new byte[8];
@@ -40,10 +55,10 @@ namespace TaldaLor.API.Model.DatapointTypes {
                 Array.Reverse(tmp);
             }
 
-            Array.Copy(tmp, 0, data, 1, 6);
+            Array.Copy(tmp, 0, data, 1, 4);
             // The value information field always goes in the last byte of the eight.
             data[7] = GetValue().ValInfField;
-            data[4] = GetValue().StatusCommand.ToByte();
+            data[5] = GetValue().StatusCommand.ToByte();
 
             return data;
         }

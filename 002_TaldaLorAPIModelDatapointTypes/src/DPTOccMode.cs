@@ -15,7 +15,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             Name = "DPT_OccMode";
             DataLengthInBits = DataLength;
 
-            Value = DPTOccModeValues.Comfort;
+            Value = DPTOccModeValues.Occupied;
         }
     }
 }

@@ -15,7 +15,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             Name = "DPT_OnOffAction";
             DataLengthInBits = DataLength;
 
-            Value = DPTOnOffActionValues.SwitchOff;
+            Value = DPTOnOffActionValues.Off;
         }
     }
 }

@@ -15,7 +15,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             Name = "DPT_PBAction";
             DataLengthInBits = DataLength;
 
-            Value = DPTPBActionValues.Unknown;
+            Value = DPTPBActionValues.Inactive;
         }
     }
 }

@@ -15,7 +15,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             Name = "DPT_PBActionHVACext";
             DataLengthInBits = DataLength;
 
-            Value = DPTPBActionHVACExtendedValues.Unknown;
+            Value = DPTPBActionHVACExtendedValues.Comfort_Economy;
         }
     }
 }

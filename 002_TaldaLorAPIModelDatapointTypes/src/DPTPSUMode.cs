@@ -13,6 +13,6 @@ public class DPTPSUMode : EnumeratedDPT<DPTPSUModeValues>
         ID = "20.105";
         Name = "DPT_PSUMode";
         DataLengthInBits = MAX_PSUMODE;
-        Value = DPTPSUModeValues.PSUM_FROSTPROTECT_OFF;
+        Value = DPTPSUModeValues.Disabled;
     }
 }

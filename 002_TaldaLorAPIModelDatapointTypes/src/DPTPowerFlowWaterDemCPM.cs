@@ -11,34 +11,34 @@ namespace TaldaLor.API.Model.DatapointTypes
     {
         public float TempFlowDem
         {
-            get => ValueInteger;
-            set => ValueInteger = value;
+            get => Value;
+            set => Value = value;
         }
 
         public byte RelDemLimit
         {
-            get => base.ValueFraction;
-            set => ValueFraction = value;
+            get => base.Power;
+            set => Power = value;
         }
 
         /// <summary>
-        /// Flag bits 0 to 2 of BitValueArray; each setter replaces the array with one bit changed.
+        /// Flag bits 0 to 2 of Humidity; each setter replaces the array with one bit changed.
         /// </summary>
         public bool TempFlowDemValid
         {
-            get => Extensions.BitBoolValue(BitValueArray, 0);
-            set => BitValueArray = Extensions.BoolToBit(BitValueArray, 0, value);
+            get => Extensions.BitBoolValue(Humidity, 0);
+            set => Humidity = Extensions.BoolToBit(Humidity, 0, value);
         }
         public bool RelDemLimitValid
         {
-            get => Extensions.BitBoolValue(BitValueArray, 1);
-            set => BitValueArray = Extensions.BoolToBit(BitValueArray, 1, value);
+            get => Extensions.BitBoolValue(Humidity, 1);
+            set => Humidity = Extensions.BoolToBit(Humidity, 1, value);
         }
 
         public bool ChillerEnable
         {
-            get => Extensions.BitBoolValue(BitValueArray, 2);
-            set => BitValueArray = Extensions.BoolToBit(BitValueArray, 2, value);
+            get => Extensions.BitBoolValue(Humidity, 2);
+            set => Humidity = Extensions.BoolToBit(Humidity, 2, value);
         }
     }
 

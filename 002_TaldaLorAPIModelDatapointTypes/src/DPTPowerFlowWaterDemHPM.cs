@@ -13,17 +13,17 @@ public class DPTPowerFlowWaterDemHPMType : DPTV16U8B8Type
     /// <summary>
     /// Temperature Flow Demand
     /// </summary>
-    public float TempFlowDem { get => fU16B00; set => fU16B00 = value; }
+    public float TempFlowDem { get => Value; set => Value = value; }
 
     /// <summary>
     /// Relative Demand Limit
     /// </summary>
-    public byte RelDemLimit { get => iU8B00; set => iU8B00 = value; }
+    public byte RelDemLimit { get => Power; set => Power = value; }
 
     /// <summary>
     /// Valid Flag TemFlowDem
     /// </summary>
-    public bool TempFlowDemValid { get => biU8B00.BitBoolValue(0); set => biU8B00 = biU8B00.BoolToBit(0, value); }
+    public bool TempFlowDemValid { get => Humidity.BitBoolValue(0); set => Humidity = Humidity.BoolToBit(0, value); }
 
     /// <summary>
     /// Each flag sits at its own bit of the bit field, so changing a bit index moves the flag in
@@ -31,14 +31,14 @@ public class DPTPowerFlowWaterDemHPMType : DPTV16U8B8Type
     /// </summary>
     public EnabledDisabledValues Stage1Enabled
     { 
-        get => (EnabledDisabledValues)biU8B00.BitIntValue(1);
-        set => biU8B00 = biU8B00.IntToBit(1, (int)value);
+        get => (EnabledDisabledValues)Humidity.BitIntValue(1);
+        set => Humidity = Humidity.IntToBit(1, (int)value);
     }
 
     public AutoForcedValues Stage1Forced
     {
-        get => (AutoForcedValues)biU8B00.BitIntValue(2);
-        set => biU8B00 = biU8B00.IntToBit(2, (int)value);
+        get => (AutoForcedValues)Humidity.BitIntValue(2);
+        set => Humidity = Humidity.IntToBit(2, (int)value);
     }
 
     /// <summary>
@@ -47,20 +47,20 @@ public class DPTPowerFlowWaterDemHPMType : DPTV16U8B8Type
     /// </summary>
     public EnabledDisabledValues Stage2Enable
     {
-        get => (EnabledDisabledValues)biU8B00.BitIntValue(4);
-        set => biU8B00 = biU8B00.IntToBit(4, (int)value);
+        get => (EnabledDisabledValues)Humidity.BitIntValue(4);
+        set => Humidity = Humidity.IntToBit(4, (int)value);
     }
 
     public AutoForcedValues Stage2Forced
     {
-        get => (AutoForcedValues)biU8B00.BitIntValue(3);
-        set => biU8B00 = biU8B00.IntToBit(3, (int)value);
+        get => (AutoForcedValues)Humidity.BitIntValue(3);
+        set => Humidity = Humidity.IntToBit(3, (int)value);
     }
 
     public EnabledDisabledValues BoilerEnable
     {
-        get => (EnabledDisabledValues)biU8B00.BitIntValue(9);
-        set => biU8B00 = biU8B00.IntToBit(9, (int)value);
+        get => (EnabledDisabledValues)Humidity.BitIntValue(9);
+        set => Humidity = Humidity.IntToBit(9, (int)value);
     }
 }
 
@@ -71,7 +71,7 @@ public class DPTPowerFlowWaterDemHPM : DPTV16U8B8<DPTPowerFlowWaterDemHPMType>
     /// <summary>
     /// The flow temperature is limited to -20 to 60 and the second limit to 0 to 2.
     /// </summary>
-    public DPTPowerFlowWaterDemHPM() : base("29.1200.1", "DPT_PowerFlowWaterDemHPM", false, new ValueLimit(-20.0f, 60.0f), new ValueLimit(0, 2))
+    public DPTPowerFlowWaterDemHPM() : base("29.1200.1", "DPT_PowerFlowWaterDemHPM", 1, new ValueLimit(-20.0f, 60.0f), new ValueLimit(0, 2))
     {
     }
 

@@ -10,6 +10,6 @@ public class DPTPowerKWZ : DPTU16Z8
     private DPTPowerKWZ() : this(true)
     { }
 
-    public DPTPowerKWZ(bool isReadDatapoint = true) : base("29.1202.1", "DPT_PowerKWh", false, new(0, 255999999), isReadDatapoint)
+    public DPTPowerKWZ(bool isReadDatapoint = true) : base("29.1202.1", "DPT_PowerKWh", 1, new(0, 255999999), isReadDatapoint)
     { }
 }

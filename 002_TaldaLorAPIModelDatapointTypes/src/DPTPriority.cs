@@ -14,6 +14,6 @@ public class DPTPriority : EnumeratedDPT<DPTPriorityValues>
         ID = "21.001";
         Name = "DPT_Priority";
         DataLengthInBits = (int)8;
-        Value = DPTPriorityValues.PRIO_SYSTEM;
+        Value = DPTPriorityValues.High;
     }
 }

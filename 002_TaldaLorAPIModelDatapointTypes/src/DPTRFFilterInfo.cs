@@ -39,6 +39,17 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// <summary>
         ///     Gets the datastream of the specific class.
         /// </summary>
+        public override bool HandleTelegram(byte[] payload)
+        {
+            if (payload.Length != GetDataLength())
+            {
+                Logger.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+                return false;
+            }
+
+            return SetValue(DPTRFFilterInfoType.GetValue(payload[1]));
+        }
+
         public override byte[] GetData()
         {
             // The array has two bytes, with the packed flags at index 1. Index 0 stays zero, which

@@ -25,7 +25,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             Name = "RF-FilterSelect";
 
             DataLengthInBits = AccumulatedBitLength;
-            Value = DPTRFFilterSelectValues.AllFilteringEnabled;
+            Value = DPTRFFilterSelectValues.FilteringByDomainAddressAndSerialNumberTable;
         }
 
         #endregion Constructors

@@ -40,6 +40,17 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// <summary>
         ///     Gets the datastream of the specific class.
         /// </summary>
+        public override bool HandleTelegram(byte[] payload)
+        {
+            if (payload.Length != GetDataLength())
+            {
+                Logger.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+                return false;
+            }
+
+            return SetValue(DPTRFModeInfoType.GetValue(payload[1]));
+        }
+
         public override byte[] GetData()
         {
             // This uses the same two-byte layout as the filter info type: the packed flags go at

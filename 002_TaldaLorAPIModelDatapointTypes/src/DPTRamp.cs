@@ -12,6 +12,6 @@ public class DPTRamp : EnumeratedDPT<DPTRampValues>
         Name = "DPT_Ramp";
         // One bit is enough for a binary ramp value.
         DataLengthInBits = MAX_RAMP;
-        Value = DPTRampValues.END_RAMP;
+        Value = DPTRampValues.NoRamp;
     }
 }

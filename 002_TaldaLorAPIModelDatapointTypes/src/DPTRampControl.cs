@@ -11,6 +11,6 @@ public class DPTRampControl : EnumeratedDPT<DPTRampControlValues>
         Name = "DPT_Ramp_Control";
         // Two bits are used for the control bit plus the value bit.
         DataLengthInBits = MAX_RAMP_CONTROL;
-        Value = DPTRampControlValues.BinaryValueLookAt;
+        Value = DPTRampControlValues.NoControl_0;
     }
 }

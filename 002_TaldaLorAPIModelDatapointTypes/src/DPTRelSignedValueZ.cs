@@ -64,6 +64,19 @@ namespace TaldaLor.API.Model.DatapointTypes
             return result;
         }
 
+        public override bool HandleTelegram(byte[] payload)
+        {
+            if (payload.Length != GetDataLength())
+            {
+                Logger.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+                return false;
+            }
+
+            var value = new DPTRelSignedValueZType(_isReadDatapoint);
+            value.SetValue(payload);
+            return SetValue(value);
+        }
+
         internal override bool ValidateValue(DPTRelSignedValueZType value)
         {
             // Only -100 to 100 is accepted, although sbyte can also hold -128 to -101 and 101 to

@@ -43,7 +43,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             // index 1 and the status at index 2. SetValue reads back from the same two positions.
             var result = new byte[3];
 
-            result[2] = StatusCommand.GetAsByte();
+            result[2] = StatusCommand.ToByte();
             // The cast keeps the two's-complement bits, so -1 is stored as 0xFF and 100 as 0x64.
             result[1] = (byte)RelSignedValue;
             
@@ -60,7 +60,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             RelSignedValue = (sbyte)bytes[1];
             // The status is rebuilt from a byte, not updated in place, so any earlier
             // StatusCommand instance is replaced.
-            StatusCommand= Templates.StatusCommand.GetFromByte(_isReadDatapoint, bytes[2]);
+            StatusCommand= Templates.StatusCommand.FromByte(_isReadDatapoint, bytes[2]);
         }
 
         /// <summary>

@@ -26,6 +26,24 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// The array is one byte longer than DataLengthInBits / 8. Index 0 is never written and
         /// stays zero, so the red, green and blue bytes start at index 1.
         /// </summary>
+        public override bool HandleTelegram(byte[] payload)
+        {
+            if (payload.Length != GetDataLength())
+            {
+                Logger.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+                return false;
+            }
+
+            var value = new DPTRelativeControlRGBType();
+            value.StepCodeRed = (byte)(payload[1] & 0x07);
+            value.StepCodeDirectionRed = (StepCodeDirection)payload[1].BitIntValue(3);
+            value.StepCodeGreen = (byte)(payload[2] & 0x07);
+            value.StepCodeDirectionGreen = (StepCodeDirection)payload[2].BitIntValue(3);
+            value.StepCodeBlue = (byte)(payload[3] & 0x07);
+            value.StepCodeDirectionBlue = (StepCodeDirection)payload[3].BitIntValue(3);
+            return SetValue(value);
+        }
+
         public override byte[] GetData()
         {
             var retVal = new byte[4];

@@ -26,6 +26,30 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// Six bytes for 40 bits of data. Index 0 stays zero, bytes 1 to 4 hold one channel each,
         /// and byte 5 holds the validity flags.
         /// </summary>
+        public override bool HandleTelegram(byte[] payload)
+        {
+            if (payload.Length != GetDataLength())
+            {
+                Logger.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+                return false;
+            }
+
+            var value = new DPTRelativeControlRGBWType();
+            value.StepCodeRed = (byte)(payload[1] & 0x07);
+            value.StepCodeDirectionRed = (StepCodeDirection)payload[1].BitIntValue(3);
+            value.StepCodeGreen = (byte)(payload[2] & 0x07);
+            value.StepCodeDirectionGreen = (StepCodeDirection)payload[2].BitIntValue(3);
+            value.StepCodeBlue = (byte)(payload[3] & 0x07);
+            value.StepCodeDirectionBlue = (StepCodeDirection)payload[3].BitIntValue(3);
+            value.StepCodeWhite = (byte)(payload[4] & 0x07);
+            value.StepCodeDirectionWhite = (StepCodeDirection)payload[4].BitIntValue(3);
+            value.ValueValidRed = (ValueValid)payload[5].BitIntValue(3);
+            value.ValueValidGreen = (ValueValid)payload[5].BitIntValue(2);
+            value.ValueValidBlue = (ValueValid)payload[5].BitIntValue(1);
+            value.ValueValidWhite = (ValueValid)payload[5].BitIntValue(0);
+            return SetValue(value);
+        }
+
         public override byte[] GetData()
         {
             var retVal = new byte[6];

@@ -1,4 +1,3 @@
-using TaldaLor.API.Model.Common;
 using TaldaLor.API.Model.Templates;
 using TaldaLor.Interface;
 using System.Diagnostics;

@@ -30,6 +30,27 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// Five bytes are built. Index 0 stays zero, and bytes 1, 2 and 3 hold saturation, colour
         /// and brightness.
         /// </summary>
+        public override bool HandleTelegram(byte[] payload)
+        {
+            if (payload.Length != GetDataLength())
+            {
+                Logger.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+                return false;
+            }
+
+            var value = new DPTRelativeControlXyYType();
+            value.StepCodeSaturation = (byte)(payload[1] & 0x07);
+            value.StepCodeDirectionSaturation = (StepCodeDirection)payload[1].BitIntValue(3);
+            value.StepCodeColour = (byte)(payload[2] & 0x07);
+            value.StepCodeDirectionColour = (StepCodeDirection)payload[2].BitIntValue(3);
+            value.StepCodeBrightness = (byte)(payload[3] & 0x07);
+            value.StepCodeDirectionBrightness = (StepCodeDirection)payload[3].BitIntValue(3);
+            value.ValueValidSaturation = (ValueValid)payload[4].BitIntValue(2);
+            value.ValueValidColour = (ValueValid)payload[4].BitIntValue(1);
+            value.ValueValidBrightness = (ValueValid)payload[4].BitIntValue(0);
+            return SetValue(value);
+        }
+
         public override byte[] GetData()
         {
             var retVal = new byte[5];

@@ -30,7 +30,7 @@ namespace TaldaLor.API.Model.DatapointTypes
 
             // The value starts as INVALID rather than as a real trigger value, so it has to be set
             // before it means anything.
-            Value = DPTResetValues.INVALID;
+            Value = DPTResetValues.NoAction;
         }
 
         #endregion Constructors

@@ -25,7 +25,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             Name = "SAB-BehaviourLockUnlock";
 
             DataLengthInBits = AccumulatedBitLength;
-            Value = DPTSABBehaviourLockUnlockValues.NoFunction;
+            Value = DPTSABBehaviourLockUnlockValues.NoChange;
         }
 
         #endregion Constructors

@@ -26,7 +26,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             Name = "SAB-ExceptBehaviour";
 
             DataLengthInBits = AccumulatedBitLength;
-            Value = DPTSABExceptBehaviourValues.BeActuatedAccordingToNormalOperation;
+            Value = DPTSABExceptBehaviourValues.NoChange;
         }
         #endregion Constructors
     }

@@ -16,7 +16,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             DataLengthInBits = 5;
 
             // This default applies until a telegram or setter replaces it.
-            Value = DPTSSSBModeValues.SSSB_AUTOMATIC;
+            Value = DPTSSSBModeValues.OnePush_MoveUpDown;
         }
     }
 }

@@ -96,7 +96,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             return SetValue(newSceneConfigType);
         }
 
-        internal override bool IsValidValue(DPTSceneConfigType value)
+        internal override bool ValidateValue(DPTSceneConfigType value)
         {
             // Six bits give 0..63. This is the whole range the mask in HandleTelegram can produce.
             return 0 <= value.SceneNumber && value.SceneNumber <= 63;

@@ -84,7 +84,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             return SetValue(newSceneControlType);
         }
 
-        internal override bool IsValidValue(DPTSceneControlType value)
+        internal override bool ValidateValue(DPTSceneControlType value)
         {
             // The accepted range is 0..95.
             return 0 <= value.SceneNumber && value.SceneNumber <= 95;

@@ -83,7 +83,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             return SetValue(newSceneInfoType);
         }
 
-        internal override bool IsValidValue(DPTSceneInfoType value)
+        internal override bool ValidateValue(DPTSceneInfoType value)
         {
             // Six bits give 0..63.
             return 0 <= value.SceneNumber && value.SceneNumber <= 63;

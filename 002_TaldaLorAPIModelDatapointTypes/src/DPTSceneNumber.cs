@@ -1,6 +1,5 @@
 using TaldaLor.API.Model.Properties;
 using TaldaLor.API.Model.Templates;
-using TaldaLor.API.Model.Tools;
 using TaldaLor.Common.Utils.CommonLogging;
 using TaldaLor.Interface;
 
@@ -57,7 +56,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             return SetValue(newVal);
         }
 
-        internal override bool IsValidValue(int value)
+        internal override bool ValidateValue(int value)
         {
             // Matches the six data bits left after the reserved-bit check.
             return 0 <= value && value <= 63;

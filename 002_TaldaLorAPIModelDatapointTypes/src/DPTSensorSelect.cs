@@ -1,5 +1,4 @@
 using TaldaLor.API.Model.Templates;
-using TaldaLor.API.Model.Tools;
 
 namespace TaldaLor.API.Model.DatapointTypes
 {

@@ -86,7 +86,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// Range check: Pnom must be 0 to 16383 (0xFFFF &gt;&gt; 2) and BstageLimit 0 to 1 (0xFF
         /// &gt;&gt; 7).
         /// </summary>
-        internal override bool __n5af0acca57065538ce20fc86(DPTSpecHeatProdType dpt)
+        internal override bool ValidateValue(DPTSpecHeatProdType dpt)
         {
             bool isValid = false;
 

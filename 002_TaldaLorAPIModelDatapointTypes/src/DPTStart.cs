@@ -16,7 +16,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             DataLengthInBits = 1;
 
             // A new instance starts out stopped.
-            Value = DPTStartValues.false_stop;
+            Value = DPTStartValues.Stop;
         }
     }
 }

@@ -16,7 +16,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             DataLengthInBits = 6;
 
             // A new instance starts at stop/decrease.
-            Value = DPTStartControlValues.Stop_decrease;
+            Value = DPTStartControlValues.Stop;
         }
     }
 }

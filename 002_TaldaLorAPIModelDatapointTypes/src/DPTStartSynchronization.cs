@@ -20,7 +20,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             // This declared bit length is what the base class works with.
             DataLengthInBits = 5;
 
-            Value = DPTStartSynchronizationValuse.Sync_down;
+            Value = DPTStartSynchronizationValuse.SingleClose;
         }
     }
 }

@@ -7,42 +7,42 @@ namespace TaldaLor.API.Model.DatapointTypes
     public class DPTStatusActType : DPTU8B8Type
     {
         /// <summary>
-        /// Position lives in the U8 part; every flag below lives in B8Value.
+        /// Position lives in the U8 part; every flag below lives in StatusCommandVal.
         /// </summary>
         public byte ActPos
         {
-            get => U8Value;
-            set => U8Value = value;
+            get => ByteVal;
+            set => ByteVal = value;
         }
 
         public bool Failure
         {
-            get => B8Value.BitBoolValue(0);
-            set => B8Value = B8Value.BoolToBit(0, value);
+            get => StatusCommandVal.BitBoolValue(0);
+            set => StatusCommandVal = StatusCommandVal.BoolToBit(0, value);
         }
 
         public bool ManualOverride
         {
-            get => B8Value.BitBoolValue(1);
-            set => B8Value = B8Value.BoolToBit(1, value);
+            get => StatusCommandVal.BitBoolValue(1);
+            set => StatusCommandVal = StatusCommandVal.BoolToBit(1, value);
         }
 
         public ActiveValues CalibrationMode
         {
-            get => (ActiveValues)B8Value.BitIntValue(6);
-            set => B8Value = B8Value.IntToBit(6, (int)value);
+            get => (ActiveValues)StatusCommandVal.BitIntValue(6);
+            set => StatusCommandVal = StatusCommandVal.IntToBit(6, (int)value);
         }
 
         public ActiveValues ValveKick
         {
-            get => (ActiveValues)B8Value.BitIntValue(3);
-            set => B8Value = B8Value.IntToBit(3, (int)value);
+            get => (ActiveValues)StatusCommandVal.BitIntValue(3);
+            set => StatusCommandVal = StatusCommandVal.IntToBit(3, (int)value);
         }
 
         public ActiveValues SynchronizationMode
         {
-            get => (ActiveValues)B8Value.BitIntValue(14);
-            set => B8Value = B8Value.IntToBit(14, (int)value);
+            get => (ActiveValues)StatusCommandVal.BitIntValue(14);
+            set => StatusCommandVal = StatusCommandVal.IntToBit(14, (int)value);
         }
     }
 

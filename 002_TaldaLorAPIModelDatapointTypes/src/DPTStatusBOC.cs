@@ -1,4 +1,3 @@
-using TaldaLor.API.Model.DatapointTypes.Enums;
 using TaldaLor.API.Model.Templates;
 using TaldaLor.Common.Utils.CommonLogging;
 

@@ -13,44 +13,44 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public float TempBoiler
         {
-            // The value is stored in the inherited Temp1 and should be read only when
+            // The value is stored in the inherited power and should be read only when
             // TempBoilerValid is set.
-            get { return Temp1; }
-            set { Temp1 = value; }
+            get { return power; }
+            set { power = value; }
         }
         /// <summary>
         /// Relative burner output. Only in combination with PrelBurnerValid.
         /// </summary>
         public byte PrelBurner
         {
-            // The value is stored in the inherited perOut and should be read only when
+            // The value is stored in the inherited b4 and should be read only when
             // PrelBurnerValid is set.
-            get { return perOut; }
-            set { perOut = value; }
+            get { return b4; }
+            set { b4 = value; }
         }
         /// <summary>
         /// Boiler temperature is valid.
         /// </summary>
         public bool TempBoilerValid
         {
-            get { return Extensions.BitBoolValue(Attributes, 0); }
-            set { Attributes = Extensions.BoolToBit(Attributes, 0, value); }
+            get { return Extensions.BitBoolValue(b8, 0); }
+            set { b8 = Extensions.BoolToBit(b8, 0, value); }
         }
         /// <summary>
         /// Relative burner output is valid.
         /// </summary>
         public bool PrelBurnerValid
         {
-            get { return Extensions.BitBoolValue(Attributes, 1); }
-            set { Attributes = Extensions.BoolToBit(Attributes, 1, value); }
+            get { return Extensions.BitBoolValue(b8, 1); }
+            set { b8 = Extensions.BoolToBit(b8, 1, value); }
         }
         /// <summary>
         /// Fault.
         /// </summary>
         public bool Fault
         {
-            get { return Extensions.BitBoolValue(Attributes, 2); }
-            set { Attributes = Extensions.BoolToBit(Attributes, 2, value); }
+            get { return Extensions.BitBoolValue(b8, 2); }
+            set { b8 = Extensions.BoolToBit(b8, 2, value); }
         }
 
         /// <summary>
@@ -58,8 +58,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public bool SummerMode
         {
-            get { return Extensions.BitBoolValue(Attributes, 3); }
-            set { Attributes = Extensions.BoolToBit(Attributes, 3, value); }
+            get { return Extensions.BitBoolValue(b8, 3); }
+            set { b8 = Extensions.BoolToBit(b8, 3, value); }
         }
 
         /// <summary>
@@ -67,8 +67,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public bool OffPerm
         {
-            get { return Extensions.BitBoolValue(Attributes, 6); }
-            set { Attributes = Extensions.BoolToBit(Attributes, 6, value); }
+            get { return Extensions.BitBoolValue(b8, 6); }
+            set { b8 = Extensions.BoolToBit(b8, 6, value); }
         }
 
 
@@ -77,8 +77,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public bool NoHeatAvailable
         {
-            get { return Extensions.BitBoolValue(Attributes, 9); }
-            set { Attributes = Extensions.BoolToBit(Attributes, 9, value); }
+            get { return Extensions.BitBoolValue(b8, 9); }
+            set { b8 = Extensions.BoolToBit(b8, 9, value); }
         }
 
         /// <summary>
@@ -89,10 +89,10 @@ namespace TaldaLor.API.Model.DatapointTypes
             // The stage enable states sit at bit 12 for stage 1 and bit 10 for stage 2, so stage 2
             // lies below stage 1; keep these positions apart from the single-bit flags at 0, 1, 2,
             // 3, 6 and 9 so no two properties overlap.
-            get { return (EnableDisableValue)Extensions.BitIntValue(Attributes, 12); }
+            get { return (EnableDisableValue)Extensions.BitIntValue(b8, 12); }
             // The enum is cast to int and written at bit 12 through IntToBit, so its numeric
             // values must match what BitIntValue reads back from the same position.
-            set { Attributes = Extensions.IntToBit(Attributes, 12, (int)value); }
+            set { b8 = Extensions.IntToBit(b8, 12, (int)value); }
         }
 
         /// <summary>
@@ -100,10 +100,10 @@ namespace TaldaLor.API.Model.DatapointTypes
 		/// </summary>
 		public EnableDisableValue StatusBurnerStage2Enable
         {
-            // Stage 2 reads from bit 10 of Attributes, which is the mirror of the stage 1 accessor
+            // Stage 2 reads from bit 10 of b8, which is the mirror of the stage 1 accessor
             // at bit 12.
-            get { return (EnableDisableValue)Extensions.BitIntValue(Attributes, 10); }
-            set { Attributes = Extensions.IntToBit(Attributes, 10, (int)value); }
+            get { return (EnableDisableValue)Extensions.BitIntValue(b8, 10); }
+            set { b8 = Extensions.IntToBit(b8, 10, (int)value); }
         }
 
         /// <summary>
@@ -111,10 +111,10 @@ namespace TaldaLor.API.Model.DatapointTypes
 		/// </summary>
 		public bool ReqNextStage
         {
-            // These request and availability flags live in Bits, a field separate from Attributes,
+            // These request and availability flags live in b14, a field separate from b8,
             // so bit 0 here does not collide with TempBoilerValid.
-            get { return Extensions.BitBoolValue(Bits, 0); }
-            set { Bits = Extensions.BoolToBit(Bits, 0, value); }
+            get { return Extensions.BitBoolValue(b14, 0); }
+            set { b14 = Extensions.BoolToBit(b14, 0, value); }
         }
 
         /// <summary>
@@ -122,8 +122,8 @@ namespace TaldaLor.API.Model.DatapointTypes
 		/// </summary>
 		public bool ReqNextBoiler
         {
-            get { return Extensions.BitBoolValue(Bits, 1); }
-            set { Bits = Extensions.BoolToBit(Bits, 1, value); }
+            get { return Extensions.BitBoolValue(b14, 1); }
+            set { b14 = Extensions.BoolToBit(b14, 1, value); }
         }
 
         /// <summary>
@@ -133,8 +133,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             // ReducedAvailability uses bit 4 and ChimneySweep bit 3, so the order of declaration
             // does not follow bit order.
-            get { return Extensions.BitBoolValue(Bits, 4); }
-            set { Bits = Extensions.BoolToBit(Bits, 4, value); }
+            get { return Extensions.BitBoolValue(b14, 4); }
+            set { b14 = Extensions.BoolToBit(b14, 4, value); }
         }
 
         /// <summary>
@@ -142,8 +142,8 @@ namespace TaldaLor.API.Model.DatapointTypes
 		/// </summary>
 		public bool ChimneySweep
         {
-            get { return Extensions.BitBoolValue(Bits, 3); }
-            set { Bits = Extensions.BoolToBit(Bits, 3, value); }
+            get { return Extensions.BitBoolValue(b14, 3); }
+            set { b14 = Extensions.BoolToBit(b14, 3, value); }
         }
     }
 }

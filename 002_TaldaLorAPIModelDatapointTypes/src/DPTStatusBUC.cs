@@ -1,4 +1,3 @@
-using TaldaLor.API.Model.DatapointTypes.Enums;
 using TaldaLor.API.Model.Templates;
 using TaldaLor.Common.Utils.CommonLogging;
 using TaldaLor.Interface;
@@ -8,17 +7,17 @@ namespace TaldaLor.API.Model.DatapointTypes
     public class DPTStatusBUCType : DPTU8B8Type
     {
         /// <summary>
-        /// This is an alias over PerCen, so both names read and write the same byte.
+        /// This is an alias over ByteVal, so both names read and write the same byte.
         /// </summary>
         public byte PrelBurner
         {
             get
             {
-                return this.PerCen;
+                return this.ByteVal;
             }
             set
             {
-                this.PerCen = value;
+                this.ByteVal = value;
             }
         }
 
@@ -26,12 +25,12 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             get
             {
-                return Payload.BitBoolValue(0);
+                return StatusCommandVal.BitBoolValue(0);
             }
             set
             {
                 // BoolToBit returns a payload, and only the assignment stores the change.
-                Payload = Payload.BoolToBit(0, value);
+                StatusCommandVal = StatusCommandVal.BoolToBit(0, value);
             }
         }
 
@@ -39,11 +38,11 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             get
             {
-                return Payload.BitBoolValue(1);
+                return StatusCommandVal.BitBoolValue(1);
             }
             set
             {
-                Payload = Payload.BoolToBit(1, value);
+                StatusCommandVal = StatusCommandVal.BoolToBit(1, value);
             }
         }
 
@@ -53,11 +52,11 @@ namespace TaldaLor.API.Model.DatapointTypes
             {
                 // Stage 1 is read from bit 6 and stage 2 from bit 3. The bit order is not
                 // ascending by stage, so keep each index paired with its stage.
-                return (OnOffValue)Payload.BitIntValue(6);
+                return (OnOffValue)StatusCommandVal.BitIntValue(6);
             }
             set
             {
-                Payload = Payload.IntToBit(6, (int)value);
+                StatusCommandVal = StatusCommandVal.IntToBit(6, (int)value);
             }
         }
 
@@ -65,11 +64,11 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             get
             {
-                return (OnOffValue)Payload.BitIntValue(3);
+                return (OnOffValue)StatusCommandVal.BitIntValue(3);
             }
             set
             {
-                Payload = Payload.IntToBit(3, (int)value);
+                StatusCommandVal = StatusCommandVal.IntToBit(3, (int)value);
             }
         }
     }

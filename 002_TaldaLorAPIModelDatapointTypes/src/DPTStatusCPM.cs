@@ -10,11 +10,11 @@ namespace TaldaLor.API.Model.DatapointTypes
     /// </summary>
     public class DPTStatusCPMType : DPTV16B8Type
     {
-        public float TempFlowProdSegmC { get => v16Value; set => v16Value = value; }
-        public bool TempFlowValid { get => b8Value.BitBoolValue(0); set => b8Value = b8Value.BoolToBit(0, value); }
-        public bool Fault { get => b8Value.BitBoolValue(1); set => b8Value = b8Value.BoolToBit(1, value); }
-        public bool OffPerm { get => b8Value.BitBoolValue(2); set => b8Value = b8Value.BoolToBit(2, value); }
-        public bool NoCoolAvailable { get => b8Value.BitBoolValue(3); set => b8Value = b8Value.BoolToBit(3, value); }
+        public float TempFlowProdSegmC { get => power; set => power = value; }
+        public bool TempFlowValid { get => b8.BitBoolValue(0); set => b8 = b8.BoolToBit(0, value); }
+        public bool Fault { get => b8.BitBoolValue(1); set => b8 = b8.BoolToBit(1, value); }
+        public bool OffPerm { get => b8.BitBoolValue(2); set => b8 = b8.BoolToBit(2, value); }
+        public bool NoCoolAvailable { get => b8.BitBoolValue(3); set => b8 = b8.BoolToBit(3, value); }
     }
 
     /// <summary>

@@ -78,13 +78,13 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public DPTStatusMode3Type()
         {
-            StatusA = StatusModeStatus.No;
-            StatusB = StatusModeStatus.No;
-            StatusC = StatusModeStatus.No;
-            StatusD = StatusModeStatus.No;
-            StatusE = StatusModeStatus.No;
+            StatusA = StatusModeStatus.Clear;
+            StatusB = StatusModeStatus.Clear;
+            StatusC = StatusModeStatus.Clear;
+            StatusD = StatusModeStatus.Clear;
+            StatusE = StatusModeStatus.Clear;
 
-            Mode = StatusModeMode.Normal;
+            Mode = StatusModeMode.Mode0;
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using TaldaLor.API.Model.Templates;
-using TaldaLor.Common.Schemas;
 using TaldaLor.Common.Utils.CommonLogging;
 using TaldaLor.Interface;
 

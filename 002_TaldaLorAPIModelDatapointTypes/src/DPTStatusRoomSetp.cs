@@ -15,7 +15,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             Name = "DPT_BuildingMode";
             DataLengthInBits = 8;
             // Reduced operation mode is the value held until a telegram or caller sets one.
-            Value = DPTStatusRoomSetpValues.ReducedOperationMode;
+            Value = DPTStatusRoomSetpValues.AlternativeSetpoint;
         }
 
     }

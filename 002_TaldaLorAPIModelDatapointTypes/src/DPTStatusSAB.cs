@@ -1,5 +1,6 @@
 using TaldaLor.API.Model.Templates;
 using TaldaLor.Common.Utils.CommonLogging;
+using TaldaLor.Interface;
 using System;
 
 namespace TaldaLor.API.Model.DatapointTypes
@@ -11,6 +12,7 @@ namespace TaldaLor.API.Model.DatapointTypes
     public class DPTStatusSAB : StructuredDPT<DPTStatusSABType>
     {
         private const int _dataLengthInBits = 32;
+        private const int DataLengthInBytes = _dataLengthInBits / 8;
         private const int _maxByteValue = 255;
         private const int _maxPosition = 100;
 
@@ -23,6 +25,35 @@ namespace TaldaLor.API.Model.DatapointTypes
             DataLengthInBits = _dataLengthInBits;	// 4 Bytes
 
             Value = new DPTStatusSABType();
+        }
+
+        public override bool HandleTelegram(byte[] payload)
+        {
+            // Inverse of GetData's four bytes: flags in 0 (Failure at bit 7 down to WeatherAlarm at
+            // bit 0) and 2, positions in 1 and 3.
+            if (payload.Length != DataLengthInBytes)
+            {
+                _logger.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, DataLengthInBytes);
+                return false;
+            }
+
+            var value = new DPTStatusSABType();
+            value.Failure = payload[0].BitBoolValue(7);
+            value.ValidHeightPos = payload[0].BitBoolValue(6);
+            value.ValidSlatsPos = payload[0].BitBoolValue(5);
+            value.DriveState = (DriveState)payload[0].BitIntValue(4);
+            value.Locked = payload[0].BitBoolValue(3);
+            value.LocalOverride = payload[0].BitBoolValue(2);
+            value.Forced = payload[0].BitBoolValue(1);
+            value.WeatherAlarm = payload[0].BitBoolValue(0);
+            value.HeightPosition = (byte)Math.Round(payload[1] * (decimal)_maxPosition / _maxByteValue);
+            value.UpperEndPos = payload[2].BitBoolValue(4);
+            value.LowerEndPos = payload[2].BitBoolValue(3);
+            value.LowerPredefPos = payload[2].BitBoolValue(2);
+            value.TargetSPosRestrict = payload[2].BitBoolValue(1);
+            value.TargetHPosRestrict = payload[2].BitBoolValue(0);
+            value.SlatsPosition = (byte)Math.Round(payload[3] * (decimal)_maxPosition / _maxByteValue);
+            return SetValue(value);
         }
 
         public override byte[] GetData()

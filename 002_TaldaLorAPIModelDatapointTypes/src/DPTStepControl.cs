@@ -20,7 +20,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             DataLengthInBits = 2;
 
             // The default value before any telegram is received is IncreaseByOne.
-            Value = DPTStepControlValues.IncreaseByOne;
+            Value = DPTStepControlValues.Increase;
         }
     }
 }

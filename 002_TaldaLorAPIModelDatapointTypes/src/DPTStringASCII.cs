@@ -42,10 +42,10 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// <summary>
         /// Same 7-bit rule as the payload check, applied to outgoing text before it is encoded.
         /// </summary>
-        internal override bool ValidateData(string value)
+        internal override bool ValidateValue(string value)
         {
             var result = false;
-            var baseValidate = base.ValidateData(value);
+            var baseValidate = base.ValidateValue(value);
             if (!baseValidate)
                 return result;
 

@@ -18,7 +18,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// <summary>
         /// The limit of 0..65535 lux covers the full unsigned 16-bit value range.
         /// </summary>
-        public DPTSunIntensityZ(bool isReadDatapoint = true) : base("205.600", "DPT_SunIntensZ_Lux", "lx", new ValueLimit(0, 65535), isReadDatapoint)
+        public DPTSunIntensityZ(bool isReadDatapoint = true) : base("205.600", "DPT_SunIntensZ_Lux", 1, new ValueLimit(0, 65535), isReadDatapoint)
         {
         }
     }

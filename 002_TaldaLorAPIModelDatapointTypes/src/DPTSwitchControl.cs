@@ -22,7 +22,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             DataLengthInBits = 2;
 
             // The default value is RemoverForciblyOff until a telegram or caller changes it.
-            Value = DPTSwitchControlValues.RemoverForciblyOff;
+            Value = DPTSwitchControlValues.Off;
         }
     }
 }

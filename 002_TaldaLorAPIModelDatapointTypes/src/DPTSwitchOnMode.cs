@@ -28,7 +28,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             DataLengthInBits = DATA_LENGTH_IN_BITS; // One octet.
 
             // Set a default value.
-            Value = DPTSwitchOnModeValues.Normal;
+            Value = DPTSwitchOnModeValues.LastActualValue;
         }
     }
 }

@@ -28,7 +28,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             DataLengthInBits = DATA_LENGTH_IN_BITS;
 
             // Set a default value.
-            Value = DPTSwitchPBModelValues.ShortPressRepeated;
+            Value = DPTSwitchPBModelValues.OnePBBinaryInputMode;
         }
     }
 }

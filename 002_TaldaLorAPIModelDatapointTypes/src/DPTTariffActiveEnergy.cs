@@ -133,6 +133,22 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         /// <param name="value">The new setter value.</param>
         /// <returns>True if condition are met, otherwise false.</returns>
+        public override bool HandleTelegram(byte[] payload)
+        {
+            if (payload.Length != GetDataLength())
+            {
+                logger.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+                return false;
+            }
+
+            var value = new DPTTariffActiveEnergyType();
+            value.ActiveElectricalEnergy = payload.DecodeInt32(1);
+            value.Tariff = payload[5];
+            value.ActiveElectricalEnergyDataValid = (Valid)payload[6].BitIntValue(1);
+            value.TariffDataValid = (Valid)payload[6].BitIntValue(0);
+            return SetValue(value);
+        }
+
         internal override bool ValidateValue(DPTTariffActiveEnergyType value)
         {
             // Only the tariff is checked: 255 is refused, while the energy value and the flags

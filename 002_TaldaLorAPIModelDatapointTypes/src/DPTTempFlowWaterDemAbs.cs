@@ -305,11 +305,10 @@ namespace TaldaLor.API.Model.DatapointTypes
             return retValue;
         }
 
-        internal override bool PerformLimitCheck(DPTTempFlowWaterDemAbsType value)
+        internal override bool ValidateValue(DPTTempFlowWaterDemAbsType value)
         {
-            // This returns true when TempFlowDem lies outside -670760 to 670760, meaning true
-            // marks a limit violation. Values exactly on a bound pass.
-            bool result = value.TempFlowDem < tempFlowDemLimit.MinValue || value.TempFlowDem > tempFlowDemLimit.MaxValue;
+            // True when TempFlowDem lies within -670760 to 670760; values exactly on a bound pass.
+            bool result = !(value.TempFlowDem < tempFlowDemLimit.MinValue || value.TempFlowDem > tempFlowDemLimit.MaxValue);
 
             return result;
         }

@@ -30,7 +30,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         public override byte[] GetData()
         {
             var tempValue = Value as DPTTempHVACAbsNextType;
-            return tempValue.GetDataLongLim(_resolution);
+            return tempValue.GetData(_resolution);
         }
 
         public override bool HandleTelegram(byte[] payload)
@@ -64,7 +64,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// Accepts a new value only when both the delay and the temperature lie within their
         /// inclusive limits.
         /// </summary>
-        internal override bool __n5af0acca57065538ce20fc86(DPTTempHVACAbsNextType newValueObject)
+        internal override bool ValidateValue(DPTTempHVACAbsNextType newValueObject)
         {
             return newValueObject.DelayTime <= TimeDelayLimit.MaxValue
                    && newValueObject.DelayTime >= TimeDelayLimit.MinValue

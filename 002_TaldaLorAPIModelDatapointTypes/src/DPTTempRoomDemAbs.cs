@@ -12,20 +12,20 @@ namespace TaldaLor.API.Model.DatapointTypes
     {
         public float TempRoomDem
         {
-            get => TempRoomDemData;
-            set => TempRoomDemData = value;
+            get => power;
+            set => power = value;
         }
 
         public bool DemValid
         {
-            get => DemValidData.BitBoolValue(0);
-            set => DemValidData = DemValidData.BoolToBit(0, value);
+            get => b8.BitBoolValue(0);
+            set => b8 = b8.BoolToBit(0, value);
         }
 
         public bool AbsLoadPriority
         {
-            get => DemValidData.BitBoolValue(1);
-            set => DemValidData = DemValidData.BoolToBit(1, value);
+            get => b8.BitBoolValue(1);
+            set => b8 = b8.BoolToBit(1, value);
         }
 
         /// <summary>
@@ -33,14 +33,14 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public bool ShiftLoadPriority
         {
-            get => DemValidData.BitBoolValue(6);
-            set => DemValidData = DemValidData.BoolToBit(6, value);
+            get => b8.BitBoolValue(6);
+            set => b8 = b8.BoolToBit(6, value);
         }
 
         public bool EmergDem
         {
-            get => DemValidData.BitBoolValue(3);
-            set => DemValidData = DemValidData.BoolToBit(3, value);
+            get => b8.BitBoolValue(3);
+            set => b8 = b8.BoolToBit(3, value);
         }
     }
 

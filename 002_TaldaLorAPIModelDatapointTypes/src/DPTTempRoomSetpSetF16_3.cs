@@ -9,20 +9,20 @@ namespace TaldaLor.API.Model.DatapointTypes
     {
         public double TempSetpComf
         {
-            get => TempSetpComfData;
-            set => TempSetpComfData = value;
+            get => Value1;
+            set => Value1 = value;
         }
 
         public double TempSetpStdby
         {
-            get => TempSetpStdbyData;
-            set => TempSetpStdbyData = value;
+            get => Value2;
+            set => Value2 = value;
         }
 
         public double TempSetpEco
         {
-            get => TempSetpEcoData;
-            set => TempSetpEcoData = value;
+            get => Value3;
+            set => Value3 = value;
         }
     }
 

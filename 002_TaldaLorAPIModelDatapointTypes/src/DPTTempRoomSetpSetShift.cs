@@ -9,20 +9,20 @@ namespace TaldaLor.API.Model.DatapointTypes
     {
         public float TempSetpShiftComf
         {
-            get => TempSetpShiftComfData;
-            set => TempSetpShiftComfData = value;
+            get => DewpointTemp;
+            set => DewpointTemp = value;
         }
 
         public float TempSetpShiftStdby
         {
-            get => TempSetpShiftStdbyData;
-            set => TempSetpShiftStdbyData = value;
+            get => TempDierence;
+            set => TempDierence = value;
         }
 
         public float TempSetpShiftEco
         {
-            get => TempSetpShiftEcoData;
-            set => TempSetpShiftEcoData = value;
+            get => RelativeHumidity;
+            set => RelativeHumidity = value;
         }
     }
 

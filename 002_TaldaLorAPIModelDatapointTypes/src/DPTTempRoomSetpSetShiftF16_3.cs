@@ -8,22 +8,22 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// <summary>Temperatur in der Einheit Kelvin (:K).</summary>
         public double TempSetpShiftComf
         {
-            // Comfort maps to slot Xa; the order Xa, Xb, Xc fixes where each value sits in the
+            // Comfort maps to slot Value1; the order Value1, Value2, Value3 fixes where each value sits in the
             // encoded frame.
-            get { return Xa; }
-            set { Xa = value; }
+            get { return Value1; }
+            set { Value1 = value; }
         }
         /// <summary>Temperatur in der Einheit Kelvin (:K).</summary>
         public double TempSetpShiftStdby
         {
-            get { return Xb; }
-            set { Xb = value; }
+            get { return Value2; }
+            set { Value2 = value; }
         }
         /// <summary>Temperatur in der Einheit Kelvin (:K).</summary>
         public double TempSetpShiftEco
         {
-            get { return Xc; }
-            set { Xc = value; }
+            get { return Value3; }
+            set { Value3 = value; }
         }
     }
 

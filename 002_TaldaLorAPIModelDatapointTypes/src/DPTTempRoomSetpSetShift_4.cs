@@ -8,28 +8,28 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// <summary>Temperatur in der Einheit Kelvin (:K).</summary>
         public float TempSetpShiftComf
         {
-            // Slots Xa to Xd give the encoded order comfort, standby, economy, building
+            // Slots Value1 to Value4 give the encoded order comfort, standby, economy, building
             // protection.
-            get { return Xa; }
-            set { Xa = value; }
+            get { return Value1; }
+            set { Value1 = value; }
         }
         /// <summary>Temperatur in der Einheit Kelvin (:K).</summary>
         public float TempSetpShiftStdby
         {
-            get { return Xb; }
-            set { Xb = value; }
+            get { return Value2; }
+            set { Value2 = value; }
         }
         /// <summary>Temperatur in der Einheit Kelvin (:K).</summary>
         public float TempSetpShiftEco
         {
-            get { return Xc; }
-            set { Xc = value; }
+            get { return Value3; }
+            set { Value3 = value; }
         }
         /// <summary>Temperatur in der Einheit Kelvin (:K).</summary>
         public float TempSetpShiftBProt
         {
-            get { return Xd; }
-            set { Xd = value; }
+            get { return Value4; }
+            set { Value4 = value; }
         }
     }
 

@@ -8,21 +8,21 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// <summary>Temperatur in der Einheit Kelvin (:K).</summary>
         public float TempSetpComf
         {
-            // Slots Xa to Xc give the encoded order comfort, standby, economy.
-            get { return Xa; }
-            set { Xa = value; }
+            // Slots DewpointTemp to RelativeHumidity give the encoded order comfort, standby, economy.
+            get { return DewpointTemp; }
+            set { DewpointTemp = value; }
         }
         /// <summary>Temperatur in der Einheit Kelvin (:K).</summary>
         public float TempSetpStdby
         {
-            get { return Xb; }
-            set { Xb = value; }
+            get { return TempDierence; }
+            set { TempDierence = value; }
         }
         /// <summary>Temperatur in der Einheit Kelvin (:K).</summary>
         public float TempSetpEco
         {
-            get { return Xc; }
-            set { Xc = value; }
+            get { return RelativeHumidity; }
+            set { RelativeHumidity = value; }
         }
     }
 

@@ -9,27 +9,27 @@ namespace TaldaLor.API.Model.DatapointTypes
         public float TempSetpComf
         {
             // Same order as the three-value set, with building protection added as the fourth slot
-            // Xd.
-            get { return Xa; }
-            set { Xa = value; }
+            // Value4.
+            get { return Value1; }
+            set { Value1 = value; }
         }
         /// <summary>Temperatur in der Einheit Kelvin (:K).</summary>
         public float TempSetpStdby
         {
-            get { return Xb; }
-            set { Xb = value; }
+            get { return Value2; }
+            set { Value2 = value; }
         }
         /// <summary>Temperatur in der Einheit Kelvin (:K).</summary>
         public float TempSetpEco
         {
-            get { return Xc; }
-            set { Xc = value; }
+            get { return Value3; }
+            set { Value3 = value; }
         }
         /// <summary>Temperatur in der Einheit Kelvin (:K).</summary>
         public float TempSetpBProt
         {
-            get { return Xd; }
-            set { Xd = value; }
+            get { return Value4; }
+            set { Value4 = value; }
         }
     }
 

@@ -32,7 +32,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             // The structured value serializes its own bytes, so the wire layout is defined by
             // DPTTempSupplyAirSetpSetType and not here.
-            byte[] KnxPayload = GetValue().Serialize();
+            byte[] KnxPayload = GetValue().Encode();
 
             return KnxPayload;
         }
@@ -57,7 +57,7 @@ namespace TaldaLor.API.Model.DatapointTypes
                 return ReVal;
             }
 
-            // Byte 5 must hold a defined ContrModeActValues member, otherwise Deserialize could
+            // Byte 5 must hold a defined ContrModeActValues member, otherwise Decode could
             // produce an undefined enum value.
             if (!Enum.IsDefined(typeof(ContrModeActValues), (int)payload[5]))
             {
@@ -72,7 +72,7 @@ namespace TaldaLor.API.Model.DatapointTypes
                 return ReVal;
             }
 
-            valueToSetObject.Deserialize(payload);
+            valueToSetObject.Decode(payload);
             // The result is whatever SetValue reports, so a failed range check still returns false
             // after deserializing.
             ReVal = SetValue(valueToSetObject);
@@ -80,7 +80,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             return ReVal;
         }
 
-        internal override bool __n5af0acca57065538ce20fc86(DPTTempSupplyAirSetpSetType v)
+        internal override bool ValidateValue(DPTTempSupplyAirSetpSetType v)
         {
             bool ReVal = false;
             // The bounds are inclusive; only the two setpoints are range-checked here, the enum

@@ -12,7 +12,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             Name = "時間訂遅延";
             DataLengthInBits = DataLengthOfTimeDelay;
             // The default value is S until a telegram or caller sets another.
-            Value = (object)DPTTimeDelayValues.S;
+            Value = (object)DPTTimeDelayValues.NotActive;
         }
     }
 }

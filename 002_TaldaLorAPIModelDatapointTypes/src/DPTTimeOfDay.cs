@@ -150,7 +150,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             return ReVal;
         }
 
-        internal override bool __n5af0acca57065538ce20fc86(DPTTimeOfDayType v)
+        internal override bool ValidateValue(DPTTimeOfDayType v)
         {
             bool ReVal = false;
             // Inclusive ranges: hours 0..23, minutes and seconds 0..59; the day is not checked

@@ -14,7 +14,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "14-001";
             Name = "トリガー";
             DataLengthInBits = DataLengthOfTrigger;
-            Value = (object)DPTTriggerValues.Trigger;
+            Value = (object)DPTTriggerValues.Trigger_0;
         }
     }
 }

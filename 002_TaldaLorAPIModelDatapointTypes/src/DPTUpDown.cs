@@ -14,7 +14,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "14-007";
             Name = "ブラインドのアップ・ダウン";
             DataLengthInBits = DataLengthOfUpDown;
-            Value = (object)DPTUpDownValues.UP;
+            Value = (object)DPTUpDownValues.Up;
         }
     }
 }

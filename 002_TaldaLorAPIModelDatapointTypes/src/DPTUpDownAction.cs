@@ -14,7 +14,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "14-008";
             Name = "ブラインドのアップダウン・動作";
             DataLengthInBits = DataLengthOfUpDownAction;
-            Value = (object)DPTUpDownActionValues.UpDownNoStep;
+            Value = (object)DPTUpDownActionValues.UpDown;
         }
     }
 }

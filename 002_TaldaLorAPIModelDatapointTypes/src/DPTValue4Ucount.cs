@@ -35,7 +35,7 @@ namespace TaldaLor.API.Model.DatapointTypes
 
 
 		// @overriden
-		internal override bool _validateValue( UInt32 valueParam )
+		internal override bool ValidateValue( UInt32 valueParam )
 		{
 			// nothing to do
 			return true;

@@ -30,11 +30,11 @@ namespace TaldaLor.API.Model.DatapointTypes
 			get
 			{
 				// Burner demand is stored directly as the unsigned byte half of the pair.
-				return U8Value;
+				return ByteVal;
 			}
 			set
 			{
-				U8Value = value;
+				ByteVal = value;
 			}
 		}
 
@@ -46,12 +46,12 @@ namespace TaldaLor.API.Model.DatapointTypes
 			get
 			{
 				// Bit 0 of the flag byte holds stage 1.
-				return B8Value.BitBoolValue(0);
+				return StatusCommandVal.BitBoolValue(0);
 			}
 			set
 			{
 				// Only bit 0 is rewritten, so stage 2 keeps its state.
-				B8Value = B8Value.BoolToBit(0, value);
+				StatusCommandVal = StatusCommandVal.BoolToBit(0, value);
 			}
 		}
 
@@ -63,12 +63,12 @@ namespace TaldaLor.API.Model.DatapointTypes
 			get
 			{
 				// Bit 1 of the flag byte holds stage 2.
-				return B8Value.BitBoolValue(1);
+				return StatusCommandVal.BitBoolValue(1);
 			}
 			set
 			{
 				// Only bit 1 is rewritten, so stage 1 keeps its state.
-				B8Value = B8Value.BoolToBit(1, value);
+				StatusCommandVal = StatusCommandVal.BoolToBit(1, value);
 			}
 		}
 

@@ -13,7 +13,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = Labels.DPTValveMode;
             Name = Labels.DPTValveMode_Name;
             DataLengthInBits = Datapointx.DPTValveMode_ValueDataLength;
-            Value = DPTValveModeValues.ON;
+            Value = DPTValveModeValues.HeatStageA;
         }
     }
 }

@@ -13,7 +13,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = Labels.DPTWindowDoor;
             Name = Labels.DPTWindowDoor_Name;
             DataLengthInBits = Datapointx.DPTWindowDoor_ValueDataLength;
-            Value = DPTWindowDoorValues.WINDOW_DOOR_IS_CLOSED;
+            Value = DPTWindowDoorValues.Closed;
         }
     }
 }

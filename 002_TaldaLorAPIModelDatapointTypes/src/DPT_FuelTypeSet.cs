@@ -1,5 +1,4 @@
 using TaldaLor.API.Model.Templates;
-using TaldaLor.API.SamCEMI;
 using TaldaLor.Common.Utils;
 using TaldaLor.Common.Utils.CommonLogging;
 using TaldaLor.Interface;

@@ -1,5 +1,4 @@
 using TaldaLor.API.Model.Templates;
-using TaldaLor.API.SamCEMI;
 using TaldaLor.Common.Utils;
 using TaldaLor.Common.Utils.CommonLogging;
 using TaldaLor.Interface;
@@ -14,7 +13,7 @@ namespace TaldaLor.API.Model.DatapointTypes
     /// </summary>
     public class DPTHVACModeMDTCustomType
     {
-        public DPTHVACModeValues HvacMode { [DebuggerStepThrough] get; [DebuggerStepThrough] set; }
+        public DPTHVACContrModeValues HvacMode { [DebuggerStepThrough] get; [DebuggerStepThrough] set; }
         public bool IsHeating { [DebuggerStepThrough] get; [DebuggerStepThrough] set; }
         public bool IsAlarmOn { [DebuggerStepThrough] get; [DebuggerStepThrough] set; }
     } /* DPTHVACModeMDTCustomType */
@@ -44,19 +43,19 @@ namespace TaldaLor.API.Model.DatapointTypes
             byte[] result = new byte[MAXIMUM_ALLOWED_LENGTH];
 
             // HvacMode determines 'Heat', 'Fan' or 'Dry'
-            if (GetValue().HvacMode == DPTHVACModeValues.HEAT)
+            if (GetValue().HvacMode == DPTHVACContrModeValues.Heat)
             {
                 result[1] = result[1].AddBitsToByte(0, 0b1); /* set bit at position 0 */
             }
-            else if (GetValue().HvacMode == DPTHVACModeValues.FAN)
+            else if (GetValue().HvacMode == DPTHVACContrModeValues.FanOnly)
             {
                 result[1] = result[1].AddBitsToByte(1, 0b1); /* set bit at position 1*/
             }
-            else if (GetValue().HvacMode == DPTHVACModeValues.DRY)
+            else if (GetValue().HvacMode == DPTHVACContrModeValues.Dehumidification)
             {
                 result[1] = result[1].AddBitsToByte(6, 0b1); /* set bit at position 6*/
             }
-            else if (GetValue().HvacMode == DPTHVACModeValues.OFF)
+            else if (GetValue().HvacMode == DPTHVACContrModeValues.Off)
             {
                 result[1] = result[1].AddBitsToByte(3, 0b1); /* set bit at position 3*/
             } 
@@ -103,19 +102,19 @@ namespace TaldaLor.API.Model.DatapointTypes
             // Is '0'th bit of 1st Byte set? '1'
             if (payload[1].BitBoolValue(0) == true)
             {
-                newValue.HvacMode = DPTHVACModeValues.HEAT;
+                newValue.HvacMode = DPTHVACContrModeValues.Heat;
             } // Is '1'th bit set? '2'
             else if (payload[1].BitBoolValue(1) == true)
             {
-                newValue.HvacMode = DPTHVACModeValues.FAN;
+                newValue.HvacMode = DPTHVACContrModeValues.FanOnly;
             } // Is '6'th bit set?   '7'
             else if (payload[1].BitBoolValue(6) == true)
             {
-                newValue.HvacMode = DPTHVACModeValues.DRY;
+                newValue.HvacMode = DPTHVACContrModeValues.Dehumidification;
             } // Is '3'th bit set?   '4'
             else if (payload[1].BitBoolValue(3) == true)
             {
-                newValue.HvacMode = DPTHVACModeValues.OFF;
+                newValue.HvacMode = DPTHVACContrModeValues.Off;
             }
 
             // These flags read positions 9 and 8, mirroring GetData, and are read whatever the

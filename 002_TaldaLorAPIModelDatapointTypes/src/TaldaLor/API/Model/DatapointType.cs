@@ -110,17 +110,17 @@ namespace TaldaLor.API.Model
 
                 Priority = Interface.Driver.Priority.Low,
 
-                TelegramCommunicationType = TelegramCommunicationType.GroupValue,
+                TelegramCommunicationType = TelegramCommunicationType.UnnumberedDataPacket,
 
                 Repeat = Repeat.AllowRepetition,
 
-                DestinationAddressType = DestinationAddressType.Group,
+                DestinationAddressType = DestinationAddressType.GroupAddress,
 
                 RoutingCounter = 6,
 
                 DestinationAddress = destinationAddress,
 
-                TelegramCommandType = isReadCommand == true ? TelegramCommandType.Read : TelegramCommandType.Write,
+                TelegramCommandType = isReadCommand == true ? TelegramCommandType.GroupValueRead : TelegramCommandType.GroupValueWrite,
 
                 PayloadLength = isReadCommand == true ? 1 : data.Length,
 

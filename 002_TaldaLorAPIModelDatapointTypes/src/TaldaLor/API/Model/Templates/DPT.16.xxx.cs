@@ -120,7 +120,7 @@ namespace TaldaLor.API.Model.Templates
       return SetValue(val);
     }
 
-    internal override bool ValidateDPValue(T newData)
+    internal override bool ValidateValue(T newData)
     {
       // Humidity is not range-checked; only Value and Power are.
       return newData.Value >= _VLimits.MinValue

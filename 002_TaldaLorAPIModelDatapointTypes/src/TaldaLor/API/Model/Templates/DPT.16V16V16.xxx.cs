@@ -112,7 +112,7 @@ namespace TaldaLor.API.Model.Templates
       return SetValue(val);
     }
 
-    internal override bool ValidateDPValue(T newData)
+    internal override bool ValidateValue(T newData)
     {
       // Every field is checked against the same MinValue and MaxValue, so the limits must be wide
       // enough to cover all three quantities together.

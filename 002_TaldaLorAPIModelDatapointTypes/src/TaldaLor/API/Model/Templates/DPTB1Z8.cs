@@ -46,7 +46,7 @@ namespace TaldaLor.API.Model.Templates
             // The caller must supply at least two bytes; shorter arrays throw
             // IndexOutOfRangeException.
             Value = (T)Enum.ToObject(typeof(T), payload[1]);
-            StatusCommand = StatusCommand.GetStatusCommand(_isReadDatapoint, payload[0]);
+            StatusCommand = StatusCommand.FromByte(_isReadDatapoint, payload[0]);
         }
 
         public override string ToString() => string.Format("{0} {1}", Value, StatusCommand);

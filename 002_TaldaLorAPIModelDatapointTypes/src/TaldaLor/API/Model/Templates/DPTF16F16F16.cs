@@ -107,7 +107,7 @@ namespace TaldaLor.API.Model.Templates
             return result;
         }
 
-        internal override bool ValidateRange(T value)
+        internal override bool ValidateValue(T value)
         {
             // Every component must lie within the one shared limit pair; a single value outside it
             // rejects the whole triple.

@@ -62,7 +62,7 @@ namespace TaldaLor.API.Model.Templates
             }
         }
 
-        internal override bool ValidateRange(double value)
+        internal override bool ValidateValue(double value)
         {
             var result = false;
             // The limit check comes first; only a value inside the limits is encoded and checked

@@ -51,7 +51,7 @@ namespace TaldaLor.API.Model.Templates
         /// <summary>
         /// Every sbyte from -128 to 127 is accepted, so no range check takes place.
         /// </summary>
-        internal override bool ValueIsValid(sbyte value)
+        internal override bool ValidateValue(sbyte value)
         {
             return true;
         }

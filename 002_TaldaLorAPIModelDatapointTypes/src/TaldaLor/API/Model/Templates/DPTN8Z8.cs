@@ -1,4 +1,3 @@
-using TaldaLor.Common.Enums;
 using TaldaLor.Common.Utils.CommonLogging;
 using System;
 using System.Reflection;

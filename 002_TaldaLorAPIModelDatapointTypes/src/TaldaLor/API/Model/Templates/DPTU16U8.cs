@@ -36,7 +36,7 @@ namespace TaldaLor.API.Model.Templates
 			var dataBytes = new byte[0];
 
 			{
-				byte[] valueData = this.GetValue().GetBytes();
+				byte[] valueData = this.GetValue().ToValue();
 				dataBytes = valueData;
 			}
 
@@ -65,14 +65,14 @@ namespace TaldaLor.API.Model.Templates
 			// optimization (compare first byte e.g. datapoint type of time -> type xy)
 			if (payload[0] > 0x06)
 			{
-				log.Warn("Cannot handle datapoint type {1} for {0}", payload[0], (int)this.DataType);
+				log.Warn("Cannot handle datapoint type {1} for {0}", payload[0], this.ID);
 				return ver;
 			}
 
 			DPTU16U8Type res = new DPTU16U8Type();
 			{
 				// restore value from payload
-				res.InitFromBytes(payload);
+				res.FromData(payload);
 
 				// The result reports whether SetValue accepted the decoded value, not merely that
 				// decoding succeeded.

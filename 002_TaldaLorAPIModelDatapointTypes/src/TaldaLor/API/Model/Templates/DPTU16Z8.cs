@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Linq;
 
 using TaldaLor.Common.Utils.CommonLogging;
+using TaldaLor.Interface;
 
 namespace TaldaLor.API.Model.Templates
 {
@@ -65,6 +66,7 @@ namespace TaldaLor.API.Model.Templates
 		  , "(DPT_TotalControlVoltageMax)"
 		  , "(DPT_DataTypeSizeOf)"
 		  , "(DPT_DataTypeSizeTo)"
+		  , "20.1150", "HVACAirFlow_AbsZ", "HVACAirQual_Z", "DPST-5-1201", "29.1202.1", "205.600", "13.010", "14.002", "14.004", "14.005", "14.006", "14.007", "14.047", "14.057", "14.078", "(DPT_WindSpeed_Z)"
 		};
 
 		/// <summary>
@@ -143,7 +145,7 @@ namespace TaldaLor.API.Model.Templates
 				Array.Copy(valueData, 0, dataBytes, 1, 2);
 
 				// status value
-				dataBytes[3] = this.GetValue().StatusCommand.DPStatusCommand;
+				dataBytes[3] = this.GetValue().StatusCommand.ToByte();
 			}
 
 			return dataBytes;
@@ -152,7 +154,23 @@ namespace TaldaLor.API.Model.Templates
 		/// <summary>
 		/// Compares given value with the internal defined one
 		/// </summary>
-		override internal bool IsWithinLimits(DPTU16Z8Type aValue)
+		/// <summary>
+		/// Inverse of GetData: value from bytes 1-2 (divided by the factor), status byte 3.
+		/// </summary>
+		public override bool HandleTelegram(byte[] payload)
+		{
+			if (payload.Length != GetDataLength())
+			{
+				log.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+				return false;
+			}
+
+			var value = new DPTU16Z8Type(_isReadDatapoint) { Value = payload.DecodeUInt16(1) / Factor };
+			value.StatusCommand = StatusCommand.FromByte(_isReadDatapoint, payload[3]);
+			return SetValue(value);
+		}
+
+		override internal bool ValidateValue(DPTU16Z8Type aValue)
 		{
 			// Both bounds are inclusive and are compared against the unscaled Value, not the
 			// factor-scaled payload number.

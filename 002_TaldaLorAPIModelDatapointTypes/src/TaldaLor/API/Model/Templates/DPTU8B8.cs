@@ -129,7 +129,7 @@ namespace TaldaLor.API.Model.Templates
 			// optimization (compare first byte e.g. datapoint type of time -> type xy)
 			if (payload[0] > 0x06)
 			{
-				log.Warn("Cannot handle datapoint type {1} for {0}", payload[0], (int)this.DataType);
+				log.Warn("Cannot handle datapoint type {1} for {0}", payload[0], this.ID);
 				return ver;
 			}
 
@@ -147,7 +147,7 @@ namespace TaldaLor.API.Model.Templates
 		/// <summary>
 		/// Compares given value with the internal defined one
 		/// </summary>
-		override internal bool IsWithinLimits(T aValue)
+		override internal bool ValidateValue(T aValue)
 		{
 			// Only ByteVal is checked, inclusive at both ends; the status byte is not limited.
 			return aValue.ByteVal >= Limits.MinValue && aValue.ByteVal <= Limits.MaxValue;

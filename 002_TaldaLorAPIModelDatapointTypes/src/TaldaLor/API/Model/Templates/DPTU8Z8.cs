@@ -47,7 +47,7 @@ namespace TaldaLor.API.Model.Templates
 				dataBytes = new byte[3];
 
 				dataBytes[1] = Value;
-				dataBytes[2] = this.StatusCommand.DPStatusCommand;
+				dataBytes[2] = this.StatusCommand.ToByte();
 			}
 
 			return dataBytes;
@@ -64,7 +64,7 @@ namespace TaldaLor.API.Model.Templates
 				Value = dataBytes[1];
 				// StatusCommand is replaced with a new instance rather than updated in place, so
 				// references held to the old one do not see the new status.
-				this.StatusCommand = StatusCommand.StatusCommandFromBool(this._isReadDatapoint, dataBytes[2]);
+				this.StatusCommand = StatusCommand.FromByte(this._isReadDatapoint, dataBytes[2]);
 			}
 		}
 
@@ -87,6 +87,7 @@ namespace TaldaLor.API.Model.Templates
 		{
 			"(DPT_BinaryValue_1)"
 		  , "(DPT_BleedRelief)"
+		  , "6.010", "14.010"
 		};
 
 		/// <summary>
@@ -143,6 +144,22 @@ namespace TaldaLor.API.Model.Templates
 		//
 		// private parts
 		//
+
+		/// <summary>
+		/// Inverse of GetData: value byte 1, status byte 2.
+		/// </summary>
+		public override bool HandleTelegram(byte[] payload)
+		{
+			if (payload.Length != GetDataLength())
+			{
+				log.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+				return false;
+			}
+
+			var value = new DPTU8Z8Type(_isReadDatapoint);
+			value.InitFromBytes(payload);
+			return SetValue(value);
+		}
 
 		private static readonly LogManagerFactory log = LogManager.GetLogger<DPTU8Z8>();
 	}

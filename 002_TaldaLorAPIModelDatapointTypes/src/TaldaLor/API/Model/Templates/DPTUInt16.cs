@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using TaldaLor.Common.Utils.CommonLogging;
-using TaldaLor.Common.Utils.Resources;
 using TaldaLor.Interface;
 
 namespace TaldaLor.API.Model.Templates
@@ -77,7 +76,7 @@ namespace TaldaLor.API.Model.Templates
             return changed;
         }
 
-        internal override bool CheckLimits(Double value)
+        internal override bool ValidateValue(Double value)
         {
             // Both bounds are inclusive; a value equal to MinValue or MaxValue passes.
             return !(value < limits.MinValue || value > limits.MaxValue);

@@ -1,6 +1,5 @@
 using System;
 using TaldaLor.Common.Utils.CommonLogging;
-using TaldaLor.Common.Utils.Resources;
 using TaldaLor.Interface;
 
 namespace TaldaLor.API.Model.Templates
@@ -98,7 +97,7 @@ namespace TaldaLor.API.Model.Templates
 
         }
 
-        internal override bool CheckLimits(T value)
+        internal override bool ValidateValue(T value)
         {
             // Only power is checked; b8 is accepted at any value.
             return !(value.power < limits.MinValue || value.power > limits.MaxValue);

@@ -1,6 +1,5 @@
 using System;
 using TaldaLor.Common.Utils.CommonLogging;
-using TaldaLor.Common.Utils.Resources;
 using TaldaLor.Interface;
 
 namespace TaldaLor.API.Model.Templates
@@ -115,7 +114,7 @@ namespace TaldaLor.API.Model.Templates
             return changed;
         }
 
-        internal override bool CheckLimits(T value)
+        internal override bool ValidateValue(T value)
         {
             // power is checked against vLimits and b4 against uLimits, with both bounds inclusive;
             // b8 and b14 are not checked.

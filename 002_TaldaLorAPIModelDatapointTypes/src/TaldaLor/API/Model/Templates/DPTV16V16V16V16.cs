@@ -144,7 +144,7 @@ namespace TaldaLor.API.Model.Templates
 		/// Every one of the four values must lie inside the range; one out-of-range value rejects
 		/// the whole set.
 		/// </summary>
-		internal override bool __n5af0acca57065538ce20fc86(T value)
+		internal override bool ValidateValue(T value)
 		{
 			return value.Value1 >= limits.MinValue
 				&& value.Value2 >= limits.MinValue
@@ -253,11 +253,27 @@ namespace TaldaLor.API.Model.Templates
 				Array.Reverse(bytes);
 			}
 			Array.Copy(bytes, 0, result, 1, 2);
-			result[3] = GetValue().StatusCommand.iq();
+			result[3] = GetValue().StatusCommand.ToByte();
 			return result;
 		}
 
-		internal override bool __n5af0acca57065538ce20fc86(DPTV16Z8Type value)
+		/// <summary>
+		/// Inverse of GetData: value from bytes 1-2 (divided by the factor), status byte 3.
+		/// </summary>
+		public override bool HandleTelegram(byte[] payload)
+		{
+			if (payload.Length != GetDataLength())
+			{
+				Log.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, GetDataLength());
+				return false;
+			}
+
+			var value = new DPTV16Z8Type(isReadDatapoint) { Value = payload.DecodeInt16(1) / factor };
+			value.StatusCommand = StatusCommand.FromByte(isReadDatapoint, payload[3]);
+			return SetValue(value);
+		}
+
+		internal override bool ValidateValue(DPTV16Z8Type value)
 		{
 			return value.Value >= limits.MinValue && value.Value <= limits.MaxValue;
 		}

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using TaldaLor.API.Model.DatapointTypes;
 using TaldaLor.Common.Utils.CommonLogging;
+using TaldaLor.Interface;
 
 namespace TaldaLor.API.Model.Templates
 {
@@ -21,8 +22,8 @@ namespace TaldaLor.API.Model.Templates
         /// The constructor accepts only these ids and names. Each is checked separately, so any
         /// listed id may be paired with any listed name.
         /// </summary>
-        public static string[] AVAILABLE_IDS = { "14.073", "14.074" };
-        public static string[] AVAILABLE_NAMES = { "DPT_AbsoluteHumidity", "DPT_AbsoluteHumidity400" };
+        public static string[] AVAILABLE_IDS = { "14.073", "14.074", "218.001", "218.002" };
+        public static string[] AVAILABLE_NAMES = { "DPT_AbsoluteHumidity", "DPT_AbsoluteHumidity400", "DPT_VolumeLiter_Z", "DPT_FlowRate_m3h_Z" };
 
         private const int DATA_LENGTH = 40;
 
@@ -60,7 +61,7 @@ namespace TaldaLor.API.Model.Templates
             _Limits = limits;
 
             DataLengthInBits = DATA_LENGTH;
-            Value = new DPTV16Z8Type(isReadDatapoint);
+            Value = new DPTV32Z8Type(isReadDatapoint);
             _IsReadDatapoint = isReadDatapoint;
         }
 
@@ -99,9 +100,26 @@ namespace TaldaLor.API.Model.Templates
         }
 
 
+        /// <summary>
+        /// Inverse of GetData's five bytes: status byte 0, value from bytes 1-4 (divided by the
+        /// factor).
+        /// </summary>
+        public override bool HandleTelegram(byte[] payload)
+        {
+            if (payload.Length != 5)
+            {
+                _Logger.Warn(Strings.TELEGRAM_LEN__0__DOESNT_MATCH_DATAPOINTTYPE_DATALENGTH__1_, payload.Length, 5);
+                return false;
+            }
+
+            var value = new DPTV32Z8Type(_IsReadDatapoint) { Value = payload.DecodeInt32(1) / _Factor };
+            value.StatusCommand = StatusCommand.FromByte(_IsReadDatapoint, payload[0]);
+            return SetValue(value);
+        }
+
         #endregion
 
-        internal override bool __n5af0acca57065538ce20fc86(DPTV32Z8Type val4)
+        internal override bool ValidateValue(DPTV32Z8Type val4)
         {
             // Both limits are inclusive.
             return val4.Value >= _Limits.MinValue && val4.Value <= _Limits.MaxValue;

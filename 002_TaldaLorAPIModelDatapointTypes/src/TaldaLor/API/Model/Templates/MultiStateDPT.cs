@@ -30,7 +30,7 @@ namespace TaldaLor.API.Model.Templates
         {
             bool retValue;
 
-            if (__n5af0acca57065538ce20fc86(value))
+            if (ValidateValue(value))
             {
                 retValue = true;
                 Value = value;
@@ -52,7 +52,7 @@ namespace TaldaLor.API.Model.Templates
         /// <summary>
         /// The range is inclusive from 0 to MaxNumberOfSteps. Subclasses may override this check.
         /// </summary>
-        internal virtual bool __n5af0acca57065538ce20fc86(int val8)
+        internal virtual bool ValidateValue(int val8)
         {
             return val8 >= 0 && val8 <= MaxNumberOfSteps;
         }

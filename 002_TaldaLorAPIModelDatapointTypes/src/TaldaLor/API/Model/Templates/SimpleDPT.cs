@@ -23,7 +23,7 @@ namespace TaldaLor.API.Model.Templates
         {
             bool retValue;
 
-            if (__n5af0acca57065538ce20fc86(value))
+            if (ValidateValue(value))
             {
                 Value = value;
                 retValue = true;
@@ -40,7 +40,7 @@ namespace TaldaLor.API.Model.Templates
         /// <summary>
         /// Accepts every value by default. Subclasses override it to impose bounds.
         /// </summary>
-        internal virtual bool __n5af0acca57065538ce20fc86(T val9)
+        internal virtual bool ValidateValue(T val9)
         {
             return true;
         }

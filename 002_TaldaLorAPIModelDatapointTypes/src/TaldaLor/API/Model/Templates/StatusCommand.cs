@@ -40,7 +40,7 @@ namespace TaldaLor.API.Model.Templates
         /// </summary>
         internal byte ToByte()
         {
-            return IsStatus ? Status.aee() : (byte)Command;
+            return IsStatus ? Status.GetByte() : (byte)Command;
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace TaldaLor.API.Model.Templates
 
             if (retValue.IsStatus)
             {
-                retValue.Status = DPTStatusGenType.aef(value);
+                retValue.Status = DPTStatusGenType.FromByte(value);
             }
             else
             {

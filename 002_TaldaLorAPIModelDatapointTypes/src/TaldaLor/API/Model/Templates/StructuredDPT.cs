@@ -16,7 +16,7 @@ namespace TaldaLor.API.Model.Templates {
 
 		public bool SetValue(T value) {
 			// On a failed check the previous value stays in place and only a warning is logged.
-			var success = this.checkArgument(value);
+			var success = this.ValidateValue(value);
 
 			if(success) {
 				this.Value = value;
@@ -30,7 +30,7 @@ namespace TaldaLor.API.Model.Templates {
 		/// <summary>
 		/// Default accepts every value; subclasses override to enforce ranges.
 		/// </summary>
-		internal virtual bool checkArgument(T value) {
+		internal virtual bool ValidateValue(T value) {
 			return true;
 		}
 	}

@@ -6,6 +6,8 @@ namespace TaldaLor.API.Model.Templates {
 		public double MinValue { get; set; }
 		public double MaxValue { get; set; }
 
+		public ValueLimit() { }
+
 		public ValueLimit(double minValue, double maxValue) {
 			MinValue = minValue;
 			MaxValue = maxValue;
