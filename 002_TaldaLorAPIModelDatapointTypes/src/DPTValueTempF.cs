@@ -7,7 +7,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// <summary>
         /// Fahrenheit temperature as a 16-bit float, limited by ValueLimit.
         /// </summary>
-        public DPTValueTempF() : base("DPT310.002", "DPT310.002 Temperature (°F)", new ValueLimit(0x19, 21))
+        public DPTValueTempF() : base("DPT310.002", "DPT310.002 Temperature (°F)", new ValueLimit(21, 0x19))
         {
             // nothing to do
         }

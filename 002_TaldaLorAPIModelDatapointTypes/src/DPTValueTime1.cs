@@ -10,7 +10,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public DPTValueTime1():base(Labels.DPTValueTime1,
             Labels.DPTValueTime1_Name,
-            new ValueLimit(Limits.DPTValueTime_UpperValue,Limits.DPTValueTime_LowerValue))
+            new ValueLimit(Limits.DPTValueTime_LowerValue, Limits.DPTValueTime_UpperValue))
         {
 
         }

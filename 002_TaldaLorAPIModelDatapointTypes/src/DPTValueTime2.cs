@@ -9,7 +9,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public DPTValueTime2():base(Labels.DPTValueTime2,
             Labels.DPTValueTime2_Name,
-            new ValueLimit(Limits.DPTValueTime_UpperValue,Limits.DPTValueTime_LowerValue))
+            new ValueLimit(Limits.DPTValueTime_LowerValue, Limits.DPTValueTime_UpperValue))
         {
 
         }

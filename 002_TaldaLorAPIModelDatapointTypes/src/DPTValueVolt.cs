@@ -9,7 +9,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public DPTValueVolt():base(Labels.DPTValueVolt,
             Labels.DPTValueVolt_Name,
-            new ValueLimit(Limits.DPTValueVolt_UpperValue,Limits.DPTValueVolt_LowerValue)
+            new ValueLimit(Limits.DPTValueVolt_LowerValue, Limits.DPTValueVolt_UpperValue)
             )
         {
 

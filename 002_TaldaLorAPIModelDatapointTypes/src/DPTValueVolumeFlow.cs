@@ -9,7 +9,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public DPTValueVolumeFlow():base(Labels.DPTValueVolumeFlow,
             Labels.DPTValueVolumeFlow_Name,
-            new ValueLimit(Limits.DPTValueVolumeFlow_UpperValue,Limits.DPTValueVolumeFlow_LowerValue)
+            new ValueLimit(Limits.DPTValueVolumeFlow_LowerValue, Limits.DPTValueVolumeFlow_UpperValue)
             )
         {
 

@@ -9,7 +9,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public DPTValueWsp():base(Labels.DPTValueWsp,
             Labels.DPTValueWsp_Name,
-            new ValueLimit(Limits.DPTValueWsp_UpperValue,Limits.DPTValueWsp_LowerValue)
+            new ValueLimit(Limits.DPTValueWsp_LowerValue, Limits.DPTValueWsp_UpperValue)
             )
         {
 

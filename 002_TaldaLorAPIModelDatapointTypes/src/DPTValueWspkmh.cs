@@ -9,7 +9,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public DPTValueWspkmh():base(Labels.DPTValueWspkmh,
             Labels.DPTValueWspkmh_Name,
-            new ValueLimit(Limits.DPTValueWspkmh_UpperValue,Limits.DPTValueWspkmh_LowerValue)
+            new ValueLimit(Limits.DPTValueWspkmh_LowerValue, Limits.DPTValueWspkmh_UpperValue)
             )
         {
 

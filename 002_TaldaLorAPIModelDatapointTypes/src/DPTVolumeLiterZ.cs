@@ -18,7 +18,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         public DPTVolumeLiterZ(bool isReadDatapoint = true):base(Labels.DPTVolumeLiterZ,
             Labels.DPTVolumeLiterZ_Name,
             Datapointx.DPTVolumeLiterZ_QuantityInUnknownUnit,
-            new ValueLimitDouble(Limits.DPTVolumeLiterZ_UpperValue,Limits.DPTVolumeLiterZ_LowerValue),
+            new ValueLimitDouble(Limits.DPTVolumeLiterZ_LowerValue, Limits.DPTVolumeLiterZ_UpperValue),
             isReadDatapoint)
         {
 

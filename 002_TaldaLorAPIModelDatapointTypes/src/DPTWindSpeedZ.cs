@@ -19,7 +19,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         public DPTWindSpeedZ(bool isReadDatapoint = true):base(Labels.DPTWindSpeedZ,
             Labels.DPTWindSpeedZ_Name,
             ValueDataInBits,
-            new ValueLimit(Limits.DPTWindSpeedZ_UpperValue,Limits.DPTWindSpeedZ_LowerValue),
+            new ValueLimit(Limits.DPTWindSpeedZ_LowerValue, Limits.DPTWindSpeedZ_UpperValue),
             isReadDatapoint)
         {
 

@@ -13,8 +13,8 @@ namespace TaldaLor.API.Model.Templates
     public abstract class DPTChar : SimpleDPT<char>
     {
         private const int DPT_LENGTH_OF_TELEGRAM_IN_BIT = 8;
-        public static string[] AVAILABLE_IDS = new string[] { "3.007", "4" };
-        public static string[] AVAILABLE_NAMES = new string[] { "3-Byte", "ASCII character" };
+        public static string[] AVAILABLE_IDS = new string[] { "3.007", "4", "219.001", "160.001" };
+        public static string[] AVAILABLE_NAMES = new string[] { "3-Byte", "ASCII character", "DPT_Char_8859_1", "DPT_StringAsciiValue" };
 
         private static readonly LogManagerFactory _log = LogManager.GetLogger<DPTChar>();
 

@@ -34,6 +34,7 @@ namespace TaldaLor.API.Model.Templates
             "9.011", //ms
             "9.012", //mA
             "9.013", //W/m²
+            "DPT305.005", "9.028", "9.020", "DPT310.002", "DPT308.001", "DPT301.003", "9.8", "DPST-14-24", "DPT302.004", "DPST-14-25", "9.025", "DPT307.001", "DPT303.004", "DPT309.001", "9.021", "DPT294.001"
         };
 
         private static readonly LogManagerFactory _log = LogManager.GetLogger<DPTFloat16>();

@@ -32,6 +32,7 @@ namespace TaldaLor.API.Model.Templates
             "8.021", // LongDeltaTimeSec
             "8.03", // Value Angle,
             "8.04", // PercentU8
+            "8.002", "8.003", "8.004", "8.005", "8.006", "8.007", "201.100", "14.019", "DPST-5-11"
         };
 
         /// <summary>
@@ -48,6 +49,7 @@ namespace TaldaLor.API.Model.Templates
             "Long Delta Time Sec", // 8.021
             "Victor Angle", // 8.030
             "Percent U8" // 8.040
+            , "DPT_DeltaTimeMsec", "DPT_DeltaTime10Msec", "DPT_DeltaTime100Msec", "DPT_DeltaTimeSec", "DPT_DeltaTimeMin", "DPT_DeltaTimeHrs", "カウンター値16ビット符号付き", "DPT_Percent_V16"
         };
 
         /// <summary>

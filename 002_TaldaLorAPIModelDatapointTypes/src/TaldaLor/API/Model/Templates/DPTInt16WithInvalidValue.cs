@@ -21,6 +21,7 @@ namespace TaldaLor.API.Model.Templates
         {
             "2.000", // Temperature Difference (°C)
             "2.001" // Temperature Difference (K)
+            , "14.019", "DPST-5-11"
         };
 
         /// <summary>
@@ -30,6 +31,7 @@ namespace TaldaLor.API.Model.Templates
         {
             "Temperature Difference °C", // 2.000
             "Temperature Difference K" // 2.001
+            , "カウンター値16ビット符号付き", "DPT_Percent_V16"
         };
 
         /// <summary>

@@ -31,6 +31,7 @@ namespace TaldaLor.API.Model.Templates
             "13.016", // Active Energy MWh
             "13.100", // Long DeltaTimeSec
             "13.1200" // Deltatime ms
+            , "14.084", "232.000", "12.1201", "165.001", "12.1200"
         };
 
         /// <summary>

@@ -22,6 +22,7 @@ namespace TaldaLor.API.Model.Templates
         {
             "-",
             "DPT_Value_1_Ucount"
+            , "DPST-6-1", "14.015"
         };
 
         private const int DATALENGTH = 8;

@@ -24,8 +24,8 @@ namespace TaldaLor.API.Model.Templates
         {
             logger = LogManager.GetLogger<DPTString>();
 
-            AVAILABLE_IDS = new[] { "16.000", "16.001" };
-            AVAILABLE_NAMES = new[] { "ASCII", "Latin-1" };
+            AVAILABLE_IDS = new[] { "16.000", "16.001", "228.001", "232.000" };
+            AVAILABLE_NAMES = new[] { "ASCII", "Latin-1", "DPT_String_8859_1", "DPT_String_ASCII" };
         }
 
         #region CTOR

@@ -12,7 +12,7 @@ namespace TaldaLor.API.Model.Templates
     public abstract class DPTUInt16 : API.Model.Templates.SimpleDPT<double>
     {
         static readonly LogManagerFactory log = LogManager.GetLogger<DPTUInt16>();
-        public static string[] AVAILABLE_IDS = new[] { "7.001", "7.002", "7.004", "7.010", "7.011", "7.012", "7.013", "7.021", "7.600", "7.601", "7.602", "7.603", "7.604", "7.010.1000" };
+        public static string[] AVAILABLE_IDS = new[] { "7.001", "7.002", "7.004", "7.010", "7.011", "7.012", "7.013", "7.021", "7.600", "7.601", "7.602", "7.603", "7.604", "7.010.1000", "14.007", "8.012", "14.077", "14.056", "9.600", "19.100", "14.004", "14.001", "13.010", "14.006", "14.005" };
 
         DPTUInt16()
         {

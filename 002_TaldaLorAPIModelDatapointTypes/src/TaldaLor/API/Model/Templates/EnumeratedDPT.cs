@@ -88,7 +88,7 @@ namespace TaldaLor.API.Model.Templates
 
                 for (int i = 0; i < bytes.Length; i++)
                 {
-                    value |= bytes[i] << ((bytes.Length - 1) & 0x1F);
+                    value |= bytes[i] << (((bytes.Length - 1 - i) * 8) & 0x1F);
                 }
 
                 // Enum.IsDefined only accepts values that are named members of T, so undefined
