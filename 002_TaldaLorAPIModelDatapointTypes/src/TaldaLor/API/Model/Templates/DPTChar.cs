@@ -37,7 +37,7 @@ namespace TaldaLor.API.Model.Templates
                 ID = id;
                 Name = name;
                 DataLengthInBits = DPT_LENGTH_OF_TELEGRAM_IN_BIT; // 8 bit
-                Value = "";
+                Value = default(char);
             }
         }
         public override byte[] GetData()

@@ -110,7 +110,7 @@ namespace TaldaLor.API.Model.Templates
             // Sixteen bits of value; the transmitted payload is one byte longer because of the
             // leading zero.
             DataLengthInBits = 16;
-            Value = 0f;
+            Value = 0.0;
         }
 
         /// <summary>

@@ -1,0 +1,206 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using TaldaLor.API.Model.DatapointTypes;
+using TaldaLor.API.Model.Templates;
+using TaldaLor.Interface.Driver;
+using Xunit;
+
+namespace TaldaLor.API.Model.Tests
+{
+    public class DatapointTypeTests
+    {
+        // Decodes the bytes a type sends with a fresh instance of the same type.
+        private static T Receive<T>(T sender) where T : DatapointType
+        {
+            var receiver = (T)Activator.CreateInstance(sender.GetType(), true);
+            Assert.True(receiver.HandleTelegram(sender.GetData()));
+            return receiver;
+        }
+
+        public static IEnumerable<object[]> SimpleValues => new[]
+        {
+            new object[] { new DPTScaling(), 50 },                // 8-bit scaled 0..100 % on 0..255
+            new object[] { new DPTDeltaTimeSec(), -300.0 },       // 2-byte signed
+            new object[] { new DPTBrightness(), 1234.0 },         // 2-byte unsigned
+            new object[] { new DPTValueWsp(), 12.5 },             // 2-byte float
+            new object[] { new DPTActiveEnergy(), -100000 },      // 4-byte signed
+            new object[] { new DPTValue4Ucount(), 3000000000u },  // 4-byte unsigned
+            new object[] { new DPTValuePower(), 1234.5f },        // 4-byte float
+            new object[] { new DPTCharASCII(), 'A' },             // character
+            new object[] { new DPTString8859(), "Grüße" },        // string
+        };
+
+        [Theory]
+        [MemberData(nameof(SimpleValues))]
+        public void ValueComesBackFromItsOwnBytes(DatapointType dpt, object value)
+        {
+            dynamic sender = dpt;
+            Assert.True(sender.SetValue((dynamic)value));
+            dynamic receiver = Receive(dpt);
+            Assert.Equal(value, (object)receiver.GetValue());
+        }
+
+        [Fact]
+        public void SwitchComesBackFromItsOwnBytes()
+        {
+            var sender = new DPTSwitch();
+            sender.SetValue(DPTSwitchValues.On);
+            Assert.Equal(DPTSwitchValues.On, Receive(sender).GetValue());
+        }
+
+        private class StatusCode16 : EnumeratedDPT<HttpStatusCode>
+        {
+            public StatusCode16() { DataLengthInBits = 16; Value = HttpStatusCode.OK; }
+        }
+
+        [Fact]
+        public void EnumOfTwoBytesComesBackFromItsOwnBytes()
+        {
+            var sender = new StatusCode16();
+            sender.SetValue(HttpStatusCode.NotFound);
+            Assert.Equal(new byte[] { 0, 0x01, 0x94 }, sender.GetData());
+            Assert.Equal(HttpStatusCode.NotFound, Receive(sender).GetValue());
+        }
+
+        [Fact]
+        public void DimmingComesBackFromItsOwnBytes()
+        {
+            var sender = new DPTControlDimming();
+            Assert.True(sender.SetValue(new DPTControlDimmingType { DimmingDirection = DimmingDirection.Increase, DimmingStep = 5 }));
+            var value = Receive(sender).GetValue();
+            Assert.Equal((DimmingDirection.Increase, 5), (value.DimmingDirection, value.DimmingStep));
+        }
+
+        [Theory]
+        [InlineData(1995, 7, 31)]
+        [InlineData(2024, 2, 29)]
+        public void DateComesBackFromItsOwnBytes(int year, int month, int day)
+        {
+            var sender = new DPTDate();
+            Assert.True(sender.SetValue(new DPTDateType { Year = year, Month = month, Day = day }));
+            var value = Receive(sender).GetValue();
+            Assert.Equal((year, month, day), (value.Year, value.Month, value.Day));
+        }
+
+        [Fact]
+        public void TimeOfDayComesBackFromItsOwnBytes()
+        {
+            var sender = new DPTTimeOfDay();
+            Assert.True(sender.SetValue(new DPTTimeOfDayType { DayInWeek = DayInWeek.Friday, Hour = 23, Minutes = 59, Seconds = 58 }));
+            var value = Receive(sender).GetValue();
+            Assert.Equal((DayInWeek.Friday, 23, 59, 58), (value.DayInWeek, value.Hour, value.Minutes, value.Seconds));
+        }
+
+        [Fact]
+        public void DateTimeComesBackFromItsOwnBytes()
+        {
+            var sender = new DPTDateTime();
+            var sent = new DPTDateTimeType { Year = 2026, Month = 12, Day = 13, DayInWeek = DayInWeek.Sunday, Hour = 11, Minutes = 5, Seconds = 9, WorkingDay = WorkingDay.WorkingDay, Suti = Suti.SummerDaylightSavingTime, QualityOfClock = QualityOfClock.Synchronisation };
+            Assert.True(sender.SetValue(sent));
+            Assert.Equal(sent.ToString(), Receive(sender).GetValue().ToString());
+        }
+
+        [Fact]
+        public void ColourRgbwComesBackFromItsOwnBytes()
+        {
+            var sender = new DPTColourRGBW();
+            Assert.True(sender.SetValue(new DPTColourRGBWType { R = 255, G = 51, B = 0, W = 102, ValueValidRed = ValueValid.Valid, ValueValidWhite = ValueValid.Valid }));
+            Assert.Equal("R:255 G:51 B:0 W:102 ValueValidRed:Valid ValueValidGreen:Invalid ValueValidBlue:Invalid ValueValidWhite:Valid", Receive(sender).GetValue().ToString());
+        }
+
+        [Fact]
+        public void GeneralStatusTakesBitsZeroToFourOfOneByte()
+        {
+            var sender = new DPTStatusGen();
+            Assert.True(sender.SetValue(new DPTStatusGenType { Overriden = true, AlarmUnAck = true }));
+            Assert.Equal(new byte[] { 0, 0b10100 }, sender.GetData());
+            var value = Receive(sender).GetValue();
+            Assert.True(value.Overriden && value.AlarmUnAck && !value.Fault);
+        }
+
+        [Fact]
+        public void ValueWithStatusComesBackFromItsOwnBytes()
+        {
+            var u16 = new DPTSunIntensityZ();
+            var sent16 = new DPTU16Z8Type(true) { Value = 40000 };
+            sent16.StatusCommand.Status.Fault = true;
+            Assert.True(u16.SetValue(sent16));
+            var got16 = Receive(u16).GetValue();
+            Assert.Equal((40000f, true), (got16.Value, got16.StatusCommand.Status.Fault));
+
+            var u8 = new DPTRelValueZ();
+            var sent8 = new DPTU8Z8Type(true) { Value = 200 };
+            sent8.StatusCommand.Status.InAlarm = true;
+            Assert.True(u8.SetValue(sent8));
+            var got8 = Receive(u8).GetValue();
+            Assert.Equal((200, true), (got8.Value, got8.StatusCommand.Status.InAlarm));
+
+            var v32 = new DPTVolumeLiterZ();
+            Assert.True(v32.SetValue(new DPTV32Z8Type(true) { Value = -123456 }));
+            Assert.Equal(-123456, Receive(v32).GetValue().Value);
+        }
+
+        [Fact]
+        public void CreateTelegramAddressesTheFirstGroupAddress()
+        {
+            var dpt = new DPTScaling();
+            dpt.GroupAddress.Add(new byte[] { 0x0A, 0x03 });
+            dpt.SetValue(100);
+            var source = new IndividualAddress { Area = 1, Line = 1, DeviceAddress = 5 };
+
+            var write = dpt.CreateTelegram(source, false);
+            Assert.Equal((TelegramCommandType.GroupValueWrite, DestinationAddressType.GroupAddress, TelegramCommunicationType.UnnumberedDataPacket),
+                (write.TelegramCommandType, write.DestinationAddressType, write.TelegramCommunicationType));
+            Assert.Equal(new byte[] { 0x0A, 0x03 }, write.DestinationAddress);
+            Assert.Equal(new byte[] { 0, 255 }, write.Payload);
+            Assert.Same(source, write.SourceAddress);
+
+            var read = dpt.CreateTelegram(source, true);
+            Assert.Equal((TelegramCommandType.GroupValueRead, 1), (read.TelegramCommandType, read.PayloadLength));
+        }
+
+        public static IEnumerable<object[]> RefusedValues => new[]
+        {
+            new object[] { new DPTScaling(), 101 },
+            new object[] { new DPTValueWsp(), -1.0 },
+            new object[] { new DPTValueTemp(), 30.0 },
+            new object[] { new DPTControlDimming(), new DPTControlDimmingType { DimmingStep = 8 } },
+            new object[] { new DPTDate(), new DPTDateType { Year = 2090, Month = 1, Day = 1 } },
+            new object[] { new DPTTempFlowWaterDemAbs(), new DPTTempFlowWaterDemAbsType { TempFlowDem = 700000 } },
+        };
+
+        [Theory]
+        [MemberData(nameof(RefusedValues))]
+        public void ValueOutOfRangeIsRefused(DatapointType dpt, object value)
+        {
+            dynamic d = dpt;
+            Assert.False(d.SetValue((dynamic)value));
+        }
+
+        [Fact]
+        public void ValueInsideTheLimitsIsTaken()
+        {
+            Assert.True(new DPTValueTemp().SetValue(17.0));
+            Assert.True(new DPTTempFlowWaterDemAbs().SetValue(new DPTTempFlowWaterDemAbsType { TempFlowDem = 55 }));
+        }
+
+        public static IEnumerable<object[]> ShortPayloads => new[]
+        {
+            new object[] { new DPTValueWsp(), new byte[] { 0, 0x0C } },
+            new object[] { new DPTDate(), new byte[] { 0, 1, 1 } },
+            new object[] { new DPTSunIntensityZ(), new byte[] { 0, 1, 2 } },
+            new object[] { new DPTVolumeLiterZ(), new byte[] { 0, 1, 2, 3 } },
+            new object[] { new DPTControlDimming(), new byte[0] },
+        };
+
+        [Theory]
+        [MemberData(nameof(ShortPayloads))]
+        public void ShortPayloadIsRefusedAndTheValueKept(DatapointType dpt, byte[] payload)
+        {
+            var before = dpt.GetData();
+            Assert.False(dpt.HandleTelegram(payload));
+            Assert.Equal(before, dpt.GetData());
+        }
+    }
+}
