@@ -48,13 +48,13 @@ namespace TaldaLor.USB.LLD.Indications
                 }
                 // Only a device command of service USB_CONFIGURATION whose first payload byte is
                 // 0x03 is accepted as a bus power report.
-                if (csi.Protocol != UsbProtocol.USB_CHANNEL_DEVICE_COMMAND || csi.DeviceFeatureService != UsbDeviceFeatureService.USB_CONFIGURATION || csi.Data[0] != 0x03)
+                if (csi.Protocol != UsbProtocol.Device || csi.DeviceFeatureService != UsbDeviceFeatureService.UsbConfiguration || csi.Data[0] != 0x03)
                 {
                     Logger.Debug("unexpected indication: {0}", BitConverter.ToString(reports.First().Content));
                     return null;
                 }
-                // Bit 0 of the second payload byte: set means Supply.
-                csi.KnxCableState = csi.Data[1].BitBoolValue(0) ? KNXCableState.Supply : KNXCableState.NoSupply;
+                // Bit 0 of the second payload byte: set means bus power (PlugIn).
+                csi.KnxCableState = csi.Data[1].BitBoolValue(0) ? KNXCableState.PlugIn : KNXCableState.NotOperational;
                 // The reports are dequeued only after a successful parse, so rejected ones stay
                 // queued for other parsers.
                 if (RemoveIndicationData(reports) == false)
