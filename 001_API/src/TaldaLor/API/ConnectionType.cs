@@ -13,7 +13,7 @@ namespace TaldaLor.API
 		/// <summary>
 		/// Twisted Pair connection
 		/// </summary>
-		TP = 1,
+		DataLink = 1,
 
 		/// <summary>
 		/// USB connection

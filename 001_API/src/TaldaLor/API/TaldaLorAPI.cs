@@ -7,7 +7,6 @@ using TaldaLor.Interface.Driver;
 using TaldaLor.Interface.Messages;
 using TaldaLor.IP.Interface.CommonType;
 using TaldaLor.IP.LLD;
-using TaldaLor.LicenseManager.License;
 using TaldaLor.TP.LLD;
 using TaldaLor.TP.LLD.Connection;
 using TaldaLor.USB.LLD;
@@ -19,6 +18,7 @@ using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Threading.Tasks;
+using Device = TaldaLor.API.Model.Device;
 
 #region Suppress_CS0067
 
@@ -56,8 +56,6 @@ namespace TaldaLor.API
         #endregion Constructor
 
         #region Members
-
-        private BELRINIALicense _license;
 
         private ITPLowLevelDriver _tpDriver;
 
@@ -433,6 +431,10 @@ namespace TaldaLor.API
                 Logger.Warn("Connection not opened.");
                 result = new SendCommandResult(false, "Connection not opened.", null);
             }
+            else if (telegram == null)
+            {
+                result = new SendCommandResult(false, "No telegram to send.", null);
+            }
             else
             {
                 driverResult = activeLowLevelDriver.SendTelegram(telegram);
@@ -698,13 +700,13 @@ namespace TaldaLor.API
 
         public static DatapointType CreateDPTInstance(Type DPTType)
         {
-            // Only strict subclasses pass; DatapointType itself is rejected. The true argument
-            // lets Activator use a non-public parameterless constructor.
+            // Only strict subclasses pass; DatapointType itself is rejected. Activator may use a
+            // non-public constructor, or one whose parameters all have defaults.
             if (!DPTType.IsSubclassOf(typeof(DatapointType)))
             {
                 throw new ArgumentException("Datapoint type not found!");
             }
-            return Activator.CreateInstance(DPTType, true) as DatapointType;
+            return Activator.CreateInstance(DPTType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.OptionalParamBinding, null, null, null) as DatapointType;
         }
 
         public void Dispose()
@@ -884,6 +886,7 @@ namespace TaldaLor.API
             // Every datapoint whose group address list holds the destination is handled, so one
             // telegram can update several datapoints across several devices. Devices must not be
             // changed from another thread during this loop.
+            bool found = false;
             foreach (Device device in Devices)
             {
                 foreach (Datapoint datapoint in device.Datapoints)
@@ -893,12 +896,13 @@ namespace TaldaLor.API
                     if (datapoint.DatapointType.GroupAddress.Any((byte[] ga) => ga.SequenceEqual(telegram.DestinationAddress)))
                     {
                         executeOnSuccess(device, datapoint);
+                        found = true;
                         Logger.Info("Found datapoint in device {0} with the specified group address: {1}", device.Name, BitConverter.ToString(telegram.DestinationAddress));
                     }
                 }
             }
-            // This line is logged after every search, including searches where matches were found.
-            Logger.Info("Didn't found datapoint in devices list with the specified group address: {0}", BitConverter.ToString(telegram.DestinationAddress));
+            if (!found)
+                Logger.Info("Didn't found datapoint in devices list with the specified group address: {0}", BitConverter.ToString(telegram.DestinationAddress));
         }
 
         internal void DoConnectionStateChanged(ConnectionStateMessage message)
@@ -999,24 +1003,26 @@ namespace TaldaLor.API
                                    where ass.Name.Equals("TaldaLor.API.Model.ManualDPT")
                                    select ass).First();
             Assembly target2 = AppDomain.CurrentDomain.GetAssemblies().First((Assembly ass) => ass.FullName.Equals(target.FullName));
-            // Only concrete-or-abstract classes assignable to DatapointType are taken, and names
-            // ending in '$' are skipped. Each one must be creatable through Activator, or the
-            // whole listing fails.
+            // Only concrete classes assignable to DatapointType are taken, and names ending in '$'
+            // are skipped. Each one must be creatable through CreateDPTInstance, or the whole
+            // listing fails.
             IEnumerable<Type> enumerable = target2.GetTypes().Where((Type type) => typeof(DatapointType).IsAssignableFrom(type)
-            && type.IsClass && !type.FullName.EndsWith("$"));
+            && type.IsClass && !type.IsAbstract && !type.FullName.EndsWith("$"));
             List<SupportedDPT> list = new List<SupportedDPT>();
             foreach (Type item in enumerable)
             {
-                DatapointType obj = (DatapointType)Activator.CreateInstance(item, true);
+                DatapointType obj = CreateDPTInstance(item);
                 list.Add(new SupportedDPT(item, obj.ID, obj.Name, obj.DataLengthInBits));
             }
 
             // IDs are compared as invariant-culture numbers, so "5.1" sorts before "5.10" only if
-            // their numeric values differ. An ID that is not numeric makes double.Parse throw.
+            // their numeric values differ. IDs that are not numbers (such as "HVACMode_Z") follow,
+            // in ordinal order.
             list.Sort(delegate (SupportedDPT a, SupportedDPT b)
             {
-                double num = double.Parse(a.ID, CultureInfo.InvariantCulture);
-                return num.CompareTo(double.Parse(b.ID, CultureInfo.InvariantCulture));
+                bool isNumA = double.TryParse(a.ID, NumberStyles.Float, CultureInfo.InvariantCulture, out double num);
+                bool isNumB = double.TryParse(b.ID, NumberStyles.Float, CultureInfo.InvariantCulture, out double numB);
+                return isNumA && isNumB ? num.CompareTo(numB) : isNumA != isNumB ? isNumB.CompareTo(isNumA) : string.CompareOrdinal(a.ID, b.ID);
             });
             return list;
         }
