@@ -700,13 +700,13 @@ namespace TaldaLor.API
 
         public static DatapointType CreateDPTInstance(Type DPTType)
         {
-            // Only strict subclasses pass; DatapointType itself is rejected. Activator may use a
-            // non-public constructor, or one whose parameters all have defaults.
+            // Only strict subclasses pass; DatapointType itself is rejected. The true argument
+            // lets Activator use a non-public parameterless constructor.
             if (!DPTType.IsSubclassOf(typeof(DatapointType)))
             {
                 throw new ArgumentException("Datapoint type not found!");
             }
-            return Activator.CreateInstance(DPTType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.OptionalParamBinding, null, null, null) as DatapointType;
+            return Activator.CreateInstance(DPTType, true) as DatapointType;
         }
 
         public void Dispose()
@@ -1004,14 +1004,14 @@ namespace TaldaLor.API
                                    select ass).First();
             Assembly target2 = AppDomain.CurrentDomain.GetAssemblies().First((Assembly ass) => ass.FullName.Equals(target.FullName));
             // Only concrete classes assignable to DatapointType are taken, and names ending in '$'
-            // are skipped. Each one must be creatable through CreateDPTInstance, or the whole
-            // listing fails.
+            // are skipped. Each one must be creatable through Activator, or the whole listing
+            // fails.
             IEnumerable<Type> enumerable = target2.GetTypes().Where((Type type) => typeof(DatapointType).IsAssignableFrom(type)
             && type.IsClass && !type.IsAbstract && !type.FullName.EndsWith("$"));
             List<SupportedDPT> list = new List<SupportedDPT>();
             foreach (Type item in enumerable)
             {
-                DatapointType obj = CreateDPTInstance(item);
+                DatapointType obj = (DatapointType)Activator.CreateInstance(item, true);
                 list.Add(new SupportedDPT(item, obj.ID, obj.Name, obj.DataLengthInBits));
             }
 
