@@ -96,11 +96,10 @@ namespace TaldaLor.ETS.Project.Import
             regZipPattern = regHW2Pattern + ".zip";
             char pathChar = System.IO.Path.DirectorySeparatorChar;
             pathSeparator = pathChar.ToString();
-            // The directory separator is built in at run time, so "Manufacturer-" must be followed
-            // by the platform's separator character. On Windows this gives ".*Manufacturer-\".
-            // Inside a regex, that backslash escapes whatever character comes next.
-            regManu10PatternStart = @".*Manufacturer-" + pathSeparator;
-            regManu10PatternEnd = @".*Manufacturer-" + pathSeparator + @".*-Catalog.xml";
+            // "Manufacturer-" must be followed by a directory separator: '\' in extracted Windows
+            // paths, '/' in zip entry names and other platforms.
+            regManu10PatternStart = @".*Manufacturer-[\\/]";
+            regManu10PatternEnd = regManu10PatternStart + @".*-Catalog.xml";
         }
 
         /// <summary>
@@ -147,10 +146,10 @@ namespace TaldaLor.ETS.Project.Import
                 {
                     return true;
                 }
-                // An entry whose name contains "P-" is treated as a nested archive. It is copied
-                // to a temp file and checked the same way, because the outer archive can be
-                // unencrypted while the inner one is protected.
-                if (entry.Name.Contains("P-"))
+                // A nested project zip ("P-0A1B.zip") is copied to a temp file and checked the
+                // same way, because the outer archive can be unencrypted while the inner one is
+                // protected.
+                if (Regex.IsMatch(entry.Name, regZipPattern))
                 {
                     Stream inputStream = zipFile.GetInputStream(entry);
                     var tmp2 = Path.GetTempFileName();
@@ -178,6 +177,33 @@ namespace TaldaLor.ETS.Project.Import
             // This is reached only when no entry is encrypted and no nested "P-" archive is
             // encrypted. An archive with no entries also returns false.
             return false;
+        }
+
+        /// <summary>
+        /// Reads the project Guid from the project file, or from the one in the nested project zip
+        /// of a password-protected file, without extracting the rest.
+        /// </summary>
+        /// <param name="path">The path.</param>
+        /// <param name="password">The password to open the zip. <c>null</c> if not password protected</param>
+        internal static string GetProjectGuid(string path, string password)
+        {
+            using (var fs = File.OpenRead(path))
+            using (var zipFile = new ZipFile(fs))
+            {
+                zipFile.Password = password;
+                foreach (ZipEntry entry in zipFile)
+                {
+                    if (Regex.IsMatch(entry.Name, regZipPattern))
+                    {
+                        return GetProjectGuidWithPassword(zipFile, entry, password);
+                    }
+                    if (Regex.IsMatch(entry.Name, regManu10PatternEnd))
+                    {
+                        return GetProjectGuid(zipFile, entry);
+                    }
+                }
+            }
+            return null;
         }
 
         private static string GetProjectGuidWithPassword(ZipFile zipFile, ZipEntry entry, string password)
@@ -226,7 +252,7 @@ namespace TaldaLor.ETS.Project.Import
                 // The library's password failure is recognised only by its message text. That
                 // failure becomes an InvalidPasswordException, and any other exception is
                 // rethrown.
-                if (ex.Message.Contains("password supplied"))
+                if (ex is ZipException && ex.Message.Contains("password"))
                 {
                     throw new InvalidPasswordException("password supplied");
                 }
@@ -258,9 +284,9 @@ namespace TaldaLor.ETS.Project.Import
                 // The temp folder is removed on failure too, before the error is translated, so a
                 // failed import leaves no extracted files behind.
                 DeleteTempDirectory(tempPath);
-                // A wrong password is again detected by message text, here "Invalid password".
-                // Every other error is rethrown unchanged.
-                var badPassword = ex.Message.Contains("Invalid password");
+                // A wrong or missing password is again detected by message text ("Invalid
+                // password", "No password available"). Every other error is rethrown unchanged.
+                var badPassword = ex is ZipException && ex.Message.Contains("password");
                 if (badPassword)
                 {
                     throw new InvalidPasswordException("Invalid password");
@@ -277,15 +303,14 @@ namespace TaldaLor.ETS.Project.Import
         /// <param name="password">The password the open the zip. <c>null</c> if not password protected</param>
         private void ExtractProject(string path, string password)
         {
-            // A non-empty password is taken to mean the archive holds a second, inner zip that
-            // needs the same password.
-            bool isProtected = !string.IsNullOrEmpty(password);
+            // A protected archive holds a second, inner zip that needs the same password; without
+            // one, its encrypted entries fail like a wrong password.
             CreateTempDirectory(tempPath);
             ExtractFile(path, tempPath, password);
-            if (isProtected)
+            string[] files = Directory.GetFiles(tempPath, "*.zip", SearchOption.AllDirectories);
+            string zipFile = files.Where(x => regZip.IsMatch(x)).FirstOrDefault();
+            if (zipFile != null)
             {
-                string[] files = Directory.GetFiles(tempPath, "*.zip", SearchOption.AllDirectories);
-                string zipFile = files.Where(x => regZip.IsMatch(x)).FirstOrDefault();
                 // The last 4 characters (".zip") are cut off to get the target folder. For
                 // example, "…/P-0A1B.zip" is extracted into "…/P-0A1B", next to the zip file.
                 string extension = zipFile.Substring(0, zipFile.Length - 4); // ZipExtenstion is 4 chars
@@ -385,25 +410,25 @@ namespace TaldaLor.ETS.Project.Import
             // into.
             DeserializerModel dModel = new DeserializerModel
             {
-                TargetNamespace = GetTargetNamespace(regManu10HitStart),
-                KNX = new KNX()
+                IdDefinition = GetTargetNamespace(regManu10HitStart),
+                RawData = new KNX()
             };
 
             if (!String.IsNullOrEmpty(regManu10HitStart))
             {
                 // When such a file exists, it replaces the default KNX, and the parts read next
                 // are merged into it.
-                dModel.KNX = GetKNXElement(regManu10HitStart);
+                dModel.RawData = GetKNXElement(regManu10HitStart);
             }
             if (!String.IsNullOrEmpty(regMasterHit))
             {
-                dModel.KNX.MasterData = GetKNXElement(regMasterHit).MasterData;
+                dModel.RawData.MasterData = GetKNXElement(regMasterHit).MasterData;
             }
             if (!String.IsNullOrEmpty(regManu10HitEnd))
             {
                 // The ProjectInformation is copied from the "-Catalog.xml" match into the model's
                 // Project.
-                dModel.KNX.Project.ProjectInformation = GetKNXElement(regManu10HitEnd).Project.ProjectInformation;
+                dModel.RawData.Project.ProjectInformation = GetKNXElement(regManu10HitEnd).Project.ProjectInformation;
             }
 
             foreach (string item in regHW2ProductHits)
@@ -413,7 +438,7 @@ namespace TaldaLor.ETS.Project.Import
                 // hardware list comes from the first Hardware.xml file with a manufacturer of the
                 // same RefId.
                 mData.HardwareList = GetHardwareList(mData.RefId, regHW2ManuHits).ToList();
-                dModel.KNX.ManufacturerData.Manufacturers.Add(mData);
+                dModel.RawData.ManufacturerData.Manufacturers.Add(mData);
             }
             // get and add hardware2
             IEnumerable<ManufacturerData> hardwareList = GetHardwareManufacturerData(regHW2ManuHits);
@@ -422,10 +447,10 @@ namespace TaldaLor.ETS.Project.Import
                 // Manufacturers from Hardware.xml files are added only when no entry with the same
                 // RefId exists. Product-file manufacturers therefore take priority, and duplicates
                 // are added once.
-                bool any = dModel.KNX.ManufacturerData.Manufacturers.Any(x => x.RefId == item.RefId);
+                bool any = dModel.RawData.ManufacturerData.Manufacturers.Any(x => x.RefId == item.RefId);
                 if (!any)
                 {
-                    dModel.KNX.ManufacturerData.Manufacturers.Add(item);
+                    dModel.RawData.ManufacturerData.Manufacturers.Add(item);
                 }
             }
 
