@@ -34,7 +34,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public bool TempChillerValid
         {
-            // The flags share one 16-bit field: bit 0 here, then 1, 3, 4, 6, 8, 9 and 14 below;
+            // The flags share one 16-bit field: bit 0 here, then 1 to 7 below;
             // each setter changes only its own bit.
             get => b8.BitBoolValue(0);
             set => b8 = b8.BoolToBit(0, value);
@@ -53,8 +53,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public bool Status
         {
-            get => b8.BitBoolValue(6);
-            set => b8 = b8.BoolToBit(6, value);
+            get => b8.BitBoolValue(2);
+            set => b8 = b8.BoolToBit(2, value);
         }
         /// <summary>
         /// Fehler
@@ -66,39 +66,39 @@ namespace TaldaLor.API.Model.DatapointTypes
         }
 
         /// <summary>
-        /// Bit 14 of the flag field.
-        /// </summary>
-        public bool OffPerm
-        {
-            get => b8.BitBoolValue(14);
-            set => b8 = b8.BoolToBit(14, value);
-        }
-
-        /// <summary>
-        /// Bit 9 of the flag field.
-        /// </summary>
-        public bool ReqNextStage
-        {
-            get => b8.BitBoolValue(9);
-            set => b8 = b8.BoolToBit(9, value);
-        }
-
-        /// <summary>
         /// Bit 4 of the flag field.
         /// </summary>
-        public bool ReqNextChiller
+        public bool OffPerm
         {
             get => b8.BitBoolValue(4);
             set => b8 = b8.BoolToBit(4, value);
         }
 
         /// <summary>
-        /// Bit 8 of the flag field.
+        /// Bit 5 of the flag field.
+        /// </summary>
+        public bool ReqNextStage
+        {
+            get => b8.BitBoolValue(5);
+            set => b8 = b8.BoolToBit(5, value);
+        }
+
+        /// <summary>
+        /// Bit 6 of the flag field.
+        /// </summary>
+        public bool ReqNextChiller
+        {
+            get => b8.BitBoolValue(6);
+            set => b8 = b8.BoolToBit(6, value);
+        }
+
+        /// <summary>
+        /// Bit 7 of the flag field.
         /// </summary>
         public bool ReducedAvailability
         {
-            get => b8.BitBoolValue(8);
-            set => b8 = b8.BoolToBit(8, value);
+            get => b8.BitBoolValue(7);
+            set => b8 = b8.BoolToBit(7, value);
         }
     }
 
@@ -122,9 +122,9 @@ namespace TaldaLor.API.Model.DatapointTypes
             // Only payloads that pass the base check reach the index checks below.
             if (!base.HandleTelegram(payload)) return false;
 
-            // Any nonzero byte at index 14 rejects the telegram, even though the base check
+            // Any nonzero byte at index 4 rejects the telegram, even though the base check
             // accepted it; the warning logs byte 1 as the priority.
-            if (payload[14] > 0)
+            if (payload[4] > 0)
             {
                 Log.Warn("Keine Temperatur vorhanden. Priorität: {prio}!", payload[1]);
                 return false;

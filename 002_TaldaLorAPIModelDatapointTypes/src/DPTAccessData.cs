@@ -23,7 +23,7 @@ namespace TaldaLor.API.Model.DatapointTypes {
 		public DPTAccessData() {
 			ID = "7.001";
 			Name = "DPT_PulseCounter";
-			DataLengthInBits = 48;
+			DataLengthInBits = 32;
 			Value = new DPTAccessDataType();
 		}
 

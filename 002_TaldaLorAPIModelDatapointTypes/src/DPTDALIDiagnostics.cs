@@ -82,7 +82,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             ID = "9.xx4";
             Name = "DALIDiagnostics";
-            DataLengthInBits = 5;
+            DataLengthInBits = 8;
             Value = new DPTDALIDiagnosticsType();
         }
 

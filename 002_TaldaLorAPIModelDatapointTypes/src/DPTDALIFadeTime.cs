@@ -95,7 +95,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             ID = "9.xx6";
             Name = "DALIFadeTime";
-            DataLengthInBits = 5;
+            DataLengthInBits = 8;
             Value = new DPTDALIFadeTimeType();
         }
 

@@ -47,7 +47,7 @@ namespace TaldaLor.API.Model.DatapointTypes
 
             // Enum fields are checked before FromByte runs, so the stored value never holds an
             // undefined ContrModeAct or emergency mode.
-            if (!Enum.IsDefined(typeof(ContrModeActValues), (int)payload[6]))
+            if (!Enum.IsDefined(typeof(ContrModeActValues), (int)payload[2]))
             {
                 log.Warn("Cant parse the cpmtrolmodeact into a valid ContrMode. Payload given \t{0}", typeof(ContrModeActValues).Name, BitConverter.ToString(payload));
                 return ret;

@@ -35,9 +35,9 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// <returns>byte[]</returns>
         internal byte[] ToByte()
         {
-            // Six bytes in all: byte 1 holds the demand, byte 2 ContrModeAct and byte 3
-            // HVACEmergMode, while bytes 0, 4 and 5 stay zero.
-            var data = new byte[6] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 }; // 48 bits
+            // Four bytes in all: byte 1 holds the demand, byte 2 ContrModeAct and byte 3
+            // HVACEmergMode, while byte 0 stays zero.
+            var data = new byte[4] { 0x00, 0x00, 0x00, 0x00 }; // 32 bits
 
             // The cast keeps the two's-complement bit pattern, so -1 is sent as 0xFF.
             data[1] = (byte)EnergyDem;

@@ -14,7 +14,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         //Byte1=EnergyDemValue
         public byte EnergyDem { get; set; }
 
-        //Byte6
+        //Byte2
         public ContrModeActValues ContrModeAct { get; set; }
 
         internal byte[] ToPayload()
@@ -23,7 +23,7 @@ namespace TaldaLor.API.Model.DatapointTypes
 
             //Energy Demand Water
             ret[1] = EnergyDem;
-            ret[6] = (byte)ContrModeAct;
+            ret[2] = (byte)ContrModeAct;
 
             return ret;
         }
@@ -35,7 +35,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         internal void FromPayload(byte[] payload)
         {
             EnergyDem = payload[1];
-            ContrModeAct = (ContrModeActValues)payload[6];
+            ContrModeAct = (ContrModeActValues)payload[2];
         }
     }
 
@@ -78,7 +78,7 @@ namespace TaldaLor.API.Model.DatapointTypes
                 return ret;
             }
 
-            if (!Enum.IsDefined(typeof(ContrModeActValues), (int)payload[6]))
+            if (!Enum.IsDefined(typeof(ContrModeActValues), (int)payload[2]))
             {
                 log.Warn("Cant parse the cpmtrolmodeact into a valid ContrMode. Payload given \t{0}", typeof(ContrModeActValues).Name, BitConverter.ToString(payload));
                 return ret;

@@ -14,19 +14,19 @@ namespace TaldaLor.API.Model.DatapointTypes
     public class DPTForceSign : StructuredDPT<DPTForceSignType>
     {
         private static readonly LogManagerFactory _loggerFactory = LogManager.GetLogger<DPTForceSign>();
-        private const int MAXIMUM_ALLOWED_LENGTH = 8; /* define this constant directly here for clarity */
+        private const int MAXIMUM_ALLOWED_LENGTH = 2; /* define this constant directly here for clarity */
 
         public DPTForceSign()
         {
             ID = "Force_Signal"; // standard-identifier, not changeable
             Name = "Force signal (DPT 20.100)";
-            DataLengthInBits = 5; /* In KNX, the used size would be 8 bits (= 1 octet) */
+            DataLengthInBits = 8; /* In KNX, the used size would be 8 bits (= 1 octet) */
             Value = new DPTForceSignType();
         }
 
         public override byte[] GetData()
         {
-            // Buffer is always MAXIMUM_ALLOWED_LENGTH (8) bytes; only index 1 is written, the rest
+            // Buffer is always MAXIMUM_ALLOWED_LENGTH (2) bytes; only index 1 is written, the rest
             // stay zero.
             byte[] result = new byte[MAXIMUM_ALLOWED_LENGTH];
 

@@ -35,16 +35,16 @@ namespace TaldaLor.API.Model.DatapointTypes
 
             byte0 = byte0.BoolToBit(1, Protection);
 
-            byte0 = byte0.BoolToBit(6, Oversupply);
+            byte0 = byte0.BoolToBit(2, Oversupply);
             byte0 = byte0.BoolToBit(3, Overrun);
 
-            byte0 = byte0.BoolToBit(14, DHWNorm);
+            byte0 = byte0.BoolToBit(4, DHWNorm);
 
-            byte0 = byte0.BoolToBit(9, DHWLegio);
+            byte0 = byte0.BoolToBit(5, DHWLegio);
 
-            byte0 = byte0.BoolToBit(4, RoomHComf);
+            byte0 = byte0.BoolToBit(6, RoomHComf);
 
-            byte0 = byte0.BoolToBit(8, RoomHMax);
+            byte0 = byte0.BoolToBit(7, RoomHMax);
 
             return byte0;
         }
@@ -58,16 +58,16 @@ namespace TaldaLor.API.Model.DatapointTypes
 
             Protection = byte0.BitBoolValue(1);
 
-            Oversupply = byte0.BitBoolValue(6);
+            Oversupply = byte0.BitBoolValue(2);
             Overrun = byte0.BitBoolValue(3);
 
-            DHWNorm = byte0.BitBoolValue(14);
+            DHWNorm = byte0.BitBoolValue(4);
 
-            DHWLegio = byte0.BitBoolValue(9);
+            DHWLegio = byte0.BitBoolValue(5);
 
-            RoomHComf = byte0.BitBoolValue(4);
+            RoomHComf = byte0.BitBoolValue(6);
 
-            RoomHMax = byte0.BitBoolValue(8);
+            RoomHMax = byte0.BitBoolValue(7);
         }
     }
 }

@@ -26,9 +26,9 @@ namespace TaldaLor.API.Model.DatapointTypes
 
         internal byte[] ConvertToByteArray()
         {
-            // The payload is 15 bytes. Byte 0 is always written as zero, and HandleTelegram
+            // The payload is 9 bytes. Byte 0 is always written as zero, and HandleTelegram
             // rejects any telegram whose first byte is not zero.
-            var result = new byte[15];
+            var result = new byte[9];
             result[0] = (byte)0;
 
             var manufactIDData = BitConverter.GetBytes(ManufactID); //2 Bytes
@@ -54,9 +54,9 @@ namespace TaldaLor.API.Model.DatapointTypes
 
             Array.Copy(identificationNumberData, 0, result, 3, 4);
 
-            result[8] = Version;
+            result[7] = Version;
 
-            result[5] = (byte)Medium;
+            result[8] = (byte)Medium;
 
             return result;
         }
@@ -84,9 +84,9 @@ namespace TaldaLor.API.Model.DatapointTypes
                 Array.Reverse(idNumberData);
             result.IdentificationNumber = BitConverter.ToUInt32(idNumberData, 0);
 
-            result.Version = bc125Data[8];
+            result.Version = bc125Data[7];
 
-            result.Medium = (Medium)bc125Data[5];
+            result.Medium = (Medium)bc125Data[8];
 
             return result;
         }
@@ -98,7 +98,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             ID = "DPT_MBus_Address";
             Name = "MBusAddress";
-            DataLengthInBits = 120;
+            DataLengthInBits = AddressBits;
             Value = new DPTMBusAddressType();
         }
         #endregion
@@ -107,7 +107,7 @@ namespace TaldaLor.API.Model.DatapointTypes
 
         /// <summary>
         /// A telegram is accepted only if three checks pass: its length equals GetDataLength(),
-        /// byte 0 is zero, and byte 5 is a defined Medium value. Every failure returns false and
+        /// byte 0 is zero, and byte 8 is a defined Medium value. Every failure returns false and
         /// logs a warning. The current value is then left unchanged.
         /// </summary>
         public override bool HandleTelegram(byte[] payload)
@@ -121,7 +121,7 @@ namespace TaldaLor.API.Model.DatapointTypes
                     result = false;
                     Logger.Warn("[L#cm#iceMCMC5*gclG/Vg]", payload[0], 0);
                 }
-                else if ((Enum.IsDefined(typeof(Medium), (int)payload[5]) == false))
+                else if ((Enum.IsDefined(typeof(Medium), (int)payload[8]) == false))
                 {
                     Logger.Warn("L#h%u.#uMM@:SD%ig", nameof(Medium), BitConverter.ToString(payload));
                     result = false;

@@ -85,12 +85,12 @@ namespace TaldaLor.API.Model.DatapointTypes
             {
                   DPTSerNumType tmp = new DPTSerNumType();
 
-                  byte[] manufacturerCode = payload.GetSubArray(1, 6);
+                  byte[] manufacturerCode = payload.GetSubArray(1, 2);
                   if (System.BitConverter.IsLittleEndian)
                         System.Array.Reverse(manufacturerCode);
                   tmp.ManufacturerCode = System.BitConverter.ToUInt16(manufacturerCode, 0);
 
-                  byte[] incrementedNumber = payload.GetSubArray(3, 14);
+                  byte[] incrementedNumber = payload.GetSubArray(3, 4);
                   if (System.BitConverter.IsLittleEndian)
                         System.Array.Reverse(incrementedNumber);
                   tmp.IncrementedNumber = System.BitConverter.ToUInt32(incrementedNumber, 0);

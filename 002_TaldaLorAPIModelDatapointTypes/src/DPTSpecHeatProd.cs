@@ -65,9 +65,9 @@ namespace TaldaLor.API.Model.DatapointTypes
 
             // Burner types outside the enum are rejected before decoding, so FromPayload only sees
             // defined values.
-            if (!Enum.IsDefined(typeof(BurnerTypeValue), (int)payload[14]))
+            if (!Enum.IsDefined(typeof(BurnerTypeValue), (int)payload[4]))
             {
-                log.Warn("The {0} '{1}' is not part of the enum! This DPT cannot be decoded! ValueError: {2}", nameof(BurnerTypeValue), (int)payload[14], BitConverter.ToString(payload));
+                log.Warn("The {0} '{1}' is not part of the enum! This DPT cannot be decoded! ValueError: {2}", nameof(BurnerTypeValue), (int)payload[4], BitConverter.ToString(payload));
                 goto exitPoint;
             }
 

@@ -62,7 +62,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         internal byte[] ToPayload()
         {
-            byte[] ret = new byte[4];
+            byte[] ret = new byte[6];
 
             // Pnom
             {
@@ -78,7 +78,7 @@ namespace TaldaLor.API.Model.DatapointTypes
 
             // Burner Type
             {
-                  ret[14] = (byte)BurnerType;
+                  ret[4] = (byte)BurnerType;
             }
 
             // Flags
@@ -86,13 +86,13 @@ namespace TaldaLor.API.Model.DatapointTypes
                   // Reserved For Future Use
 
                   // i3
-                  ret[9] = ret[9].BoolToBit(0, Oil);
+                  ret[5] = ret[5].BoolToBit(0, Oil);
 
                   // i2
-                  ret[9] = ret[9].BoolToBit(1, Gas);
+                  ret[5] = ret[5].BoolToBit(1, Gas);
 
                   // i1
-                  ret[9] = ret[9].BoolToBit(6, SolidState);
+                  ret[5] = ret[5].BoolToBit(2, SolidState);
             }
 
             return ret;
@@ -118,14 +118,14 @@ namespace TaldaLor.API.Model.DatapointTypes
 
             // BurnerType
             {
-                  BurnerType = (BurnerTypeValue)payload[14];
+                  BurnerType = (BurnerTypeValue)payload[4];
             }
 
             // Flags
             {
-                  Oil = payload[9].BitBoolValue(0);
-                  Gas = payload[9].BitBoolValue(1);
-                  SolidState = payload[9].BitBoolValue(6);
+                  Oil = payload[5].BitBoolValue(0);
+                  Gas = payload[5].BitBoolValue(1);
+                  SolidState = payload[5].BitBoolValue(2);
             }
         }
     }

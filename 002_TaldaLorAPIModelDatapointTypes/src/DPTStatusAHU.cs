@@ -12,8 +12,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         public bool Cool { get; set; }
 
         /// <summary>
-        /// Bit layout: Fault bit 0, FanActive bit 1, Cool bit 3, Heat bit 6. For example, Fault
-        /// plus Heat gives 0x41 (65).
+        /// Bit layout: Fault bit 0, FanActive bit 1, Heat bit 2, Cool bit 3. For example, Fault
+        /// plus Heat gives 0x05 (5).
         /// </summary>
         internal byte getValue()
         {
@@ -22,7 +22,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             returnValue = returnValue.BoolToBit(0, Fault);
             returnValue = returnValue.BoolToBit(1, FanActive);
             returnValue = returnValue.BoolToBit(3, Cool);
-            returnValue = returnValue.BoolToBit(6, Heat);
+            returnValue = returnValue.BoolToBit(2, Heat);
 
             return returnValue;
         }
@@ -35,7 +35,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             Fault = value.BitBoolValue(0);
             FanActive = value.BitBoolValue(1);
             Cool = value.BitBoolValue(3);
-            Heat = value.BitBoolValue(6);
+            Heat = value.BitBoolValue(2);
         }
     }
 
@@ -49,14 +49,14 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             ID = IDs.DPT_STATUSAHU;
             Name = "Status information";
-            DataLengthInBits = 5; //5 bits
+            DataLengthInBits = 8; //8 bits
             Value = new DPTStatusAHUType();
         }
 
         public override byte[] GetData()
         {
-            // Only index 1 carries the flags; the other five bytes are always zero.
-            byte[] returnValue = new byte[6];
+            // Only index 1 carries the flags; byte 0 is always zero.
+            byte[] returnValue = new byte[2];
             returnValue[1] = (Value as DPTStatusAHUType).getValue();
             return returnValue;
         }
@@ -78,8 +78,8 @@ namespace TaldaLor.API.Model.DatapointTypes
                 return false;
             }
 
-            // Any flag byte above 2 is rejected and logged.
-            if (payload[1] > 2)
+            // Any flag byte above 15 (bits 4 to 7 reserved) is rejected and logged.
+            if (payload[1] > 15)
             {
                 Logger.Warn("dataLenBits is to big: {0}", payload[1]);
                 return false;

@@ -41,8 +41,8 @@ namespace TaldaLor.API.Model.DatapointTypes
 
         public ActiveValues SynchronizationMode
         {
-            get => (ActiveValues)StatusCommandVal.BitIntValue(14);
-            set => StatusCommandVal = StatusCommandVal.IntToBit(14, (int)value);
+            get => (ActiveValues)StatusCommandVal.BitIntValue(4);
+            set => StatusCommandVal = StatusCommandVal.IntToBit(4, (int)value);
         }
     }
 
@@ -55,15 +55,15 @@ namespace TaldaLor.API.Model.DatapointTypes
 
         public override bool HandleTelegram(byte[] payload)
         {
-            // The base check runs first, so payload is known to be long enough before payload[6]
+            // The base check runs first, so payload is known to be long enough before payload[2]
             // is read.
             if (base.HandleTelegram(payload) == false)
                 return false;
 
             // A byte above 36 rejects the whole telegram and leaves the value unchanged.
-            if (payload[6] > 36)
+            if (payload[2] > 36)
             {
-                Logger.Warn("Invalid Value: {0}", payload[6]);
+                Logger.Warn("Invalid Value: {0}", payload[2]);
                 return false;
             }
             return true;

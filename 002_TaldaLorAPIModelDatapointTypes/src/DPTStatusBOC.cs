@@ -30,9 +30,9 @@ namespace TaldaLor.API.Model.DatapointTypes
 
             // Rejects any update indicator above ConflictInData, so only the enum's known range up
             // to it passes. The base check runs first.
-            if (payload[14] > (byte)UpdateIndicator.ConflictInData)
+            if (payload[4] > (byte)UpdateIndicator.ConflictInData)
             {
-                Log.Warn("Unexpected UpdateIndicator version ({0}), sending data unlikely to be accepted!", payload[14]);
+                Log.Warn("Unexpected UpdateIndicator version ({0}), sending data unlikely to be accepted!", payload[4]);
                 return false;
             }
 

@@ -67,8 +67,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public bool OffPerm
         {
-            get { return Extensions.BitBoolValue(b8, 6); }
-            set { b8 = Extensions.BoolToBit(b8, 6, value); }
+            get { return Extensions.BitBoolValue(b8, 4); }
+            set { b8 = Extensions.BoolToBit(b8, 4, value); }
         }
 
 
@@ -77,8 +77,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public bool NoHeatAvailable
         {
-            get { return Extensions.BitBoolValue(b8, 9); }
-            set { b8 = Extensions.BoolToBit(b8, 9, value); }
+            get { return Extensions.BitBoolValue(b8, 5); }
+            set { b8 = Extensions.BoolToBit(b8, 5, value); }
         }
 
         /// <summary>
@@ -86,13 +86,11 @@ namespace TaldaLor.API.Model.DatapointTypes
 		/// </summary>
 		public EnableDisableValue StatusBurnerStage1Enable
         {
-            // The stage enable states sit at bit 12 for stage 1 and bit 10 for stage 2, so stage 2
-            // lies below stage 1; keep these positions apart from the single-bit flags at 0, 1, 2,
-            // 3, 6 and 9 so no two properties overlap.
-            get { return (EnableDisableValue)Extensions.BitIntValue(b8, 12); }
-            // The enum is cast to int and written at bit 12 through IntToBit, so its numeric
+            // The stage enable states sit at bit 6 for stage 1 and bit 7 for stage 2; keep these positions apart from the single-bit flags at 0 to 5 so no two properties overlap.
+            get { return (EnableDisableValue)Extensions.BitIntValue(b8, 6); }
+            // The enum is cast to int and written at bit 6 through IntToBit, so its numeric
             // values must match what BitIntValue reads back from the same position.
-            set { b8 = Extensions.IntToBit(b8, 12, (int)value); }
+            set { b8 = Extensions.IntToBit(b8, 6, (int)value); }
         }
 
         /// <summary>
@@ -100,10 +98,10 @@ namespace TaldaLor.API.Model.DatapointTypes
 		/// </summary>
 		public EnableDisableValue StatusBurnerStage2Enable
         {
-            // Stage 2 reads from bit 10 of b8, which is the mirror of the stage 1 accessor
-            // at bit 12.
-            get { return (EnableDisableValue)Extensions.BitIntValue(b8, 10); }
-            set { b8 = Extensions.IntToBit(b8, 10, (int)value); }
+            // Stage 2 reads from bit 7 of b8, next to the stage 1 accessor
+            // at bit 6.
+            get { return (EnableDisableValue)Extensions.BitIntValue(b8, 7); }
+            set { b8 = Extensions.IntToBit(b8, 7, (int)value); }
         }
 
         /// <summary>

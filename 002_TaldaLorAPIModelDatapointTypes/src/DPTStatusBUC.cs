@@ -91,11 +91,11 @@ namespace TaldaLor.API.Model.DatapointTypes
             if (!base.HandleTelegram(payload))
                 return false;
 
-            // Here the update indicator sits at payload index 6, unlike index 14 for Status_BOC.
+            // Here the update indicator sits at payload index 2, the status byte.
             // The base check must pass before this byte is read.
-            if (payload[6] > (byte)UpdateIndicator.ConflictInData)
+            if (payload[2] > (byte)UpdateIndicator.ConflictInData)
             {
-                Log.Warn("Unexpected UpdateIndicator version ({0}), sending data unlikely to be accepted!", payload[6]);
+                Log.Warn("Unexpected UpdateIndicator version ({0}), sending data unlikely to be accepted!", payload[2]);
                 return false;
             }
 

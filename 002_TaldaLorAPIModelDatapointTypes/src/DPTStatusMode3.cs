@@ -5,7 +5,7 @@ namespace TaldaLor.API.Model.DatapointTypes
 {
     /// <summary>
     /// Status value with five flags and an operating mode. On the wire it is one octet, carried in
-    /// byte 1 of a six-byte array.
+    /// byte 1 of a two-byte array.
     /// </summary>
     public class DPTStatusMode3 : StructuredDPT<DPTStatusMode3Type>
     {
@@ -15,7 +15,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             ID = "21.101";
             Name = "DPTStatusMode3";
-            DataLengthInBits = 5;
+            DataLengthInBits = 8;
             Value = new DPTStatusMode3Type();
         }
 
@@ -34,7 +34,7 @@ namespace TaldaLor.API.Model.DatapointTypes
 
             // Only index 1 carries the value; all other bytes stay zero, matching what
             // HandleTelegram expects to receive.
-            var dataByte = new byte[6];
+            var dataByte = new byte[2];
             // Convert.ToByte throws OverflowException when bits exceeds 255, for example when Mode
             // does not fit in three bits.
             dataByte[1] = System.Convert.ToByte(bits);
@@ -62,15 +62,15 @@ namespace TaldaLor.API.Model.DatapointTypes
                     logger.Warn("Payload[0] ({0}) exceeds the max. possible value (255=1octett) for defined data length of this datatype ({1}).", payload[0], 0x0);
                     result = false;
                 }
-                else if (System.Enum.IsDefined(typeof(StatusModeMode), payload[1] & 8))
+                else if (System.Enum.IsDefined(typeof(StatusModeMode), payload[1] & 7))
                 {
                     var telegram = new DPTStatusMode3Type();
 
-                    telegram.StatusB = (StatusModeStatus)(payload[1] >> 4 & 0x01);
-                    telegram.StatusC = (StatusModeStatus)(payload[1] >> 9 & 0x01);
-                    telegram.StatusD = (StatusModeStatus)(payload[1] >> 14 & 0x01);
-                    telegram.StatusA = (StatusModeStatus)(payload[1] >> 8 & 0x01);
-                    telegram.Mode = (StatusModeMode)(payload[1] & 8);
+                    telegram.StatusB = (StatusModeStatus)(payload[1] >> 6 & 0x01);
+                    telegram.StatusC = (StatusModeStatus)(payload[1] >> 5 & 0x01);
+                    telegram.StatusD = (StatusModeStatus)(payload[1] >> 4 & 0x01);
+                    telegram.StatusA = (StatusModeStatus)(payload[1] >> 7 & 0x01);
+                    telegram.Mode = (StatusModeMode)(payload[1] & 7);
                     telegram.StatusE = (StatusModeStatus)(payload[1] >> 3 & 0x01);
                     // The result reports SetValue's outcome, so a rejected value also returns
                     // false.
@@ -78,7 +78,7 @@ namespace TaldaLor.API.Model.DatapointTypes
                 }
                 else
                 {
-                    logger.Warn("Value of Payload (Mode: {0}) is not a defined part of the DPTStatusMode3.", payload[1] & 8);
+                    logger.Warn("Value of Payload (Mode: {0}) is not a defined part of the DPTStatusMode3.", payload[1] & 7);
                     result = false;
                 }
 

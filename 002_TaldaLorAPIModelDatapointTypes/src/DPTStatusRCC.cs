@@ -27,15 +27,15 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             ID = "24.100";// "DPT_Status_RCC";
             Name = "DPTStatusRCC";
-            DataLengthInBits = 5;
+            DataLengthInBits = 8;
             Value = new DPTStatusRCCType();
         }
 
         public override byte[] GetData()
         {
-            // Six bytes to match the layout HandleTelegram checks. Byte 1 starts at zero, so every
+            // Two bytes to match the layout HandleTelegram checks. Byte 1 starts at zero, so every
             // bit except bit 0 is cleared.
-            var data = new byte[6];
+            var data = new byte[2];
             // true = 1 = Fault
             // false = 0 = NoFault
 

@@ -86,12 +86,12 @@ namespace TaldaLor.API.Model.DatapointTypes
 
             result = result.BoolToBit(0, Fault);
             result = result.BoolToBit(1, StatusECO);
-            result = result.BoolToBit(6, TempFlowLimit);
+            result = result.BoolToBit(2, TempFlowLimit);
             result = result.BoolToBit(3, TempReturnLimit);
-            result = result.BoolToBit(14, StatusMorningBoost);
-            result = result.BoolToBit(9, StatusStartOptim);
-            result = result.BoolToBit(4, StatusStopOptim);
-            result = result.BoolToBit(8, SummerMode);
+            result = result.BoolToBit(4, StatusMorningBoost);
+            result = result.BoolToBit(5, StatusStartOptim);
+            result = result.BoolToBit(6, StatusStopOptim);
+            result = result.BoolToBit(7, SummerMode);
             return result;
         }
         /// <summary>
@@ -102,17 +102,17 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             Fault = data.BitBoolValue(0);
             StatusECO = data.BitBoolValue(1);
-            TempFlowLimit = data.BitBoolValue(6);
+            TempFlowLimit = data.BitBoolValue(2);
             TempReturnLimit = data.BitBoolValue(3);
-            StatusMorningBoost = data.BitBoolValue(14);
-            StatusStartOptim = data.BitBoolValue(9);
-            StatusStopOptim = data.BitBoolValue(4);
-            SummerMode = data.BitBoolValue(8);
+            StatusMorningBoost = data.BitBoolValue(4);
+            StatusStartOptim = data.BitBoolValue(5);
+            StatusStopOptim = data.BitBoolValue(6);
+            SummerMode = data.BitBoolValue(7);
         }
     }
 
     /// <summary>
-    /// Room heating controller status, carried in byte 1 of a six-byte array.
+    /// Room heating controller status, carried in byte 1 of a two-byte array.
     /// </summary>
     public class DPTStatusRHC : StructuredDPT<DPTStatusRHCType>
     {
@@ -122,7 +122,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             ID = "24.101";// "DPT_Status_RHC";
             Name = "DPTStatusRHC";
-            DataLengthInBits = 5;
+            DataLengthInBits = 8;
             Value = new DPTStatusRHCType();
         }
 
@@ -131,7 +131,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             // true = 1 = Fault
             // false = 0 = NoFault
 
-            var data = new byte[6];
+            var data = new byte[2];
 
             data[1] = ((DPTStatusRHCType)Value).GetDataByte();
             return data;

@@ -200,7 +200,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         internal byte[] GetData()
         {
-            byte[] data = new byte[9];
+            byte[] data = new byte[5];
 
             // The temperature is scaled by 10 and stored as a signed 16-bit value at index 1. For
             // example, 55.3 °C becomes 553. Convert.ToInt16 rounds to the nearest integer and
@@ -210,14 +210,14 @@ namespace TaldaLor.API.Model.DatapointTypes
             data[3] = data[3].BoolToBit(1, SystemPumpReq);
             data[3] = data[3].BoolToBit(3, DHWLegioReq);
             data[3] = data[3].BoolToBit(6, EmergDem);
-            data[14] = data[14].BoolToBit(0, DemValid);
-            data[14] = data[14].BoolToBit(1, AbsLoadPriority);
-            data[14] = data[14].BoolToBit(3, MaxTempLimit);
-            data[14] = data[14].BoolToBit(4, RoomCtrlReq);
-            data[14] = data[14].BoolToBit(6, ShiftLoadPriority);
-            data[14] = data[14].BoolToBit(8, VentReq);
-            data[14] = data[14].BoolToBit(9, DHWReq);
-            data[14] = data[14].BoolToBit(14, MinTempLimit);
+            data[4] = data[4].BoolToBit(0, DemValid);
+            data[4] = data[4].BoolToBit(1, AbsLoadPriority);
+            data[4] = data[4].BoolToBit(3, MaxTempLimit);
+            data[4] = data[4].BoolToBit(6, RoomCtrlReq);
+            data[4] = data[4].BoolToBit(2, ShiftLoadPriority);
+            data[4] = data[4].BoolToBit(7, VentReq);
+            data[4] = data[4].BoolToBit(5, DHWReq);
+            data[4] = data[4].BoolToBit(4, MinTempLimit);
 
             return data;
         }
@@ -227,21 +227,21 @@ namespace TaldaLor.API.Model.DatapointTypes
             // This reverses the scaling in GetData. For example, the raw value 553 decodes to
             // 55.3f. Only whole tenths are kept.
             TempFlowDem = Extensions.DecodeInt16(payload, 1) / 10.0f;
-            // Byte 3 holds the request and emergency flags. Byte 14 holds the validity, priority,
+            // Byte 3 holds the request and emergency flags. Byte 4 holds the validity, priority,
             // limit and load flags. These indices are read without any length check here, so the
             // caller must supply a large enough payload.
             AuxAllSeasonReq = Extensions.BitBoolValue(payload[3], 0);
             SystemPumpReq = Extensions.BitBoolValue(payload[3], 1);
             DHWLegioReq = Extensions.BitBoolValue(payload[3], 3);
             EmergDem = Extensions.BitBoolValue(payload[3], 6);
-            DemValid = Extensions.BitBoolValue(payload[14], 0);
-            AbsLoadPriority = Extensions.BitBoolValue(payload[14], 1);
-            MaxTempLimit = Extensions.BitBoolValue(payload[14], 3);
-            RoomCtrlReq = Extensions.BitBoolValue(payload[14], 4);
-            ShiftLoadPriority = Extensions.BitBoolValue(payload[14], 6);
-            VentReq = Extensions.BitBoolValue(payload[14], 8);
-            DHWReq = Extensions.BitBoolValue(payload[14], 9);
-            MinTempLimit = Extensions.BitBoolValue(payload[14], 14);
+            DemValid = Extensions.BitBoolValue(payload[4], 0);
+            AbsLoadPriority = Extensions.BitBoolValue(payload[4], 1);
+            MaxTempLimit = Extensions.BitBoolValue(payload[4], 3);
+            RoomCtrlReq = Extensions.BitBoolValue(payload[4], 6);
+            ShiftLoadPriority = Extensions.BitBoolValue(payload[4], 2);
+            VentReq = Extensions.BitBoolValue(payload[4], 7);
+            DHWReq = Extensions.BitBoolValue(payload[4], 5);
+            MinTempLimit = Extensions.BitBoolValue(payload[4], 4);
         }
     }
 
@@ -259,8 +259,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             ID = "DPT_HVACAbsNextType";
             Name = "horizontal temperature with abs. note";
             tempFlowDemLimit = new ValueLimit(-670760, 670760);
-            // 32 + 2 + 5 + 2 + 9 + 3 + 2 = 55 bits.
-            DataLengthInBits = 32 + 2 + 5 + 2 + 9 + 3 + 2;
+            DataLengthInBits = DATALENGTH_MIN;
             Value = new DPTTempFlowWaterDemAbsType();
         }
 

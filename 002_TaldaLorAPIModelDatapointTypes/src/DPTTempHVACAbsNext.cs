@@ -30,7 +30,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         public override byte[] GetData()
         {
             var tempValue = Value as DPTTempHVACAbsNextType;
-            return tempValue.GetData(_resolution);
+            return tempValue.GetData(1 / _resolution);
         }
 
         public override bool HandleTelegram(byte[] payload)
@@ -54,7 +54,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             }
 
             var dptData = new DPTTempHVACAbsNextType();
-            dptData.SetData(payload, _resolution);
+            dptData.SetData(payload, 1 / _resolution);
             result = SetValue(dptData);
 
             return result;

@@ -44,7 +44,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         internal byte[] GetData(float factor1)
         {
-            byte[] data = new byte[9];
+            byte[] data = new byte[5];
 
             // The delay goes at index 1 and the temperature at index 3, each as a signed 16-bit
             // value. Convert.ToInt16 throws OverflowException outside -32768 to 32767.

@@ -28,13 +28,12 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// <summary> Converts the values to a byte[].</summary>
         internal byte[] Encode()
         {
-            // Ten bytes; only indexes 1 to 4 and 9 are written, so every other byte stays zero.
-            var ctx = new byte[10];
+            // Seven bytes; indexes 1 to 6 are written and byte 0 stays zero.
+            var ctx = new byte[7];
 
-            // Index 4 carries the emergency mode, and the heating value written next covers only
-            // indexes 3 and 4.
-            ctx[4] = Convert.ToByte(HVACEmergMode);
-            ctx[9] = Convert.ToByte(ContrModeAct);
+            // Index 5 carries the controller mode and index 6 the emergency mode.
+            ctx[6] = Convert.ToByte(HVACEmergMode);
+            ctx[5] = Convert.ToByte(ContrModeAct);
             // Temperatures travel as tenths, e.g. 21.5 becomes 215; Convert.ToInt16 rounds and
             // throws OverflowException outside -3276.8 to 3276.7.
             Convert.ToInt16(TempSetpCooling * 10).Encode().CopyTo(ctx, 1);
@@ -47,9 +46,9 @@ namespace TaldaLor.API.Model.DatapointTypes
         internal void Decode(byte[] ctx)
         {
             // Enum.ToObject accepts any byte, so unknown mode values pass through unchecked; ctx
-            // must hold at least 10 bytes.
-            ContrModeAct = (ContrModeActValues)Enum.ToObject(typeof(ContrModeActValues), ctx[9]);
-            HVACEmergMode = (DPTHVACEmergModeValues)Enum.ToObject(typeof(DPTHVACEmergModeValues), ctx[4]);
+            // must hold at least 7 bytes.
+            ContrModeAct = (ContrModeActValues)Enum.ToObject(typeof(ContrModeActValues), ctx[5]);
+            HVACEmergMode = (DPTHVACEmergModeValues)Enum.ToObject(typeof(DPTHVACEmergModeValues), ctx[6]);
             // Dividing by 10f reverses the encoding, e.g. 215 gives 21.5.
             TempSetpCooling = ctx.DecodeInt16(1) / 10f;
             TempSetpHeating = ctx.DecodeInt16(3) / 10f;

@@ -16,7 +16,7 @@ namespace TaldaLor.API.Model.DatapointTypes
            : base(
                "14.007",
                "8 ビットカウンター値あるいは 16 ビットカウンター値",
-               0,
+               1,
                new ValueLimit()
                {
                    MinValue = 0,

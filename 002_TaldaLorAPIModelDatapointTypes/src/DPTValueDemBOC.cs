@@ -47,9 +47,9 @@ namespace TaldaLor.API.Model.DatapointTypes
 			{
 				// Only the two stage bits may be set, so a byte value above 3 is rejected. The
 				// telegram is reported as not handled, even though the base parse succeeded.
-				if ( payload[6] > 3 )
+				if ( payload[2] > 3 )
 				{
-					_logger.Warn("Instruction {type} not supported", payload[6]);
+					_logger.Warn("Instruction {type} not supported", payload[2]);
 				}
 				else
 				{

@@ -20,13 +20,13 @@ namespace TaldaLor.API.Model.DatapointTypes
     public class DPTForceSignCool : StructuredDPT<DPTForceSignCoolType>
     {
         private static readonly LogManagerFactory _loggerFactory = LogManager.GetLogger<DPTForceSignCool>();
-        private const int MAXIMUM_ALLOWED_LENGTH = 8; /* define this constant directly here for clarity */
+        private const int MAXIMUM_ALLOWED_LENGTH = 2; /* define this constant directly here for clarity */
 
         public DPTForceSignCool()
         {
             ID = "Force_Signal_Cool"; // standard-identifier, not changeable
             Name = "Forced signal cool (DPT 20.102)";
-            DataLengthInBits = 5; /* In KNX, the used size would be 8 bits (= 1 octet) */
+            DataLengthInBits = 8; /* In KNX, the used size would be 8 bits (= 1 octet) */
             Value = new DPTForceSignCoolType();
         }
 

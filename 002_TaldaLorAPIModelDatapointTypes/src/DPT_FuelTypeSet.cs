@@ -8,7 +8,7 @@ using System.Diagnostics;
 namespace TaldaLor.API.Model.DatapointTypes
 {
     /// <summary>
-    /// Fuel set flags mapped to bits 0 (Oil), 1 (Gas) and 6 (SolidState) of one byte.
+    /// Fuel set flags mapped to bits 0 (Oil), 1 (Gas) and 2 (SolidState) of one byte.
     /// </summary>
     public class DPTFuelTypeSetType
     {
@@ -18,13 +18,13 @@ namespace TaldaLor.API.Model.DatapointTypes
 
         internal byte GetData()
         {
-            // Each flag ORs into this byte; with all three flags set the byte is 0b0100_0011,
-            // which is 67.
+            // Each flag ORs into this byte; with all three flags set the byte is 0b0000_0111,
+            // which is 7.
             byte result = 0; // no need to declare an array
 
             result = result.BoolToBit(0, Oil);
             result = result.BoolToBit(1, Gas);
-            result = result.BoolToBit(6, SolidState);
+            result = result.BoolToBit(2, SolidState);
 
             return result;
         } /* GetData */
@@ -36,23 +36,23 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             Oil = data.BitBoolValue(0);
             Gas = data.BitBoolValue(1);
-            SolidState = data.BitBoolValue(6);
+            SolidState = data.BitBoolValue(2);
         } /* HandleData */
     } /* DPTFuelTypeSetType */
 
     /// <summary>
-    /// Fuel type set datapoint with the flag byte placed at index 1 of an 8-byte buffer.
+    /// Fuel type set datapoint with the flag byte placed at index 1 of a 2-byte buffer.
     /// </summary>
     public class DPTFuelTypeSet : StructuredDPT<DPTFuelTypeSetType>
     {
         private static readonly LogManagerFactory _loggerFactory = LogManager.GetLogger<DPTFuelTypeSet>();
-        private const int MAXIMUM_ALLOWED_LENGTH = 8; /* 8 Bits = 1 Octet */
+        private const int MAXIMUM_ALLOWED_LENGTH = 2; /* 8 Bits = 1 Octet */
 
         public DPTFuelTypeSet()
         {
             ID = "HVAC.Fuel_Type_Set";
             Name = "Fuel Type (DPT 29.011)";
-            DataLengthInBits = 5;
+            DataLengthInBits = 8;
             Value = new DPTFuelTypeSetType();
         } /* DPTFuelTypeSet */
 
@@ -82,8 +82,7 @@ namespace TaldaLor.API.Model.DatapointTypes
                 return validationSucceeded;
             }
 
-            // Values above 8 are refused. Since SolidState sets bit 6 (64), an encoded byte with
-            // SolidState true never passes this check.
+            // Values above 8 are refused.
             if (payload[1] > 8)
             {
                 _loggerFactory.Warn("Data octet holds unsupported value '{0}'", payload[1]);
@@ -91,7 +90,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             }
 
             toBeSet = new DPTFuelTypeSetType();
-            // Bits other than 0, 1 and 6 in an accepted byte are ignored.
+            // Bits other than 0, 1 and 2 in an accepted byte are ignored.
             toBeSet.HandleData(payload[1]);
             validationSucceeded = SetValue(toBeSet);
 

@@ -19,19 +19,19 @@ namespace TaldaLor.API.Model.DatapointTypes
     } /* DPTHVACModeMDTCustomType */
 
     /// <summary>
-    /// Custom HVAC mode packed as bit flags into the second byte of an 8-byte buffer.
+    /// Custom HVAC mode packed as bit flags into the second byte of a 2-byte buffer.
     /// </summary>
     public class DPTHVACModeMDTCustom : StructuredDPT<DPTHVACModeMDTCustomType> /* DPT 20.102.X */
     {
         private static readonly LogManagerFactory _loggerFactory = LogManager.GetLogger<DPTHVACModeMDTCustom>();
-        private const int MAXIMUM_ALLOWED_LENGTH = 8;
+        private const int MAXIMUM_ALLOWED_LENGTH = 2;
 
         #region Constructor
         public DPTHVACModeMDTCustom() : base()
         {
             ID = "HVAC_ModeMDTCustom";
             Name = "HVAC Mode MDT Custom (DPT 20.102.X)";
-            DataLengthInBits = 5; /* in KNX uses the 1. byte to specify the value */
+            DataLengthInBits = 8; /* in KNX uses the 1. byte to specify the value */
             Value = new DPTHVACModeMDTCustomType(); /* initialize struct value to default-values */
         } /* Constructor */
         #endregion
@@ -63,15 +63,13 @@ namespace TaldaLor.API.Model.DatapointTypes
             // Is 'IsHeating' true? Add that.
             if (GetValue().IsHeating == true)
             {
-                // Bit positions 9 and 8 lie beyond the width of a byte, so how they land depends
-                // on AddBitsToByte.
-                result[1] = result[1].AddBitsToByte(9, 0b1); /* set bit at position 9*/
+                result[1] = result[1].AddBitsToByte(5, 0b1); /* set bit at position 5*/
             }
 
             // Is 'IsAlarmOn' true? Add that.
             if (GetValue().IsAlarmOn == true)
             {
-                result[1] = result[1].AddBitsToByte(8, 0b1); /* set bit at position 8*/
+                result[1] = result[1].AddBitsToByte(7, 0b1); /* set bit at position 7*/
             }
 
             return result;
@@ -117,10 +115,10 @@ namespace TaldaLor.API.Model.DatapointTypes
                 newValue.HvacMode = DPTHVACContrModeValues.Off;
             }
 
-            // These flags read positions 9 and 8, mirroring GetData, and are read whatever the
+            // These flags read positions 5 and 7, mirroring GetData, and are read whatever the
             // mode result was.
-            newValue.IsHeating = payload[1].BitBoolValue(9); // Bit 9 (aka 10th bit) set to 1 when heating
-            newValue.IsAlarmOn = payload[1].BitBoolValue(8); // Bit 8 (aka 9th bit) set to 1 when alarm set
+            newValue.IsHeating = payload[1].BitBoolValue(5); // Bit 5 (aka 6th bit) set to 1 when heating
+            newValue.IsAlarmOn = payload[1].BitBoolValue(7); // Bit 7 (aka 8th bit) set to 1 when alarm set
 
             retVal = SetValue(newValue);
 

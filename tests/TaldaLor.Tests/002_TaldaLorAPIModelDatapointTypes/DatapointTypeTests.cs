@@ -202,5 +202,49 @@ namespace TaldaLor.API.Model.Tests
             Assert.False(dpt.HandleTelegram(payload));
             Assert.Equal(before, dpt.GetData());
         }
+
+        // Bytes laid out as the KNX datapoint standard gives them; each type must send and read them back.
+        public static IEnumerable<object[]> StandardBytes => new[]
+        {
+            new object[] { "DPTStatusBOC", new DPTStatusBOCType { TempBoiler = 18, PrelBurner = 2, NoHeatAvailable = true, StatusBurnerStage1Enable = EnableDisableValue.Enable, StatusBurnerStage2Enable = EnableDisableValue.Enable, ReqNextStage = true }, "00-00-12-02-01-E0" },
+            new object[] { "DPTStatusCC", new DPTStatusCCType { TempChiller = 19, PrelChiller = 1, Status = true, OffPerm = true, ReqNextStage = true, ReducedAvailability = true }, "00-01-69-01-00-B4" },
+            new object[] { "DPTStatusAct", new DPTStatusActType { ActPos = 2, ValveKick = ActiveValues.Active, SynchronizationMode = ActiveValues.Active }, "00-02-18" },
+            new object[] { "DPTStatusBUC", new DPTStatusBUCType { PrelBurner = 1, Fault = true }, "00-01-02" },
+            new object[] { "DPTValueDemBOC", new DPTValueDemBOCType { RelBurnerDem = 2, Stage1Control = true, Stage2Control = true }, "00-02-03" },
+            new object[] { "DPTHVACModeMDTCustom", new DPTHVACModeMDTCustomType { HvacMode = DPTHVACContrModeValues.Heat, IsHeating = true, IsAlarmOn = true }, "00-A1" },
+            new object[] { "DPTForceSign", new DPTForceSignType { ForceRequest = true, DHWNorm = true, RoomHMax = true }, "00-91" },
+            new object[] { "DPTForceSignCool", new DPTForceSignCoolType { ForceRequest = true }, "00-01" },
+            new object[] { "DPTFuelTypeSet", new DPTFuelTypeSetType { Oil = true, SolidState = true }, "00-05" },
+            new object[] { "DPTStatusRHC", new DPTStatusRHCType { StatusMorningBoost = true, SummerMode = true }, "00-90" },
+            new object[] { "DPTStatusRCC", new DPTStatusRCCType { Fault = true }, "00-01" },
+            new object[] { "DPTStatusAHU", new DPTStatusAHUType { Fault = true, Heat = true, Cool = true }, "00-0D" },
+            new object[] { "DPTStatusMode3", new DPTStatusMode3Type { StatusA = StatusModeStatus.Set, StatusC = StatusModeStatus.Set, StatusE = StatusModeStatus.Set, Mode = StatusModeMode.Mode1 }, "00-52" },
+            new object[] { "DPTDALIDiagnostics", new DPTDALIDiagnosticsType { DeviceAddress = 5, LampFailure = ErrorIndication.Error }, "00-45" },
+            new object[] { "DPTDALIFadeTime", new DPTDALIFadeTimeType { Value = 4 }, "00-06" },
+            new object[] { "DPTBinaryValueZ", new DPTB1Z8Type<DPTBinaryValueValues>(true) { Value = DPTBinaryValueValues.High }, "00-01-00" },
+            new object[] { "DPTTimePeriodMinZ", new DPTU16Z8Type(true) { Value = 3 }, "00-00-03-00" },
+            new object[] { "DPTAccessData", new DPTAccessDataType { D6 = 1, D5 = 2, D4 = 3, D3 = 4, D2 = 5, D1 = 6, Index = 7 }, "00-12-34-56-07" },
+            new object[] { "DPTEnergyDemWater", new DPTEnergyDemWaterType { EnergyDem = 40, ContrModeAct = ContrModeActValues.Heat }, "00-28-01" },
+            new object[] { "DPTEnergyDemAir", new DPTEnergyDemAirType { EnergyDem = 50, ContrModeAct = ContrModeActValues.Heat, HVACEmergMode = DPTHVACEmergModeValues.EmergPressure }, "00-32-01-01" },
+            new object[] { "DPTTempFlowWaterDemAbs", new DPTTempFlowWaterDemAbsType { TempFlowDem = 55.3f, MinTempLimit = true, DHWReq = true, VentReq = true }, "00-02-29-00-B0" },
+            new object[] { "DPTTempHVACAbsNext", new DPTTempHVACAbsNextType { DelayTime = 3, Temp = 21.5f }, "00-00-03-04-33" },
+            new object[] { "DPTSpecHeatProd", new DPTSpecHeatProdType { Pnom = 1000, BstageLimit = 1, BurnerType = BurnerTypeValue.TwoStage, Gas = true, SolidState = true }, "00-03-E8-01-02-06" },
+            new object[] { "DPTSerNum", new DPTSerNumType { ManufacturerCode = 0xC5, IncrementedNumber = 0x01020304 }, "00-00-C5-01-02-03-04" },
+            new object[] { "DPTTempSupplyAirSetpSet", new DPTTempSupplyAirSetpSetType { TempSetpCooling = 24.5f, TempSetpHeating = 20, ContrModeAct = ContrModeActValues.Heat, HVACEmergMode = DPTHVACEmergModeValues.EmergPressure }, "00-00-F5-00-C8-01-01" },
+            new object[] { "DPTMBusAddress", new DPTMBusAddressType { ManufactID = 0x1234, IdentificationNumber = 0x01020304, Version = 7, Medium = Medium.Oil }, "00-12-34-01-02-03-04-07-01" },
+        };
+
+        [Theory]
+        [MemberData(nameof(StandardBytes))]
+        public void TypeSendsItsStandardBytesAndReadsThemBack(string type, object value, string bytes)
+        {
+            var dptType = typeof(DatapointType).Assembly.GetType("TaldaLor.API.Model.DatapointTypes." + type);
+            dynamic sender = Activator.CreateInstance(dptType, true);
+            Assert.True(sender.SetValue((dynamic)value));
+            Assert.Equal(bytes, BitConverter.ToString(sender.GetData()));
+            var receiver = (DatapointType)Activator.CreateInstance(dptType, true);
+            Assert.True(receiver.HandleTelegram(sender.GetData()));
+            Assert.Equal(bytes, BitConverter.ToString(receiver.GetData()));
+        }
     }
 }

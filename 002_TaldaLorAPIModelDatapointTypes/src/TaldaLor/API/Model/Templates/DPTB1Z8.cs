@@ -29,24 +29,24 @@ namespace TaldaLor.API.Model.Templates
 
         internal byte[] ToPayload()
         {
-            var payload = new byte[2];
+            var payload = new byte[3];
 
             // Byte 1 holds the enum value, so members above 255 make Convert.ToByte throw
             // OverflowException.
             payload[1] = Convert.ToByte(Value);
-            // Byte 0 holds the status/command flag; for example flag byte 0 with enum value 3
-            // gives payload { 0x00, 0x03 }.
-            payload[0] = StatusCommand.ToByte();
+            // Byte 2 holds the status/command flag; for example flag byte 0 with enum value 3
+            // gives payload { 0x00, 0x03, 0x00 }.
+            payload[2] = StatusCommand.ToByte();
 
             return payload;
         }
 
         internal void FromPayload(byte[] payload)
         {
-            // The caller must supply at least two bytes; shorter arrays throw
+            // The caller must supply at least three bytes; shorter arrays throw
             // IndexOutOfRangeException.
             Value = (T)Enum.ToObject(typeof(T), payload[1]);
-            StatusCommand = StatusCommand.FromByte(_isReadDatapoint, payload[0]);
+            StatusCommand = StatusCommand.FromByte(_isReadDatapoint, payload[2]);
         }
 
         public override string ToString() => string.Format("{0} {1}", Value, StatusCommand);
@@ -92,8 +92,7 @@ namespace TaldaLor.API.Model.Templates
                 return false;
             }
             
-            // Telegrams whose first octet is nonzero are rejected before decoding, so any nonzero
-            // status/command octet never reaches FromPayload.
+            // Telegrams whose first octet is nonzero are rejected before decoding.
             if(payload[0] > 0)
             {
                 logger.Warn("HandleTelegram() padding octet = {0}, butmust be = 0.", payload[0], 0);
