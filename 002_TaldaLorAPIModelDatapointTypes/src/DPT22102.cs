@@ -16,8 +16,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         public float TempChiller
         {
             // The temperature is stored in the V16 field of the base type.
-            get => ValueV16;
-            set => ValueV16 = value;
+            get => power;
+            set => power = value;
         }
 
         /// <summary>
@@ -25,8 +25,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public byte PrelChiller
         {
-            get => ValueU8;
-            set => ValueU8 = value;
+            get => b4;
+            set => b4 = value;
         }
 
         /// <summary>
@@ -34,10 +34,10 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public bool TempChillerValid
         {
-            // The flags share one 16-bit field: bit 0 here, then 1, 3, 4, 6, 8, 9 and 14 below;
+            // The flags share one 16-bit field: bit 0 here, then 1 to 7 below;
             // each setter changes only its own bit.
-            get => ValueB16.BitBoolValue(0);
-            set => ValueB16 = ValueB16.BoolToBit(0, value);
+            get => b8.BitBoolValue(0);
+            set => b8 = b8.BoolToBit(0, value);
         }
 
         /// <summary>
@@ -45,60 +45,60 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public bool PrelChillerValid
         {
-            get => ValueB16.BitBoolValue(1);
-            set => ValueB16 = ValueB16.BoolToBit(1, value);
+            get => b8.BitBoolValue(1);
+            set => b8 = b8.BoolToBit(1, value);
         }
         /// <summary>
         /// Status
         /// </summary>
         public bool Status
         {
-            get => ValueB16.BitBoolValue(6);
-            set => ValueB16 = ValueB16.BoolToBit(6, value);
+            get => b8.BitBoolValue(2);
+            set => b8 = b8.BoolToBit(2, value);
         }
         /// <summary>
         /// Fehler
         /// </summary>
         public bool Fault
         {
-            get => ValueB16.BitBoolValue(3);
-            set => ValueB16 = ValueB16.BoolToBit(3, value);
-        }
-
-        /// <summary>
-        /// Bit 14 of the flag field.
-        /// </summary>
-        public bool OffPerm
-        {
-            get => ValueB16.BitBoolValue(14);
-            set => ValueB16 = ValueB16.BoolToBit(14, value);
-        }
-
-        /// <summary>
-        /// Bit 9 of the flag field.
-        /// </summary>
-        public bool ReqNextStage
-        {
-            get => ValueB16.BitBoolValue(9);
-            set => ValueB16 = ValueB16.BoolToBit(9, value);
+            get => b8.BitBoolValue(3);
+            set => b8 = b8.BoolToBit(3, value);
         }
 
         /// <summary>
         /// Bit 4 of the flag field.
         /// </summary>
-        public bool ReqNextChiller
+        public bool OffPerm
         {
-            get => ValueB16.BitBoolValue(4);
-            set => ValueB16 = ValueB16.BoolToBit(4, value);
+            get => b8.BitBoolValue(4);
+            set => b8 = b8.BoolToBit(4, value);
         }
 
         /// <summary>
-        /// Bit 8 of the flag field.
+        /// Bit 5 of the flag field.
+        /// </summary>
+        public bool ReqNextStage
+        {
+            get => b8.BitBoolValue(5);
+            set => b8 = b8.BoolToBit(5, value);
+        }
+
+        /// <summary>
+        /// Bit 6 of the flag field.
+        /// </summary>
+        public bool ReqNextChiller
+        {
+            get => b8.BitBoolValue(6);
+            set => b8 = b8.BoolToBit(6, value);
+        }
+
+        /// <summary>
+        /// Bit 7 of the flag field.
         /// </summary>
         public bool ReducedAvailability
         {
-            get => ValueB16.BitBoolValue(8);
-            set => ValueB16 = ValueB16.BoolToBit(8, value);
+            get => b8.BitBoolValue(7);
+            set => b8 = b8.BoolToBit(7, value);
         }
     }
 
@@ -122,9 +122,9 @@ namespace TaldaLor.API.Model.DatapointTypes
             // Only payloads that pass the base check reach the index checks below.
             if (!base.HandleTelegram(payload)) return false;
 
-            // Any nonzero byte at index 14 rejects the telegram, even though the base check
+            // Any nonzero byte at index 4 rejects the telegram, even though the base check
             // accepted it; the warning logs byte 1 as the priority.
-            if (payload[14] > 0)
+            if (payload[4] > 0)
             {
                 Log.Warn("Keine Temperatur vorhanden. Priorität: {prio}!", payload[1]);
                 return false;

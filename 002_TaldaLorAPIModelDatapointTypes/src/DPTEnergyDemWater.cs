@@ -14,7 +14,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         //Byte1=EnergyDemValue
         public byte EnergyDem { get; set; }
 
-        //Byte6
+        //Byte2
         public ContrModeActValues ContrModeAct { get; set; }
 
         internal byte[] ToPayload()
@@ -23,7 +23,7 @@ namespace TaldaLor.API.Model.DatapointTypes
 
             //Energy Demand Water
             ret[1] = EnergyDem;
-            ret[6] = (byte)ContrModeAct;
+            ret[2] = (byte)ContrModeAct;
 
             return ret;
         }
@@ -35,7 +35,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         internal void FromPayload(byte[] payload)
         {
             EnergyDem = payload[1];
-            ContrModeAct = (ContrModeActValues)payload[6];
+            ContrModeAct = (ContrModeActValues)payload[2];
         }
     }
 
@@ -78,7 +78,7 @@ namespace TaldaLor.API.Model.DatapointTypes
                 return ret;
             }
 
-            if (!Enum.IsDefined(typeof(ContrModeActValues), (int)payload[6]))
+            if (!Enum.IsDefined(typeof(ContrModeActValues), (int)payload[2]))
             {
                 log.Warn("Cant parse the cpmtrolmodeact into a valid ContrMode. Payload given \t{0}", typeof(ContrModeActValues).Name, BitConverter.ToString(payload));
                 return ret;
@@ -96,7 +96,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// The valid demand range is 0 to 100 inclusive. SetValue relies on this check to refuse
         /// out-of-range demands.
         /// </summary>
-        internal override bool __n5af0acca57065538ce20fc86(DPTEnergyDemWaterType value)
+        internal override bool ValidateValue(DPTEnergyDemWaterType value)
         {
             if (value.EnergyDem < 0 || !(value.EnergyDem <= 100)) return false;
             return true;

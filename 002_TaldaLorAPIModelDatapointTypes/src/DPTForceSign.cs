@@ -1,5 +1,4 @@
 using TaldaLor.API.Model.Templates;
-using TaldaLor.API.SamCEMI;
 using TaldaLor.Common.Utils;
 using TaldaLor.Common.Utils.CommonLogging;
 using System;
@@ -15,23 +14,23 @@ namespace TaldaLor.API.Model.DatapointTypes
     public class DPTForceSign : StructuredDPT<DPTForceSignType>
     {
         private static readonly LogManagerFactory _loggerFactory = LogManager.GetLogger<DPTForceSign>();
-        private const int MAXIMUM_ALLOWED_LENGTH = 8; /* define this constant directly here for clarity */
+        private const int MAXIMUM_ALLOWED_LENGTH = 2; /* define this constant directly here for clarity */
 
         public DPTForceSign()
         {
             ID = "Force_Signal"; // standard-identifier, not changeable
             Name = "Force signal (DPT 20.100)";
-            DataLengthInBits = 5; /* In KNX, the used size would be 8 bits (= 1 octet) */
+            DataLengthInBits = 8; /* In KNX, the used size would be 8 bits (= 1 octet) */
             Value = new DPTForceSignType();
         }
 
         public override byte[] GetData()
         {
-            // Buffer is always MAXIMUM_ALLOWED_LENGTH (8) bytes; only index 1 is written, the rest
+            // Buffer is always MAXIMUM_ALLOWED_LENGTH (2) bytes; only index 1 is written, the rest
             // stay zero.
             byte[] result = new byte[MAXIMUM_ALLOWED_LENGTH];
 
-            result[1] = GetValue().GetData();
+            result[1] = GetValue().ToPayload();
 
             return result;
         } /* GetData */
@@ -58,7 +57,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             }
 
             toBeSet = new DPTForceSignType();
-            toBeSet.HandleData(payload[1]);
+            toBeSet.FromPayload(payload[1]);
             // The result of SetValue decides the return value, so a rejected value also reports
             // false.
             validationSucceeded = SetValue(toBeSet);

@@ -7,42 +7,42 @@ namespace TaldaLor.API.Model.DatapointTypes
     public class DPTStatusActType : DPTU8B8Type
     {
         /// <summary>
-        /// Position lives in the U8 part; every flag below lives in B8Value.
+        /// Position lives in the U8 part; every flag below lives in StatusCommandVal.
         /// </summary>
         public byte ActPos
         {
-            get => U8Value;
-            set => U8Value = value;
+            get => ByteVal;
+            set => ByteVal = value;
         }
 
         public bool Failure
         {
-            get => B8Value.BitBoolValue(0);
-            set => B8Value = B8Value.BoolToBit(0, value);
+            get => StatusCommandVal.BitBoolValue(0);
+            set => StatusCommandVal = StatusCommandVal.BoolToBit(0, value);
         }
 
         public bool ManualOverride
         {
-            get => B8Value.BitBoolValue(1);
-            set => B8Value = B8Value.BoolToBit(1, value);
+            get => StatusCommandVal.BitBoolValue(1);
+            set => StatusCommandVal = StatusCommandVal.BoolToBit(1, value);
         }
 
         public ActiveValues CalibrationMode
         {
-            get => (ActiveValues)B8Value.BitIntValue(6);
-            set => B8Value = B8Value.IntToBit(6, (int)value);
+            get => (ActiveValues)StatusCommandVal.BitIntValue(6);
+            set => StatusCommandVal = StatusCommandVal.IntToBit(6, (int)value);
         }
 
         public ActiveValues ValveKick
         {
-            get => (ActiveValues)B8Value.BitIntValue(3);
-            set => B8Value = B8Value.IntToBit(3, (int)value);
+            get => (ActiveValues)StatusCommandVal.BitIntValue(3);
+            set => StatusCommandVal = StatusCommandVal.IntToBit(3, (int)value);
         }
 
         public ActiveValues SynchronizationMode
         {
-            get => (ActiveValues)B8Value.BitIntValue(14);
-            set => B8Value = B8Value.IntToBit(14, (int)value);
+            get => (ActiveValues)StatusCommandVal.BitIntValue(4);
+            set => StatusCommandVal = StatusCommandVal.IntToBit(4, (int)value);
         }
     }
 
@@ -55,15 +55,15 @@ namespace TaldaLor.API.Model.DatapointTypes
 
         public override bool HandleTelegram(byte[] payload)
         {
-            // The base check runs first, so payload is known to be long enough before payload[6]
+            // The base check runs first, so payload is known to be long enough before payload[2]
             // is read.
             if (base.HandleTelegram(payload) == false)
                 return false;
 
             // A byte above 36 rejects the whole telegram and leaves the value unchanged.
-            if (payload[6] > 36)
+            if (payload[2] > 36)
             {
-                Logger.Warn("Invalid Value: {0}", payload[6]);
+                Logger.Warn("Invalid Value: {0}", payload[2]);
                 return false;
             }
             return true;

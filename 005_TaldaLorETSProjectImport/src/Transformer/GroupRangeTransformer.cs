@@ -48,10 +48,43 @@ namespace TaldaLor.ETS.Project.Import.Transformer
             return etsGroupRangeList;
         }
 
+        /// <summary>
+        /// One model address per address of the range. The datapoint type comes from the address;
+        /// without one, the length is read off the object size of the first device linked to it.
+        /// </summary>
+        private static IEnumerable<EtsGroupAddress> CreateEtsGroupAddresses(GroupRange groupRange, Topology topology, InternalManufacturerData manufacturerData, string desigation)
+        {
+            var result = new List<EtsGroupAddress>();
+
+            foreach (GroupAddress groupAddress in groupRange.GroupAddressesList)
+            {
+                EtsDatapointType dpst = null;
+                if (!string.IsNullOrEmpty(groupAddress.DatapointType))
+                {
+                    AllDatapointDict.TryGetValue(groupAddress.DatapointType.Split(' ')[0], out dpst);
+                }
+                else
+                {
+                    string deviceId = DeviceLinks.FirstOrDefault(x => LinkMatchesAddress(x.Key, groupAddress.Id)).Value;
+                    DeviceInstance device = topology.Devices.FirstOrDefault(x => x.Id == deviceId);
+                    ComObjectInstanceRef comObjectInstanceRef = device?.ComObjectInstanceRefs.ComObjectInstanceRefList.FirstOrDefault(x => x.Links != null && LinkMatchesAddress(x.Links, groupAddress.Id));
+                    if (comObjectInstanceRef != null)
+                    {
+                        manufacturerData.ApplicationProgramRefs.TryGetValue(device.Hardware2ProgramRefId ?? string.Empty, out string appProgRefId);
+                        groupAddress.Length = ManufacturerTransformer.GetGroupAddressLength(device, comObjectInstanceRef, manufacturerData, appProgRefId);
+                    }
+                }
+
+                result.Add(new EtsGroupAddress(groupAddress, dpst));
+            }
+
+            return result;
+        }
+
         private static void PreprocessDeviceLinks(Topology topology)
         {
             string[] targetlinks;
-            char[] delimiter = { ',' };
+            char[] delimiter = { ',', ' ' };
             // Cleared so that links from an earlier topology do not survive into this import.
             DeviceLinks.Clear();
 
@@ -65,8 +98,8 @@ namespace TaldaLor.ETS.Project.Import.Transformer
                     {
                         continue;
                     }
-                    // Links is a comma-separated list; empty entries from doubled or trailing
-                    // commas are dropped.
+                    // Links is a space-separated list (commas are accepted too); empty entries
+                    // from doubled or trailing separators are dropped.
                     targetlinks = comObjectInstanceRef.Links.Split(delimiter, StringSplitOptions.RemoveEmptyEntries);
 
                     for (int i = 0; i < targetlinks.Length; i++)
@@ -87,13 +120,13 @@ namespace TaldaLor.ETS.Project.Import.Transformer
         }
 
         /// <summary>
-        /// True when toSearch ends with any comma-separated entry of deviceLink, for example
-        /// "x,GA-1" matches "P-GA-1". Suffix matching means a short entry can match several
+        /// True when toSearch ends with any space- or comma-separated entry of deviceLink, for
+        /// example "x GA-1" matches "P-GA-1". Suffix matching means a short entry can match several
         /// addresses.
         /// </summary>
         private static bool LinkMatchesAddress(string deviceLink, string toSearch)
         {
-            char[] delimiter = { ',' };
+            char[] delimiter = { ',', ' ' };
 
             HashSet<string> substrings = new HashSet<string>( deviceLink.Split(delimiter, StringSplitOptions.RemoveEmptyEntries) );
 

@@ -22,6 +22,7 @@ namespace TaldaLor.API.Model.Templates
         {
             "-",
             "DPT_Value_1_Ucount"
+            , "DPST-6-1", "14.015"
         };
 
         private const int DATALENGTH = 8;
@@ -51,7 +52,7 @@ namespace TaldaLor.API.Model.Templates
         /// <summary>
         /// Every sbyte from -128 to 127 is accepted, so no range check takes place.
         /// </summary>
-        internal override bool ValueIsValid(sbyte value)
+        internal override bool ValidateValue(sbyte value)
         {
             return true;
         }
