@@ -246,5 +246,12 @@ namespace TaldaLor.API.Model.Tests
             Assert.True(receiver.HandleTelegram(sender.GetData()));
             Assert.Equal(bytes, BitConverter.ToString(receiver.GetData()));
         }
+
+        [Fact]
+        public void DatapointCreatesTypeWithNonPublicParameterlessConstructor()
+        {
+            var datapoint = new Datapoint("Mode", typeof(DPTHVACModeZ));
+            Assert.IsType<DPTHVACModeZ>(datapoint.DatapointType);
+        }
     }
 }

@@ -35,9 +35,9 @@ namespace TaldaLor.API.Model
                 throw new ArgumentException( "The DPTType must be a subclass of DatapointType!" );
 
             this.Name = name;
-            // Needs a public parameterless constructor on the derived type, otherwise Activator
-            // throws.
-            this.DatapointType = Activator.CreateInstance( DPTType ) as DatapointType;
+            // Needs a parameterless constructor on the derived type (public or not), otherwise
+            // Activator throws.
+            this.DatapointType = Activator.CreateInstance( DPTType, true ) as DatapointType;
         }
 
         public string Name
