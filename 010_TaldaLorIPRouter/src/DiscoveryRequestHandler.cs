@@ -105,8 +105,8 @@ namespace TaldaLor.IP.Router
             // A fresh identifier is used here; the fixed project installation bytes in
             // IPRouterConstants are not applied.
             DeviceInfo.ProjectInstallationIdentifier = new ProjectInstallationIdentifier();
-            DeviceInfo.DeviceFriendlyName = Common.Constants.DeviceFriendlyName;
-            DeviceInfo.KNXAddress = IPRouterHelper.IPRouterSettings.KNXAddress;
+            DeviceInfo.DeviceFriendlyName = IPRouterHelper.IPRouterSettings.FriendlyName;
+            DeviceInfo.KNXAddress = IPRouterHelper.IPRouterSettings.RoutingMulticastAddress;
             DeviceInfo.MACAddress = IPHelper.GetMACAddress();
             DeviceInfo.DeviceSerial = IPRouterHelper.IPRouterSettings.DeviceSerial;
 

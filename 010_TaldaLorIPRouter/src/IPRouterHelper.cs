@@ -29,7 +29,7 @@ namespace TaldaLor.IP.Router
         {
             // The baud rate is fixed at 19200; only the port name comes from the settings.
             return new SerialPortParameters(
-                IPRouterHelper.IPRouterSettings.PortName,
+                IPRouterHelper.IPRouterSettings.COMPort,
                 19200,
                 IPRouterConstants.DATA_BITS,
                 IPRouterConstants.STOP_BITS,
@@ -45,11 +45,11 @@ namespace TaldaLor.IP.Router
             // only when it differs, so the list holds no duplicate: one entry when both match,
             // otherwise two.
             var addresses = new List<IPAddress>();
-            addresses.Add(Interface.Constants.MulticastAddress);
+            addresses.Add(Interface.Constants.DEFAULT_MULTICAST_ADDRESS);
             // Requires IPRouterSettings to be assigned before this call.
-            if (!Interface.Constants.MulticastAddress.Equals(IPRouterSettings.KNXAddress))
+            if (!Interface.Constants.DEFAULT_MULTICAST_ADDRESS.Equals(IPRouterSettings.RoutingMulticastAddress))
             {
-                addresses.Add(IPRouterSettings.KNXAddress);
+                addresses.Add(IPRouterSettings.RoutingMulticastAddress);
             }
             return addresses;
         }
@@ -69,12 +69,11 @@ namespace TaldaLor.IP.Router
         {
             // Bit 0 tracks whether the bus connection state value is 0, and bit 2 whether the IP
             // connection state is 1; all other bits stay clear.
-            var deviceState = 0;
-            ((byte)deviceState).BoolToBit(0, (int)knxConnection.State.Value == 0);
-            ((byte)deviceState).BoolToBit(2, (int)connection.State == 1);
-            // The result depends on BoolToBit, which is called on a cast copy of deviceState. For
-            // example, with both conditions true, a byte with bits 0 and 2 set would read 0x05.
-            return (byte)deviceState;
+            // For example, with both conditions true, bits 0 and 2 are set and the byte reads 0x05.
+            byte deviceState = 0;
+            deviceState = deviceState.BoolToBit(0, (int)knxConnection.State.State == 0);
+            deviceState = deviceState.BoolToBit(2, (int)connection.State == 1);
+            return deviceState;
         }
 
         #endregion //Methods

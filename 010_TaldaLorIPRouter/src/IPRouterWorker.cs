@@ -20,7 +20,6 @@ using TaldaLor.IP.Router.Settings;
 using TaldaLor.IP.Router.Tunnelling;
 using TaldaLor.Interface.Driver;
 using TaldaLor.Interface.Messages;
-using TaldaLor.Interface.Util;
 using TaldaLor.USB.LLD;
 
 namespace TaldaLor.IP.Router
@@ -144,13 +143,6 @@ namespace TaldaLor.IP.Router
     /// <param name="ipRouterSettings">IPRouter Settings</param>
     public void StartIPRouter(IPRouterSettings ipRouterSettings)
     {
-      // Settings whose timestamp type is longer than Device.MAX_CHARS are rejected before any
-      // state changes, so a running router stays untouched.
-      if (ipRouterSettings.TimestampType.Length > TaldaLor.IP.Router.Common.Model.Device.MAX_CHARS)
-      {
-        throw new ArgumentException("Timestamp-Type String to long");
-      }
-
       // Starting while already running first tears everything down through StopIPRouter, so
       // handlers and connections are never created twice.
       if (Running)
@@ -172,8 +164,9 @@ namespace TaldaLor.IP.Router
         this.InitializeKnxConnection();
 
         //start routing
-        this.routerIpConnection = new TaldaLor.IP.Router.Connection.RouterIpConnection(ipRouterSettings.IpClientAddress);
-        this.routingHandler = new KNXnetIPRoutingHandler(knxConnection, routerIpConnection, ipRouterSettings.MultiCastAddress, ipRouterSettings.MacAddress, ipRouterSettings.FriendlyName);
+        this.routerIpConnection = new TaldaLor.IP.Router.Connection.RouterIpConnection(true);
+        // The filter rules follow through UpdateFilterRules.
+        this.routingHandler = new KNXnetIPRoutingHandler(knxConnection, routerIpConnection, ipRouterSettings.GroupAddressType, new List<FilterRule>(), new List<FilterRule>());
         this.routingHandler.TelegramReceived += this.HandleIPRouterTunnelTelegramReceived;
         
         //start tunneling
@@ -213,11 +206,6 @@ namespace TaldaLor.IP.Router
     /// <param name="ipRouterSettings">IpRouterSettings</param>
     public void RestartKnxConnection(IPRouterSettings ipRouterSettings)
     {
-      if (ipRouterSettings.TimestampType.Length > TaldaLor.IP.Router.Common.Model.Device.MAX_CHARS)
-      {
-        throw new ArgumentException("Timestamp-Type String to long");
-      }
-
       try
       {
         // Has an effect only while running, because it swaps the bus connection inside the
@@ -251,7 +239,7 @@ namespace TaldaLor.IP.Router
     /// <returns>Send Result</returns>
     public DriverResult SendMessage(Telegram telegram)
     {
-      if (this.KnxConnectionState.State != EConnectionState.Ready)
+      if (this.KnxConnectionState.State != EConnectionState.Connected)
       {
         string _message = "Driver connection is not ready";
         log.Warn(_message);
@@ -289,9 +277,9 @@ namespace TaldaLor.IP.Router
         IPRouterHelper.IPRouterSettings.SubnetMask = IPHelper.FindSubnetMask(newIpAddress);
         IPRouterHelper.IPRouterSettings.DefaultGateway = IPHelper.FindDefaultGateway(newIpAddress);
       }
-      // The IP connection is restarted with the settings' client address. When an address is
-      // passed, the mask and gateway are first derived from it.
-      this.routerIpConnection.RestartIpConnection(IPRouterHelper.IPRouterSettings.IpClientAddress);
+      // The IP connection is restarted on the settings' address. When an address is passed, the
+      // mask and gateway are first derived from it.
+      this.routerIpConnection.RestartIpConnection(true);
     }
 
     internal Task<bool> TestConnectedRouter(IPAddress ipAddress, int port, int timeout)
@@ -367,9 +355,9 @@ namespace TaldaLor.IP.Router
 
       // The interface is chosen in order: a USB device if one is set, otherwise a TP serial port
       // if one is named, otherwise a dummy connection, so the router still runs with no bus.
-      if (IPRouterHelper.IPRouterSettings.Usb != null)
+      if (IPRouterHelper.IPRouterSettings.UsbDevice != null)
       {
-        knxConnection = new UsbKnxConnection(IPRouterHelper.IPRouterSettings.Usb);
+        knxConnection = new UsbKnxConnection(IPRouterHelper.IPRouterSettings.UsbDevice);
         knxConnection.OpenConnection();
         knxConnection.MessageEvent += this.knxConnection_MessageEvent;
         knxConnection.KnxConnectionStateChanged += this.knxConnection_KnxConnectionStateChanged;
@@ -455,7 +443,7 @@ namespace TaldaLor.IP.Router
       // Check device
       if (usbDevice == null || string.IsNullOrEmpty(usbDevice.Name))
       {
-        _tcs.TrySetResult(UsbOpenConnectionStatus.NoDeviceFound);
+        _tcs.TrySetResult(UsbOpenConnectionStatus.NoModemFound);
       }
 
       await Task.Run(() =>
@@ -491,7 +479,7 @@ namespace TaldaLor.IP.Router
                                                {
                                                  _cleanup2();
                                                  _connection.KnxConnectionStateChanged -= _kcs;
-                                                 _tcs.TrySetResult(UsbOpenConnectionStatus.ConnectionFailed);
+                                                 _tcs.TrySetResult(UsbOpenConnectionStatus.ConnectionSetupFailed);
                                                  _cleanup();
                                                };
 
@@ -509,16 +497,16 @@ namespace TaldaLor.IP.Router
 
                             if (_e.State == EConnectionState.Disconnected)
                             {
-                              _tcs.TrySetResult(UsbOpenConnectionStatus.ConnectionFailed);
+                              _tcs.TrySetResult(UsbOpenConnectionStatus.ConnectionSetupFailed);
                               _cleanup();
                             }
-                            else if (_e.CableState != ECableState.Ok)
+                            else if (_e.CableState != ECableState.Connected)
                             {
-                              _tcs.TrySetResult(UsbOpenConnectionStatus.BusLost);
+                              _tcs.TrySetResult(UsbOpenConnectionStatus.NoVaildConfig);
                             }
                             else
                             {
-                              _tcs.TrySetResult(UsbOpenConnectionStatus.Opend);
+                              _tcs.TrySetResult(UsbOpenConnectionStatus.Ok);
                             }
                           };
 
@@ -530,7 +518,7 @@ namespace TaldaLor.IP.Router
                    {
                      _connection.KnxConnectionStateChanged -= _kcs;
                      _cleanup();
-                     _tcs.TrySetResult(UsbOpenConnectionStatus.NoDeviceFound);
+                     _tcs.TrySetResult(UsbOpenConnectionStatus.NoModemFound);
                    }
                    else
                    {
@@ -545,7 +533,7 @@ namespace TaldaLor.IP.Router
                  catch (Exception _ex)
                  {
                    IPRouterWorker.log.Error(_ex.ToString());
-                   _tcs.TrySetResult(UsbOpenConnectionStatus.ConnectionFailed);
+                   _tcs.TrySetResult(UsbOpenConnectionStatus.ConnectionSetupFailed);
                    _cleanup();
                  }
                });
@@ -604,7 +592,7 @@ namespace TaldaLor.IP.Router
               }
               else
               {
-                _tcs.TrySetResult(_state.State == EConnectionState.Ready);
+                _tcs.TrySetResult(_state.State == EConnectionState.Connected);
               }
               
               return;
@@ -618,7 +606,7 @@ namespace TaldaLor.IP.Router
             //return connection state
             var _state2 = _tp_interface.State;
             _cleanup();
-            _tcs.TrySetResult(_state2.State == EConnectionState.Ready);
+            _tcs.TrySetResult(_state2.State == EConnectionState.Connected);
           }
           catch (Exception _ex)
           {
@@ -726,7 +714,7 @@ namespace TaldaLor.IP.Router
       }
     }
 
-    private Task<IEnumerable<IPInterfaceSearch>> GetIPInterfaces(int timeout)
+    internal Task<IEnumerable<IPInterfaceSearch>> GetIPInterfaces(int timeout)
     {
       var _tcs = new TaskCompletionSource<IEnumerable<IPInterfaceSearch>>();
 
@@ -764,7 +752,7 @@ namespace TaldaLor.IP.Router
       log.Info("Available interfaces:");
       foreach (var _ip in _ips)
       {
-        log.Info("{0} -- {1} -- {2}", _ip, _ip.IpAddress, _ip.KnxAddress);
+        log.Info("{0} -- {1} -- {2}", _ip, _ip.IPAddress, _ip.IndividualAddress);
       }
     }
 

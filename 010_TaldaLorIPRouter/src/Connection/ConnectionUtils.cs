@@ -15,8 +15,8 @@ internal class ConnectionUtils
     };
 
     /// <summary>
-    /// Only these three states map. Any other value throws, so ConvertMessage fails instead of
-    /// guessing a state.
+    /// Connecting maps as it is; every end of a link (disconnected, disconnecting, broken) maps to
+    /// Disconnected, so a closed TP link reaches its 9600-baud retry.
     /// </summary>
     private static EConnectionState ConvertState(TaldaLor.Interface.Connection.ConnectionState state)
     {
@@ -24,27 +24,30 @@ internal class ConnectionUtils
       {
         case TaldaLor.Interface.Connection.ConnectionState.Connected:
           return EConnectionState.Connected;
+        case TaldaLor.Interface.Connection.ConnectionState.Connecting:
+          return EConnectionState.Connecting;
         case TaldaLor.Interface.Connection.ConnectionState.Disconnected:
+        case TaldaLor.Interface.Connection.ConnectionState.Disconnecting:
+        case TaldaLor.Interface.Connection.ConnectionState.ConnectionBroken:
           return EConnectionState.Disconnected;
-        case TaldaLor.Interface.Connection.ConnectionState.Lost:
-          return EConnectionState.Lost;
         default:
           throw new Exception("Unknown connection state!");
       }
     }
 
     /// <summary>
-    /// Only Normal and Short map. Any other cable state throws.
+    /// A plugged-in cable maps to Connected, a short or an inoperable bus to Disconnected. An
+    /// unknown cable state throws.
     /// </summary>
     private static ECableState ConvertCableState(KNXCableState state)
     {
-      if (state != KNXCableState.Normal)
+      if (state != KNXCableState.PlugIn)
       {
-        if (state == KNXCableState.Short)
-          return ECableState.Short;
+        if (state == KNXCableState.Short || state == KNXCableState.NotOperational)
+          return ECableState.Disconnected;
       }
       else
-        return ECableState.Normal;
+        return ECableState.Connected;
       throw new Exception("Unknown cable state!");
     }
 }

@@ -35,7 +35,7 @@ namespace TaldaLor.IP.Router.Connection
         {
             // Restarts only when the configured listen address is still one of this host's LAN
             // addresses; otherwise the current link is left as it is.
-            if (IPHelper.FindLanAddresses().Contains(IPRouterHelper.IPRouterSettings.ListenIPAddress))
+            if (IPHelper.FindLanAddresses().Contains(IPRouterHelper.IPRouterSettings.IpAddress))
             {
                 // Drop before create so the old link is unsubscribed and disposed before the field
                 // is replaced.
@@ -67,7 +67,7 @@ namespace TaldaLor.IP.Router.Connection
             this.ipConnection = new TaldaLor.IP.Interface.Connection.IPConnection();
             this.ipConnection.DataReceived += new EventHandler<TaldaLor.IP.Interface.Connection.IPMessageReceivedEventArgs>(ipConnection_DataReceived);
 
-            System.Net.IPAddress localInterfaceIp = IPRouterHelper.IPRouterSettings.ListenIPAddress;
+            System.Net.IPAddress localInterfaceIp = IPRouterHelper.IPRouterSettings.IpAddress;
 
             // IP connection initialize
             this.ipConnection.Initialize(

@@ -181,7 +181,7 @@ namespace TaldaLor.IP.Router.Connection
             // retry at 9600 baud. The flag is cleared first, and that retry does not rearm the
             // window, so a second close cannot loop. The swallowed Closed state is never stored in
             // State or raised to subscribers.
-            if (this.isConnecting && state.ConnectionInfo == TaldaLor.Interface.Connection.ConnectionState.Closed)
+            if (this.isConnecting && state.State == EConnectionState.Disconnected)
             {
                 this.isConnecting = false;
 

@@ -88,7 +88,7 @@ namespace TaldaLor.IP.Router.Connection
                 }
                 const string str = "Could not find a USB-KNX-Device.";
                 log.Warn(str);
-                DoKnxConnectionStateChanged(new ConnectionState((EConnectionState.Disconnected), (ECableState.Missing)));
+                DoKnxConnectionStateChanged(new ConnectionState { State = EConnectionState.Disconnected, CableState = ECableState.Disconnected });
                 return new DriverResult(false, str);
             }
 

@@ -52,11 +52,11 @@ internal class FilterWorker
         return true;
       switch (this.groupAddressType)
       {
-        case GroupAddressType.OneLevel:
+        case GroupAddressType.Free:
           return FilterWorker.ForwardTelegramOneLevel(telegram, filterRules);
-        case GroupAddressType.TwoLevel:
+        case GroupAddressType.Prefixed:
           return FilterWorker.ForwardTelegramTwoLevel(telegram, filterRules);
-        case GroupAddressType.ThreeLevel:
+        case GroupAddressType.ThreeLvl:
           return FilterWorker.ForwardTelegramThreeLevel(telegram, filterRules);
         // An unrecognised address type blocks all group telegrams.
         default:
@@ -65,7 +65,7 @@ internal class FilterWorker
     }
 
     /// <summary>
-    /// One level: the first two bytes are decoded as a single value and tested against Range1 only.
+    /// One level: the first two bytes are decoded as a single value and tested against the first range only.
     /// The telegram needs at least two bytes.
     /// </summary>
     private static bool ForwardTelegramOneLevel(
@@ -75,7 +75,7 @@ internal class FilterWorker
       ushort num1 = telegram.DecodeUInt16(0);
       foreach (FilterRule filterRule in filterRules)
       {
-        FilterRange range = filterRule.Range1;
+        FilterRange range = filterRule.SrcRange;
         ushort num2;
         if (FilterWorker.ValueInRange(num1, range))
         {
@@ -109,8 +109,8 @@ internal class FilterWorker
       {
         ushort num3;
         int num4;
-        FilterRange range1 = filterRule.Range1;
-        FilterRange range2 = filterRule.Range2;
+        FilterRange range1 = filterRule.SrcRange;
+        FilterRange range2 = filterRule.DestRange;
         if (FilterWorker.ValueInRange(num1, range1))
         {
           num3 = 0;
@@ -146,9 +146,9 @@ internal class FilterWorker
       ushort num3 = (ushort)telegram[1];
       foreach (FilterRule fr in filterRules)
       {
-        FilterRange range1 = fr.Range1;
-        FilterRange range2 = fr.Range2;
-        FilterRange range3 = fr.Range3;
+        FilterRange range1 = fr.SrcRange;
+        FilterRange range2 = fr.DestRange;
+        FilterRange range3 = fr.ServiceTypes;
         int num4;
         int num5;
         int num6;

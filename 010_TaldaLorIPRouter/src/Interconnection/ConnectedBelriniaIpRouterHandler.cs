@@ -79,7 +79,7 @@ namespace TaldaLor.IP.Router.Interconnection
         private void InitializeConnectedRouters()
         {
             // zuerst initialisieren wir die Liste
-            connectedRouters = IPRouterHelper.IPRouterSettings.ConnectedRouters;
+            connectedRouters = IPRouterHelper.IPRouterSettings.TaldalorIpRouter;
 
             // dann erstellen wir einen Server der auf eingehende Nachrichten der verbundenen Router lauscht
             this.tcpServer = new TcpServer(new IPEndPoint(IPHelper.FindLanAddressOrLoopback(), IPRouterHelper.IPRouterSettings.TcpPort));

@@ -62,11 +62,9 @@ namespace TaldaLor.IP.Router.Routing
 
             routerIpConnection.DataReceived += routerIpConnection_DataReceived;
 
-            // The sender is built while filterWorker is still unassigned, so it receives the
-            // field's value at this point.
-            routingMessageSender = new RoutingMessageSender(rIpConnection, filterWorker);
-
             filterWorker = new FilterWorker(groupAddressType, listInboundFilters, listOutboundFilters);
+
+            routingMessageSender = new RoutingMessageSender(rIpConnection, filterWorker);
             running = true;
 
             runner = new Thread(Worker);

@@ -12,8 +12,9 @@ namespace TaldaLor.IP.Router.Settings
     #region IP
 
     public bool UseDHCP { get; set; }
-    public string IpAddress { get; set; }
-    public string SubnetMask { get; set; }
+    public IPAddress IpAddress { get; set; }
+    public IPAddress SubnetMask { get; set; }
+    public IPAddress DefaultGateway { get; set; }
 
     #endregion IP
 
@@ -21,6 +22,15 @@ namespace TaldaLor.IP.Router.Settings
 
     public UsbDevice UsbDevice { get; set; }
     #endregion USB
+
+    #region TP
+
+    /// <summary>
+    /// Serial port of the TP interface; used when no USB device is set.
+    /// </summary>
+    public string COMPort { get; set; }
+
+    #endregion TP
 
     #region KNX
 
@@ -32,6 +42,9 @@ namespace TaldaLor.IP.Router.Settings
     /// incrementing the device part, and no channel may be given it.
     /// </summary>
     public IndividualAddress IndividualAddress { get; set; }
+    public byte[] DeviceSerial { get; set; }
+    public ushort RoutingBusyWaitTimeMs { get; set; }
+    public int NetworkMonitorPort { get; set; }
 
     #endregion KNX
 
@@ -58,6 +71,7 @@ namespace TaldaLor.IP.Router.Settings
     public int Direction { get; set; }
 
     public List<ConnectedBelriniaIpRouter> TaldalorIpRouter { get; set; }
+    public int TcpPort { get; set; }
 
     #endregion Interconnection Router
 

@@ -130,7 +130,7 @@ namespace TaldaLor.IP.Router.Tunnelling
         /// <param name="e">TUNNELLING_REQUEST received from client</param>
         private void routerIpConnection_DataReceived(object sender, IPMessageReceivedEventArgs e)
         {
-            if (e.LocalEndPoint.Address.Equals(IPRouterHelper.IPRouterSettings.MULTICAST_IP_ADDRESS) ||
+            if (e.LocalEndPoint.Address.Equals(IPRouterHelper.IPRouterSettings.RoutingMulticastAddress) ||
                 e.LocalEndPoint.Address.Equals(Interface.Constants.MULTICAST_IP_ADDRESS))
             {
                 return;
@@ -598,7 +598,7 @@ namespace TaldaLor.IP.Router.Tunnelling
                 case DeviceObjectPID.SERIAL_NUMBER:
                     var propertyReadConSerialNumber = new CEmiPropertyReadConfirm(cEmiPropertyReadRequest.ObjectType,
                         cEmiPropertyReadRequest.ObjectInstance, cEmiPropertyReadRequest.PropertyId, cEmiPropertyReadRequest.NumberOfElements,
-                        cEmiPropertyReadRequest.StartIndex, Common.Constants.KNX_SERIAL_NUMBER).Encode();
+                        cEmiPropertyReadRequest.StartIndex, IPRouterHelper.IPRouterSettings.DeviceSerial).Encode();
                     connection.EnqueueDeviceConfigurationRequestMessage(propertyReadConSerialNumber);
                     break;
 
@@ -643,7 +643,7 @@ namespace TaldaLor.IP.Router.Tunnelling
                 case KNXNetIPParameterPID.KNXNETIP_DEVICE_KNX_INDIVIDUAL_ADDRESS:
                     response = new CEmiPropertyReadConfirm(cEmiPropertyReadRequest.ObjectType,
                         cEmiPropertyReadRequest.ObjectInstance, cEmiPropertyReadRequest.PropertyId, cEmiPropertyReadRequest.NumberOfElements,
-                        cEmiPropertyReadRequest.StartIndex, IPRouterHelper.IPRouterSettings.KNX_INDIVIDUAL_ADDRESS.EncodeAddress()).Encode();
+                        cEmiPropertyReadRequest.StartIndex, IPRouterHelper.IPRouterSettings.IndividualAddress.EncodeAddress()).Encode();
                     break;
 
                 case KNXNetIPParameterPID.ADDITIONAL_INDIVIDUAL_ADDRESSES:
@@ -672,37 +672,37 @@ namespace TaldaLor.IP.Router.Tunnelling
                 case KNXNetIPParameterPID.CURRENT_IP_ADDRESS_IN_USE:
                     response = new CEmiPropertyReadConfirm(cEmiPropertyReadRequest.ObjectType, cEmiPropertyReadRequest.ObjectInstance,
                                  cEmiPropertyReadRequest.PropertyId, cEmiPropertyReadRequest.NumberOfElements,
-                                 cEmiPropertyReadRequest.StartIndex, IPRouterHelper.IPRouterSettings.IPAddress.GetAddressBytes()).Encode();
+                                 cEmiPropertyReadRequest.StartIndex, IPRouterHelper.IPRouterSettings.IpAddress.GetAddressBytes()).Encode();
                     break;
 
                 case KNXNetIPParameterPID.CURRENT_SUBNET_MASK:
                     response = new CEmiPropertyReadConfirm(cEmiPropertyReadRequest.ObjectType, cEmiPropertyReadRequest.ObjectInstance,
                                  cEmiPropertyReadRequest.PropertyId, cEmiPropertyReadRequest.NumberOfElements,
-                                 cEmiPropertyReadRequest.StartIndex, IPRouterHelper.IPRouterSettings.SUBNETMASK.GetAddressBytes()).Encode();
+                                 cEmiPropertyReadRequest.StartIndex, IPRouterHelper.IPRouterSettings.SubnetMask.GetAddressBytes()).Encode();
                     break;
 
                 case KNXNetIPParameterPID.CURRENT_DEFAULT_GATEWAY:
                     response = new CEmiPropertyReadConfirm(cEmiPropertyReadRequest.ObjectType, cEmiPropertyReadRequest.ObjectInstance,
                                  cEmiPropertyReadRequest.PropertyId, cEmiPropertyReadRequest.NumberOfElements,
-                                 cEmiPropertyReadRequest.StartIndex, IPRouterHelper.IPRouterSettings.STANDARD_GATEWAY.GetAddressBytes()).Encode();
+                                 cEmiPropertyReadRequest.StartIndex, IPRouterHelper.IPRouterSettings.DefaultGateway.GetAddressBytes()).Encode();
                     break;
 
                 case KNXNetIPParameterPID.IP_ADDRESS:
                     response = new CEmiPropertyReadConfirm(cEmiPropertyReadRequest.ObjectType, cEmiPropertyReadRequest.ObjectInstance,
                                  cEmiPropertyReadRequest.PropertyId, cEmiPropertyReadRequest.NumberOfElements,
-                                 cEmiPropertyReadRequest.StartIndex, IPRouterHelper.IPRouterSettings.IPAddress.GetAddressBytes()).Encode();
+                                 cEmiPropertyReadRequest.StartIndex, IPRouterHelper.IPRouterSettings.IpAddress.GetAddressBytes()).Encode();
                     break;
 
                 case KNXNetIPParameterPID.SUBNET_MASK:
                     response = new CEmiPropertyReadConfirm(cEmiPropertyReadRequest.ObjectType, cEmiPropertyReadRequest.ObjectInstance,
                                  cEmiPropertyReadRequest.PropertyId, cEmiPropertyReadRequest.NumberOfElements,
-                                 cEmiPropertyReadRequest.StartIndex, IPRouterHelper.IPRouterSettings.SUBNETMASK.GetAddressBytes()).Encode();
+                                 cEmiPropertyReadRequest.StartIndex, IPRouterHelper.IPRouterSettings.SubnetMask.GetAddressBytes()).Encode();
                     break;
 
                 case KNXNetIPParameterPID.DEFAULT_GATEWAY:
                     response = new CEmiPropertyReadConfirm(cEmiPropertyReadRequest.ObjectType, cEmiPropertyReadRequest.ObjectInstance,
                             cEmiPropertyReadRequest.PropertyId, cEmiPropertyReadRequest.NumberOfElements,
-                            cEmiPropertyReadRequest.StartIndex, IPRouterHelper.IPRouterSettings.STANDARD_GATEWAY.GetAddressBytes()).Encode();
+                            cEmiPropertyReadRequest.StartIndex, IPRouterHelper.IPRouterSettings.DefaultGateway.GetAddressBytes()).Encode();
                     break;
 
                 case KNXNetIPParameterPID.KNXNETIP_DEVICE_MAC_ADDRESS:
@@ -720,7 +720,7 @@ namespace TaldaLor.IP.Router.Tunnelling
                 case KNXNetIPParameterPID.ROUTING_MULTICAST_ADDRESS:
                     response = new CEmiPropertyReadConfirm(cEmiPropertyReadRequest.ObjectType, cEmiPropertyReadRequest.ObjectInstance,
                                  cEmiPropertyReadRequest.PropertyId, cEmiPropertyReadRequest.NumberOfElements,
-                                 cEmiPropertyReadRequest.StartIndex, IPRouterHelper.IPRouterSettings.MULTICAST_IP_ADDRESS.GetAddressBytes()).Encode();
+                                 cEmiPropertyReadRequest.StartIndex, IPRouterHelper.IPRouterSettings.RoutingMulticastAddress.GetAddressBytes()).Encode();
                     break;
 
                 case KNXNetIPParameterPID.TTL:
@@ -896,7 +896,7 @@ namespace TaldaLor.IP.Router.Tunnelling
             }
 
             //knx connection: hmm? not connected, but could this happen?
-            if (knxConnection.State.Status == TaldaLor.Interface.CommonType.Status.NotConnected || knxConnection.State.CableState == ECableState.NotAttached)
+            if (knxConnection.State.State == EConnectionState.Disconnected || knxConnection.State.CableState == ECableState.Disconnected)
             {
                 log.Warn("Connection state response: knx connection is not available");
                 return ConnectionStateResponseStatus.E_KNX_CONNECTION;
@@ -990,12 +990,12 @@ namespace TaldaLor.IP.Router.Tunnelling
                 var deviceInfo = new DeviceInfo();
                 deviceInfo.KNXMedium = KNXMedium.TP1;
                 deviceInfo.DeviceStatus = DeviceStatus.NoConnectionEstablished;
-                deviceInfo.KNXAddress = IPRouterHelper.IPRouterSettings.KNX_INDIVIDUAL_ADDRESS;
+                deviceInfo.KNXAddress = IPRouterHelper.IPRouterSettings.IndividualAddress;
                 deviceInfo.ProjectInstallationIdentifier = new ProjectInstallationIdentifier();
-                deviceInfo.KNXSerialNumber = Common.Constants.KNX_SERIAL_NUMBER;
-                deviceInfo.MulticastAddress = IPRouterHelper.IPRouterSettings.MULTICAST_IP_ADDRESS;
+                deviceInfo.KNXSerialNumber = IPRouterHelper.IPRouterSettings.DeviceSerial;
+                deviceInfo.MulticastAddress = IPRouterHelper.IPRouterSettings.RoutingMulticastAddress;
                 deviceInfo.MacAddress = IPHelper.GetMACAddress();
-                deviceInfo.FriendlyName = IPRouterHelper.IPRouterSettings.FRIENDLY_NAME;
+                deviceInfo.FriendlyName = IPRouterHelper.IPRouterSettings.FriendlyName;
 
                 var serviceFamilies = new SupportedServiceFamilies();
                 serviceFamilies.ServiceFamilyItems.Add(new ServiceFamilyItem(Interface.ProtocolData.ServiceFamily.ServiceType.CORE_SERVICE, (byte)0x01));
@@ -1005,8 +1005,8 @@ namespace TaldaLor.IP.Router.Tunnelling
 
                 var manufacturerData = new ManufacturerData();
                 manufacturerData.ManufacturerID = Interface.Constants.TALDALOR_MANUFACTURERCODE;
-                manufacturerData.IPAddress = IPRouterHelper.IPRouterSettings.IPAddress;
-                manufacturerData.NetworkMonitorPort = IPRouterHelper.IPRouterSettings.NETWORK_MONITOR_PORT;
+                manufacturerData.IPAddress = IPRouterHelper.IPRouterSettings.IpAddress;
+                manufacturerData.NetworkMonitorPort = IPRouterHelper.IPRouterSettings.NetworkMonitorPort;
 
                 return new DescriptionResponseCommand(deviceInfo, serviceFamilies, manufacturerData,
                     false, routerIpConnection.rw.LocalEndPoint, debugMonitor);
@@ -1039,7 +1039,7 @@ namespace TaldaLor.IP.Router.Tunnelling
         private static byte[] GetEncodedFriendlyNamePart(int numberOfElements, int startIndex)
         {
             byte[] result = new byte[numberOfElements];
-            var friendlyNameBytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(IPRouterHelper.IPRouterSettings.FRIENDLY_NAME);
+            var friendlyNameBytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(IPRouterHelper.IPRouterSettings.FriendlyName);
             int s = startIndex - 1;
             if (s < friendlyNameBytes.Length)
             {
