@@ -47,9 +47,9 @@ namespace TaldaLor.IP.Router
         /// </summary>
         private void routerIpConnection_DataReceived(object sender, IPMessageReceivedEventArgs e)
         {
-            // Only datagrams whose remote address equals the multicast address are considered;
-            // every other sender is ignored before any parsing.
-            if (!e.RemoteEndPoint.Address.Equals(Interface.Constants.MulticastAddress))
+            // Only datagrams sent to the multicast group are considered; everything else is
+            // ignored before any parsing.
+            if (!e.PacketInformation.Address.Equals(Interface.Constants.DEFAULT_MULTICAST_ADDRESS))
                 return;
 
             lock (this.bufferLock)
@@ -77,13 +77,13 @@ namespace TaldaLor.IP.Router
 
                         // The reply goes to the endpoint named inside the request, not to the
                         // sender of the datagram.
-                        res = new IPEndPoint(search.HostProtocolAddress.Address, search.HostProtocolAddress.Port);
+                        res = new IPEndPoint(search.DiscoveryEndpoint.IPAddress, search.DiscoveryEndpoint.PortNumber);
                         log.Info("TODO: reply with ProtocolCode.IPv4TCP: {0}", BitConverter.ToString(e.Data));
 
                         command = this.GetSearchResponseCommand(res);
-                        log.Debug("indication response created: {0}, {1}", command.RemoteEndPoint, BitConverter.ToString(command.Data));
+                        log.Debug("indication response created: {0}, {1}", command.Destination, BitConverter.ToString(command.CommandData));
 
-                        this.routerIpConnection.Client.SendData(command.RemoteEndPoint, command.Data);
+                        this.routerIpConnection.IPConnection.SendData(command.Destination, command.CommandData);
                     }
                 }
             }
@@ -96,7 +96,7 @@ namespace TaldaLor.IP.Router
         {
             // The local endpoint of the client is advertised, so the reply carries the address the
             // requester should use to contact this router.
-            var HPAI = new Interface.ProtocolData.HPAI.HostProtocolAddressInformation(routerIpConnection.Client.LocalEndPoint);
+            var HPAI = new Interface.ProtocolData.HPAI.HostProtocolAddressInformation(routerIpConnection.IPConnection.LocalEndPoint);
 
             var DeviceInfo = new DeviceInfo();
             DeviceInfo.KNXMedium = IPRouterConstants.KNX_MEDIUM;
@@ -105,19 +105,19 @@ namespace TaldaLor.IP.Router
             // A fresh identifier is used here; the fixed project installation bytes in
             // IPRouterConstants are not applied.
             DeviceInfo.ProjectInstallationIdentifier = new ProjectInstallationIdentifier();
-            DeviceInfo.DeviceFriendlyName = IPRouterHelper.IPRouterSettings.FriendlyName;
-            DeviceInfo.KNXAddress = IPRouterHelper.IPRouterSettings.RoutingMulticastAddress;
+            DeviceInfo.FriendlyName = IPRouterHelper.IPRouterSettings.FriendlyName;
+            DeviceInfo.RoutingMulticastAddress = IPRouterHelper.IPRouterSettings.RoutingMulticastAddress;
             DeviceInfo.MACAddress = IPHelper.GetMACAddress();
-            DeviceInfo.DeviceSerial = IPRouterHelper.IPRouterSettings.DeviceSerial;
+            DeviceInfo.SerialNumber = IPRouterHelper.IPRouterSettings.DeviceSerial;
 
             // Each advertised service family is listed with version 1.
             var SSF = new SupportedServiceFamilies();
-            SSF.Items.Add(new ServiceFamilyItem(ServiceType.CoreService, 1));
-            SSF.Items.Add(new ServiceFamilyItem(ServiceType.TunnelingService, 1));
-            SSF.Items.Add(new ServiceFamilyItem(ServiceType.RoutingService, 1));
-            SSF.Items.Add(new ServiceFamilyItem(ServiceType.ManagementService, 1));
+            SSF.ServiceFamilies.Add(new ServiceFamilyItem(ServiceType.Core, 1));
+            SSF.ServiceFamilies.Add(new ServiceFamilyItem(ServiceType.Tunnelling, 1));
+            SSF.ServiceFamilies.Add(new ServiceFamilyItem(ServiceType.Routing, 1));
+            SSF.ServiceFamilies.Add(new ServiceFamilyItem(ServiceType.DeviceManagement, 1));
 
-            return new SearchResponseCommand(HPAI, DeviceInfo, SSF, false, routerIpConnection.Client.LocalEndPoint, res);
+            return new SearchResponseCommand(HPAI, DeviceInfo, SSF, false, routerIpConnection.IPConnection.LocalEndPoint, res);
         }
 
         #endregion //Methods

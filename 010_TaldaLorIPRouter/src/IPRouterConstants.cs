@@ -14,7 +14,7 @@ namespace TaldaLor.IP.Router
         /// Fixed values reported in the device description of search responses.
         /// </summary>
         internal const KNXMedium KNX_MEDIUM = KNXMedium.TP1;
-        internal const DeviceStatus DEVICE_STATUS = DeviceStatus.CONFIGURATION_VALID;
+        internal const DeviceStatus DEVICE_STATUS = DeviceStatus.NormalMode;
         /// <summary>
         /// Framing for the serial link to the bus: 8 data bits, one stop bit, even parity.
         /// </summary>

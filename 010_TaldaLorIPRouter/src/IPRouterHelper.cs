@@ -59,7 +59,7 @@ namespace TaldaLor.IP.Router
         /// </summary>
         internal static IPEndPoint CreateEndPoint(HostProtocolAddressInformation HPAI)
         {
-            return new IPEndPoint(HPAI.Address, HPAI.Port);
+            return new IPEndPoint(HPAI.IPAddress, HPAI.PortNumber);
         }
 
         /// <summary>

@@ -312,7 +312,7 @@ namespace TaldaLor.IP.Router
                                                        // indication counts as false.
                                                        _tcpClient.DataReceived -= _tcpChallengingResponseReceived;
 
-                                                       var _testIndication = ConnectedRouterTestIndication.TryParse(_e.Message);
+                                                       var _testIndication = ConnectedRouterTestIndication.TryParse(_e.Data);
                                                        _tcs.TrySetResult(_testIndication != null);
 
                                                        _cleanUp();
@@ -322,7 +322,7 @@ namespace TaldaLor.IP.Router
                    // would be missed, and the test then ends false after the timeout.
                    _tcpClient.Connect(new IPEndPoint(ipAddress, port));
                    _tcpClient.DataReceived += _tcpChallengingResponseReceived;
-                   _tcpClient.Send(new ConnectedRouterTestCommand().Data);
+                   _tcpClient.Send(new ConnectedRouterTestCommand().CommandData);
 
                    // The test waits the full timeout even if a reply came earlier.
                    // TrySetResult(false) only takes effect when no reply arrived first, because

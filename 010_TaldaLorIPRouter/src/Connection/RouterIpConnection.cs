@@ -26,6 +26,11 @@ namespace TaldaLor.IP.Router.Connection
 
         public bool UseRoutingBusyFlag { get; private set; }
 
+        /// <summary>
+        /// True while the socket is bound.
+        /// </summary>
+        public bool IsConnected => this.ipConnection?.LocalEndPoint != null;
+
         public RouterIpConnection(bool useRoutingbusyFlag)
         {
             this.CreateIpConnection(useRoutingbusyFlag);
@@ -71,7 +76,7 @@ namespace TaldaLor.IP.Router.Connection
 
             // IP connection initialize
             this.ipConnection.Initialize(
-                new System.Net.IPEndPoint(localInterfaceIp, Constants.IP_Port),
+                new System.Net.IPEndPoint(localInterfaceIp, Constants.DEFAULT_LISTENING_PORT_NUMBER),
                 IPRouterHelper.GetMulticastAddresses());
         }
 

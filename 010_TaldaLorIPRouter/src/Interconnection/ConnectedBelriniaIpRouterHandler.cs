@@ -172,9 +172,9 @@ namespace TaldaLor.IP.Router.Interconnection
                 tcpServer.Send(e.RemoteEndPoint as IPEndPoint, new ConnectedRouterSynchronizeResponseCommand().GetBytes());
 
                 // Event auslösen
-                DoConnectedRouterSynchronizeIndicationReceived(new ConnectedRouterSynchronizeEventArgs(connectedRouterSynchronizeRequestIndication.LocalEndPoint,
-                                                                                                       connectedRouterSynchronizeRequestIndication.RoutingCount,
-                                                                                                       connectedRouterSynchronizeRequestIndication.FilterTables));
+                DoConnectedRouterSynchronizeIndicationReceived(new ConnectedRouterSynchronizeEventArgs(connectedRouterSynchronizeRequestIndication.Address,
+                                                                                                       connectedRouterSynchronizeRequestIndication.Port,
+                                                                                                       connectedRouterSynchronizeRequestIndication.FilterSettings));
             }
             else if (indication is ConnectedRouterDeleteIndication connectedRouterDeleteIndication)
             {
@@ -183,12 +183,12 @@ namespace TaldaLor.IP.Router.Interconnection
                 // Zugriff muss geschützt werden
                 lock (connectedRoutersLock)
                 {
-                    var router = FindRouter(connectedRouterDeleteIndication.LocalIPAddress, connectedRouterDeleteIndication.TcpPort);
+                    var router = FindRouter(connectedRouterDeleteIndication.Address, connectedRouterDeleteIndication.Port);
 
                     if (router != null)
                         connectedRouters.Remove(router);
 
-                    DoConnectedRouterDeleteIndicationReceived(new IPEndPoint(connectedRouterDeleteIndication.LocalIPAddress, connectedRouterDeleteIndication.TcpPort));
+                    DoConnectedRouterDeleteIndicationReceived(new IPEndPoint(connectedRouterDeleteIndication.Address, connectedRouterDeleteIndication.Port));
                 }
             }
             else

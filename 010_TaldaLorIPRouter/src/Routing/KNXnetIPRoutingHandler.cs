@@ -35,7 +35,7 @@ namespace TaldaLor.IP.Router.Routing
         private ConcurrentQueue<object> bufferQueue = new ConcurrentQueue<object>();
         private bool running;
         private Thread runner;
-        private readonly IPEndPoint destinationEndPoint = new IPEndPoint(IPRouterHelper.IPRouterSettings.RoutingMulticastAddress, Constants.KnxNetIpPort);
+        private readonly IPEndPoint destinationEndPoint = new IPEndPoint(IPRouterHelper.IPRouterSettings.RoutingMulticastAddress, Constants.DEFAULT_MULTICAST_PORT_NUMBER);
         /// <summary>
         /// This holds the time the last routing-lost message was sent, which is rate limited by the
         /// interval below.
@@ -123,22 +123,10 @@ namespace TaldaLor.IP.Router.Routing
 
                 if (message is TelegramMessage)
                 {
-                    switch ((message as TelegramMessage).PEmiMessageCode)
-                    {
-                        case PEmiMessageCode.PM_CONNECTION_LOST:
-                            log.Debug("TelegramMessage.PM_CONNECTION_LOST");
-                            break;
-                        // Both confirmations and indications from the bus are queued as plain
-                        // telegrams. HandleKNXTelegram later forwards each of them to the
-                        // multicast group.
-                        case PEmiMessageCode.L_DATA_CON:
-                        case PEmiMessageCode.L_DATA_IND:
-                            bufferQueue.Enqueue((message as TelegramMessage).Telegram);
-                            break;
-                        default:
-                            log.DebugFormat($"unknown Message from Knx '{message}'");
-                            break;
-                    }
+                    // Bus telegrams (confirmations and indications alike) are queued as plain
+                    // telegrams. HandleKNXTelegram later forwards each of them to the multicast
+                    // group. A lost connection arrives as a ConnectionStateMessage instead.
+                    bufferQueue.Enqueue((message as TelegramMessage).Telegram);
                 }
                 else
                 {
@@ -152,9 +140,9 @@ namespace TaldaLor.IP.Router.Routing
         /// </summary>
         private void routerIpConnection_DataReceived(object sender, IPMessageReceivedEventArgs e)
         {
-            // Only datagrams whose source address equals the routing multicast address are
-            // handled. Everything else arriving on this connection is ignored.
-            if (e.SourceIPEndPoint.Address.Equals(IPRouterHelper.IPRouterSettings.RoutingMulticastAddress))
+            // Only datagrams sent to the routing multicast group are handled. Everything else
+            // arriving on this connection is ignored.
+            if (e.PacketInformation.Address.Equals(IPRouterHelper.IPRouterSettings.RoutingMulticastAddress))
             {
 
                 lock (bufferLock)
@@ -165,7 +153,7 @@ namespace TaldaLor.IP.Router.Routing
                         return;
                     }
 
-                    BaseIndication indication = IndicationParser.TryParse(e.DataEndPoint);
+                    BaseIndication indication = IndicationParser.TryParse(e.Data);
 
                     if (indication != null)
                     {
@@ -249,11 +237,11 @@ namespace TaldaLor.IP.Router.Routing
         /// </summary>
         private void HandleRoutingIndication(RoutingIndication obj)
         {
-            log.InfoFormat("HandleRoutingIndication '{0}'", BitConverter.ToString(obj.RawData));
+            log.InfoFormat("HandleRoutingIndication '{0}'", BitConverter.ToString(obj.IndicationData));
 
             if (obj.LDataService == null)
             {
-                log.WarnFormat("RoutingIndication without LDataService '{0}'", BitConverter.ToString(obj.RawData));
+                log.WarnFormat("RoutingIndication without LDataService '{0}'", BitConverter.ToString(obj.IndicationData));
                 return;
             }
 
@@ -271,7 +259,7 @@ namespace TaldaLor.IP.Router.Routing
                     case IndividualAddress temp when temp.Area == IPRouterHelper.IPRouterSettings.IndividualAddress.Area:
                         return;
                     default:
-                        log.InfoFormat("Drop routed indication for '{0}'", BitConverter.ToString(obj.RawData));
+                        log.InfoFormat("Drop routed indication for '{0}'", BitConverter.ToString(obj.IndicationData));
                         return;
                 }
             }
@@ -286,7 +274,7 @@ namespace TaldaLor.IP.Router.Routing
             // or the tunnelling clients.
             if (telegram.RoutingCounter == 0)
             {
-                log.InfoFormat("Drop telegram with 'RoutingCounter == 0' RoutingIndication for '{0}'", obj.RawData);
+                log.InfoFormat("Drop telegram with 'RoutingCounter == 0' RoutingIndication for '{0}'", obj.IndicationData);
                 return;
             }
 
@@ -324,9 +312,9 @@ namespace TaldaLor.IP.Router.Routing
         /// </summary>
         private void HandleRoutingBusyIndication(RoutingBusyIndication obj)
         {
-            log.InfoFormat("HandleRoutingBusyIndication '{0}'", BitConverter.ToString((obj as RoutingBusyIndication).RawData));
+            log.InfoFormat("HandleRoutingBusyIndication '{0}'", BitConverter.ToString((obj as RoutingBusyIndication).IndicationData));
 
-            routingMessageSender.RoutingBusyReceived((obj as RoutingBusyIndication).BusyWaitTime);
+            routingMessageSender.RoutingBusyReceived((obj as RoutingBusyIndication).WaitTime);
         }
         private void HandleKNXTelegram(Telegram instance)
         {
@@ -368,7 +356,7 @@ namespace TaldaLor.IP.Router.Routing
             }
 
             // Create a lan indication and send it to lan_endpoint.
-            var indication = new RoutingIndicationCommand(instance, routerIpConnection.Socket.LocalEndPoint, destinationEndPoint);
+            var indication = new RoutingIndicationCommand(instance, routerIpConnection.IPConnection.LocalEndPoint, destinationEndPoint);
 
             routingMessageSender.SendMessageToRoutingMulticastAddress(indication);
 

@@ -144,22 +144,22 @@ namespace TaldaLor.IP.Router.Routing
             // nothing goes out through a connection that has been released.
             if (this.disposing)
             {
-                log.Info(nameof(SendMessageToRoutingMulticastAddress) + " message not processed - RoutingMessageSender is disposing or disposed -> data[hex]:{0}", BitConverter.ToString(baseCommand.DataBytes));
+                log.Info(nameof(SendMessageToRoutingMulticastAddress) + " message not processed - RoutingMessageSender is disposing or disposed -> data[hex]:{0}", BitConverter.ToString(baseCommand.CommandData));
                 return;
             }
             else
             {
                 // Telegrams the filter rejects are dropped silently; only those it forwards are
                 // sent or queued.
-                if (this.filterWorker.ForwardOutboundTelegram(baseCommand.Cemi.DestinationAddressType, baseCommand.Cemi.DestinationAddress))
+                if (this.filterWorker.ForwardOutboundTelegram(baseCommand.Telegram.DestinationAddressType, baseCommand.Telegram.DestinationAddress))
                 {
                     // Sending directly while the queue still holds telegrams would overtake them,
                     // so a non-empty queue forces buffering even after the busy counter has fallen
                     // back to zero.
                     if (this.busyCounter <= 0 && this.bufferQueue.Count <= 0)
                     {
-                        log.Debug(nameof(SendMessageToRoutingMulticastAddress) + " send  -> data[hex]:{0}", BitConverter.ToString(baseCommand.DataBytes));
-                        this.routerIpConnection.rw.SendData(baseCommand.EndPoint, baseCommand.DataBytes);
+                        log.Debug(nameof(SendMessageToRoutingMulticastAddress) + " send  -> data[hex]:{0}", BitConverter.ToString(baseCommand.CommandData));
+                        this.routerIpConnection.IPConnection.SendData(baseCommand.Destination, baseCommand.CommandData);
                     }
                     else
                     {
@@ -307,8 +307,8 @@ namespace TaldaLor.IP.Router.Routing
                 log.Error("unable to get Object from bufferQueue.TryDequeue");
                 throw new ConcurrentQueueTryDequeueException();
             }
-            log.Debug("SendMessageFromQueue (size:{queueSize}) -> data[hex]:{data}", this.bufferQueue.Count, BitConverter.ToString(d.DataBytes));
-            this.routerIpConnection.rw.SendData(d.EndPoint, d.DataBytes);
+            log.Debug("SendMessageFromQueue (size:{queueSize}) -> data[hex]:{data}", this.bufferQueue.Count, BitConverter.ToString(d.CommandData));
+            this.routerIpConnection.IPConnection.SendData(d.Destination, d.CommandData);
         }
 
         /// <summary>

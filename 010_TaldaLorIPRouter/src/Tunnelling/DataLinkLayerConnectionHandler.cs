@@ -73,17 +73,17 @@ namespace TaldaLor.IP.Router.Tunnelling
 
             switch (telegram.TelegramCommandType)
             {
-                case CEmiMessageCode.L_Data_Connect:
+                case TelegramCommandType.Connect:
                     AddConnection(IndividualAddress.Parse(telegram.DestinationAddress));
                     // The connect goes to the bus after the entry exists, so bus replies to it
                     // find a connection.
                     knxConnection.SendMessage(telegram);
                     break;
-                case CEmiMessageCode.L_Data_Disconnect:
+                case TelegramCommandType.Disconnect:
                     RemoveConnection(IndividualAddress.Parse(telegram.DestinationAddress));
                     knxConnection.SendMessage(telegram);
                     break;
-                case CEmiMessageCode.L_Data_Con:
+                case TelegramCommandType.Ack:
                     PositiveConfirmationReceived(ldataService, IndividualAddress.Parse(telegram.DestinationAddress));
                     break;
                 default:
@@ -102,17 +102,17 @@ namespace TaldaLor.IP.Router.Tunnelling
         /// </summary>
         internal void KnxMessageReceived(Telegram telegram)
         {
-            LDataService ldataInd = CEmiTelegramHandler.TelegramToLDataService(telegram, CEmiMessageCode.L_Data_Ind);
+            LDataService ldataInd = CEmiTelegramHandler.TelegramToLDataService(telegram, CEmiMessageCode.LDataInd);
 
             switch (telegram.TelegramCommandType)
             {
-                case CEmiMessageCode.L_Data_Disconnect:
+                case TelegramCommandType.Disconnect:
                     RemoveConnection(telegram.SourceAddress);
                     // The connection is removed first, yet the disconnect is still passed on
                     // directly rather than queued.
                     SendMesage(ldataInd, telegram.SourceAddress);
                     break;
-                case CEmiMessageCode.L_Data_Con:
+                case TelegramCommandType.Ack:
                     PositiveConfirmationReceived(ldataInd, telegram.SourceAddress);
                     break;
                 default:

@@ -1,3 +1,4 @@
+using System.Linq;
 using TaldaLor.Common.Utils.CommonLogging;
 using TaldaLor.Interface;
 using TaldaLor.Interface.CommonType;
@@ -130,8 +131,8 @@ namespace TaldaLor.IP.Router.Tunnelling
         /// <param name="e">TUNNELLING_REQUEST received from client</param>
         private void routerIpConnection_DataReceived(object sender, IPMessageReceivedEventArgs e)
         {
-            if (e.LocalEndPoint.Address.Equals(IPRouterHelper.IPRouterSettings.RoutingMulticastAddress) ||
-                e.LocalEndPoint.Address.Equals(Interface.Constants.MULTICAST_IP_ADDRESS))
+            if (e.PacketInformation.Address.Equals(IPRouterHelper.IPRouterSettings.RoutingMulticastAddress) ||
+                e.PacketInformation.Address.Equals(Interface.Constants.DEFAULT_MULTICAST_ADDRESS))
             {
                 return;
             }
@@ -143,10 +144,10 @@ namespace TaldaLor.IP.Router.Tunnelling
                     log.Info("Indication was dropped because handler is disposing");
                     return;
                 }
-                var indication = IndicationParser.TryParse(e.Buffer);
+                var indication = IndicationParser.TryParse(e.Data);
                 if (indication == null)
                 {
-                    log.Warn("Received unknown data: {0}", BitConverter.ToString(e.Buffer));
+                    log.Warn("Received unknown data: {0}", BitConverter.ToString(e.Data));
                     return;
                 }
 
@@ -255,7 +256,7 @@ namespace TaldaLor.IP.Router.Tunnelling
             for (int i = tunnellingConnectionHandler.GetAllConnections(true).Count - 1;  i >= 0; i = i - 1)
             {
                 var connection = tunnellingConnectionHandler.GetAllConnections(true)[i];
-                if (DateTime.UtcNow > connection.LastReceivedTime.AddMilliseconds(Interface.Constants.CONNECTION_ALIVE_TIME))
+                if (DateTime.UtcNow > connection.LastReceivedTime.AddMilliseconds(Interface.Constants.KNX_NET_IP_SERVER_HEARTBEAT_REQUEST_TIMEOUT_MS))
                 {
                     connection.DropConnection("Connection->LastHeartbeat timeout");
                 }
@@ -266,7 +267,7 @@ namespace TaldaLor.IP.Router.Tunnelling
 
         private void HandleIPIndication(TunnellingIndication ipIndication)
         {
-            log.Info("Received indication {0}", BitConverter.ToString(ipIndication.Indication.BaseIndicationRaw));
+            log.Info("Received indication {0}", BitConverter.ToString(ipIndication.Indication.IndicationData));
 
             if (ipIndication.Indication is ConnectRequestIndication connectRequestIndication)
             {
@@ -322,13 +323,13 @@ namespace TaldaLor.IP.Router.Tunnelling
             var connectRequestIndication = entry.Indication as ConnectRequestIndication;
 
             if (connectRequestIndication.ConnectionRequestInformation == null ||
-                GetErrorConnectResponseStatus(connectRequestIndication) != ConnectResponseStatus.E_NO_ERROR)
+                GetErrorConnectResponseStatus(connectRequestIndication) != ConnectResponseStatus.NoError)
             {
                 log.Warn("Received connect indication with no connection request information or error in indication" +
-                    "received: {0}", BitConverter.ToString(connectRequestIndication.BaseIndicationRaw));
+                    "received: {0}", BitConverter.ToString(connectRequestIndication.IndicationData));
 
                 var errorConnectResponseCommand = GetErrorConnectResponseCommand(connectRequestIndication, GetErrorConnectResponseStatus(connectRequestIndication));
-                routerIpConnection.rw.SendData(errorConnectResponseCommand.DestinationEndpoint, errorConnectResponseCommand.BaseCommandRaw);
+                routerIpConnection.IPConnection.SendData(errorConnectResponseCommand.Destination, errorConnectResponseCommand.CommandData);
                 return;
             }
 
@@ -341,26 +342,26 @@ namespace TaldaLor.IP.Router.Tunnelling
             if (connection == null)
             {
                 ConnectResponseCommand connectResponseCommand = GetErrorConnectResponseCommand(connectRequestIndication, responseStatus);
-                routerIpConnection.rw.SendData(connectResponseCommand.DestinationEndpoint, connectResponseCommand.BaseCommandRaw);
+                routerIpConnection.IPConnection.SendData(connectResponseCommand.Destination, connectResponseCommand.CommandData);
                 return;
             }
 
             //Create DataLinkLayerHandler
-            var dataLinkLayerConnectionHandler = new DataLinkLayerConnectionHandler(routerIpConnection.rw.LocalEndPoint, knxConnection,  connection, this);
+            var dataLinkLayerConnectionHandler = new DataLinkLayerConnectionHandler(routerIpConnection.IPConnection.LocalEndPoint, knxConnection,  connection, this);
 
             connection.DataLinkLayerConnectionHandler = dataLinkLayerConnectionHandler;
 
             //Setup HPAI information for router
-            var hostProtocolAddressInformation = new Interface.ProtocolData.HPAI.HostProtocolAddressInformation(routerIpConnection.rw.LocalEndPoint);
+            var hostProtocolAddressInformation = new Interface.ProtocolData.HPAI.HostProtocolAddressInformation(routerIpConnection.IPConnection.LocalEndPoint);
  
             var connectionResponseData = GetConnectionResponseData(connectRequestIndication.ConnectionRequestInformation, connection);
 
             var connectResponseCommandSend = new ConnectResponseCommand(connection.CommunicationChannelID,
-                 ConnectResponseStatus.E_NO_ERROR, hostProtocolAddressInformation, connectionResponseData, connection.IsNat,
-                     routerIpConnection.rw.LocalEndPoint, connection.ControlEndPoint);
+                 ConnectResponseStatus.NoError, hostProtocolAddressInformation, connectionResponseData, connection.IsNat,
+                     routerIpConnection.IPConnection.LocalEndPoint, connection.ControlEndPoint);
 
             //Send ConnectResponse
-            routerIpConnection.rw.SendData(connectResponseCommandSend.DestinationEndpoint, connectResponseCommandSend.BaseCommandRaw);
+            routerIpConnection.IPConnection.SendData(connectResponseCommandSend.Destination, connectResponseCommandSend.CommandData);
         }
 
         private void HandleDisconnectRequestIndication(TunnellingIndication entry)
@@ -369,12 +370,12 @@ namespace TaldaLor.IP.Router.Tunnelling
             var disconnectResponseStatus = tunnellingConnectionHandler.ReleaseConnection(disconnectRequestIndication.CommunicationChannelID);
 
             //Send response: but use sender endpoint when HPAI was set to 0.0.0.0
-            var responseEndpoint = disconnectRequestIndication.ControlEndopoint.IPAddress.Equals(IPAddress.Any)
+            var responseEndpoint = disconnectRequestIndication.ControlEndpoint.IPAddress.Equals(IPAddress.Any)
                                          ? entry.RemoteEndPoint
-                                         : IPRouterHelper.CreateEndPoint(disconnectRequestIndication.ControlEndopoint);
+                                         : IPRouterHelper.CreateEndPoint(disconnectRequestIndication.ControlEndpoint);
 
-            var disconnectResponseCommand = new DisconnectResponseCommand(disconnectRequestIndication.CommunicationChannelID, disconnectResponseStatus, routerIpConnection.rw.LocalEndPoint, responseEndpoint);
-            routerIpConnection.rw.SendData(disconnectResponseCommand.DestinationEndpoint, disconnectResponseCommand.BaseCommandRaw);
+            var disconnectResponseCommand = new DisconnectResponseCommand(disconnectRequestIndication.CommunicationChannelID, disconnectResponseStatus, routerIpConnection.IPConnection.LocalEndPoint, responseEndpoint);
+            routerIpConnection.IPConnection.SendData(disconnectResponseCommand.Destination, disconnectResponseCommand.CommandData);
         }
 
         private static void HandleDisconnectResponseIndication(TunnellingIndication entry)
@@ -392,11 +393,11 @@ namespace TaldaLor.IP.Router.Tunnelling
             ConnectionHeartbeatReceived(connection);
             ConnectionStateResponseStatus connectionStateResponseStatus = GetConnectionStateResponseStatus(connection, connectionStateRequestIndication.CommunicationChannelID);
 
-            var controlEndpoint = connection == null ? IPRouterHelper.CreateEndPoint(connectionStateRequestIndication.ControlEndopoint) : connection.ControlEndPoint;
+            var controlEndpoint = connection == null ? IPRouterHelper.CreateEndPoint(connectionStateRequestIndication.ControlEndpoint) : connection.ControlEndPoint;
 
             var connectionStateResponseCommand = new ConnectionStateResponseCommand(connectionStateRequestIndication.CommunicationChannelID,
-                            connectionStateResponseStatus, routerIpConnection.rw.LocalEndPoint, controlEndpoint);
-            routerIpConnection.rw.SendData(connectionStateResponseCommand.DestinationEndpoint, connectionStateResponseCommand.BaseCommandRaw);
+                            connectionStateResponseStatus, routerIpConnection.IPConnection.LocalEndPoint, controlEndpoint);
+            routerIpConnection.IPConnection.SendData(connectionStateResponseCommand.Destination, connectionStateResponseCommand.CommandData);
         }
 
         private void HandleTunnellingRequestIndication(TunnellingIndication entry)
@@ -420,8 +421,8 @@ namespace TaldaLor.IP.Router.Tunnelling
 
             //Send ack to client
             var tunnellingAckCommand = new TunnellingAckCommand(connection.CommunicationChannelID, tunnellingRequestIndication.SequenceCounter,
-                Interface.ProtocolData.ResponseStatus.TunnellingStatus.E_NO_ERROR, routerIpConnection.rw.LocalEndPoint, connection.DataEndPoint);
-            routerIpConnection.rw.SendData(tunnellingAckCommand.DestinationEndpoint, tunnellingAckCommand.BaseCommandRaw);
+                Interface.ProtocolData.ResponseStatus.TunnellingStatus.NoError, routerIpConnection.IPConnection.LocalEndPoint, connection.DataEndPoint);
+            routerIpConnection.IPConnection.SendData(tunnellingAckCommand.Destination, tunnellingAckCommand.CommandData);
 
             if (tunnellingRequestIndication.SequenceCounter != connection.ReceiveSequenceCounter)
             {
@@ -429,12 +430,12 @@ namespace TaldaLor.IP.Router.Tunnelling
             }
 
             //Handle telegram
-            var telegram = CEmiTelegramHandler.LDataServiceToTelegram(tunnellingRequestIndication.CEmiMessage);
+            var telegram = CEmiTelegramHandler.LDataServiceToTelegram(tunnellingRequestIndication.LDataService);
             DoTunnellingRequestReceived(telegram);
             if (telegram.DestinationAddressType == DestinationAddressType.GroupAddress)
             {
                 //handle on same DataLinkLayerConnection
-                connection.DataLinkLayerConnectionHandler.IPIndicationReceived(tunnellingRequestIndication.CEmiMessage, telegram);
+                connection.DataLinkLayerConnectionHandler.IPIndicationReceived(tunnellingRequestIndication.LDataService, telegram);
             }
             else
             {
@@ -442,7 +443,7 @@ namespace TaldaLor.IP.Router.Tunnelling
                 OnTelegramReceived(telegram);
 
                 log.Debug("Confirming tunnelling request {0}", tunnellingRequestIndication);
-                var confirmation = CEmiTelegramHandler.EncodeLDataConfirmResponse(tunnellingRequestIndication.CEmiMessage, connection.PhysicalAddress);
+                var confirmation = CEmiTelegramHandler.EncodeLDataConfirmResponse(tunnellingRequestIndication.LDataService, connection.PhysicalAddress);
                 connection.EnqueueTunnellingRequestMessage(confirmation);
 
                 knxConnection.SendMessage(telegram, true);
@@ -497,8 +498,8 @@ namespace TaldaLor.IP.Router.Tunnelling
 
             //Send ack to client
             var deviceConfigurationAckCommand = new DeviceConfigurationAckCommand(connection.CommunicationChannelID, deviceConfigurationRequestIndication.SequenceCounter,
-                DeviceConfigurationStatus.E_NO_ERROR, routerIpConnection.rw.LocalEndPoint, connection.DataEndPoint);
-            routerIpConnection.rw.SendData(deviceConfigurationAckCommand.DestinationEndpoint, deviceConfigurationAckCommand.BaseCommandRaw);
+                DeviceConfigurationStatus.NoError, routerIpConnection.IPConnection.LocalEndPoint, connection.DataEndPoint);
+            routerIpConnection.IPConnection.SendData(deviceConfigurationAckCommand.Destination, deviceConfigurationAckCommand.CommandData);
 
             if (deviceConfigurationRequestIndication.SequenceCounter != connection.ReceiveSequenceCounter)
             {
@@ -551,7 +552,7 @@ namespace TaldaLor.IP.Router.Tunnelling
 
             //IP Address could not be checked in host protocoll indication, it could be null/0.0.0.0
             //Use endpoint of socket connection
-            IPEndPoint controlEnpoint = new IPEndPoint(descriptionRequestIndication.ControlEndopoint.IPAddress, (int)descriptionRequestIndication.ControlEndopoint.Port);
+            IPEndPoint controlEnpoint = new IPEndPoint(descriptionRequestIndication.ControlEndpoint.IPAddress, (int)descriptionRequestIndication.ControlEndpoint.PortNumber);
             if (controlEnpoint.Address.Equals(IPAddress.Any))
             {
                 controlEnpoint = entry.RemoteEndPoint;
@@ -564,8 +565,8 @@ namespace TaldaLor.IP.Router.Tunnelling
                 return;
             }
 
-            log.Debug("Sending description response to {0}, {1}", descriptionResponseCommand.DestinationEndpoint, descriptionResponseCommand.BaseCommandRaw);
-            routerIpConnection.rw.SendData(descriptionResponseCommand.DestinationEndpoint, descriptionResponseCommand.BaseCommandRaw);
+            log.Debug("Sending description response to {0}, {1}", descriptionResponseCommand.Destination, descriptionResponseCommand.CommandData);
+            routerIpConnection.IPConnection.SendData(descriptionResponseCommand.Destination, descriptionResponseCommand.CommandData);
         }
 
         // object type device object (0) [core]
@@ -578,7 +579,7 @@ namespace TaldaLor.IP.Router.Tunnelling
                 case CEmiObjectType.DeviceObject:
                     HandleMPropReadReqDeviceObject(cEmiPropertyReadRequest, connection, deviceConfigurationRequestIndication);
                     break;
-                case CEmiObjectType.KnxnetIpParameterObject:
+                case CEmiObjectType.InterfaceObject:
                     HandleMPropReadReqKNXnetIPParameterObject(cEmiPropertyReadRequest, connection, deviceConfigurationRequestIndication);
                     break;
 
@@ -640,7 +641,7 @@ namespace TaldaLor.IP.Router.Tunnelling
                                     cEmiPropertyReadRequest.StartIndex, IPRouterConstants.PROJECT_INSTALLATION_ID).Encode();
                     break;
 
-                case KNXNetIPParameterPID.KNXNETIP_DEVICE_KNX_INDIVIDUAL_ADDRESS:
+                case KNXNetIPParameterPID.KNX_INDIVIDUAL_ADDRESS:
                     response = new CEmiPropertyReadConfirm(cEmiPropertyReadRequest.ObjectType,
                         cEmiPropertyReadRequest.ObjectInstance, cEmiPropertyReadRequest.PropertyId, cEmiPropertyReadRequest.NumberOfElements,
                         cEmiPropertyReadRequest.StartIndex, IPRouterHelper.IPRouterSettings.IndividualAddress.EncodeAddress()).Encode();
@@ -714,7 +715,7 @@ namespace TaldaLor.IP.Router.Tunnelling
                 case KNXNetIPParameterPID.SYSTEM_SETUP_MULTICAST_ADDRESS:
                     response = new CEmiPropertyReadConfirm(cEmiPropertyReadRequest.ObjectType, cEmiPropertyReadRequest.ObjectInstance,
                                  cEmiPropertyReadRequest.PropertyId, cEmiPropertyReadRequest.NumberOfElements,
-                                 cEmiPropertyReadRequest.StartIndex, Interface.Constants.MULTICAST_IP_ADDRESS.GetAddressBytes()).Encode();
+                                 cEmiPropertyReadRequest.StartIndex, Interface.Constants.DEFAULT_MULTICAST_ADDRESS.GetAddressBytes()).Encode();
                     break;
 
                 case KNXNetIPParameterPID.ROUTING_MULTICAST_ADDRESS:
@@ -738,13 +739,13 @@ namespace TaldaLor.IP.Router.Tunnelling
                 case KNXNetIPParameterPID.KNXNETIP_DEVICE_STATE:
                     response = new CEmiPropertyReadConfirm(cEmiPropertyReadRequest.ObjectType, cEmiPropertyReadRequest.ObjectInstance,
                                  cEmiPropertyReadRequest.PropertyId, cEmiPropertyReadRequest.NumberOfElements,
-                                 cEmiPropertyReadRequest.StartIndex, new byte[] { IPRouterHelper.GetDeviceState(knxConnection, routerIpConnection.rw) }).Encode();
+                                 cEmiPropertyReadRequest.StartIndex, new byte[] { IPRouterHelper.GetDeviceState(knxConnection, routerIpConnection.IPConnection) }).Encode();
                     break;
 
                 case KNXNetIPParameterPID.MSG_TRANSMIT_TO_IP:
                     response = new CEmiPropertyReadConfirm(cEmiPropertyReadRequest.ObjectType, cEmiPropertyReadRequest.ObjectInstance,
                                  cEmiPropertyReadRequest.PropertyId, cEmiPropertyReadRequest.NumberOfElements,
-                                 cEmiPropertyReadRequest.StartIndex, routerIpConnection.rw.NumberOfMessagesSent.Encode()).Encode();
+                                 cEmiPropertyReadRequest.StartIndex, routerIpConnection.IPConnection.NumberOfMessagesSent.Encode()).Encode();
                     break;
 
                 case KNXNetIPParameterPID.MSG_TRANSMIT_TO_KNX:
@@ -790,10 +791,14 @@ namespace TaldaLor.IP.Router.Tunnelling
         #region M_PropWrite.req
         private void HandleMPropWriteReq(DeviceConfigurationRequestIndication deviceConfigurationRequestIndication, TunnellingConnection connection)
         {
-            var cEmiPropertyWriteRequest = CEmiPropertyWriteRequest.Decode(deviceConfigurationRequestIndication.CEmiMessage);
+            // Same layout as CEmiPropertyWriteRequest.Encode writes: code, object type (low byte at
+            // 2), instance, PID, element count in the high nibble, 12-bit start index, data.
+            var m = deviceConfigurationRequestIndication.CEmiMessage;
+            var cEmiPropertyWriteRequest = new CEmiPropertyWriteRequest((CEmiObjectType)m[2], m[3], m[4], m[5] >> 4,
+                ((m[5] & 0x0f) << 8) | m[6], m.Skip(7).ToArray());
             switch (cEmiPropertyWriteRequest.ObjectType)
             {
-                case CEmiObjectType.KnxnetIpParameterObject:
+                case CEmiObjectType.InterfaceObject:
                     HandleMPropWriteReqKNXnetIPParameterObject(cEmiPropertyWriteRequest, connection, deviceConfigurationRequestIndication);
                     break;
 
@@ -873,7 +878,7 @@ namespace TaldaLor.IP.Router.Tunnelling
             {
                 return new Interface.ProtocolData.CRD.TunnellingConnectionResponseData()
                 {
-                    KNXAddress = tunnellingConnection.PhysicalAddress
+                    IndividualAddress = tunnellingConnection.PhysicalAddress
                 };
             }
 
@@ -892,48 +897,48 @@ namespace TaldaLor.IP.Router.Tunnelling
             if (tunnellingConnection == null)
             {
                 log.Warn("Connection state response for a not existing connection with communicationchannel {0}", communicationChannelId);
-                return ConnectionStateResponseStatus.E_CONNECTION_ID;
+                return ConnectionStateResponseStatus.ConnectionIDError;
             }
 
             //knx connection: hmm? not connected, but could this happen?
             if (knxConnection.State.State == EConnectionState.Disconnected || knxConnection.State.CableState == ECableState.Disconnected)
             {
                 log.Warn("Connection state response: knx connection is not available");
-                return ConnectionStateResponseStatus.E_KNX_CONNECTION;
+                return ConnectionStateResponseStatus.KNXConnectionError;
             }
 
-            return ConnectionStateResponseStatus.E_NO_ERROR;
+            return ConnectionStateResponseStatus.NoError;
         }
 
         private ConnectResponseCommand GetErrorConnectResponseCommand(ConnectRequestIndication connectRequestIndication, ConnectResponseStatus connectResponseStatus)
         {
-            var hostProtocolInformation = new HostProtocolAddressInformation(routerIpConnection.rw.LocalEndPoint);
+            var hostProtocolInformation = new HostProtocolAddressInformation(routerIpConnection.IPConnection.LocalEndPoint);
 
             var connectionResponseData = new TunnellingConnectionResponseData();
-            connectionResponseData.KNXAddress = new IndividualAddress();
+            connectionResponseData.IndividualAddress = new IndividualAddress();
 
             return new ConnectResponseCommand(0, connectResponseStatus, hostProtocolInformation,
                 connectionResponseData, connectRequestIndication.ControlEndpoint.IPAddress.Equals(IPAddress.Any),
-                routerIpConnection.rw.LocalEndPoint, IPRouterHelper.CreateEndPoint(connectRequestIndication.ControlEndpoint));
+                routerIpConnection.IPConnection.LocalEndPoint, IPRouterHelper.CreateEndPoint(connectRequestIndication.ControlEndpoint));
         }
         private static ConnectResponseStatus GetErrorConnectResponseStatus(ConnectRequestIndication connectRequestIndication)
         {
             //1.3 ConnectionType < version of supported service not implemented and not tested
-            if (!Enum.IsDefined(typeof(ConnectionType), connectRequestIndication.BaseIndicationRaw[6]))
+            if (!Enum.IsDefined(typeof(ConnectionType), connectRequestIndication.IndicationData[6]))
             {
-                return ConnectResponseStatus.E_CONNECTION_TYPE;
+                return ConnectResponseStatus.ConnectionTypeError;
             }
 
             //2 Check knxlayer if TUNNELING_CONNECTION and Test for TUNNELING_LAYER, BUT could be a undefined knx layer where we also may not connect! But still not connect in DeviceManagementConnection
-            if (connectRequestIndication.BaseIndicationRaw[6] == 0x04)
+            if (connectRequestIndication.IndicationData[6] == 0x04)
             {
-                if (connectRequestIndication.BaseIndicationRaw[8] != (byte)KNXLayer.TUNNEL_LINKLAYER)
+                if (connectRequestIndication.IndicationData[8] != (byte)TunnellingLayer.LinkLayer)
                 {
-                    return ConnectResponseStatus.E_TUNNELING_LAYER;
+                    return ConnectResponseStatus.ConnectionOptionError;
                 }
             }
 
-            return ConnectResponseStatus.E_NO_ERROR;
+            return ConnectResponseStatus.NoError;
         }
 
         private static void ConnectionHeartbeatReceived(TunnellingConnection tunnellingConnection)
@@ -989,27 +994,27 @@ namespace TaldaLor.IP.Router.Tunnelling
             {
                 var deviceInfo = new DeviceInfo();
                 deviceInfo.KNXMedium = KNXMedium.TP1;
-                deviceInfo.DeviceStatus = DeviceStatus.NoConnectionEstablished;
-                deviceInfo.KNXAddress = IPRouterHelper.IPRouterSettings.IndividualAddress;
+                deviceInfo.DeviceStatus = DeviceStatus.NormalMode;
+                deviceInfo.IndividualAddress = IPRouterHelper.IPRouterSettings.IndividualAddress;
                 deviceInfo.ProjectInstallationIdentifier = new ProjectInstallationIdentifier();
-                deviceInfo.KNXSerialNumber = IPRouterHelper.IPRouterSettings.DeviceSerial;
-                deviceInfo.MulticastAddress = IPRouterHelper.IPRouterSettings.RoutingMulticastAddress;
-                deviceInfo.MacAddress = IPHelper.GetMACAddress();
+                deviceInfo.SerialNumber = IPRouterHelper.IPRouterSettings.DeviceSerial;
+                deviceInfo.RoutingMulticastAddress = IPRouterHelper.IPRouterSettings.RoutingMulticastAddress;
+                deviceInfo.MACAddress = IPHelper.GetMACAddress();
                 deviceInfo.FriendlyName = IPRouterHelper.IPRouterSettings.FriendlyName;
 
                 var serviceFamilies = new SupportedServiceFamilies();
-                serviceFamilies.ServiceFamilyItems.Add(new ServiceFamilyItem(Interface.ProtocolData.ServiceFamily.ServiceType.CORE_SERVICE, (byte)0x01));
-                serviceFamilies.ServiceFamilyItems.Add(new ServiceFamilyItem(Interface.ProtocolData.ServiceFamily.ServiceType.DEVICE_MANAGEMENT_SERVICE, (byte)0x01));
-                serviceFamilies.ServiceFamilyItems.Add(new ServiceFamilyItem(Interface.ProtocolData.ServiceFamily.ServiceType.TUNNELLING_SERVICE, (byte)0x01));
-                serviceFamilies.ServiceFamilyItems.Add(new ServiceFamilyItem(Interface.ProtocolData.ServiceFamily.ServiceType.ROUTING_SERVICE, (byte)0x01));
+                serviceFamilies.ServiceFamilies.Add(new ServiceFamilyItem(Interface.ProtocolData.ServiceFamily.ServiceType.Core, (byte)0x01));
+                serviceFamilies.ServiceFamilies.Add(new ServiceFamilyItem(Interface.ProtocolData.ServiceFamily.ServiceType.DeviceManagement, (byte)0x01));
+                serviceFamilies.ServiceFamilies.Add(new ServiceFamilyItem(Interface.ProtocolData.ServiceFamily.ServiceType.Tunnelling, (byte)0x01));
+                serviceFamilies.ServiceFamilies.Add(new ServiceFamilyItem(Interface.ProtocolData.ServiceFamily.ServiceType.Routing, (byte)0x01));
 
                 var manufacturerData = new ManufacturerData();
-                manufacturerData.ManufacturerID = Interface.Constants.TALDALOR_MANUFACTURERCODE;
-                manufacturerData.IPAddress = IPRouterHelper.IPRouterSettings.IpAddress;
-                manufacturerData.NetworkMonitorPort = IPRouterHelper.IPRouterSettings.NetworkMonitorPort;
+                manufacturerData.ManufacturerID = Interface.Constants.TALDALOR_MANUFACTURER_CODE;
+                manufacturerData.Address = IPRouterHelper.IPRouterSettings.IpAddress;
+                manufacturerData.PortNumber = IPRouterHelper.IPRouterSettings.NetworkMonitorPort;
 
                 return new DescriptionResponseCommand(deviceInfo, serviceFamilies, manufacturerData,
-                    false, routerIpConnection.rw.LocalEndPoint, debugMonitor);
+                    false, routerIpConnection.IPConnection.LocalEndPoint, debugMonitor);
             }
             catch (Exception e)
             {

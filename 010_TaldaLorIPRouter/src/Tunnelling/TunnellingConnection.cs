@@ -105,8 +105,8 @@ namespace TaldaLor.IP.Router.Tunnelling
                 // TunnellingNoResponseFromClient, whatever the message says.
                 DisconnectRequestCommand disconnectRequest = new DisconnectRequestCommand(this.CommunicationChannelID,
                     new HostProtocolAddressInformation(ControlEndPoint), this.IsNat,
-                    ConnectionStateChangedReason.TunnellingNoResponseFromClient, routerIpConnection.rw.LocalEndPoint, ControlEndPoint);
-                routerIpConnection.rw.SendData(disconnectRequest.Data, disconnectRequest.RemoteEndPoint);
+                    ConnectionStateChangedReason.TunnellingNoResponseFromClient, routerIpConnection.IPConnection.LocalEndPoint, ControlEndPoint);
+                routerIpConnection.IPConnection.SendData(disconnectRequest.Destination, disconnectRequest.CommandData);
                 // Release comes after the send because it nulls ControlEndPoint, which the request
                 // needs.
                 this.ReleaseConnection();
@@ -121,7 +121,7 @@ namespace TaldaLor.IP.Router.Tunnelling
         {
             lock (enqueueCommandLock)
             {
-                commandQueue.EnqueueCommand(new TunnellingRequestCommand(CommunicationChannelID, SendSequenceCounter++, cEMI, this.routerIpConnection.rw.LocalEndPoint, DataEndPoint));
+                commandQueue.EnqueueCommand(new TunnellingRequestCommand(CommunicationChannelID, SendSequenceCounter++, cEMI, this.routerIpConnection.IPConnection.LocalEndPoint, DataEndPoint));
             }
         }
 
@@ -133,7 +133,7 @@ namespace TaldaLor.IP.Router.Tunnelling
         {
             lock (enqueueCommandLock)
             {
-                commandQueue.EnqueueCommand(new DeviceConfigurationRequestCommand(CommunicationChannelID, SendSequenceCounter++, cEMI, this.routerIpConnection.rw.LocalEndPoint, DataEndPoint));
+                commandQueue.EnqueueCommand(new DeviceConfigurationRequestCommand(CommunicationChannelID, SendSequenceCounter++, cEMI, this.routerIpConnection.IPConnection.LocalEndPoint, DataEndPoint));
             }
         }
 

@@ -1,3 +1,4 @@
+using TaldaLor.Interface.Connection;
 using TaldaLor.Common.Utils.CommonLogging;
 using TaldaLor.IP.Interface.Commands;
 using TaldaLor.IP.Interface.Indications;
@@ -104,12 +105,12 @@ namespace TaldaLor.IP.Router.Tunnelling
                         log.Warn("no current command for indication: {0}", indication);
                         return;
                     }
-                    if (tReq.CommunicationChannelID == tAck.CommunicationChannelID && tAck.TunnellingStatus == TaldaLor.IP.Interface.ProtocolData.ResponseStatus.TunnellingStatus.NoError)
+                    if (tReq.CommunicationChannelID == tAck.CommunicationChannelID && tAck.Status == TaldaLor.IP.Interface.ProtocolData.ResponseStatus.TunnellingStatus.NoError)
                     {
-                        // The acknowledged counter is stored as given; it is not compared with the
+                        // The ack is stored as the response; its counter is not compared with the
                         // counter that was sent.
-                        command.SequenceCounter = tAck.SequenceCounter;
-                        command.CommandFullfilled = true;
+                        command.ResponseData = tAck.IndicationData;
+                        command.WaitResponse = false;
                     }
                 }
                 else
@@ -123,10 +124,10 @@ namespace TaldaLor.IP.Router.Tunnelling
                             log.Warn("no current command for indication: {0}", indication);
                             return;
                         }
-                        if (dConfReq.CommunicationChannelID == dAck.CommunicationChannelID && dAck.DeviceConfigurationStatus == TaldaLor.IP.Interface.ProtocolData.ResponseStatus.DeviceConfigurationStatus.NoError)
+                        if (dConfReq.CommunicationChannelID == dAck.CommunicationChannelID && dAck.Status == TaldaLor.IP.Interface.ProtocolData.ResponseStatus.DeviceConfigurationStatus.NoError)
                         {
-                            command.SequenceCounter = dAck.SequenceCounter;
-                            command.CommandFullfilled = true;
+                            command.ResponseData = dAck.IndicationData;
+                            command.WaitResponse = false;
                         }
                     }
                     else
@@ -159,22 +160,22 @@ namespace TaldaLor.IP.Router.Tunnelling
                 if (commandQueue.IsEmpty)
                     return;
                 var command = commandQueue.First();
-                if (!command.CommandSent)
+                if (!command.Sent)
                 {
                     log.Info("send command {0}", command);
                     // A failed send disconnects the transport, but the frame is still marked sent
                     // and will time out as usual.
-                    if (!this.routerIpConnection.rw.SendData(command.Data, command.RemoteEndPoint).Success)
+                    if (!this.routerIpConnection.IPConnection.SendData(command.Destination, command.CommandData).Success)
                     {
-                        this.routerIpConnection.rw.Disconnect(ConnectionStateChangedReason.TunnellingInternalError);
+                        this.routerIpConnection.IPConnection.Disconnect(ConnectionStateChangedReason.TunnellingInternalError);
                     }
-                    command.CommandSent = true;
+                    command.Sent = true;
                     //Save the time sent
-                    command.CommandSentTime = DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond;
+                    command.TimeSent = DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond;
 
                     // An ack may have arrived during the send, so the frame can be removed at
                     // once.
-                    if (command.CommandFullfilled)
+                    if (!command.WaitResponse)
                     {
                         log.Info("dequeue command and start runner");
                         this.DequeueCommand(out command);
@@ -182,27 +183,27 @@ namespace TaldaLor.IP.Router.Tunnelling
                     return;
                 }
 
-                if (!command.CommandFullfilled)
+                if (command.WaitResponse)
                 {
                     var now = DateTime.UtcNow;
                     // For example, sent at 1000 ms with a wait of 1000 ms, a resend is due once
                     // the clock reads 2000 ms or later.
-                    if ((now.Ticks / TimeSpan.TicksPerMillisecond - (command.CommandSentTime + command.WaitingTimeforCommandFullfilled)) >= 0)
+                    if ((now.Ticks / TimeSpan.TicksPerMillisecond - (command.TimeSent + command.TimeoutMS)) >= 0)
                     {
                         // The head is removed before the drop is raised; the drop then stops the
                         // runner and empties the rest of the queue.
-                        if (command.Retry >= command.MaxRetries)
+                        if (command.NumberOfRetries >= command.MaxNumberOfRetries)
                         {
                             this.DequeueCommand(out command);
-                            DoDropTunnellingConnection(String.Format("remove connection: command not fullfilled: {0}", BitConverter.ToString(command.Data)));
+                            DoDropTunnellingConnection(String.Format("remove connection: command not fullfilled: {0}", BitConverter.ToString(command.CommandData)));
                             return;
                         }
-                        log.Info("command not fullfilled: {0} retry...", BitConverter.ToString(command.Data));
+                        log.Info("command not fullfilled: {0} retry...", BitConverter.ToString(command.CommandData));
                         // The resend is not checked for success; the next timeout covers a lost
                         // frame.
                         command.PrepareForResend();
-                        this.routerIpConnection.rw.SendData(command.Data, command.RemoteEndPoint);
-                        command.CommandSentTime = DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond;
+                        this.routerIpConnection.IPConnection.SendData(command.Destination, command.CommandData);
+                        command.TimeSent = DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond;
                     }
                     return;
                 }

@@ -51,15 +51,15 @@ namespace TaldaLor.IP.Router.Tunnelling
     internal ConnectResponseStatus TakeConnection(bool emptyRequest, HostProtocolAddressInformation ho,
       HostProtocolAddressInformation hd, System.Net.IPEndPoint rmiEndPoint, out TunnellingConnection usedConnection)
     {
-      if (ho.IpAddress.Equals(System.Net.IPAddress.Any) && hd.IpAddress.Equals(System.Net.IPAddress.Any))
-        log.Warn(Localization.ip_sender_rmi_connect_endpoint, ho.IpAddress, ho.PortNumber, hd.IpAddress, hd.PortNumber);
+      if (ho.IPAddress.Equals(System.Net.IPAddress.Any) && hd.IPAddress.Equals(System.Net.IPAddress.Any))
+        log.Warn(Localization.ip_sender_rmi_connect_endpoint, ho.IPAddress, ho.PortNumber, hd.IPAddress, hd.PortNumber);
 
       if (ho.PortNumber == 0 && hd.PortNumber != 0)
-        log.Warn(Localization.ip_port_not_used, ho.IpAddress, ho.PortNumber, hd.IpAddress, hd.PortNumber);
+        log.Warn(Localization.ip_port_not_used, ho.IPAddress, ho.PortNumber, hd.IPAddress, hd.PortNumber);
 
       // If the client sent a wildcard address or port zero, replies go to the endpoint the request
       // came from. Both the control and data endpoints then become that same endpoint.
-      var useSenderRmiEndpoint = ho.IpAddress.Equals(System.Net.IPAddress.Any) || ho.PortNumber == 0;
+      var useSenderRmiEndpoint = ho.IPAddress.Equals(System.Net.IPAddress.Any) || ho.PortNumber == 0;
 
       var ownEndpoint = useSenderRmiEndpoint ? rmiEndPoint : IPRouterHelper.CreateEndPoint(ho);
       var connectionEndpoint = useSenderRmiEndpoint ? rmiEndPoint : IPRouterHelper.CreateEndPoint(hd);
@@ -80,7 +80,7 @@ namespace TaldaLor.IP.Router.Tunnelling
 
         log.Warn(Localization.DeviceManagementConnection_already_taken);
         usedConnection = null;
-        return ConnectResponseStatus.NoMoreConnections;
+        return ConnectResponseStatus.NoMoreConnectionsError;
       }
 
       // A free channel is usable only if no used channel shares its bus address and its address is
@@ -95,11 +95,11 @@ namespace TaldaLor.IP.Router.Tunnelling
         if (tunnellingConnections.FirstOrDefault(c => !c.IsUsed) != null)
         {
           log.Warn(Localization.connect_no_free_address);
-          return ConnectResponseStatus.NoMoreUniqueConnections;
+          return ConnectResponseStatus.NoMoreUniqueConnectionsError;
         }
 
         log.Warn(Localization.connect_no_available_connection);
-        return ConnectResponseStatus.NoMoreConnections;
+        return ConnectResponseStatus.NoMoreConnectionsError;
       }
 
       usedConnection.TakeConnection(GetCommunicationChannelID(), ownEndpoint, connectionEndpoint, useSenderRmiEndpoint);
@@ -128,7 +128,7 @@ namespace TaldaLor.IP.Router.Tunnelling
       }
 
       log.Warn(Localization.connection_id_not_RMI, communicationChannelID);
-      return ConnectionStateResponseStatus.ConnectionID;
+      return ConnectionStateResponseStatus.ConnectionIDError;
     }
 
     internal TunnellingConnection GetConnection(byte communicationChannelID)
