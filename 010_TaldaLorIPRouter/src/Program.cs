@@ -17,17 +17,23 @@ namespace TaldaLor.IP.Router
   {
     private static int Main()
     {
-      var logs = new DirectoryInfo(Path.Combine(Constants.CuurentUserLocalAppData, "Logs"));
+      var logs = Directory.CreateDirectory(Path.Combine(Constants.CuurentUserLocalAppData, "Logs"));
       Serilog.Log.Logger = new LoggerConfiguration().MinimumLevel.Debug().WriteTo.Console()
         .WriteTo.File(Path.Combine(logs.FullName, "IPRouter-.log"), rollingInterval: RollingInterval.Day).CreateLogger();
       var log = LogManager.GetLogger(typeof(Program));
       using var logsService = new LogsService();
       logsService.Start(TimeSpan.FromDays(1), logs);
 
-      var configuration = new ConfigurationRepository();
       using var worker = new IPRouterWorker();
-      var service = new IPRouterService(worker, () => IPRouterService.ReadSettings(configuration), new FiltersRepository());
-      service.Start();
+      var service = new IPRouterService(worker, () => IPRouterService.ReadSettings(new ConfigurationRepository()), new FiltersRepository());
+      try
+      {
+        service.Start();
+      }
+      catch (Exception ex)
+      {
+        log.Warn("The IP router did not start: {0}", ex.Message);
+      }
 
       CrossAppCommunicationService pipe = null;
       try
