@@ -15,6 +15,8 @@ using TaldaLor.IP.LLD;
 using TaldaLor.IP.Router.Common.Filters;
 using TaldaLor.IP.Router.Common.Model;
 using TaldaLor.IP.Router.Connection;
+using TaldaLor.IP.Router.Filter;
+using TaldaLor.IP.Router.Interconnection;
 using TaldaLor.IP.Router.Routing;
 using TaldaLor.IP.Router.Settings;
 using TaldaLor.IP.Router.Tunnelling;
@@ -41,6 +43,12 @@ namespace TaldaLor.IP.Router
     private KNXnetIPRoutingHandler routingHandler;
 
     private KNXnetIPTunnellingHandler tunnellingHandler;
+
+    private ConnectedBelriniaIpRouterHandler connectedRouterHandler;
+
+    private List<FilterRule> incomingRules = new List<FilterRule>();
+
+    private List<FilterRule> outgoingRules = new List<FilterRule>();
 
     private bool disposed;
 
@@ -176,6 +184,10 @@ namespace TaldaLor.IP.Router
         this.routingHandler.SetTunnellingHandler(tunnellingHandler);
         this.tunnellingHandler.TelegramReceived += this.HandleIPRouterTunnelTelegramReceived;
 
+        //start the interconnection with other routers
+        this.connectedRouterHandler = new ConnectedBelriniaIpRouterHandler(tunnellingHandler, routingHandler, knxConnection);
+        this.connectedRouterHandler.ConnectedRouterSynchronizeIndicationReceived += this.HandleConnectedRouterSynchronize;
+
         //start discovery request
         this.discoveryRequestHandler = new DiscoveryRequestHandler(routerIpConnection);
 
@@ -198,6 +210,8 @@ namespace TaldaLor.IP.Router
       // This throws when the router has not been started or has been stopped, because the routing
       // handler is null then.
       routingHandler.UpdateFilterRules(incomingRules, outgoingRules, groupAddressType);
+      this.incomingRules = incomingRules;
+      this.outgoingRules = outgoingRules;
     }
 
     /// <summary>
@@ -381,6 +395,15 @@ namespace TaldaLor.IP.Router
       }
     }
 
+    /// <summary>
+    /// A router asking to be connected is added with this router's own filter rules.
+    /// </summary>
+    private void HandleConnectedRouterSynchronize(object sender, ConnectedRouterSynchronizeEventArgs e)
+    {
+      var filterWorker = new FilterWorker(IPRouterHelper.IPRouterSettings.GroupAddressType, incomingRules, outgoingRules);
+      connectedRouterHandler.AddOrUpdateConnectedRouter(new ConnectedBelriniaIpRouter(new IPEndPoint(e.Address, e.Port), filterWorker));
+    }
+
     private void HandleIPRouterTunnelTelegramReceived(object sender, Telegram telegram)
     {
       // Telegrams from the IP side are reported with 0 as the second TelegramMessage argument.
@@ -394,6 +417,13 @@ namespace TaldaLor.IP.Router
     {
       // Each part is disposed and set to null, so calling this repeatedly from Stop and Dispose
       // does nothing the second time.
+      if (connectedRouterHandler != null)
+      {
+        connectedRouterHandler.ConnectedRouterSynchronizeIndicationReceived -= this.HandleConnectedRouterSynchronize;
+        connectedRouterHandler.Dispose();
+        connectedRouterHandler = null;
+      }
+
       if (discoveryRequestHandler != null)
       {
         discoveryRequestHandler.Dispose();

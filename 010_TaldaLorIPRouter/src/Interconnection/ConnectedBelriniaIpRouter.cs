@@ -42,8 +42,8 @@ namespace TaldaLor.IP.Router.Interconnection
             this.EndPoint = endpoint;
             this.IsConnected = isConnected;
             this.FilterWorker = filterWorker;
-            // A fresh, unconnected client is created here; connecting is left to the owner, and
-            // IsConnected is not set by this class.
+            // A fresh, unconnected client is created here; the owner connects it and sets
+            // IsConnected from the result.
             this.TcpClient = new TcpClient();
         }
     }

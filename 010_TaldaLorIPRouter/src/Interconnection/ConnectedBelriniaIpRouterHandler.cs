@@ -88,7 +88,7 @@ namespace TaldaLor.IP.Router.Interconnection
 
             // und legen uns Verbindungen zu den verbundenen Router(n) an
             foreach (ConnectedBelriniaIpRouter connectedRouter in connectedRouters)
-                connectedRouter.TcpClient.Connect(connectedRouter.EndPoint);
+                connectedRouter.IsConnected = connectedRouter.TcpClient.Connect(connectedRouter.EndPoint);
         }
 
         #region Event Handler
@@ -220,7 +220,7 @@ namespace TaldaLor.IP.Router.Interconnection
 
                 // Für die Kommunikation mit dem ConnectedBelriniaIpRouter wird auch eine TCP-Connection 
                 // benötigt.
-                router.TcpClient.Connect(router.EndPoint);
+                router.IsConnected = router.TcpClient.Connect(router.EndPoint);
             }
         }
 

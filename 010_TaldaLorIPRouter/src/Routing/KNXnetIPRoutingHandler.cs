@@ -254,7 +254,7 @@ namespace TaldaLor.IP.Router.Routing
                     // Only an individual destination on this router's own line is passed on.
                     // Another line in the same area returns here without a log entry, and any
                     // other area is dropped with a log entry.
-                    case IndividualAddress temp when temp.Line == IPRouterHelper.IPRouterSettings.IndividualAddress.Line:
+                    case IndividualAddress temp when temp.Area == IPRouterHelper.IPRouterSettings.IndividualAddress.Area && temp.Line == IPRouterHelper.IPRouterSettings.IndividualAddress.Line:
                         break;
                     case IndividualAddress temp when temp.Area == IPRouterHelper.IPRouterSettings.IndividualAddress.Area:
                         return;

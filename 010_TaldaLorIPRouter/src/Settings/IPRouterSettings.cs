@@ -70,7 +70,7 @@ namespace TaldaLor.IP.Router.Settings
     public List<FilterRule> FilterAcceptAlwaysRules { get; set; }
     public int Direction { get; set; }
 
-    public List<ConnectedBelriniaIpRouter> TaldalorIpRouter { get; set; }
+    public List<ConnectedBelriniaIpRouter> TaldalorIpRouter { get; set; } = new List<ConnectedBelriniaIpRouter>();
     public int TcpPort { get; set; }
 
     #endregion Interconnection Router
