@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
+using TaldaLor.Interface.Connection;
 using TaldaLor.Interface.Driver;
+using ConnectionStateMessage = TaldaLor.Interface.Messages.ConnectionStateMessage;
+using TaldaLor.IP.Router.Common.Model;
+using TaldaLor.IP.Router.Connection;
 using TaldaLor.IP.Router.Common.CrossAppCommunication.Messages;
 using TaldaLor.IP.Router.Common.Filters;
 using TaldaLor.IP.Router.Filter;
@@ -59,6 +63,29 @@ namespace TaldaLor.IP.Router.Tests
             service.Handle(new StopRouterMessage());
             Assert.True(service.StopRequested.IsSet);
             Assert.False(worker.Running);
+        }
+    }
+
+    public class KnxConnectionStateTests
+    {
+        [Theory]
+        [InlineData(TaldaLor.Interface.Connection.ConnectionState.Connecting, KNXCableState.PlugIn, EConnectionState.Connecting, ECableState.Connected)]
+        [InlineData(TaldaLor.Interface.Connection.ConnectionState.Disconnected, KNXCableState.NotOperational, EConnectionState.Disconnected, ECableState.Disconnected)]
+        public void DriverStatesMapToTheRouterStates(TaldaLor.Interface.Connection.ConnectionState state, KNXCableState cable, EConnectionState expected, ECableState expectedCable)
+        {
+            var converted = ConnectionUtils.ConvertMessage(new ConnectionStateMessage(state, cable, ConnectionStateChangedReason.UNSPECIFIED));
+
+            Assert.Equal(expected, converted.State);
+            Assert.Equal(expectedCable, converted.CableState);
+        }
+
+        [Fact]
+        public void DeviceStateSetsBit0WhileTheBusIsDisconnected()
+        {
+            using var bus = new DummyKnxConnection();
+            using var ip = new TaldaLor.IP.Interface.Connection.IPConnection();
+
+            Assert.Equal(0x01, IPRouterHelper.GetDeviceState(bus, ip));
         }
     }
 
