@@ -62,6 +62,10 @@ namespace TaldaLor.USB.LLD.Queue.State
             {
                 switch (indication)
                 {
+                    case BusConnectionStatusIndication busConnectionStatusIndication:
+                        DoKnxCableStateChangedEvent(busConnectionStatusIndication.KnxCableState);
+                        break;
+
                     case LDataIndication lDataIndication:
                         // The first byte of the indication data is dropped before decoding; data
                         // of length zero makes the array size negative, which throws and drops the
@@ -171,8 +175,7 @@ namespace TaldaLor.USB.LLD.Queue.State
                         break;
                     }
 
-                    // Any error code other than OK, apart from the no-further-data case handled
-                    // above, marks the send as failed without raising a failed message.
+                    // Only a confirm flag of NoError marks the send as successful.
                     ldataConfirmCommand.TelegramSendSuccessful = dataConfirmIndication.ConfirmFlag == ConfirmFlag.NoError;
                     break;
             }
