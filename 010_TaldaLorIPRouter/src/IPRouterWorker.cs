@@ -15,12 +15,13 @@ using TaldaLor.IP.LLD;
 using TaldaLor.IP.Router.Common.Filters;
 using TaldaLor.IP.Router.Common.Model;
 using TaldaLor.IP.Router.Connection;
+using TaldaLor.IP.Router.Filter;
+using TaldaLor.IP.Router.Interconnection;
 using TaldaLor.IP.Router.Routing;
 using TaldaLor.IP.Router.Settings;
 using TaldaLor.IP.Router.Tunnelling;
 using TaldaLor.Interface.Driver;
 using TaldaLor.Interface.Messages;
-using TaldaLor.Interface.Util;
 using TaldaLor.USB.LLD;
 
 namespace TaldaLor.IP.Router
@@ -42,6 +43,12 @@ namespace TaldaLor.IP.Router
     private KNXnetIPRoutingHandler routingHandler;
 
     private KNXnetIPTunnellingHandler tunnellingHandler;
+
+    private ConnectedBelriniaIpRouterHandler connectedRouterHandler;
+
+    private List<FilterRule> incomingRules = new List<FilterRule>();
+
+    private List<FilterRule> outgoingRules = new List<FilterRule>();
 
     private bool disposed;
 
@@ -144,13 +151,6 @@ namespace TaldaLor.IP.Router
     /// <param name="ipRouterSettings">IPRouter Settings</param>
     public void StartIPRouter(IPRouterSettings ipRouterSettings)
     {
-      // Settings whose timestamp type is longer than Device.MAX_CHARS are rejected before any
-      // state changes, so a running router stays untouched.
-      if (ipRouterSettings.TimestampType.Length > TaldaLor.IP.Router.Common.Model.Device.MAX_CHARS)
-      {
-        throw new ArgumentException("Timestamp-Type String to long");
-      }
-
       // Starting while already running first tears everything down through StopIPRouter, so
       // handlers and connections are never created twice.
       if (Running)
@@ -172,8 +172,9 @@ namespace TaldaLor.IP.Router
         this.InitializeKnxConnection();
 
         //start routing
-        this.routerIpConnection = new TaldaLor.IP.Router.Connection.RouterIpConnection(ipRouterSettings.IpClientAddress);
-        this.routingHandler = new KNXnetIPRoutingHandler(knxConnection, routerIpConnection, ipRouterSettings.MultiCastAddress, ipRouterSettings.MacAddress, ipRouterSettings.FriendlyName);
+        this.routerIpConnection = new TaldaLor.IP.Router.Connection.RouterIpConnection(true);
+        // The filter rules follow through UpdateFilterRules.
+        this.routingHandler = new KNXnetIPRoutingHandler(knxConnection, routerIpConnection, ipRouterSettings.GroupAddressType, new List<FilterRule>(), new List<FilterRule>());
         this.routingHandler.TelegramReceived += this.HandleIPRouterTunnelTelegramReceived;
         
         //start tunneling
@@ -182,6 +183,10 @@ namespace TaldaLor.IP.Router
         // raise TelegramReceived into the same local handler.
         this.routingHandler.SetTunnellingHandler(tunnellingHandler);
         this.tunnellingHandler.TelegramReceived += this.HandleIPRouterTunnelTelegramReceived;
+
+        //start the interconnection with other routers
+        this.connectedRouterHandler = new ConnectedBelriniaIpRouterHandler(tunnellingHandler, routingHandler, knxConnection);
+        this.connectedRouterHandler.ConnectedRouterSynchronizeIndicationReceived += this.HandleConnectedRouterSynchronize;
 
         //start discovery request
         this.discoveryRequestHandler = new DiscoveryRequestHandler(routerIpConnection);
@@ -205,6 +210,8 @@ namespace TaldaLor.IP.Router
       // This throws when the router has not been started or has been stopped, because the routing
       // handler is null then.
       routingHandler.UpdateFilterRules(incomingRules, outgoingRules, groupAddressType);
+      this.incomingRules = incomingRules;
+      this.outgoingRules = outgoingRules;
     }
 
     /// <summary>
@@ -213,11 +220,6 @@ namespace TaldaLor.IP.Router
     /// <param name="ipRouterSettings">IpRouterSettings</param>
     public void RestartKnxConnection(IPRouterSettings ipRouterSettings)
     {
-      if (ipRouterSettings.TimestampType.Length > TaldaLor.IP.Router.Common.Model.Device.MAX_CHARS)
-      {
-        throw new ArgumentException("Timestamp-Type String to long");
-      }
-
       try
       {
         // Has an effect only while running, because it swaps the bus connection inside the
@@ -251,7 +253,7 @@ namespace TaldaLor.IP.Router
     /// <returns>Send Result</returns>
     public DriverResult SendMessage(Telegram telegram)
     {
-      if (this.KnxConnectionState.State != EConnectionState.Ready)
+      if (this.KnxConnectionState.State != EConnectionState.Connected)
       {
         string _message = "Driver connection is not ready";
         log.Warn(_message);
@@ -289,9 +291,9 @@ namespace TaldaLor.IP.Router
         IPRouterHelper.IPRouterSettings.SubnetMask = IPHelper.FindSubnetMask(newIpAddress);
         IPRouterHelper.IPRouterSettings.DefaultGateway = IPHelper.FindDefaultGateway(newIpAddress);
       }
-      // The IP connection is restarted with the settings' client address. When an address is
-      // passed, the mask and gateway are first derived from it.
-      this.routerIpConnection.RestartIpConnection(IPRouterHelper.IPRouterSettings.IpClientAddress);
+      // The IP connection is restarted on the settings' address. When an address is passed, the
+      // mask and gateway are first derived from it.
+      this.routerIpConnection.RestartIpConnection(true);
     }
 
     internal Task<bool> TestConnectedRouter(IPAddress ipAddress, int port, int timeout)
@@ -324,7 +326,7 @@ namespace TaldaLor.IP.Router
                                                        // indication counts as false.
                                                        _tcpClient.DataReceived -= _tcpChallengingResponseReceived;
 
-                                                       var _testIndication = ConnectedRouterTestIndication.TryParse(_e.Message);
+                                                       var _testIndication = ConnectedRouterTestIndication.TryParse(_e.Data);
                                                        _tcs.TrySetResult(_testIndication != null);
 
                                                        _cleanUp();
@@ -334,7 +336,7 @@ namespace TaldaLor.IP.Router
                    // would be missed, and the test then ends false after the timeout.
                    _tcpClient.Connect(new IPEndPoint(ipAddress, port));
                    _tcpClient.DataReceived += _tcpChallengingResponseReceived;
-                   _tcpClient.Send(new ConnectedRouterTestCommand().Data);
+                   _tcpClient.Send(new ConnectedRouterTestCommand().CommandData);
 
                    // The test waits the full timeout even if a reply came earlier.
                    // TrySetResult(false) only takes effect when no reply arrived first, because
@@ -367,9 +369,9 @@ namespace TaldaLor.IP.Router
 
       // The interface is chosen in order: a USB device if one is set, otherwise a TP serial port
       // if one is named, otherwise a dummy connection, so the router still runs with no bus.
-      if (IPRouterHelper.IPRouterSettings.Usb != null)
+      if (IPRouterHelper.IPRouterSettings.UsbDevice != null)
       {
-        knxConnection = new UsbKnxConnection(IPRouterHelper.IPRouterSettings.Usb);
+        knxConnection = new UsbKnxConnection(IPRouterHelper.IPRouterSettings.UsbDevice);
         knxConnection.OpenConnection();
         knxConnection.MessageEvent += this.knxConnection_MessageEvent;
         knxConnection.KnxConnectionStateChanged += this.knxConnection_KnxConnectionStateChanged;
@@ -393,6 +395,15 @@ namespace TaldaLor.IP.Router
       }
     }
 
+    /// <summary>
+    /// A router asking to be connected is added with this router's own filter rules.
+    /// </summary>
+    private void HandleConnectedRouterSynchronize(object sender, ConnectedRouterSynchronizeEventArgs e)
+    {
+      var filterWorker = new FilterWorker(IPRouterHelper.IPRouterSettings.GroupAddressType, incomingRules, outgoingRules);
+      connectedRouterHandler.AddOrUpdateConnectedRouter(new ConnectedBelriniaIpRouter(new IPEndPoint(e.Address, e.Port), filterWorker));
+    }
+
     private void HandleIPRouterTunnelTelegramReceived(object sender, Telegram telegram)
     {
       // Telegrams from the IP side are reported with 0 as the second TelegramMessage argument.
@@ -406,6 +417,13 @@ namespace TaldaLor.IP.Router
     {
       // Each part is disposed and set to null, so calling this repeatedly from Stop and Dispose
       // does nothing the second time.
+      if (connectedRouterHandler != null)
+      {
+        connectedRouterHandler.ConnectedRouterSynchronizeIndicationReceived -= this.HandleConnectedRouterSynchronize;
+        connectedRouterHandler.Dispose();
+        connectedRouterHandler = null;
+      }
+
       if (discoveryRequestHandler != null)
       {
         discoveryRequestHandler.Dispose();
@@ -455,7 +473,7 @@ namespace TaldaLor.IP.Router
       // Check device
       if (usbDevice == null || string.IsNullOrEmpty(usbDevice.Name))
       {
-        _tcs.TrySetResult(UsbOpenConnectionStatus.NoDeviceFound);
+        _tcs.TrySetResult(UsbOpenConnectionStatus.NoModemFound);
       }
 
       await Task.Run(() =>
@@ -491,7 +509,7 @@ namespace TaldaLor.IP.Router
                                                {
                                                  _cleanup2();
                                                  _connection.KnxConnectionStateChanged -= _kcs;
-                                                 _tcs.TrySetResult(UsbOpenConnectionStatus.ConnectionFailed);
+                                                 _tcs.TrySetResult(UsbOpenConnectionStatus.ConnectionSetupFailed);
                                                  _cleanup();
                                                };
 
@@ -509,16 +527,16 @@ namespace TaldaLor.IP.Router
 
                             if (_e.State == EConnectionState.Disconnected)
                             {
-                              _tcs.TrySetResult(UsbOpenConnectionStatus.ConnectionFailed);
+                              _tcs.TrySetResult(UsbOpenConnectionStatus.ConnectionSetupFailed);
                               _cleanup();
                             }
-                            else if (_e.CableState != ECableState.Ok)
+                            else if (_e.CableState != ECableState.Connected)
                             {
-                              _tcs.TrySetResult(UsbOpenConnectionStatus.BusLost);
+                              _tcs.TrySetResult(UsbOpenConnectionStatus.NoVaildConfig);
                             }
                             else
                             {
-                              _tcs.TrySetResult(UsbOpenConnectionStatus.Opend);
+                              _tcs.TrySetResult(UsbOpenConnectionStatus.Ok);
                             }
                           };
 
@@ -530,7 +548,7 @@ namespace TaldaLor.IP.Router
                    {
                      _connection.KnxConnectionStateChanged -= _kcs;
                      _cleanup();
-                     _tcs.TrySetResult(UsbOpenConnectionStatus.NoDeviceFound);
+                     _tcs.TrySetResult(UsbOpenConnectionStatus.NoModemFound);
                    }
                    else
                    {
@@ -545,7 +563,7 @@ namespace TaldaLor.IP.Router
                  catch (Exception _ex)
                  {
                    IPRouterWorker.log.Error(_ex.ToString());
-                   _tcs.TrySetResult(UsbOpenConnectionStatus.ConnectionFailed);
+                   _tcs.TrySetResult(UsbOpenConnectionStatus.ConnectionSetupFailed);
                    _cleanup();
                  }
                });
@@ -604,7 +622,7 @@ namespace TaldaLor.IP.Router
               }
               else
               {
-                _tcs.TrySetResult(_state.State == EConnectionState.Ready);
+                _tcs.TrySetResult(_state.State == EConnectionState.Connected);
               }
               
               return;
@@ -618,7 +636,7 @@ namespace TaldaLor.IP.Router
             //return connection state
             var _state2 = _tp_interface.State;
             _cleanup();
-            _tcs.TrySetResult(_state2.State == EConnectionState.Ready);
+            _tcs.TrySetResult(_state2.State == EConnectionState.Connected);
           }
           catch (Exception _ex)
           {
@@ -726,7 +744,7 @@ namespace TaldaLor.IP.Router
       }
     }
 
-    private Task<IEnumerable<IPInterfaceSearch>> GetIPInterfaces(int timeout)
+    internal Task<IEnumerable<IPInterfaceSearch>> GetIPInterfaces(int timeout)
     {
       var _tcs = new TaskCompletionSource<IEnumerable<IPInterfaceSearch>>();
 
@@ -764,7 +782,7 @@ namespace TaldaLor.IP.Router
       log.Info("Available interfaces:");
       foreach (var _ip in _ips)
       {
-        log.Info("{0} -- {1} -- {2}", _ip, _ip.IpAddress, _ip.KnxAddress);
+        log.Info("{0} -- {1} -- {2}", _ip, _ip.IPAddress, _ip.IndividualAddress);
       }
     }
 

@@ -79,7 +79,7 @@ namespace TaldaLor.IP.Router.Interconnection
         private void InitializeConnectedRouters()
         {
             // zuerst initialisieren wir die Liste
-            connectedRouters = IPRouterHelper.IPRouterSettings.ConnectedRouters;
+            connectedRouters = IPRouterHelper.IPRouterSettings.TaldalorIpRouter;
 
             // dann erstellen wir einen Server der auf eingehende Nachrichten der verbundenen Router lauscht
             this.tcpServer = new TcpServer(new IPEndPoint(IPHelper.FindLanAddressOrLoopback(), IPRouterHelper.IPRouterSettings.TcpPort));
@@ -88,7 +88,7 @@ namespace TaldaLor.IP.Router.Interconnection
 
             // und legen uns Verbindungen zu den verbundenen Router(n) an
             foreach (ConnectedBelriniaIpRouter connectedRouter in connectedRouters)
-                connectedRouter.TcpClient.Connect(connectedRouter.EndPoint);
+                connectedRouter.IsConnected = connectedRouter.TcpClient.Connect(connectedRouter.EndPoint);
         }
 
         #region Event Handler
@@ -172,9 +172,9 @@ namespace TaldaLor.IP.Router.Interconnection
                 tcpServer.Send(e.RemoteEndPoint as IPEndPoint, new ConnectedRouterSynchronizeResponseCommand().GetBytes());
 
                 // Event auslösen
-                DoConnectedRouterSynchronizeIndicationReceived(new ConnectedRouterSynchronizeEventArgs(connectedRouterSynchronizeRequestIndication.LocalEndPoint,
-                                                                                                       connectedRouterSynchronizeRequestIndication.RoutingCount,
-                                                                                                       connectedRouterSynchronizeRequestIndication.FilterTables));
+                DoConnectedRouterSynchronizeIndicationReceived(new ConnectedRouterSynchronizeEventArgs(connectedRouterSynchronizeRequestIndication.Address,
+                                                                                                       connectedRouterSynchronizeRequestIndication.Port,
+                                                                                                       connectedRouterSynchronizeRequestIndication.FilterSettings));
             }
             else if (indication is ConnectedRouterDeleteIndication connectedRouterDeleteIndication)
             {
@@ -183,12 +183,12 @@ namespace TaldaLor.IP.Router.Interconnection
                 // Zugriff muss geschützt werden
                 lock (connectedRoutersLock)
                 {
-                    var router = FindRouter(connectedRouterDeleteIndication.LocalIPAddress, connectedRouterDeleteIndication.TcpPort);
+                    var router = FindRouter(connectedRouterDeleteIndication.Address, connectedRouterDeleteIndication.Port);
 
                     if (router != null)
                         connectedRouters.Remove(router);
 
-                    DoConnectedRouterDeleteIndicationReceived(new IPEndPoint(connectedRouterDeleteIndication.LocalIPAddress, connectedRouterDeleteIndication.TcpPort));
+                    DoConnectedRouterDeleteIndicationReceived(new IPEndPoint(connectedRouterDeleteIndication.Address, connectedRouterDeleteIndication.Port));
                 }
             }
             else
@@ -220,7 +220,7 @@ namespace TaldaLor.IP.Router.Interconnection
 
                 // Für die Kommunikation mit dem ConnectedBelriniaIpRouter wird auch eine TCP-Connection 
                 // benötigt.
-                router.TcpClient.Connect(router.EndPoint);
+                router.IsConnected = router.TcpClient.Connect(router.EndPoint);
             }
         }
 
