@@ -532,7 +532,7 @@ namespace TaldaLor.IP.Router
                             }
                             else if (_e.CableState != ECableState.Connected)
                             {
-                              _tcs.TrySetResult(UsbOpenConnectionStatus.NoVaildConfig);
+                              _tcs.TrySetResult(UsbOpenConnectionStatus.BusLost);
                             }
                             else
                             {

@@ -19,6 +19,11 @@ namespace TaldaLor.IP.Router.Connection
         /// <summary>
         /// The port opened, yet the connection could not be set up.
         /// </summary>
-        ConnectionSetupFailed
+        ConnectionSetupFailed,
+
+        /// <summary>
+        /// The connection was set up, yet the interface reports no bus.
+        /// </summary>
+        BusLost
     }
 }
