@@ -151,6 +151,13 @@ namespace TaldaLor.IP.Router
     /// <param name="ipRouterSettings">IPRouter Settings</param>
     public void StartIPRouter(IPRouterSettings ipRouterSettings)
     {
+      // Settings whose timestamp type is longer than Device.MAX_CHARS are rejected before any
+      // state changes, so a running router stays untouched.
+      if (ipRouterSettings.TimestampType.Length > TaldaLor.IP.Router.Common.Model.Device.MAX_CHARS)
+      {
+        throw new ArgumentException("Timestamp-Type String to long");
+      }
+
       // Starting while already running first tears everything down through StopIPRouter, so
       // handlers and connections are never created twice.
       if (Running)
@@ -220,6 +227,11 @@ namespace TaldaLor.IP.Router
     /// <param name="ipRouterSettings">IpRouterSettings</param>
     public void RestartKnxConnection(IPRouterSettings ipRouterSettings)
     {
+      if (ipRouterSettings.TimestampType.Length > TaldaLor.IP.Router.Common.Model.Device.MAX_CHARS)
+      {
+        throw new ArgumentException("Timestamp-Type String to long");
+      }
+
       try
       {
         // Has an effect only while running, because it swaps the bus connection inside the

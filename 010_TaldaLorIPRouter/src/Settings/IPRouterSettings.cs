@@ -37,6 +37,7 @@ namespace TaldaLor.IP.Router.Settings
     public IPAddress RoutingMulticastAddress { get; set; }
     public IPAddress LocalRoutingMulticastAddress { get; set; }
     public string FriendlyName { get; set; }
+    public string TimestampType { get; set; } = string.Empty;
     /// <summary>
     /// Router's own bus address. Tunnelling channel addresses are derived from it at start-up by
     /// incrementing the device part, and no channel may be given it.
