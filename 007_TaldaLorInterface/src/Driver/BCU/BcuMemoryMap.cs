@@ -9,6 +9,6 @@ namespace TaldaLor.Interface.Driver.BCU
         PeiType = 0x0109,
         AddressTableStart = 0x0116,
         IndividualAddress = 0x0117,
-        MaskType = 0x4000
+        MaskType = 0x004E
     }
 }

@@ -81,9 +81,11 @@ namespace TaldaLor.USB.LLD.Queue.State
 					FinalizeCommand(typeof(GetPropertyCommand));
 					switch (address)
 					{
-						// Every address but IndividualAddress is routed to the inner switch, so
-						// MaskType (0x4000 in the BCU map) reaches its handler too.
-						case var value when value != BcuMemoryMap.IndividualAddress:
+						// Range arm ahead of the exact IndividualAddress arm: any address at or
+						// below AddressTableStart is routed to the inner switch, so MaskType,
+						// PeiType and AddressTableStart must all sit at or below it for their
+						// handlers to be reached.
+						case var value when value <= BcuMemoryMap.AddressTableStart:
 							{
 								switch (address)
 								{
