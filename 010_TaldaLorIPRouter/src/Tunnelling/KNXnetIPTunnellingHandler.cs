@@ -934,7 +934,7 @@ namespace TaldaLor.IP.Router.Tunnelling
             {
                 if (connectRequestIndication.IndicationData[8] != (byte)TunnellingLayer.LinkLayer)
                 {
-                    return ConnectResponseStatus.ConnectionOptionError;
+                    return ConnectResponseStatus.TunnellingLayerError;
                 }
             }
 

@@ -30,6 +30,11 @@ namespace TaldaLor.IP.Interface.ProtocolData.ResponseStatus
     /// <summary>
     /// The no more unique connections error
     /// </summary>
-    NoMoreUniqueConnectionsError = 0x25
+    NoMoreUniqueConnectionsError = 0x25,
+
+    /// <summary>
+    /// The tunnelling layer error: the requested tunnelling layer is not supported
+    /// </summary>
+    TunnellingLayerError = 0x29
   }
 }
