@@ -5,6 +5,6 @@ namespace TaldaLor.IP.Router.Common.Model
         /// <summary>
         /// Longest text a device field holds: the 30 octets of the KNXnet/IP device friendly name.
         /// </summary>
-        public const int MAX_CHARS = 30;
+        public const int MAX_CHARS = Interface.Constants.FRIENDLY_NAME_LENGTH;
     }
 }
