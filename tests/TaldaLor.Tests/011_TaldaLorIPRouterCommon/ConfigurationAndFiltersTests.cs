@@ -12,7 +12,9 @@ namespace TaldaLor.IP.Router.Common.Tests
     public class ConfigurationAndFiltersTests
     {
         // Constants resolve their folders once from LocalApplicationData: XDG_DATA_HOME on Linux, if it exists.
-        static ConfigurationAndFiltersTests() =>
+        // Set when the test assembly loads, before any test (010's too) touches Constants.
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void UseTemporaryDataHome() =>
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "taldalor011-" + Guid.NewGuid().ToString("N"))).FullName);
 
         [Fact]
