@@ -791,11 +791,7 @@ namespace TaldaLor.IP.Router.Tunnelling
         #region M_PropWrite.req
         private void HandleMPropWriteReq(DeviceConfigurationRequestIndication deviceConfigurationRequestIndication, TunnellingConnection connection)
         {
-            // Same layout as CEmiPropertyWriteRequest.Encode writes: code, object type (low byte at
-            // 2), instance, PID, element count in the high nibble, 12-bit start index, data.
-            var m = deviceConfigurationRequestIndication.CEmiMessage;
-            var cEmiPropertyWriteRequest = new CEmiPropertyWriteRequest((CEmiObjectType)m[2], m[3], m[4], m[5] >> 4,
-                ((m[5] & 0x0f) << 8) | m[6], m.Skip(7).ToArray());
+            var cEmiPropertyWriteRequest = CEmiPropertyWriteRequest.Decode(deviceConfigurationRequestIndication.CEmiMessage);
             switch (cEmiPropertyWriteRequest.ObjectType)
             {
                 case CEmiObjectType.InterfaceObject:

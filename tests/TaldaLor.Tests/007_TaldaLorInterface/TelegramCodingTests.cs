@@ -88,6 +88,15 @@ namespace TaldaLor.Interface.Tests
         }
 
         [Fact]
+        public void PropertyWriteRequestEncodeAndDecode()
+        {
+            var bytes = new Interface.Driver.CEmi.Message.CEmiPropertyWriteRequest(CEmiObjectType.InterfaceObject, 1, 52, 1, 0x1A5, new byte[] { 0x11, 0x05 }).Encode();
+            var decoded = Interface.Driver.CEmi.Message.CEmiPropertyWriteRequest.Decode(bytes);
+            Assert.Equal((CEmiObjectType.InterfaceObject, (byte)1, (byte)52, 1, 0x1A5), (decoded.ObjectType, decoded.ObjectInstance, decoded.PropertyId, decoded.NumberOfElements, decoded.StartIndex));
+            Assert.Equal(new byte[] { 0x11, 0x05 }, decoded.Data);
+        }
+
+        [Fact]
         public void DefaultDriverResultIsSuccess()
         {
             Assert.True(new DriverResult().Success);

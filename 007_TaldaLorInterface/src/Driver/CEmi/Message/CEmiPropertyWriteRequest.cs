@@ -48,5 +48,22 @@ namespace TaldaLor.Interface.Driver.CEmi.Message
             Array.Copy(this.Data, 0, transport, index, this.Data.Length);
             return transport;
         }
+
+        /// <summary>
+        /// Reads the layout Encode writes; null when the code byte is not a property write request.
+        /// </summary>
+        public static CEmiPropertyWriteRequest Decode(byte[] data)
+        {
+            if (data[0] != (byte)CEmiMessageCode.MPropWriteReq)
+            {
+                return null;
+            }
+
+            // Only the low byte of the object type is read, as in the read request's Decode.
+            byte[] values = new byte[data.Length - BaseEncodeLength];
+            Array.Copy(data, BaseEncodeLength, values, 0, values.Length);
+            return new CEmiPropertyWriteRequest((CEmiObjectType)data[2], data[3], data[4], data[5] >> 4,
+                ((data[5] & 0x0f) << 8) | data[6], values);
+        }
     }
 }
