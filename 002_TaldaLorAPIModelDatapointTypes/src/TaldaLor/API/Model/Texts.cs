@@ -46,9 +46,9 @@ namespace TaldaLor.API.Model
         public const string DPTValueWeight_Name = "DPT_Value_Weight";
         public const string DPTValueWork = "14.079";
         public const string DPTValueWork_Name = "DPT_Value_Work";
-        public const string DPTValveMode = "20.105";
+        public const string DPTValveMode = "20.108";
         public const string DPTValveMode_Name = "DPT_ValveMode";
-        public const string DPTWindSpeedZ = "(DPT_WindSpeed_Z)";
+        public const string DPTWindSpeedZ = "203.101";
         public const string DPTWindSpeedZ_Name = "DPT_WindSpeed_Z";
         public const string DPTVersion = "217.001";
         public const string DPTVersion_Name = "DPT_Version";
@@ -113,7 +113,7 @@ namespace TaldaLor.API.Model
     public static class IDs
     {
         public const string DPT_STATUSAHU = "21.106";
-        public const string DPT_STATUS_ACT = "21.001";
+        public const string DPT_STATUS_ACT = "207.105";
     }
 
     public static class LabelsDPTTypeV2

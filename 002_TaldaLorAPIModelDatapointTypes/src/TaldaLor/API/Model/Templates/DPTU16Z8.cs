@@ -66,7 +66,7 @@ namespace TaldaLor.API.Model.Templates
 		  , "(DPT_TotalControlVoltageMax)"
 		  , "(DPT_DataTypeSizeOf)"
 		  , "(DPT_DataTypeSizeTo)"
-		  , "20.1150", "HVACAirFlow_AbsZ", "HVACAirQual_Z", "DPST-5-1201", "29.1202.1", "205.600", "13.010", "14.002", "14.004", "14.005", "14.006", "14.007", "14.047", "14.057", "14.078", "(DPT_WindSpeed_Z)"
+		  , "20.1150", "HVACAirFlow_AbsZ", "HVACAirQual_Z", "DPST-5-1201", "29.1202.1", "205.600", "13.010", "14.002", "14.004", "14.005", "14.006", "14.007", "14.047", "14.057", "14.078", "203.101"
 		};
 
 		/// <summary>
