@@ -84,10 +84,6 @@ namespace TaldaLor.API.Model.DatapointTypes
             Value = new DPTCombinedPositionType();
         }
 
-        /// <summary>
-        /// Creates a byte array from the DPT for use with KNX telegrams.
-        /// </summary>
-        /// <returns>Returns the DPT as a byte array</returns>
         public override bool HandleTelegram(byte[] payload)
         {
             if (payload.Length != GetDataLength())
@@ -104,6 +100,10 @@ namespace TaldaLor.API.Model.DatapointTypes
             return SetValue(value);
         }
 
+        /// <summary>
+        /// Creates a byte array from the DPT for use with KNX telegrams.
+        /// </summary>
+        /// <returns>Returns the DPT as a byte array</returns>
         public override byte[] GetData()
         {
             // 24 / 8 + 1 gives four bytes; byte 0 stays zero and the data starts at byte 1.

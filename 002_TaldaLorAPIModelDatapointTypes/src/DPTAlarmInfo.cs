@@ -25,10 +25,6 @@ namespace TaldaLor.API.Model.DatapointTypes
         }
 
 
-        /// <summary>
-        /// Returns raw bytes of the Value of an DPT
-        /// </summary>
-        /// <returns></returns>
         public override bool HandleTelegram(byte[] payload)
         {
             if (payload.Length != GetDataLength())
@@ -52,6 +48,10 @@ namespace TaldaLor.API.Model.DatapointTypes
             return SetValue(value);
         }
 
+        /// <summary>
+        /// Returns raw bytes of the Value of an DPT
+        /// </summary>
+        /// <returns></returns>
         public override byte[] GetData()
         {
             // The array is seven bytes: byte 0 is always zero, then log number, priority,

@@ -135,12 +135,6 @@ namespace TaldaLor.API.Model.DatapointTypes
             Value = new DPTBrightnessColourTemperatureControlType();
         }
 
-        /// <summary>
-        /// Convert the current value to a byte array using the Datapoint Type
-        /// definition from the KNX specification. This method throws an Exception
-        /// if the byte array could not be generated or a ValidationException if the validation
-        /// of the values was not successful.
-        /// </summary>
         public override bool HandleTelegram(byte[] payload)
         {
             if (payload.Length != GetDataLength())
@@ -159,6 +153,12 @@ namespace TaldaLor.API.Model.DatapointTypes
             return SetValue(value);
         }
 
+        /// <summary>
+        /// Convert the current value to a byte array using the Datapoint Type
+        /// definition from the KNX specification. This method throws an Exception
+        /// if the byte array could not be generated or a ValidationException if the validation
+        /// of the values was not successful.
+        /// </summary>
         public override Byte[] GetData()
         {
             // Index 0 is never written; the three octets are at indices 1..3.

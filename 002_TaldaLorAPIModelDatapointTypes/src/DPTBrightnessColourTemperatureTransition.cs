@@ -95,8 +95,6 @@ namespace TaldaLor.API.Model.DatapointTypes
             Value = new DPTBrightnessColourTemperatureTransitionType();
         }
 
-        /// <summary>Convert the current value to a byte array using the Datapoint Type definition from the KNX specification.
-        /// This method throws an Exception if the byte array could not be generated or a ValidationException if the validation of the values was not successful.</summary>
         public override bool HandleTelegram(byte[] payload)
         {
             if (payload.Length != GetDataLength())
@@ -115,6 +113,8 @@ namespace TaldaLor.API.Model.DatapointTypes
             return SetValue(value);
         }
 
+        /// <summary>Convert the current value to a byte array using the Datapoint Type definition from the KNX specification.
+        /// This method throws an Exception if the byte array could not be generated or a ValidationException if the validation of the values was not successful.</summary>
         public override Byte[] GetData()
         {
             // Seven bytes are allocated for 48 bits; index 0 stays zero and the payload takes

@@ -74,11 +74,6 @@ namespace TaldaLor.API.Model.DatapointTypes
 			return binaryInformation;
 		}
 
-		/// <summary>
-		/// Determines whe datapoint value is valid.
-		/// </summary>
-		/// <param name="dataPointType">The data point value.</param>
-		/// <returns></returns>
 		public override bool HandleTelegram(byte[] payload)
 		{
 			if (payload.Length != GetDataLength())
@@ -107,6 +102,11 @@ namespace TaldaLor.API.Model.DatapointTypes
 			return SetValue(value);
 		}
 
+		/// <summary>
+		/// Determines whe datapoint value is valid.
+		/// </summary>
+		/// <param name="dataPointType">The data point value.</param>
+		/// <returns></returns>
 		internal override Boolean ValidateValue(DPTDateTimeType dataPointType)
 		{
 			// Hour 24 is accepted only as 24:00:00 exactly. Day is checked against 31 for every

@@ -69,9 +69,6 @@ namespace TaldaLor.API.Model.DatapointTypes
         private static readonly LogManagerFactory Logger = LogManager.GetLogger<DPTMedia>();
         private const int MediaBits = 16;
 
-        /// <summary>
-        /// The returned array is built fresh from the current value on every call.
-        /// </summary>
         public override bool HandleTelegram(byte[] payload)
         {
             if (payload.Length != GetDataLength())
@@ -83,6 +80,9 @@ namespace TaldaLor.API.Model.DatapointTypes
             return SetValue(DPTMediaType.FromByteArray(payload));
         }
 
+        /// <summary>
+        /// The returned array is built fresh from the current value on every call.
+        /// </summary>
         public override byte[] GetData()
         {
             var result = GetValue().ConvertToByteArray();

@@ -36,9 +36,6 @@ namespace TaldaLor.API.Model.DatapointTypes
 
         #region Methods
 
-        /// <summary>
-        ///     Gets the datastream of the specific class.
-        /// </summary>
         public override bool HandleTelegram(byte[] payload)
         {
             if (payload.Length != GetDataLength())
@@ -50,6 +47,9 @@ namespace TaldaLor.API.Model.DatapointTypes
             return SetValue(DPTRFFilterInfoType.GetValue(payload[1]));
         }
 
+        /// <summary>
+        ///     Gets the datastream of the specific class.
+        /// </summary>
         public override byte[] GetData()
         {
             // The array has two bytes, with the packed flags at index 1. Index 0 stays zero, which

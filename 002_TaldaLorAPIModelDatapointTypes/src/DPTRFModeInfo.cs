@@ -37,9 +37,6 @@ namespace TaldaLor.API.Model.DatapointTypes
 
         #region Methods
 
-        /// <summary>
-        ///     Gets the datastream of the specific class.
-        /// </summary>
         public override bool HandleTelegram(byte[] payload)
         {
             if (payload.Length != GetDataLength())
@@ -51,6 +48,9 @@ namespace TaldaLor.API.Model.DatapointTypes
             return SetValue(DPTRFModeInfoType.GetValue(payload[1]));
         }
 
+        /// <summary>
+        ///     Gets the datastream of the specific class.
+        /// </summary>
         public override byte[] GetData()
         {
             // This uses the same two-byte layout as the filter info type: the packed flags go at

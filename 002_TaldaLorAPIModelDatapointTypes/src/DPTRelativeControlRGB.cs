@@ -22,10 +22,6 @@ namespace TaldaLor.API.Model.DatapointTypes
             Value = new DPTRelativeControlRGBType();
         }
 
-        /// <summary>
-        /// The array is one byte longer than DataLengthInBits / 8. Index 0 is never written and
-        /// stays zero, so the red, green and blue bytes start at index 1.
-        /// </summary>
         public override bool HandleTelegram(byte[] payload)
         {
             if (payload.Length != GetDataLength())
@@ -44,6 +40,10 @@ namespace TaldaLor.API.Model.DatapointTypes
             return SetValue(value);
         }
 
+        /// <summary>
+        /// The array is one byte longer than DataLengthInBits / 8. Index 0 is never written and
+        /// stays zero, so the red, green and blue bytes start at index 1.
+        /// </summary>
         public override byte[] GetData()
         {
             var retVal = new byte[4];

@@ -22,10 +22,6 @@ namespace TaldaLor.API.Model.DatapointTypes
             Value = new DPTRelativeControlRGBWType();
         }
 
-        /// <summary>
-        /// Six bytes for 40 bits of data. Index 0 stays zero, bytes 1 to 4 hold one channel each,
-        /// and byte 5 holds the validity flags.
-        /// </summary>
         public override bool HandleTelegram(byte[] payload)
         {
             if (payload.Length != GetDataLength())
@@ -50,6 +46,10 @@ namespace TaldaLor.API.Model.DatapointTypes
             return SetValue(value);
         }
 
+        /// <summary>
+        /// Six bytes for 40 bits of data. Index 0 stays zero, bytes 1 to 4 hold one channel each,
+        /// and byte 5 holds the validity flags.
+        /// </summary>
         public override byte[] GetData()
         {
             var retVal = new byte[6];

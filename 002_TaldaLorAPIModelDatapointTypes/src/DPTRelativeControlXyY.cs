@@ -26,10 +26,6 @@ namespace TaldaLor.API.Model.DatapointTypes
             Value = new DPTRelativeControlXyYType();
         }
 
-        /// <summary>
-        /// Five bytes are built. Index 0 stays zero, and bytes 1, 2 and 3 hold saturation, colour
-        /// and brightness.
-        /// </summary>
         public override bool HandleTelegram(byte[] payload)
         {
             if (payload.Length != GetDataLength())
@@ -51,6 +47,10 @@ namespace TaldaLor.API.Model.DatapointTypes
             return SetValue(value);
         }
 
+        /// <summary>
+        /// Five bytes are built. Index 0 stays zero, and bytes 1, 2 and 3 hold saturation, colour
+        /// and brightness.
+        /// </summary>
         public override byte[] GetData()
         {
             var retVal = new byte[5];

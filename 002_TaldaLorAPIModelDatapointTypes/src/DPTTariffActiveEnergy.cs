@@ -128,11 +128,6 @@ namespace TaldaLor.API.Model.DatapointTypes
             return payload;
         }
 
-        /// <summary>
-        /// Validate if the tariff is between the allowed values of 0 and 254.
-        /// </summary>
-        /// <param name="value">The new setter value.</param>
-        /// <returns>True if condition are met, otherwise false.</returns>
         public override bool HandleTelegram(byte[] payload)
         {
             if (payload.Length != GetDataLength())
@@ -149,6 +144,11 @@ namespace TaldaLor.API.Model.DatapointTypes
             return SetValue(value);
         }
 
+        /// <summary>
+        /// Validate if the tariff is between the allowed values of 0 and 254.
+        /// </summary>
+        /// <param name="value">The new setter value.</param>
+        /// <returns>True if condition are met, otherwise false.</returns>
         internal override bool ValidateValue(DPTTariffActiveEnergyType value)
         {
             // Only the tariff is checked: 255 is refused, while the energy value and the flags

@@ -152,9 +152,6 @@ namespace TaldaLor.API.Model.Templates
 		}
 
 		/// <summary>
-		/// Compares given value with the internal defined one
-		/// </summary>
-		/// <summary>
 		/// Inverse of GetData: value from bytes 1-2 (divided by the factor), status byte 3.
 		/// </summary>
 		public override bool HandleTelegram(byte[] payload)
@@ -170,6 +167,9 @@ namespace TaldaLor.API.Model.Templates
 			return SetValue(value);
 		}
 
+		/// <summary>
+		/// Compares given value with the internal defined one
+		/// </summary>
 		override internal bool ValidateValue(DPTU16Z8Type aValue)
 		{
 			// Both bounds are inclusive and are compared against the unscaled Value, not the
