@@ -11,7 +11,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             : base(
                 "14.006",
                 "カウンター値16ビット符号付き",
-                0,
+                1,
                 new ValueLimit()
                 {
                     MinValue = 0,

@@ -8,13 +8,13 @@ namespace TaldaLor.API.Model.DatapointTypes
     public class DPTTimePeriodMsec : DPTUInt16
     {
         /// <summary>
-        /// Allowed range is 0..4 inclusive; the third base argument is zero.
+        /// Allowed range is 0..4 inclusive.
         /// </summary>
         public DPTTimePeriodMsec()
             : base(
                 "14.005",
                 "カウンター値16ビット符号付き",
-                0,
+                1,
                 new ValueLimit()
                 {
                     MinValue = 0,

@@ -14,7 +14,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             : base(
                 "14.056",
                 "電流 (mA)",
-                0,
+                1,
                 new ValueLimit()
                 {
                     MinValue = 0,

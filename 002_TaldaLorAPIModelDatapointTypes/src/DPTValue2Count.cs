@@ -11,7 +11,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             : base(
                 "14.019",
                 "カウンター値16ビット符号付き",
-                0,
+                1,
                 new ValueLimit()
                 {
                     MinValue = -2147483648,

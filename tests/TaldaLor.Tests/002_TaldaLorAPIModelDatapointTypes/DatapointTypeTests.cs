@@ -223,6 +223,8 @@ namespace TaldaLor.API.Model.Tests
             new object[] { "DPTDALIFadeTime", new DPTDALIFadeTimeType { Value = 4 }, "00-06" },
             new object[] { "DPTBinaryValueZ", new DPTB1Z8Type<DPTBinaryValueValues>(true) { Value = DPTBinaryValueValues.High }, "00-01-00" },
             new object[] { "DPTTimePeriodMinZ", new DPTU16Z8Type(true) { Value = 3 }, "00-00-03-00" },
+            new object[] { "DPTTimePeriodSec", 3.0, "00-00-03" },
+            new object[] { "DPTValue2Count", -300.0, "00-FE-D4" },
             new object[] { "DPTAccessData", new DPTAccessDataType { D6 = 1, D5 = 2, D4 = 3, D3 = 4, D2 = 5, D1 = 6, Index = 7 }, "00-12-34-56-07" },
             new object[] { "DPTEnergyDemWater", new DPTEnergyDemWaterType { EnergyDem = 40, ContrModeAct = ContrModeActValues.Heat }, "00-28-01" },
             new object[] { "DPTEnergyDemAir", new DPTEnergyDemAirType { EnergyDem = 50, ContrModeAct = ContrModeActValues.Heat, HVACEmergMode = DPTHVACEmergModeValues.EmergPressure }, "00-32-01-01" },
