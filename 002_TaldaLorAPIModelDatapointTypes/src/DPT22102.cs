@@ -34,7 +34,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public bool TempChillerValid
         {
-            // The flags share one 16-bit field: bit 0 here, then 1 to 7 below;
+            // The flags share the status byte b8: bit 0 here, then 1 to 7 below;
             // each setter changes only its own bit.
             get => b8.BitBoolValue(0);
             set => b8 = b8.BoolToBit(0, value);
