@@ -58,7 +58,7 @@ namespace TaldaLor.API.Model.DatapointTypes
 		public ChannelState Channel24 { get; set; }
 
 		/// <summary>
-		/// Every channel starts as NotUsed, so a fresh value encodes whatever that enum member
+		/// Every channel starts as Inactive, so a fresh value encodes whatever that enum member
 		/// casts to in each bit.
 		/// </summary>
 		public DPTChannelActivation24Type()

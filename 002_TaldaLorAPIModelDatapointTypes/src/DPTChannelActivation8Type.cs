@@ -109,7 +109,7 @@ namespace TaldaLor.API.Model.DatapointTypes
 
         public DPTChannelActivation8Type()
         {
-            // Each channel starts as NotUsed until a telegram or a caller assigns it.
+            // Each channel starts as Inactive until a telegram or a caller assigns it.
             Channel1 = ChannelState.Inactive;
             Channel2 = ChannelState.Inactive;
             Channel3 = ChannelState.Inactive;

@@ -38,7 +38,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             // This two-bit width is what the instance reports, even though the comments above say
             // one bit.
             DataLengthInBits = 2;
-            // A new instance starts as NotUsed until a value is set or a telegram is handled.
+            // A new instance starts as NoControl_0 until a value is set or a telegram is handled.
             Value = DPTInvertControlValues.NoControl_0;  
         }
     }

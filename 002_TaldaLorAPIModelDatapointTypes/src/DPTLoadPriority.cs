@@ -10,7 +10,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         private const int DataLength = 8;
 
         /// <summary>
-        /// NotUsed is the starting value until a telegram or a setter sets another one.
+        /// None is the starting value until a telegram or a setter sets another one.
         /// </summary>
         public DPTLoadPriority()
         {

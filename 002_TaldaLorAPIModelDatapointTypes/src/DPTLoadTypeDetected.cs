@@ -10,7 +10,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         private const int DataLength = 8;
 
         /// <summary>
-        /// A new instance starts at NotUsed until a telegram or a setter changes it.
+        /// A new instance starts at Undefined until a telegram or a setter changes it.
         /// </summary>
         public DPTLoadTypeDetected()
         {
