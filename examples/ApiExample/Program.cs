@@ -45,7 +45,6 @@ namespace ApiExample
             light.SetValue(DPTSwitchValues.On);
             var sent = api.SendCommand(light, false);
             Print("SendCommand(1/2/3 = On)", sent.Success, usb.Received.TryDequeue(out var frame) ? "stand-in received " + BitConverter.ToString(frame) : "nothing received");
-            changed.Reset();
             usb.PutOnBus(new byte[] { 0xBC, 0x11, 0x07, 0x0A, 0x03, 0xE1, 0x00, 0x80 }); // 1.1.7 writes Off to 1/2/3
             if (!changed.Wait(5000))
                 Console.WriteLine("No DatapointChanged");

@@ -195,8 +195,6 @@ namespace TaldaLor.USB.LLD.Queue
                 if (command.Finalized)
                 {
                     state.CommandQueue.TryDequeue(out _);
-                    if (command is LDataCommand sent && sent.TelegramSendSuccessful)
-                        DoMessageEvent(new TelegramMessage(sent.Telegram));
                     continue;
                 }
                 if (command.Sent)

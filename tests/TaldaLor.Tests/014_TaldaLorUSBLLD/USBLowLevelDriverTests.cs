@@ -64,7 +64,9 @@ namespace TaldaLor.USB.LLD.Tests
 
             Assert.True(device.Received.TryDequeue(out var frame));
             Assert.Equal(GroupWriteFrame, frame);
-            Assert.Same(telegram, Next<TelegramMessage>().Telegram);
+            // The own send is not raised as received: the next telegram is the one put on the line.
+            device.PutOnBus(new byte[] { 0xBC, 0x11, 0x07, 0x0A, 0x03, 0xE1, 0x00, 0x80 });
+            Assert.Equal("1.1.7", Next<TelegramMessage>().Telegram.SourceAddress.ToString());
         }
 
         [Fact]

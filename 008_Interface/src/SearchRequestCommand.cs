@@ -4,17 +4,15 @@ using TaldaLor.Interface;
 using TaldaLor.IP.Interface;
 using TaldaLor.IP.Interface.Commands;
 
-namespace TaldaLor.IP.Interface.Commands.Interconnection;
-
 /// <summary>
-/// Builds the router delete frame once at construction; CommandData holds the finished bytes and is not
+/// Builds the discovery frame once at construction; CommandData holds the finished bytes and is not
 /// rebuilt.
 /// </summary>
-internal class ConnectedRouterDeleteCommand : BaseCommand
+internal class SearchRequestCommand : BaseCommand
 {
 	private const byte connectionHeaderLength = 0x06;
 
-	internal ConnectedRouterDeleteCommand(IPAddress aIPAddress, int aPort) : base(null, null)
+	internal SearchRequestCommand(IPAddress aIPAddress, int aPort) : base(null, null)
 	{
 		CommandData = ProvideCommandData(aIPAddress, aPort);
 		IsMulticast = ArrayResources.GetInt(1) != 0;

@@ -4,17 +4,15 @@ using TaldaLor.Interface;
 using TaldaLor.IP.Interface;
 using TaldaLor.IP.Interface.Commands;
 
-namespace TaldaLor.IP.Interface.Commands.Interconnection;
-
 /// <summary>
-/// Builds the router synchronize request frame once at construction. Its layout is the header, then the total length,
+/// Builds the connect frame once at construction. Its layout is the header, then the total length,
 /// address, port and connection data.
 /// </summary>
-internal class ConnectedRouterSynchronizeRequestCommand : BaseCommand
+internal class ConnectRequestCommand : BaseCommand
 {
 	private const byte connectionHeaderLength = 0x08;
 
-	internal ConnectedRouterSynchronizeRequestCommand(IPAddress aIPAddress, int aPort, byte[] aConnectionData) : base(null, null)
+	internal ConnectRequestCommand(IPAddress aIPAddress, int aPort, byte[] aConnectionData) : base(null, null)
 	{
 		// A null aConnectionData throws when its Length is read. An empty array adds no bytes.
 		CommandData = ProvideCommandData(aIPAddress, aPort, aConnectionData);
