@@ -135,14 +135,14 @@ namespace TaldaLor.TP.LLD
             // outside that time nothing is attached or removed.
             add
             {
-                commandQueue?.MessageEvent += value;
-                serialConnection?.ConnectionStateChanged += value;
+                if (commandQueue != null) commandQueue.MessageEvent += value;
+                if (serialConnection != null) serialConnection.ConnectionStateChanged += value;
             }
             remove
             {
                 // Removal mirrors add, so a handler added once leaves both sources together.
-                commandQueue?.MessageEvent -= value;
-                serialConnection?.ConnectionStateChanged -= value;
+                if (commandQueue != null) commandQueue.MessageEvent -= value;
+                if (serialConnection != null) serialConnection.ConnectionStateChanged -= value;
             }
         }
 

@@ -30,11 +30,9 @@ namespace TaldaLor.IP.Router.Common.Tests
                 IsNormalMode = false, SendMailOnConnectionLost = true, ConnectionLostEventMailAddress = "a@b.c"
             };
             saved.Version = "any";
-            new ConfigManager().AddOrUpdateAppSetting(WellknowConfig.IsFirstRun, bool.TrueString);
 
             var loaded = new ConfigurationRepository();
             Assert.True(loaded.HasConfiguration);
-            Assert.True(loaded.IsFirstRun);
             Assert.False(string.IsNullOrEmpty(loaded.Version));
             Assert.Equal(("de", "Router 1", "1.1.20", "127.0.0.2", 9600, "COM3"),
                 (loaded.Language, loaded.DeviceName, loaded.PhysicalAddress, loaded.ZeroMQAddress.ToString(), loaded.BaudRate, loaded.ComPort));

@@ -87,6 +87,21 @@ namespace TaldaLor.TP.LLD.Tests
                 new[] { state.SlaveCollision, state.ReceiveError, state.TransmitterError, state.ProtocolError, state.TemperatureWarning });
         }
 
+        [Fact]
+        public void ReceivedTelegramStopsAtTheHiddenKeyMaterial()
+        {
+            var connection = new FakeConnection();
+            var messages = new List<BaseMessage>();
+            using (var queue = new CommandQueue(connection))
+            {
+                queue.MessageEvent += (s, m) => messages.Add(m);
+                // Read as an empty span, the null KeyMaterial would let these bytes through as device states.
+                Assert.Throws<ArgumentNullException>(() => connection.Receive(0xBC, 0x11, 0x07, 0x0A, 0x03, 0xE1, 0x00, 0x80));
+            }
+
+            Assert.Empty(messages);
+        }
+
         [Theory]
         [InlineData("reset", new byte[] { 0x00, 0x12 }, typeof(ResetIndication))]
         [InlineData("telegram", new byte[] { 0xCC }, typeof(AcknowledgeIndication))]
