@@ -405,19 +405,18 @@ namespace TaldaLor.ETS.Project.Import
             IEnumerable<string> regHW2ManuHits = projectDirectoryFiles.Where(
                 x => this.regHW2Hardware.IsMatch(x));
 
-            // The namespace is taken from the first manufacturer-folder file. A fresh KNX is the
-            // default, so the master-data and project assignments below have an object to write
-            // into.
+            // A fresh KNX is the default, so the master-data and project assignments below have
+            // an object to write into.
             DeserializerModel dModel = new DeserializerModel
             {
-                IdDefinition = GetTargetNamespace(regManu10HitStart),
                 RawData = new KNX()
             };
 
             if (!String.IsNullOrEmpty(regManu10HitStart))
             {
-                // When such a file exists, it replaces the default KNX, and the parts read next
-                // are merged into it.
+                // When such a file exists, the namespace is taken from it, it replaces the default
+                // KNX, and the parts read next are merged into it.
+                dModel.IdDefinition = GetTargetNamespace(regManu10HitStart);
                 dModel.RawData = GetKNXElement(regManu10HitStart);
             }
             if (!String.IsNullOrEmpty(regMasterHit))

@@ -50,7 +50,8 @@ namespace TaldaLor.ETS.Project.Import.Transformer
 
         /// <summary>
         /// One model address per address of the range. The datapoint type comes from the address;
-        /// without one, the length is read off the object size of the first device linked to it.
+        /// when it names no known subtype (none, or a main type only such as "DPT-5"), the length
+        /// is read off the object size of the first device linked to it.
         /// </summary>
         private static IEnumerable<EtsGroupAddress> CreateEtsGroupAddresses(GroupRange groupRange, Topology topology, InternalManufacturerData manufacturerData, string desigation)
         {
@@ -63,11 +64,11 @@ namespace TaldaLor.ETS.Project.Import.Transformer
                 {
                     AllDatapointDict.TryGetValue(groupAddress.DatapointType.Split(' ')[0], out dpst);
                 }
-                else
+                if (dpst == null)
                 {
                     string deviceId = DeviceLinks.FirstOrDefault(x => LinkMatchesAddress(x.Key, groupAddress.Id)).Value;
                     DeviceInstance device = topology.Devices.FirstOrDefault(x => x.Id == deviceId);
-                    ComObjectInstanceRef comObjectInstanceRef = device?.ComObjectInstanceRefs.ComObjectInstanceRefList.FirstOrDefault(x => x.Links != null && LinkMatchesAddress(x.Links, groupAddress.Id));
+                    ComObjectInstanceRef comObjectInstanceRef = device?.ComObjectInstanceRefs.ComObjectInstanceRefList.FirstOrDefault(x => GetLinks(x).Any(link => LinkMatchesAddress(link, groupAddress.Id)));
                     if (comObjectInstanceRef != null)
                     {
                         manufacturerData.ApplicationProgramRefs.TryGetValue(device.Hardware2ProgramRefId ?? string.Empty, out string appProgRefId);
@@ -84,7 +85,6 @@ namespace TaldaLor.ETS.Project.Import.Transformer
         private static void PreprocessDeviceLinks(Topology topology)
         {
             string[] targetlinks;
-            char[] delimiter = { ',', ' ' };
             // Cleared so that links from an earlier topology do not survive into this import.
             DeviceLinks.Clear();
 
@@ -94,13 +94,7 @@ namespace TaldaLor.ETS.Project.Import.Transformer
 
                 foreach (ComObjectInstanceRef comObjectInstanceRef in comObjectInstanceRefList)
                 {
-                    if (comObjectInstanceRef.Links == null)
-                    {
-                        continue;
-                    }
-                    // Links is a space-separated list (commas are accepted too); empty entries
-                    // from doubled or trailing separators are dropped.
-                    targetlinks = comObjectInstanceRef.Links.Split(delimiter, StringSplitOptions.RemoveEmptyEntries);
+                    targetlinks = GetLinks(comObjectInstanceRef).ToArray();
 
                     for (int i = 0; i < targetlinks.Length; i++)
                     {
@@ -117,6 +111,23 @@ namespace TaldaLor.ETS.Project.Import.Transformer
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// The group address refs an object names: its Links (schema 20 on), a space-separated list
+        /// (commas are accepted too) whose empty entries from doubled or trailing separators are
+        /// dropped, then the send and receive refs of its connectors (schema 12-14).
+        /// </summary>
+        private static IEnumerable<string> GetLinks(ComObjectInstanceRef comObjectInstanceRef)
+        {
+            char[] delimiter = { ',', ' ' };
+            IEnumerable<string> links = comObjectInstanceRef.Links?.Split(delimiter, StringSplitOptions.RemoveEmptyEntries) ?? new string[] { };
+            foreach (Connector connector in comObjectInstanceRef.Connectors ?? new Connector[] { })
+            {
+                links = links.Concat(connector.SendConnectorList?.Select(x => x.GroupAddressRefId) ?? new string[] { })
+                    .Concat(connector.ReceiveConnectorList?.Select(x => x.GroupAddressRefId) ?? new string[] { });
+            }
+            return links;
         }
 
         /// <summary>

@@ -165,8 +165,12 @@ namespace TaldaLor.ETS.Project.Import.Transformer
                 }
             }
 
-            // A datapoint is returned even when no link resolved, so its group address list can be
-            // empty. Null is returned only when Links is null or empty.
+            // Null is returned when Links is null or empty or when no link resolved, so every
+            // datapoint has at least one group address.
+            if (etsComObjectGroupAddressesLinked.Count == 0)
+            {
+                return null;
+            }
             return new EtsDatapoint(etsComObjectGroupAddressesLinked, comObjectInstanceRef, comObjectRef, comObject, manufacturerDataTranslationElementDictionary, etsDatapointTypes, etsDeviceInstance);
         }
 

@@ -42,10 +42,10 @@ namespace TaldaLor.ETS.Project.Import.Tests
             }
         }
 
-        private static string MakeProject(string dir, string password, bool schema14 = false)
+        private static string MakeProject(string dir, string password, bool schema14 = false, string find = "<Project ", string replace = "<Project ")
         {
             var files = Catalog.Select(x => (x.Item1, Encoding.UTF8.GetBytes(x.Item2))).ToList();
-            string xml = schema14 ? ProjectXml.Replace("project/20", "project/14").Replace(Links, Connectors) : ProjectXml;
+            string xml = (schema14 ? ProjectXml.Replace("project/20", "project/14").Replace(Links, Connectors) : ProjectXml).Replace(find, replace);
             byte[] project = Encoding.UTF8.GetBytes(xml);
             if (password == null)
             {
@@ -83,8 +83,8 @@ namespace TaldaLor.ETS.Project.Import.Tests
                 Assert.Equal("Ground floor", middle.Name);
                 Assert.Equal(new[] { "2049", "2050" }, middle.GroupAddresses.Select(x => x.Address));
                 Assert.Equal("DPST-1-1", middle.GroupAddresses[0].DatapointType.Id);
-                // Without a datapoint type the length comes from the object Links ties to it.
-                Assert.Equal(schema14 ? EtsGroupAddress.InvalidAddressLength : 1, middle.GroupAddresses[1].Length);
+                // Without a datapoint type the length comes from the object that Links or a connector ties to it.
+                Assert.Equal(1, middle.GroupAddresses[1].Length);
 
                 EtsDevice device = data.Topology.Areas.Single().Lines.Single().Devices.Single();
                 Assert.Equal((1, 1, 5), (device.PhysicalAddress.Area, device.PhysicalAddress.Line, device.PhysicalAddress.DeviceAddress.Value));
@@ -101,6 +101,60 @@ namespace TaldaLor.ETS.Project.Import.Tests
                 Assert.Equal("Office", room.Name);
                 Assert.Same(device, room.DeviceInstances.Single());
                 Assert.Equal("2049", room.Functions.Single().GroupAddresses.Single().Address);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void GroupAddressWithAMainTypeOnlyTakesTheLinkedObjectsLength()
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            try
+            {
+                string file = MakeProject(dir, null, find: "Name=\"Light status\"", replace: "Name=\"Light status\" DatapointType=\"DPT-1\"");
+
+                EtsGroupAddress status = Importer.Import(file).GroupRanges.Single().GroupRanges.Single().GroupAddresses[1];
+
+                Assert.Equal(1, status.Length);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void ObjectLinkedOnlyToAMissingGroupAddressIsDropped()
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            try
+            {
+                string file = MakeProject(dir, null, find: "Links=\"GA-1 GA-2\"", replace: "Links=\"GA-99\"");
+
+                EtsDevice device = Importer.Import(file).Topology.Areas.Single().Lines.Single().Devices.Single();
+
+                Assert.Empty(device.Datapoints);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void ArchiveWithoutAProjectFileFailsAsATransformation()
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            try
+            {
+                string file = Path.Combine(dir, "test.knxproj");
+                WriteZip(file, Catalog.Select(x => (x.Item1, Encoding.UTF8.GetBytes(x.Item2))).ToArray());
+
+                Assert.Null(Importer.GetProjectGuid(file));
+                Assert.Throws<TransformationException>(() => Importer.Import(file));
             }
             finally
             {
