@@ -42,10 +42,14 @@ namespace TaldaLor.ETS.Project.Import.Tests
             }
         }
 
-        private static string MakeProject(string dir, string password, bool schema14 = false, string find = "<Project ", string replace = "<Project ")
+        private static string MakeProject(string dir, string password, bool schema14 = false, string find = null, string replace = null)
         {
             var files = Catalog.Select(x => (x.Item1, Encoding.UTF8.GetBytes(x.Item2))).ToList();
-            string xml = (schema14 ? ProjectXml.Replace("project/20", "project/14").Replace(Links, Connectors) : ProjectXml).Replace(find, replace);
+            string xml = schema14 ? ProjectXml.Replace("project/20", "project/14").Replace(Links, Connectors) : ProjectXml;
+            if (find != null)
+            {
+                xml = xml.Replace(find, replace);
+            }
             byte[] project = Encoding.UTF8.GetBytes(xml);
             if (password == null)
             {
