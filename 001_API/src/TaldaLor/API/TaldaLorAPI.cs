@@ -780,8 +780,19 @@ namespace TaldaLor.API
             {
                 // Teardown runs on a separate task so the driver raising this event is not
                 // unsubscribed and disposed from inside its own callback. Deinitialize takes
-                // _lock, so it cannot interleave with another Deinitialize.
-                Task.Factory.StartNew(() => Deinitialize());
+                // _lock, so it cannot interleave with another Deinitialize. Teardown runs only if
+                // the driver that was active here is still the active one.
+                object closedDriver = (object)_tpDriver ?? (object)_usbDriver ?? _ipDriver;
+                Task.Factory.StartNew(() =>
+                {
+                    lock (_lock)
+                    {
+                        if (closedDriver != null && (closedDriver == _tpDriver || closedDriver == _usbDriver || closedDriver == _ipDriver))
+                        {
+                            Deinitialize();
+                        }
+                    }
+                });
             }
 
             // Copying the delegate first means a handler removed on another thread between the
