@@ -114,8 +114,8 @@ namespace TaldaLor.API.Model.DatapointTypes
 				var value = payload[3];
 
 
-				// Accepts only values above 36, so exactly 36 is rejected and a warning is logged.
-				if (value > 36)
+				// Every flag byte is a valid combination of status bits, so any byte value is accepted.
+				if (value <= byte.MaxValue)
 				{
 					returnValue = true;
 				}
