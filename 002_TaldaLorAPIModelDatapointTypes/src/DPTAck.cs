@@ -13,8 +13,8 @@ namespace TaldaLor.API.Model.DatapointTypes {
 		private const Int32 MaskDPT002Data = 1;
 
 		public DPTAck() {
-			ID = "1.002";
-			Name = "DPT_UpDown";
+			ID = "1.016";
+			Name = "DPT_Ack";
 			DataLengthInBits = 1;
 			Value = (DPTAckValues)0;
 		}
