@@ -5,7 +5,7 @@ namespace TaldaLor.API.Model.DatapointTypes {
 		/// <summary>
 		/// Signed 64-bit active energy reading.
 		/// </summary>
-		public DPTActiveEnergyV64() : base("29.012", "Active energy (V64)") {
+		public DPTActiveEnergyV64() : base("29.010", "Active energy (V64)") {
 
 		}
 	}
