@@ -3,7 +3,7 @@ using TaldaLor.API.Model.Templates;
 namespace TaldaLor.API.Model.DatapointTypes
 {
     /// <summary>
-    /// Describes DPT 6.5
+    /// Describes DPT 1.5
     /// </summary>
     public class DPTAlarm : EnumeratedDPT<DPTAlarmValues>
     {
@@ -11,7 +11,7 @@ namespace TaldaLor.API.Model.DatapointTypes
 
         public DPTAlarm()
         {
-            ID = "6.5";
+            ID = "1.5";
             Name = "DPT_Alarm";
             // Only one bit is used, and a new instance starts as inactive.
             DataLengthInBits = 1;
