@@ -13,7 +13,7 @@ namespace TaldaLor.API.Model.DatapointTypes
     /// </summary>
     /// <remarks>
     /// Name: DPT_ApparantEnergyV64 <br />
-    /// Number: 13.011 <br />
+    /// Number: 29.011 <br />
     /// Unit: VAh
     /// </remarks>
     public class DPTApparantEnergyV64 : DPTInt64
@@ -22,7 +22,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// Initializes a new instance of the DPTApparantEnergyV64 class.
         /// </summary>
         public DPTApparantEnergyV64()
-            : base(/* ID       = */ "13.011",
+            : base(/* ID       = */ "29.011",
                    /* NAME     = */ "DPT_ApparantEnergyV64")
         {
         }

@@ -24,7 +24,7 @@ namespace TaldaLor.API.Model.Templates
             "-",
             "DPT_NbrofDriveCyclesContinuous_ContinL_64Bits",
             "DPT_PartActivEnergykVARh_ContinL_64Bits"
-            , "29.010", "13.011"
+            , "29.010", "29.011"
         };
 
         private const int DATALENGTH = 64;
