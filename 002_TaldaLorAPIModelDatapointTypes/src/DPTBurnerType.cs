@@ -12,8 +12,8 @@ namespace TaldaLor.API.Model.DatapointTypes
     /// This is the implementation of the DPTBurnerType data point type.
     /// </summary>
     /// <remarks>
-    /// Name: DPT_HVAC_Mode <br />
-    /// Number: 20.103 <br />
+    /// Name: DPT_BurnerType <br />
+    /// Number: 20.008 <br />
     /// Unit: []
     /// </remarks>
     public class DPTBurnerType : EnumeratedDPT<DPTBurnerTypeValues>
@@ -28,8 +28,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public DPTBurnerType()
         {
-            ID = "20.103";
-            Name = "DPT_HVAC_Mode";
+            ID = "20.008";
+            Name = "DPT_BurnerType";
             DataLengthInBits = 8;
             // Reserved is the value a new instance carries until a caller assigns another member.
             Value = DPTBurnerTypeValues.OneStage;
