@@ -53,7 +53,7 @@ namespace TaldaLor.API.Model.DatapointTypes
          if (payload.Length != GetDataLength())
          {
             log.Warn("Invalid payload length for DPT {0} detected: expected {1} but got {2}",
-               payload.Length, GetDataLength());
+               ID, GetDataLength(), payload.Length);
          }
          else
          {
@@ -62,7 +62,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             if (payload[0] > 0)
             {
                log.Warn("Invalid acknowledgment of the command indicator for DPT {0} detected: {1}, expected {2}.",
-                  payload[0], 0);
+                  ID, payload[0], 0);
 
                ret = false;
             }
