@@ -40,10 +40,10 @@ namespace TaldaLor.API.Model.DatapointTypes
         {
             get
             {
-                // The table is built again on every read. The dictionary indexer throws
-                // KeyNotFoundException for any code missing from it, including the empty string a
-                // new instance holds.
-                return GetLanguageNames()[this.GetValue()];
+                // The table is built again on every read. Any code missing from it, including the
+                // empty string a new instance holds, yields an empty name.
+                string name;
+                return GetLanguageNames().TryGetValue(this.GetValue(), out name) ? name : string.Empty;
             }
         }
 
