@@ -137,8 +137,8 @@ namespace TaldaLor.API.Model.DatapointTypes
             // Each flag goes to its own position, so the calls can be listed in any order as long
             // as the positions stay unchanged.
             data[1] = data[1].BoolToBit(0, this.LoadDetectionError);            
-            data[1] = data[1].BoolToBit(14, this.DefectiveLoad);
-            data[1] = data[1].BoolToBit(9, this.LampFailure);
+            data[1] = data[1].BoolToBit(6, this.DefectiveLoad);
+            data[1] = data[1].BoolToBit(5, this.LampFailure);
            
             return data;
         }
@@ -155,8 +155,8 @@ namespace TaldaLor.API.Model.DatapointTypes
             this.Overheat = data[1].BitBoolValue(4);
             this.Underload = data[1].BitBoolValue(3);
             this.LoadDetectionError = data[1].BitBoolValue(0);
-            this.DefectiveLoad = data[1].BitBoolValue(14);
-            this.LampFailure = data[1].BitBoolValue(9);
+            this.DefectiveLoad = data[1].BitBoolValue(6);
+            this.LampFailure = data[1].BitBoolValue(5);
 
         }
     }
