@@ -65,13 +65,13 @@ namespace TaldaLor.API.Model.DatapointTypes
             
             // Accepts the telegram only when this byte is at most 8; otherwise a warning is logged
             // and false returned.
-            if (payload[14] <= 8)
+            if (payload[4] <= 8)
             {
                 returnValue = true;
             }
             else
             {
-                logger.Warn("Byte #5 is {0}", payload[1]);
+                logger.Warn("Byte #5 is {0}", payload[4]);
                 returnValue = false;
             }
 
