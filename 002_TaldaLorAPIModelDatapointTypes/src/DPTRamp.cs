@@ -8,7 +8,7 @@ public class DPTRamp : EnumeratedDPT<DPTRampValues>
 
     public DPTRamp()
     {
-        ID = "1.07";
+        ID = "1.007";
         Name = "DPT_Ramp";
         // One bit is enough for a binary ramp value.
         DataLengthInBits = MAX_RAMP;
