@@ -28,7 +28,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public DPTBuildingMode()
         {
-            ID = "2.004";
+            ID = "20.002";
             Name = "DPT_BuildingMode";
             DataLengthInBits = 8;
             // BuildingInUse is the value a new instance carries until a caller assigns another
