@@ -13,7 +13,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             // The identifier and name are fixed here; the default mode is automatic.
             ID = "20.102";
             Name = "DPT_HVACAirFlapMode";
-            DataLengthInBits = 5;
+            DataLengthInBits = dataLength;
 
             // This default applies until a telegram or setter replaces it.
             Value = DPTSSSBModeValues.OnePush_MoveUpDown;
