@@ -86,8 +86,8 @@ namespace TaldaLor.API.Model.DatapointTypes
 
         internal override bool ValidateValue(DPTSceneControlType value)
         {
-            // The accepted range is 0..95.
-            return 0 <= value.SceneNumber && value.SceneNumber <= 95;
+            // The accepted range is 0..63.
+            return 0 <= value.SceneNumber && value.SceneNumber <= 63;
         }
 
         private static readonly LogManagerFactory LOG = LogManager.GetLogger<DPTSceneControl>();
