@@ -21,7 +21,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         // Free in {000 001 010 011 100 101 110 111}
         //  0x00 to 0xFF
         //  0 to 7
-        private ValueLimit limitBstageLimit = new ValueLimit(0x00, (ushort)(0xFF >> 7));
+        private ValueLimit limitBstageLimit = new ValueLimit(0x00, (ushort)(0xFF >> 5));
 
         /// <summary>
         /// The identifier and name are fixed here; the validation limits come from the field setup
@@ -83,8 +83,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         }
 
         /// <summary>
-        /// Range check: Pnom must be 0 to 16383 (0xFFFF &gt;&gt; 2) and BstageLimit 0 to 1 (0xFF
-        /// &gt;&gt; 7).
+        /// Range check: Pnom must be 0 to 16383 (0xFFFF &gt;&gt; 2) and BstageLimit 0 to 7 (0xFF
+        /// &gt;&gt; 5).
         /// </summary>
         internal override bool ValidateValue(DPTSpecHeatProdType dpt)
         {
