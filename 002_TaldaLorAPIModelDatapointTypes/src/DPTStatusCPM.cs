@@ -36,7 +36,7 @@ namespace TaldaLor.API.Model.DatapointTypes
                 // above 0x0F is rejected even when the base class accepted the payload.
                 if (payload[3] > 0x0F)
                 {
-                    logger.Warn("Unexpected value {0} for {1}.", payload[3]);
+                    logger.Warn("Unexpected value {0} for {1}.", payload[3], nameof(DPTStatusCPM));
                 }
                 else
                 {
