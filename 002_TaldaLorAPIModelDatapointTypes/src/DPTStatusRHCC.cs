@@ -15,7 +15,7 @@ namespace TaldaLor.API.Model.DatapointTypes
 
         public DPTStatusRHCC()
         {
-            ID = "17.001";
+            ID = "22.101";
             Name = "DPT_Status_RHCC";
             DataLengthInBits = 16;
             Value = new DPTStatusRHCCType();
