@@ -66,8 +66,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         internal override bool ValidateValue(DPTTempHVACAbsNextType newValueObject)
         {
-            return newValueObject.DelayTime <= TimeDelayLimit.MaxValue
-                   && newValueObject.DelayTime >= TimeDelayLimit.MinValue
+            return newValueObject.DelayTime / 1000.0f <= TimeDelayLimit.MaxValue
+                   && newValueObject.DelayTime / 1000.0f >= TimeDelayLimit.MinValue
                    && newValueObject.Temp >= TemperatureLimit.MinValue
                    && newValueObject.Temp <= TemperatureLimit.MaxValue;
         }
