@@ -45,8 +45,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         public override byte[] GetData()
         {
             var data = new byte[3];
-            data[0] = (byte)(GetValue().MagicNumber << 3 | GetValue().VersionNumber >> 6);
-            data[1] = (byte)((GetValue().VersionNumber & 0x8) << 4 | GetValue().RevisionNumber);
+            data[0] = (byte)(GetValue().MagicNumber << 3 | GetValue().VersionNumber >> 4);
+            data[1] = (byte)((GetValue().VersionNumber & 0xF) << 4 | GetValue().RevisionNumber);
             return data;
         }
 
@@ -73,7 +73,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             // The magic number is the top five bits of the first byte; for example, 0x28 >> 3
             // gives 5.
             value.MagicNumber = (byte)(payload[0] >> 3);
-            value.VersionNumber = (byte)((payload[0] & 0x7) << 6 | payload[1] >> 4);
+            value.VersionNumber = (byte)((payload[0] & 0x7) << 4 | payload[1] >> 4);
             // The revision number is the low nibble of the second byte, so it is always in the
             // range 0 to 15.
             value.RevisionNumber = (byte)(payload[1] & 0x0F);
