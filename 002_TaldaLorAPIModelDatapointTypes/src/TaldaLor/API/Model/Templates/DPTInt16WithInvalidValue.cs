@@ -81,6 +81,6 @@ namespace TaldaLor.API.Model.Templates
         /// <summary>
         /// Get a value indicating whether state is invalid.
         /// </summary>
-        public bool IsInvalidValue { get { return GetValue() == UInt16.MaxValue; } }
+        public bool IsInvalidValue { get { return BitConverter.ToUInt16(GetData(), 1) == UInt16.MaxValue; } }
     }
 }
