@@ -185,12 +185,12 @@ namespace TaldaLor.Common.Http {
             if (isFirstParameter) {
                 result += "?";
                 var firstParameter = parameters.First();
-                result += "&" + firstParameter.Key + "=" + firstParameter.Value;
+                result += "&" + Uri.EscapeDataString(firstParameter.Key) + "=" + Uri.EscapeDataString(firstParameter.Value ?? string.Empty);
 
                 // The first pair was written above, so iteration resumes at the second. Keys and
-                // values are appended as given, without encoding.
+                // values are URL-encoded before they are appended.
                 foreach (var parameter in parameters.Skip(1)) {
-                    result += "&" + parameter.Key + "=" + parameter.Value;
+                    result += "&" + Uri.EscapeDataString(parameter.Key) + "=" + Uri.EscapeDataString(parameter.Value ?? string.Empty);
                 }
             }
 
