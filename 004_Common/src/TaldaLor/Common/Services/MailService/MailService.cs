@@ -43,8 +43,8 @@ namespace TaldaLor.Common.Services.MailService
                     // ms, a connect taking 10 s leaves 6 s for login, send and disconnect.
                     CancellationToken cancel = new CancellationTokenSource(emailSettings.EmailSendingTimeoutInMiliseconds).Token;
 
-                    // StartTls is asked for whatever the port is.
-                    await client.ConnectAsync(emailSettings.SMTPServer, emailSettings.Port, MailKit.Security.SecureSocketOptions.StartTls, cancel);
+                    // Port 465 uses implicit TLS; StartTls is asked for on any other port.
+                    await client.ConnectAsync(emailSettings.SMTPServer, emailSettings.Port, emailSettings.Port == 465 ? MailKit.Security.SecureSocketOptions.SslOnConnect : MailKit.Security.SecureSocketOptions.StartTls, cancel);
 
                     await client.AuthenticateAsync(emailSettings.Sender, emailSettings.SecurePassword, cancel);
 
