@@ -53,9 +53,25 @@ namespace TaldaLor.Common.Tasks
                 // also covers the time spent sending.
                 cancellationTokenSource = new CancellationTokenSource(timeout);
 
-                subscribeToEvent(handler);
+                try
+                {
+                    subscribeToEvent(handler);
 
-                action();
+                    action();
+                }
+                catch (Exception ex)
+                {
+                    tcs.TrySetException(ex);
+
+                    if (cancellationTokenSource != null)
+                    {
+                        cancellationTokenSource.Dispose();
+                        cancellationTokenSource = null;
+                    }
+
+                    unsubscribeToEvent(handler);
+                    return;
+                }
 
                 CancellationToken ct = cancellationTokenSource.Token;
 
@@ -152,9 +168,25 @@ namespace TaldaLor.Common.Tasks
             {
                 cancellationTokenSource = new CancellationTokenSource(timeout);
 
-                subscribeToEvent(handler);
+                try
+                {
+                    subscribeToEvent(handler);
 
-                action();
+                    action();
+                }
+                catch (Exception ex)
+                {
+                    tcs.TrySetException(ex);
+
+                    if (cancellationTokenSource != null)
+                    {
+                        cancellationTokenSource.Dispose();
+                        cancellationTokenSource = null;
+                    }
+
+                    unsubscribeToEvent();
+                    return;
+                }
 
                 CancellationToken ct = cancellationTokenSource.Token;
 
