@@ -216,8 +216,9 @@ namespace TaldaLor.ETS.Project.Import.Model
             var allNodes = deviceInstance.GroupObjectTree?.Nodes?.SelectMany(n => GetAllNodes(n));
             this.ChannelName = allNodes?.FirstOrDefault(x => x.RefId == comObjectInstanceRef.ChannelId)?.Text;
 
-            // This searches by the instance ref's own RefId, while the channel lookup above
-            // searches by ChannelId, so the two can resolve to different nodes.
+            // The folder is the node whose GroupObjectInstances list holds the instance ref's own
+            // RefId, while the channel lookup above searches by ChannelId, so the two can resolve
+            // to different nodes.
             var folderNode = FindFolderNodeByGroupObjectInstance(deviceInstance, comObjectInstanceRef.RefId);
             var XXYYY = folderNode?.RefId;
 
@@ -312,7 +313,7 @@ namespace TaldaLor.ETS.Project.Import.Model
             {
                 // When all three values are empty this passes an empty string, which gives false;
                 // a null here would throw inside GetFlagBoolValue.
-                return GetFlagBoolValue(valueComObject);
+                return GetFlagBoolValue(valueComObject ?? string.Empty);
             }
         }
 
@@ -350,7 +351,7 @@ namespace TaldaLor.ETS.Project.Import.Model
 
         private GroupObjectTreeNode FindFolderNodeByGroupObjectInstance(DeviceInstance deviceInstance, string refId)
         {
-            return deviceInstance.GroupObjectTree?.Nodes?.SelectMany(n => GetAllNodes(n)).FirstOrDefault(x => x.RefId == refId);
+            return deviceInstance.GroupObjectTree?.Nodes?.SelectMany(n => GetAllNodes(n)).FirstOrDefault(x => x.GroupObjectInstances != null && x.GroupObjectInstances.Split(' ').Contains(refId));
         }
 
         /// <summary>
