@@ -35,7 +35,7 @@ namespace TaldaLor.IP.Interface.Indications
             var index = 0;
             // On success, index points just past the header, at the channel byte.
             index = IndicationHelper.CheckResponseHeader(data, ServiceType.Core, CodeKind.DisconnectResponse);
-            if (index == -1)
+            if (index == -1 || data.Length < index + 2)
             {
                 Logger.Warn(StringResources.GetString(29393), BitConverter.ToString(data));
                 return indication;
