@@ -16,6 +16,12 @@ namespace TaldaLor.IP.Interface.Indications
         public static int CheckResponseHeader(byte[] data, ServiceType serviceType, object serviceTypeValue)
         {
             var index = 0;
+            if (data.Length < 6)
+            {
+                Logger.Warn(StringResources.GetString(29212), BitConverter.ToString(data));
+                return -1;
+            }
+
             if (data[index++] != Constants.ServiceFamilyId)
             {
                 Logger.Warn(StringResources.GetString(29412), BitConverter.ToString(data));
