@@ -82,7 +82,7 @@ namespace TaldaLor.IP.Interface.Indications
                 // Reads the device state here, while the loop below only moves past that field, so
                 // the loop must run the DEVICE_STATE step before LOST_MESSAGES for the count to be
                 // read from the right offset.
-                routingLostMessage.DeviceState = dataFromBus[index++];
+                routingLostMessage.DeviceState = dataFromBus[index];
                 for (int i = 0; i < NumberOfRoutingLostMessageStructElements; i++)
                 {
                     switch (i)
