@@ -56,6 +56,12 @@ namespace TaldaLor.IP.Interface.Indications
                 return null;
             }
 
+            if (data.Length < index + 3)
+            {
+                logger.Warn("Failed to parse data - not enough bytes <{data}>", BitConverter.ToString(data));
+                return null;
+            }
+
             // check message code
             int mc = data[index++];
             // Only message code 0x04 is accepted; any other value rejects the whole frame.
@@ -65,8 +71,7 @@ namespace TaldaLor.IP.Interface.Indications
                 return null;
             }
 
-            // Channel id and sequence counter are read without a bounds check, so a frame that
-            // ends right after the header throws here.
+            // Channel id and sequence counter are present, as the length was checked above.
             response.CommunicationChannelID = data[index++];
             response.SequenceCounter = data[index++];
             index++;                        // reserved byte
