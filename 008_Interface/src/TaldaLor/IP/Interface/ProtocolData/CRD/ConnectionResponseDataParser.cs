@@ -36,7 +36,7 @@ namespace TaldaLor.IP.Interface.ProtocolData.CRD
                     // Each decoder gets the full array, starting again at the length byte.
                     knxConnectionResponseData = DeviceManagementConnectionResponseData.Decode(data);
                     break;
-                case ConnectionType.TUNNEL_CONNECTION:
+                case ConnectionType.TunnellingConnection:
                     knxConnectionResponseData = TunnellingConnectionResponseData.Decode(data);
                     break;
                 default:
