@@ -115,9 +115,9 @@ internal class DeviceConfigurationHandler : ConnectionStateBase
             return;
         }
 
-        // Only a confirmation for property 11 carries the address; other property replies are
+        // Only a confirmation for property 12 carries the address; other property replies are
         // skipped.
-        ret = (int)CEmiTelegramHandler.GetInterfaceObjectProperty(aDeviceConfigurationRequestIndication.CEmiMessage) == 11; // Physical address
+        ret = (int)CEmiTelegramHandler.GetInterfaceObjectProperty(aDeviceConfigurationRequestIndication.CEmiMessage) == 0x0C; // Physical address
         if (!ret)
         {
             return;
