@@ -229,11 +229,11 @@ internal class IndicationHandler : ConnectionStateBase
             {
                 var telegram = CEmiTelegramHandler.LDataServiceToTelegram(tunnellingRequestIndication.LDataService);
 
-                // An undecodable telegram returns before the increment, so the same sequence
-                // number stays expected.
+                // An undecodable telegram still consumes its sequence number before returning.
                 if (telegram is null)
                 {
                     log.Warn("Received TelegramMessage not valid");
+                    Context.ExpectedSequence++;
                     return;
                 }
 
