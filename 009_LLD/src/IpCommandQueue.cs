@@ -236,7 +236,10 @@ internal class IpCommandQueue : ICommandQueue
     private void ProcessCommands()
     {
         _logger.Info("Beginne die Verarbeitung der Kommandozeile");
-        while (_processCommands)
+        // After Dispose clears _processCommands, commands still unsent (such as the disconnect
+        // request) go out while Dispose waits for this thread; once it stops waiting and drops
+        // _workerThread, the loop ends.
+        while (_processCommands || (_workerThread != null && _commandQueue.Any(c => !c.Sent)))
         {
             Thread.Sleep(10);
             HandleSend();
