@@ -247,6 +247,7 @@ namespace TaldaLor.IP.LLD.Queue.State
                     if (telegram == null)
                     {
                         _log.Warn("Error converting LDataServiceToTelegram");
+                        _indicationHandler.ReceiveSequenceCounter++;
                         return;
                     }
 
@@ -256,8 +257,8 @@ namespace TaldaLor.IP.LLD.Queue.State
                 }
 
                 // The counter advances for every in-sequence frame, even when it carries no L_Data
-                // indication, so the next expected frame stays in step. It does not advance when
-                // conversion fails, because that path returns first.
+                // indication, so the next expected frame stays in step. When conversion fails, the
+                // counter is advanced before that path returns.
                 _indicationHandler.ReceiveSequenceCounter++;
             }
         }
