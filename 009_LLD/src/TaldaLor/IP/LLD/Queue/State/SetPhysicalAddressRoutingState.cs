@@ -18,6 +18,8 @@ namespace TaldaLor.IP.LLD.Queue.State
     {
         private static readonly LogManagerFactory _logger = LogManager.GetLogger<SetPhysicalAddressRoutingState>();
 
+        private bool _addressWritten;
+
         internal override void Execute(IndicationHandler h)
         {
             // The read request is encoded before base.Execute(h) runs, but it is sent only
@@ -31,6 +33,8 @@ namespace TaldaLor.IP.LLD.Queue.State
                 ).Encode();
 
             base.Execute(h);
+
+            _addressWritten = false;
 
             _handler._commands.EnqueueCommand(new DeviceConfigurationRequestCommand(_handler._connectionId, _handler._sequenceCounter++, rawData, _handler._control._data.LocalEndPoint, _handler._control._response));
         }
@@ -62,10 +66,20 @@ namespace TaldaLor.IP.LLD.Queue.State
                         var address = CEmiTelegramHandler.GetIndividualAddress(indication._cEmiData);
                         // This one branch handles both the first read and the confirming read. If
                         // the address already equals the target, success is reported without any
-                        // write. If a confirming read still differs, the write and read are queued
-                        // again, with no retry limit here.
+                        // write. If a confirming read still differs, failure is reported and the
+                        // connection is closed.
                         if (address.Equals(_handler._physicalAddress) == false)
                         {
+                            if (_addressWritten)
+                            {
+                                _logger.Warn("individual address was not taken over by the interface");
+                                _handler.DoMessageEvent(new SetPhysicalAddressResponseMessage(false, _handler._physicalAddress));
+                                _handler.ChangeState(new DisconnectDeviceManagementState());
+                                break;
+                            }
+
+                            _addressWritten = true;
+
                             // The write and the confirming read are queued together. Each takes
                             // the next send sequence number, for example n and n+1, so the
                             // read-back follows the write.
