@@ -67,6 +67,7 @@ namespace TaldaLor.IP.Router.Connection
             // configuration.
             portParameters.BaudRate = baudRate;
 
+            this.tpDriver.MessageEvent -= this.tpDriver_MessageEvent;
             this.tpDriver.MessageEvent += this.tpDriver_MessageEvent;
 
             var result = this.tpDriver.OpenConnection(portParameters);
