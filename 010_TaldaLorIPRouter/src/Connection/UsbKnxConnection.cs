@@ -67,6 +67,8 @@ namespace TaldaLor.IP.Router.Connection
         /// <inheritdoc />
         public DriverResult OpenConnection()
         {
+            if (usbDriver == null)
+                usbDriver = new USBLowLevelDriver();
             usbDriver.Initialize();
             usbDriver.MessageEvent += usbDriver_MessageEvent;
             log.Info("Opening USB-KNX connection.");
