@@ -34,8 +34,8 @@ namespace TaldaLor.IP.Router.Tunnelling
         /// </summary>
         readonly Dictionary<IndividualAddress, DataLinkLayerConnection> connections = new Dictionary<IndividualAddress, DataLinkLayerConnection>();
         /// <summary>
-        /// Guards the per-connection message queues; AddConnection and RemoveConnection change the
-        /// dictionary without taking it.
+        /// Guards the per-connection message queues; AddConnection and RemoveConnection take it
+        /// when they change the dictionary.
         /// </summary>
         readonly object messagesLock = new object();
 
@@ -49,6 +49,8 @@ namespace TaldaLor.IP.Router.Tunnelling
         /// </summary>
         internal void AddConnection(IndividualAddress address)
         {
+            lock (messagesLock)
+            {
             if (connections.ContainsKey(address))
             {
                 log.Warn(Resourceloader.IndividualAddressAlreadyInConnectionList, address);
@@ -57,12 +59,16 @@ namespace TaldaLor.IP.Router.Tunnelling
                 
             log.Info(Resourceloader.AddedIndividualAddress, address);
             connections.Add(address, new DataLinkLayerConnection(address));
+            }
         }
 
         void RemoveConnection(IndividualAddress address)
         {
             log.Info(Resourceloader.RemoveFromConnections, address);
-            connections.Remove(address);
+            lock (messagesLock)
+            {
+                connections.Remove(address);
+            }
         }
 
         internal void IPIndicationReceived(LDataService ldataService, Telegram telegram)
