@@ -193,7 +193,10 @@ namespace TaldaLor.IP.Router.Tunnelling
             log.Debug("Starting tunneling worker");
             while (running != false)
             {
-                Thread.Sleep(100);
+                if (bufferQueue.IsEmpty)
+                {
+                    Thread.Sleep(100);
+                }
                 UpdateQueue();
             }
         }
