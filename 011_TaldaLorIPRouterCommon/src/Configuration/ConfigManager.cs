@@ -20,6 +20,7 @@ namespace TaldaLor.IP.Router.Common.Configuration
         IsCustomConfigFileUsed = true;
         configuration = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
         configuration.SaveAs(_configurationFilePath, ConfigurationSaveMode.Full);
+        configuration = LoadConfiguration(_configurationFilePath) ?? configuration;
       }      
     }
 
@@ -53,7 +54,7 @@ namespace TaldaLor.IP.Router.Common.Configuration
         {
           _logger.Error("Error while Getting value.Trying to restore from '..bak'.", ex);
           _logger.Info("Load backup configuration.");
-          configuration = LoadBackupConfiguration();
+          configuration = LoadBackupConfiguration() ?? configuration;
 
           try 
           {
@@ -104,8 +105,9 @@ namespace TaldaLor.IP.Router.Common.Configuration
           else
           {
             // delete config file while write -> so backup!            
-            configuration = LoadBackupConfiguration();
+            configuration = LoadBackupConfiguration() ?? configuration;
             WriteSetting(key, value);
+            configuration.Save(ConfigurationSaveMode.Modified);
           }
           
           ConfigurationManager.RefreshSection(configuration.AppSettings.SectionInformation.Name);
@@ -140,8 +142,8 @@ namespace TaldaLor.IP.Router.Common.Configuration
       {        
         WriteSetting(key, value);
 
-        success = IsConfigValid();
         configuration.Save(ConfigurationSaveMode.Modified);
+        success = IsConfigValid();
 
         Utilities.FileHelper.AllowAllUserAccessConfigFile(_configurationFilePath);
       }
@@ -191,6 +193,7 @@ namespace TaldaLor.IP.Router.Common.Configuration
         {
           configuration.SaveAs(_configurationFilePath, ConfigurationSaveMode.Full);
           FileHelper.AllowAllUserAccessConfigFile(_configurationFilePath);
+          configuration = LoadConfiguration(_configurationFilePath) ?? configuration;
         }
         catch (Exception ex)
         {
