@@ -36,14 +36,14 @@ namespace TaldaLor.IP.Router.Common.CrossAppCommunication
         {
             try
             {
-                // This PipeSecurity is built but not passed to the pipe constructor.
+                // This PipeSecurity is passed to the pipe constructor so other accounts can connect.
                 var securityIdentifier = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
                 var pipeSecurity = new PipeSecurity();
                 pipeSecurity.AddAccessRule(
                     new PipeAccessRule(securityIdentifier, PipeAccessRights.ReadWrite, AccessControlType.Allow));
 
-                _pipe = new NamedPipeServerStream(pipeName, PipeDirection.In, 1, PipeTransmissionMode.Message,
-                    PipeOptions.Asynchronous, 0, 0);
+                _pipe = NamedPipeServerStreamAcl.Create(pipeName, PipeDirection.In, 1, PipeTransmissionMode.Message,
+                    PipeOptions.Asynchronous, 0, 0, pipeSecurity);
                 // The pipe name travels as AsyncState so the callback can recreate the server with
                 // the same name.
                 _pipe.BeginWaitForConnection(WaitForConnectionCallBack, pipeName);
