@@ -23,11 +23,25 @@ namespace TaldaLor.IP.Router.Common.CrossAppCommunication
 
             // read length
             len = stream.ReadByte() * 256; //upper byte of the length
-            len += stream.ReadByte(); //lower byte of the length
+            int lower = stream.ReadByte(); //lower byte of the length
+            if (len < 0 || lower < 0)
+            {
+                throw new EndOfStreamException();
+            }
+            len += lower;
             inBuffer = new byte[len];
-            // Read may return fewer bytes than requested, so the buffer can end in zero bytes when
-            // the sender's data has not all arrived.
-            stream.Read(inBuffer, 0, len);
+            // Read may return fewer bytes than requested, so reading repeats until the whole
+            // frame has arrived.
+            int offset = 0;
+            while (offset < len)
+            {
+                int read = stream.Read(inBuffer, offset, len - offset);
+                if (read == 0)
+                {
+                    throw new EndOfStreamException();
+                }
+                offset += read;
+            }
 
             return encoding.GetString(inBuffer);
         }
