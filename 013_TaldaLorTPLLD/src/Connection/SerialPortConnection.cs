@@ -158,6 +158,13 @@ namespace TaldaLor.TP.LLD.Connection
 
             log.Info("Comport: {0} Baudrate: {1} Databits: {2} Stopbits: {3} Parity: {4}", this.serialPort.PortName, this.serialPort.BaudRate, this.serialPort.DataBits, this.serialPort.StopBits, this.serialPort.Parity);
 
+            // A reader left from an earlier connection is stopped and joined before a new one starts.
+            if (this.serialPortThread != null && this.serialPortThread != Thread.CurrentThread)
+            {
+                this.isMonitoring = false;
+                this.serialPortThread.Join();
+            }
+
             this.serialPortThread = new Thread(this.ReadSerialPort);
             DriverResult result2;
 
