@@ -42,6 +42,7 @@ namespace TaldaLor.TP.LLD
                 using (CryptoStream cryptoStream = new CryptoStream(outStream, cryptoTransform, CryptoStreamMode.Write))
                 {
                     cryptoStream.Write(plainBytes, 0, plainBytes.Length);
+                    cryptoStream.FlushFinalBlock();
 
                     cipheredData = outStream.ToArray();
                 }
