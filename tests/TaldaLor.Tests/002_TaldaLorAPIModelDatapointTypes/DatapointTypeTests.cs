@@ -168,6 +168,7 @@ namespace TaldaLor.API.Model.Tests
             new object[] { new DPTControlDimming(), new DPTControlDimmingType { DimmingStep = 8 } },
             new object[] { new DPTDate(), new DPTDateType { Year = 2090, Month = 1, Day = 1 } },
             new object[] { new DPTTempFlowWaterDemAbs(), new DPTTempFlowWaterDemAbsType { TempFlowDem = 700000 } },
+            new object[] { new DPTSceneControl(), new DPTSceneControlType { SceneNumber = 64 } },
         };
 
         [Theory]
@@ -183,6 +184,16 @@ namespace TaldaLor.API.Model.Tests
         {
             Assert.True(new DPTValueTemp().SetValue(17.0));
             Assert.True(new DPTTempFlowWaterDemAbs().SetValue(new DPTTempFlowWaterDemAbsType { TempFlowDem = 55 }));
+        }
+
+        [Fact]
+        public void AllOnesOnTheBusIsTheInvalidValue()
+        {
+            var dpt = new DPTValue2Count();
+            Assert.True(dpt.HandleTelegram(new byte[] { 0, 0xFF, 0xFF }));
+            Assert.True(dpt.IsInvalidValue);
+            Assert.True(dpt.HandleTelegram(new byte[] { 0, 0xFE, 0xD4 }));
+            Assert.False(dpt.IsInvalidValue);
         }
 
         public static IEnumerable<object[]> ShortPayloads => new[]

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using TaldaLor.IP.Router.Common.CrossAppCommunication;
@@ -42,6 +43,23 @@ namespace TaldaLor.IP.Router.Common.Tests
 
             Assert.IsType(sent.GetType(), received);
             Assert.Equal(sent.EncodeMessage(), received.EncodeMessage());
+        }
+
+        // A pipe hands a frame over in pieces; this stream gives one byte per Read.
+        private class TrickleStream : MemoryStream
+        {
+            public override int Read(byte[] buffer, int offset, int count) => base.Read(buffer, offset, Math.Min(count, 1));
+        }
+
+        [Fact]
+        public void FrameInPiecesIsReadWholeAndAClosedPipeEndsTheStream()
+        {
+            var stream = new TrickleStream();
+            PipeCommunicationProtocol.WriteString("Grüße über die Pipe", stream);
+            stream.Position = 0;
+            Assert.Equal("Grüße über die Pipe", PipeCommunicationProtocol.ReadString(stream));
+
+            Assert.Throws<EndOfStreamException>(() => PipeCommunicationProtocol.ReadString(stream));
         }
 
         [Theory]
