@@ -21,6 +21,8 @@ namespace TaldaLor.IP.LLD.Queue.State
     {
         private static readonly LogManagerFactory _logger = LogManager.GetLogger<SetPhysicalAddressTunnellingState>();
 
+        private bool _addressWritten;
+
         internal override void Execute(IndicationHandler h)
         {
             // Start index 0 reads the element count rather than an element.
@@ -33,6 +35,8 @@ namespace TaldaLor.IP.LLD.Queue.State
                 ).Encode();
 
             base.Execute(h);
+
+            _addressWritten = false;
 
             _handler._commands.EnqueueCommand(new DeviceConfigurationRequestCommand(_handler._connectionId, _handler._sequenceCounter++, rawData, _handler._control._data.LocalEndPoint, _handler._control._response));
         }
@@ -104,8 +108,16 @@ namespace TaldaLor.IP.LLD.Queue.State
                             _handler.DoMessageEvent(new SetPhysicalAddressResponseMessage(false, _handler._physicalAddress));
                             _handler.ChangeState(new DisconnectDeviceManagementState());
                         }
+                        else if (_addressWritten)
+                        {
+                            _logger.Warn("individual address was not taken over by the interface");
+                            _handler.DoMessageEvent(new SetPhysicalAddressResponseMessage(false, _handler._physicalAddress));
+                            _handler.ChangeState(new DisconnectDeviceManagementState());
+                        }
                         else
                         {
+                            _addressWritten = true;
+
                             // Only entries equal to the old address are replaced, and order is
                             // preserved. For example, [1.1.5, 1.1.6] with old 1.1.5 and new 1.1.9
                             // becomes [1.1.9, 1.1.6].
