@@ -59,8 +59,8 @@ public class DPTPowerFlowWaterDemHPMType : DPTV16U8B8Type
 
     public EnabledDisabledValues BoilerEnable
     {
-        get => (EnabledDisabledValues)Humidity.BitIntValue(9);
-        set => Humidity = Humidity.IntToBit(9, (int)value);
+        get => (EnabledDisabledValues)Humidity.BitIntValue(5);
+        set => Humidity = Humidity.IntToBit(5, (int)value);
     }
 }
 
