@@ -152,8 +152,8 @@ namespace TaldaLor.ETS.Project.Import
                 if (Regex.IsMatch(entry.Name, regZipPattern))
                 {
                     Stream inputStream = zipFile.GetInputStream(entry);
-                    var tmp2 = Path.GetTempFileName();
-                    using (var outStream = File.OpenWrite(tmp2))
+                    var tempFilePath = Path.GetTempFileName();
+                    using (var outStream = File.OpenWrite(tempFilePath))
                     {
                         inputStream.CopyTo(outStream);
                         outStream.Flush();
@@ -162,14 +162,14 @@ namespace TaldaLor.ETS.Project.Import
                         {
                             // The recursive call opens the temp file. The finally block then
                             // deletes it whether the check returns true, returns false or throws.
-                            if (IsPasswordProtected(tmp2))
+                            if (IsPasswordProtected(tempFilePath))
                             {
                                 return true;
                             }
                         }
                         finally
                         {
-                           File.Delete(tmp2);
+                           File.Delete(tempFilePath);
                         }
                     }
                 }
@@ -209,19 +209,19 @@ namespace TaldaLor.ETS.Project.Import
         private static string GetProjectGuidWithPassword(ZipFile zipFile, ZipEntry entry, string password)
         {
             Stream inputStream = zipFile.GetInputStream(entry);
-            var tmp2 = Path.GetTempFileName();
-            using (var outStream = File.OpenWrite(tmp2))
+            var tempFilePath = Path.GetTempFileName();
+            using (var outStream = File.OpenWrite(tempFilePath))
             {
                 inputStream.CopyTo(outStream);
                 outStream.Flush();
                 outStream.Close();
                 try
                 {
-                    return GetProjectGuid(tmp2, password);
+                    return GetProjectGuid(tempFilePath, password);
                 }
                 finally
                 {
-                    File.Delete(tmp2);
+                    File.Delete(tempFilePath);
                 }
             }
         }

@@ -220,15 +220,15 @@ namespace TaldaLor.ETS.Project.Import.Model
             // RefId, while the channel lookup above searches by ChannelId, so the two can resolve
             // to different nodes.
             var folderNode = FindFolderNodeByGroupObjectInstance(deviceInstance, comObjectInstanceRef.RefId);
-            var XXYYY = folderNode?.RefId;
+            var folderId = folderNode?.RefId;
 
             // With no matching node, FolderID stays null and nothing after this point would run,
             // so later steps must not be added below this return.
-            if (XXYYY == null)
+            if (folderId == null)
             {
                 return;
             }
-            this.FolderID = XXYYY;
+            this.FolderID = folderId;
         }
 
         private EtsDatapointType GetDatapointType(IEnumerable<EtsDatapointType> datapointTypes, ComObjectInstanceRef comObjectInstanceRef, ComObjectRef comObjectRef, ComObject comObject)

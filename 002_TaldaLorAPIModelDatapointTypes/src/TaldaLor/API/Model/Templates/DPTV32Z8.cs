@@ -119,10 +119,10 @@ namespace TaldaLor.API.Model.Templates
 
         #endregion
 
-        internal override bool ValidateValue(DPTV32Z8Type val4)
+        internal override bool ValidateValue(DPTV32Z8Type value)
         {
             // Both limits are inclusive.
-            return val4.Value >= _Limits.MinValue && val4.Value <= _Limits.MaxValue;
+            return value.Value >= _Limits.MinValue && value.Value <= _Limits.MaxValue;
         }
     }
 }

@@ -52,9 +52,9 @@ namespace TaldaLor.API.Model.Templates
         /// <summary>
         /// The range is inclusive from 0 to MaxNumberOfSteps. Subclasses may override this check.
         /// </summary>
-        internal virtual bool ValidateValue(int val8)
+        internal virtual bool ValidateValue(int value)
         {
-            return val8 >= 0 && val8 <= MaxNumberOfSteps;
+            return value >= 0 && value <= MaxNumberOfSteps;
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace TaldaLor.API.Model.Templates
         /// <summary>
         /// Accepts every value by default. Subclasses override it to impose bounds.
         /// </summary>
-        internal virtual bool ValidateValue(T val9)
+        internal virtual bool ValidateValue(T value)
         {
             return true;
         }
