@@ -366,7 +366,7 @@ namespace TaldaLor.TP.LLD
                             }
 
                             StateIndication ind = message as StateIndication;
-                            DoMessageEvent(new DeviceStateMessage(ind.FirstFlag, ind.SecondFlag, ind.ThirdFlag, ind.FourthFlag, ind.FifthFlag));
+                            DoMessageEvent(new DeviceStateMessage(ind.SlaveCollision, ind.ReceiveError, ind.TransmitterError, ind.ProtocolError, ind.TemperatureWarning));
                             continue;
                         }
                     }

@@ -9,11 +9,11 @@ namespace TaldaLor.TP.LLD.Indications
         public StateIndication(byte data)
             : base(new[] { data })
         {
-            FirstFlag = (data & 0x80) != 0;
-            SecondFlag = (data & 0x40) != 0;
-            ThirdFlag = (data & 0x20) != 0;
-            FourthFlag = (data & 0x10) != 0;
-            FifthFlag = (data & 0x08) != 0;
+            SlaveCollision = (data & 0x80) != 0;
+            ReceiveError = (data & 0x40) != 0;
+            TransmitterError = (data & 0x20) != 0;
+            ProtocolError = (data & 0x10) != 0;
+            TemperatureWarning = (data & 0x08) != 0;
         }
     }
 }

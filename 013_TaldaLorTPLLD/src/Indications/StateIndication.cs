@@ -9,15 +9,15 @@ namespace TaldaLor.TP.LLD.Indications
     {
         private static readonly LogManagerFactory Logger = LogManager.GetLogger<StateIndication>();
 
-        public bool FirstFlag { get; set; }
+        public bool SlaveCollision { get; set; }
 
-        public bool SecondFlag { get; set; }
+        public bool ReceiveError { get; set; }
 
-        public bool ThirdFlag { get; set; }
+        public bool TransmitterError { get; set; }
 
-        public bool FourthFlag { get; set; }
+        public bool ProtocolError { get; set; }
 
-        public bool FifthFlag { get; set; }
+        public bool TemperatureWarning { get; set; }
 
         /// <summary>tries to parse and create an <see cref="StateIndication"/></summary>
         /// <param name="bytes">payload</param>
@@ -59,11 +59,11 @@ namespace TaldaLor.TP.LLD.Indications
         {
             var sb = new StringBuilder();
             sb.AppendLine(ResourceStrings.GetString(40418));
-            sb.AppendLine(ResourceStrings.GetString(40447) + FirstFlag);
-            sb.AppendLine(ResourceStrings.GetString(39986) + SecondFlag);
-            sb.AppendLine(ResourceStrings.GetString(40342) + ThirdFlag);
-            sb.AppendLine(ResourceStrings.GetString(39975) + FourthFlag);
-            sb.AppendLine(ResourceStrings.GetString(40393) + FifthFlag);
+            sb.AppendLine(ResourceStrings.GetString(40447) + SlaveCollision);
+            sb.AppendLine(ResourceStrings.GetString(39986) + ReceiveError);
+            sb.AppendLine(ResourceStrings.GetString(40342) + TransmitterError);
+            sb.AppendLine(ResourceStrings.GetString(39975) + ProtocolError);
+            sb.AppendLine(ResourceStrings.GetString(40393) + TemperatureWarning);
             sb.Append(ResourceStrings.GetString(39984));
 
             var result = sb.ToString();
