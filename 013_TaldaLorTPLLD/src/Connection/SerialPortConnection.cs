@@ -152,8 +152,7 @@ namespace TaldaLor.TP.LLD.Connection
             // Connected.
             result = this.OpenPort();
 
-            var test = result.Success == false;
-            if (test)
+            if (result.Success == false)
                 return result;
 
             log.Info("Comport: {0} Baudrate: {1} Databits: {2} Stopbits: {3} Parity: {4}", this.serialPort.PortName, this.serialPort.BaudRate, this.serialPort.DataBits, this.serialPort.StopBits, this.serialPort.Parity);
@@ -166,7 +165,6 @@ namespace TaldaLor.TP.LLD.Connection
             }
 
             this.serialPortThread = new Thread(this.ReadSerialPort);
-            DriverResult result2;
 
             // Must be set before the thread starts, otherwise ReadSerialPort would see false and
             // end at once.
@@ -174,10 +172,9 @@ namespace TaldaLor.TP.LLD.Connection
             this.DoConnectionStateChanged(ConnectionStateChangedReason.UserRequest);
 
             this.serialPortThread.Start();
-            result2 = new DriverResult();
 
             this.serialPortThread.Name = "serialPort Read Thread";
-            return result2;
+            return new DriverResult();
         }
 
         /// <summary>
@@ -222,12 +219,10 @@ namespace TaldaLor.TP.LLD.Connection
 
             if (disposing)
             {
-                var test = serialPortThread != null;
-
                 // Cleared before the join so the read loop can see it and return.
                 this.isMonitoring = false;
 
-                if (test)
+                if (serialPortThread != null)
                 {
                     // Waits at most 500 ms; after that the thread reference is dropped even if the
                     // thread is still running.
@@ -274,8 +269,7 @@ namespace TaldaLor.TP.LLD.Connection
             // call cannot cause a null call.
             var handler = this.DataReceived;
 
-            var test = handler != null;
-            if (test == false)
+            if (handler == null)
                 return;
 
             // No event data is passed; listeners read the Data queue instead.
@@ -286,8 +280,7 @@ namespace TaldaLor.TP.LLD.Connection
         {
             var handler = this.ConnectionStateChanged;
 
-            var test = handler != null;
-            if (test == false)
+            if (handler == null)
                 return;
 
             var message = new ConnectionStateMessage(this.State, this.KNXCableState, reason);
@@ -316,13 +309,11 @@ namespace TaldaLor.TP.LLD.Connection
         /// <summary>Opens the port.</summary>
         private DriverResult OpenPort()
         {
-            var test = serialPort.IsOpen;
-
             DriverResult result = null;
 
             // A port that is already open counts as success and still marks the connection as
             // Connected.
-            if (test)
+            if (serialPort.IsOpen)
             {
                 string message = string.Format("COM port {0} is already open.", this.serialPort.PortName);
                 log.Info(message);
@@ -360,8 +351,7 @@ namespace TaldaLor.TP.LLD.Connection
 
             lock (this.lockPort)
             {
-                var test = serialPort.IsOpen == false;
-                if (test)
+                if (serialPort.IsOpen == false)
                 {
                     string message = "Port already closed.";
                     this.State = ConnectionState.Disconnected;
@@ -412,26 +402,15 @@ namespace TaldaLor.TP.LLD.Connection
                 // check and never loops.
                 while (this.isMonitoring)
                 {
-                    bool validatedConnection = this.ValidateConnection();
-
-                    var test = validatedConnection == false;
-                    if (test)
+                    if (this.ValidateConnection() == false)
                         return;
 
-                    var isOpen = serialPort.IsOpen;
-
-                    test = isOpen == false;
-
-                    if (test)
+                    if (serialPort.IsOpen == false)
                         return;
 
                     // When no bytes are waiting it returns before taking the lock, so idle polls
                     // do not hold up senders.
-                    var bytesToRead = serialPort.BytesToRead;
-
-                    test = bytesToRead == 0;
-
-                    if (test)
+                    if (serialPort.BytesToRead == 0)
                         return;
 
                     lock (lockPort)
