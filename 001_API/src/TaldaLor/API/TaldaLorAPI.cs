@@ -862,19 +862,17 @@ namespace TaldaLor.API
 
         internal void OnTelegramReceived(Telegram telegram)
         {
-            Telegram responseTelegram = telegram;
-
             // GroupValueRead telegrams carry no value to apply, so only the other command types
             // update datapoints.
-            if (responseTelegram.TelegramCommandType != TelegramCommandType.GroupValueRead)
+            if (telegram.TelegramCommandType != TelegramCommandType.GroupValueRead)
             {
-                FindDatapointAndExecute(responseTelegram, delegate (Device device, Datapoint datapoint)
+                FindDatapointAndExecute(telegram, delegate (Device device, Datapoint datapoint)
                 {
                     // HandleTelegram decides whether the payload changed the value.
                     // DatapointChanged is raised only when it returns true.
-                    bool flag = datapoint.DatapointType.HandleTelegram(responseTelegram.Payload);
+                    bool changed = datapoint.DatapointType.HandleTelegram(telegram.Payload);
 
-                    if (flag)
+                    if (changed)
                     {
                         device.DoDatapointChanged(new DatapointEventArgs(datapoint));
                     }
@@ -884,9 +882,7 @@ namespace TaldaLor.API
 
         internal void OnTelegramFailed(Telegram telegram)
         {
-            Telegram responseTelegram = telegram;
-
-            FindDatapointAndExecute(responseTelegram, delegate (Device device, Datapoint datapoint)
+            FindDatapointAndExecute(telegram, delegate (Device device, Datapoint datapoint)
             {
                 device.DoNACKReceived(new DatapointEventArgs(datapoint));
             });
