@@ -82,7 +82,7 @@ internal class ConfigurationHandler : ConfigurationHandlerBase
 
         // The first read asks for one element at start index 0, which returns the count of
         // additional individual addresses.
-        byte[] configData = new CEmiPropertyReadRequest((CEmiObjectType)0x0B, 0x01, 0x35, 0x01, 0x00).Encode();
+        byte[] configData = new CEmiPropertyReadRequest(CEmiObjectType.InterfaceObject, 0x01, (byte)CEmiProperty.ADDITIONAL_INDIVIDUAL_ADDRESSES, 0x01, 0x00).Encode();
 
         // SendSequence is advanced as each command is enqueued, so every request carries its own
         // counter for the ack check.
@@ -122,7 +122,7 @@ internal class ConfigurationHandler : ConfigurationHandlerBase
             if (CEmiTelegramHandler.GetInterfaceObjectProperty(indication.CEmiMessage) == CEmiProperty.ADDITIONAL_INDIVIDUAL_ADDRESSES && startIndex == 0)
             {
                 var additionalIndAddressCount = CEmiTelegramHandler.GetAdditionalIndividualAddressCount(indication.CEmiMessage);
-                propertyData = new CEmiPropertyReadRequest((CEmiObjectType)0x0B, 0x01, 0x35, additionalIndAddressCount, 
+                propertyData = new CEmiPropertyReadRequest(CEmiObjectType.InterfaceObject, 0x01, (byte)CEmiProperty.ADDITIONAL_INDIVIDUAL_ADDRESSES, additionalIndAddressCount, 
                     0x01).Encode();
 
                 Context.Channel.EnqueueCommand(new DeviceConfigurationRequestCommand(
@@ -181,7 +181,7 @@ internal class ConfigurationHandler : ConfigurationHandlerBase
                     {
                         newAdds.Add(a.Equals(Context.PhysicalAddress) ? Context.TargetAddress : a);
                     }
-                    byte[] data = new CEmiPropertyWriteRequest((CEmiObjectType)0x0B, 0x01, 0x35, newAdds.Count,
+                    byte[] data = new CEmiPropertyWriteRequest(CEmiObjectType.InterfaceObject, 0x01, (byte)CEmiProperty.ADDITIONAL_INDIVIDUAL_ADDRESSES, newAdds.Count,
                     0x01, CEmiTelegramHandler.EncodeAddresses(newAdds)).Encode();
 
                     Context.Channel.EnqueueCommand(new DeviceConfigurationRequestCommand(
@@ -200,7 +200,7 @@ internal class ConfigurationHandler : ConfigurationHandlerBase
         {
             // After a write the list is read again from index 0, so the result is checked by the
             // same path and ends in one of the branches above.
-            byte[] data = new CEmiPropertyReadRequest((CEmiObjectType)0x0B, 0x01, 0x35, 0x01, 0x00).Encode();
+            byte[] data = new CEmiPropertyReadRequest(CEmiObjectType.InterfaceObject, 0x01, (byte)CEmiProperty.ADDITIONAL_INDIVIDUAL_ADDRESSES, 0x01, 0x00).Encode();
 
             Context.Channel.EnqueueCommand(new DeviceConfigurationRequestCommand(
                         Context.ChannelId,
