@@ -184,6 +184,23 @@ namespace TaldaLor.API.Model.Tests
         {
             Assert.True(new DPTValueTemp().SetValue(17.0));
             Assert.True(new DPTTempFlowWaterDemAbs().SetValue(new DPTTempFlowWaterDemAbsType { TempFlowDem = 55 }));
+            Assert.True(new DPTSpecHeatProd().SetValue(new DPTSpecHeatProdType { BstageLimit = 7, BurnerType = BurnerTypeValue.TwoStage }));
+            Assert.True(new DPTTempHVACAbsNext().SetValue(new DPTTempHVACAbsNextType { DelayTime = 2500, Temp = 21 }));
+        }
+
+        [Fact]
+        public void EightBitModeIsSentInItsOwnByte()
+        {
+            var mode = new DPTSSSBMode();
+            mode.SetValue(DPTSSSBModeValues.TwoPush);
+            Assert.Equal(new byte[] { 0, 4 }, mode.GetData());
+        }
+
+        [Fact]
+        public void StatusByteAfterTheFloatAndDemandIsRead()
+        {
+            // 18 * 19 = 342 = 0x0156, demand 1, no flags.
+            Assert.True(new DPTPowerFlowWaterDemCPM().HandleTelegram(new byte[] { 0, 0x01, 0x56, 0x01, 0x00 }));
         }
 
         [Fact]
@@ -244,6 +261,7 @@ namespace TaldaLor.API.Model.Tests
             new object[] { "DPTSpecHeatProd", new DPTSpecHeatProdType { Pnom = 1000, BstageLimit = 1, BurnerType = BurnerTypeValue.TwoStage, Gas = true, SolidState = true }, "00-03-E8-01-02-06" },
             new object[] { "DPTSerNum", new DPTSerNumType { ManufacturerCode = 0xC5, IncrementedNumber = 0x01020304 }, "00-00-C5-01-02-03-04" },
             new object[] { "DPTTempSupplyAirSetpSet", new DPTTempSupplyAirSetpSetType { TempSetpCooling = 24.5f, TempSetpHeating = 20, ContrModeAct = ContrModeActValues.Heat, HVACEmergMode = DPTHVACEmergModeValues.EmergPressure }, "00-00-F5-00-C8-01-01" },
+            new object[] { "DPTLightActuatorErrorInfo", new DPTLightActuatorErrorInfoType { DefectiveLoad = true, LampFailure = true }, "00-60" },
             new object[] { "DPTMBusAddress", new DPTMBusAddressType { ManufactID = 0x1234, IdentificationNumber = 0x01020304, Version = 7, Medium = Medium.Oil }, "00-12-34-01-02-03-04-07-01" },
         };
 

@@ -44,7 +44,7 @@ namespace TaldaLor.ETS.Project.Import.Tests
 
         private static string MakeProject(string dir, string password, bool schema14 = false, string find = null, string replace = null)
         {
-            var files = Catalog.Select(x => (x.Item1, Encoding.UTF8.GetBytes(x.Item2))).ToList();
+            var files = Catalog.Select(x => (x.Item1, Encoding.UTF8.GetBytes(find == null ? x.Item2 : x.Item2.Replace(find, replace)))).ToList();
             string xml = schema14 ? ProjectXml.Replace("project/20", "project/14").Replace(Links, Connectors) : ProjectXml;
             if (find != null)
             {
@@ -141,6 +141,24 @@ namespace TaldaLor.ETS.Project.Import.Tests
                 EtsDevice device = Importer.Import(file).Topology.Areas.Single().Lines.Single().Devices.Single();
 
                 Assert.Empty(device.Datapoints);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void FlagMissingOnEveryLevelReadsAsDisabled()
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            try
+            {
+                string file = MakeProject(dir, null, find: " ReadOnInitFlag=\"Disabled\"", replace: "");
+
+                EtsDatapoint datapoint = Importer.Import(file).Topology.Areas.Single().Lines.Single().Devices.Single().Datapoints.Single();
+
+                Assert.False(datapoint.ReadOnInitFlag);
             }
             finally
             {
