@@ -112,7 +112,7 @@ namespace TaldaLor.API.Model.DatapointTypes
 
          // The first byte carries the command indicator, and HandleTelegram rejects any payload
          // where it is above zero, so it must stay zero for the result to round-trip.
-         data[0] = (byte)0;
+         data[0] = 0;
          // Each state is cast to int and written to one bit, so each state should be 0 or 1 to fit
          // its bit.
          data[2] = data[2].IntToBit(0, (int)Channel1);

@@ -76,7 +76,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             var payload = new byte[4];
 
             // Byte 0 is always 0. Day and month are sent unchanged in bytes 1 and 2.
-            payload[0] = (byte)0;
+            payload[0] = 0;
             payload[1] = (byte)GetValue().Day;
             payload[2] = (byte)GetValue().Month;
             // The year is sent as two digits. 1990..1999 become 90..99 and 2000..2089 become

@@ -29,7 +29,7 @@ namespace TaldaLor.API.Model.DatapointTypes
             // The payload is 9 bytes. Byte 0 is always written as zero, and HandleTelegram
             // rejects any telegram whose first byte is not zero.
             var result = new byte[9];
-            result[0] = (byte)0;
+            result[0] = 0;
 
             var manufactIDData = BitConverter.GetBytes(ManufactID); //2 Bytes
             // On a little-endian host, BitConverter gives the low byte first. The array is

@@ -31,9 +31,9 @@ namespace TaldaLor.API.Model.DatapointTypes
             result[2] = TaldaLor.Interface.Extensions.BoolToBit(result[2], 2, this.PL110);
             result[2] = TaldaLor.Interface.Extensions.BoolToBit(result[2], 4, this.RF);
             result[2] = TaldaLor.Interface.Extensions.BoolToBit(result[2], 1, this.TP1);
-            result[0] = (byte)0;
+            result[0] = 0;
             result[2] = TaldaLor.Interface.Extensions.BoolToBit(result[2], 5, this.KNXIP);
-            result[1] = (byte)0;
+            result[1] = 0;
             return result;
         }
         /// <summary>

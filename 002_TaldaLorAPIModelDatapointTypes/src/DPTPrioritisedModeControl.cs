@@ -28,7 +28,7 @@ public class DPTPrioritisedModeControl : StructuredDPT<DPTPrioritisedModeControl
     {
         ID = "20.1005.1";
         Name = "DPT_PrioritisedModeControl";
-        DataLengthInBits = (int)8;
+        DataLengthInBits = 8;
         Value = new DPTPrioritisedModeControlType();
     }
 

@@ -13,7 +13,7 @@ public class DPTPriority : EnumeratedDPT<DPTPriorityValues>
     {
         ID = "21.001";
         Name = "DPT_Priority";
-        DataLengthInBits = (int)8;
+        DataLengthInBits = 8;
         Value = DPTPriorityValues.High;
     }
 }

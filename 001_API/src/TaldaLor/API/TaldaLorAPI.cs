@@ -782,7 +782,7 @@ namespace TaldaLor.API
                 // unsubscribed and disposed from inside its own callback. Deinitialize takes
                 // _lock, so it cannot interleave with another Deinitialize. Teardown runs only if
                 // the driver that was active here is still the active one.
-                object closedDriver = (object)_tpDriver ?? (object)_usbDriver ?? _ipDriver;
+                object closedDriver = _tpDriver ?? (object)_usbDriver ?? _ipDriver;
                 Task.Factory.StartNew(() =>
                 {
                     lock (_lock)

@@ -37,8 +37,8 @@ namespace TaldaLor.USB.LLD.Queue.State
       // first one.
       this.IndividualAddress = new IndividualAddress();
       this.ManufacturerId = (ushort) 0;
-      this.SubnetAddress = (byte) 0;
-      this.DeviceAddress = (byte) 0;
+      this.SubnetAddress = 0;
+      this.DeviceAddress = 0;
       this.MediumType = (CEmiServerMediumType) 0;
       this.EnqueueCommand((BaseCommand) new ResetSystemStateCommand(UsbEmi.CEmi));
     }
