@@ -18,8 +18,6 @@ namespace TaldaLor.IP.LLD.Queue.State
     {
         private static readonly LogManagerFactory _logger = LogManager.GetLogger<SetPhysicalAddressRoutingState>();
 
-        private bool _addressWritten;
-
         internal override void Execute(IndicationHandler h)
         {
             // The read request is encoded before base.Execute(h) runs, but it is sent only
@@ -72,9 +70,7 @@ namespace TaldaLor.IP.LLD.Queue.State
                         {
                             if (_addressWritten)
                             {
-                                _logger.Warn("individual address was not taken over by the interface");
-                                _handler.DoMessageEvent(new SetPhysicalAddressResponseMessage(false, _handler._physicalAddress));
-                                _handler.ChangeState(new DisconnectDeviceManagementState());
+                                ReportAddressNotTakenOver();
                                 break;
                             }
 

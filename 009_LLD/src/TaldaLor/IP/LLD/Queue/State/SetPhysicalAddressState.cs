@@ -1,5 +1,6 @@
 using System.Linq;
 using TaldaLor.Common.Utils.CommonLogging;
+using TaldaLor.Interface.Messages;
 using TaldaLor.IP.Interface.Commands;
 using TaldaLor.IP.Interface.Indications;
 
@@ -35,6 +36,23 @@ namespace TaldaLor.IP.LLD.Queue.State
         }
 
         protected abstract void HandleDeviceConfigurationRequestIndication(DeviceConfigurationRequestIndication indication);
+
+        /// <summary>
+        /// Set once the address has been written, so a later read that still differs ends the
+        /// procedure instead of writing again.
+        /// </summary>
+        protected bool _addressWritten;
+
+        /// <summary>
+        /// The interface kept its old address after the write: failure is reported and the
+        /// connection is closed.
+        /// </summary>
+        protected void ReportAddressNotTakenOver()
+        {
+            _logger.Warn("individual address was not taken over by the interface");
+            _handler.DoMessageEvent(new SetPhysicalAddressResponseMessage(false, _handler._physicalAddress));
+            _handler.ChangeState(new DisconnectDeviceManagementState());
+        }
 
         /// <summary>
         /// Only the oldest pending request can be acknowledged, so an ack is matched against the

@@ -21,8 +21,6 @@ namespace TaldaLor.IP.LLD.Queue.State
     {
         private static readonly LogManagerFactory _logger = LogManager.GetLogger<SetPhysicalAddressTunnellingState>();
 
-        private bool _addressWritten;
-
         internal override void Execute(IndicationHandler h)
         {
             // Start index 0 reads the element count rather than an element.
@@ -110,9 +108,7 @@ namespace TaldaLor.IP.LLD.Queue.State
                         }
                         else if (_addressWritten)
                         {
-                            _logger.Warn("individual address was not taken over by the interface");
-                            _handler.DoMessageEvent(new SetPhysicalAddressResponseMessage(false, _handler._physicalAddress));
-                            _handler.ChangeState(new DisconnectDeviceManagementState());
+                            ReportAddressNotTakenOver();
                         }
                         else
                         {
