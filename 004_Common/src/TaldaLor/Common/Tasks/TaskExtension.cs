@@ -61,15 +61,10 @@ namespace TaldaLor.Common.Tasks
                 }
                 catch (Exception ex)
                 {
+                    // The task fails with the exception; the timeout's cleanup then unsubscribes
+                    // and releases the timer, and its default result no longer applies.
                     tcs.TrySetException(ex);
-
-                    if (cancellationTokenSource != null)
-                    {
-                        cancellationTokenSource.Dispose();
-                        cancellationTokenSource = null;
-                    }
-
-                    unsubscribeToEvent(handler);
+                    callback();
                     return;
                 }
 
@@ -176,15 +171,10 @@ namespace TaldaLor.Common.Tasks
                 }
                 catch (Exception ex)
                 {
+                    // The task fails with the exception; the timeout's cleanup then unsubscribes
+                    // and releases the timer, and its default result no longer applies.
                     tcs.TrySetException(ex);
-
-                    if (cancellationTokenSource != null)
-                    {
-                        cancellationTokenSource.Dispose();
-                        cancellationTokenSource = null;
-                    }
-
-                    unsubscribeToEvent();
+                    callback();
                     return;
                 }
 
