@@ -76,11 +76,11 @@ namespace TaldaLor.API.Model.DatapointTypes
 		{
 			get
 			{
-				return this.b8.BitBoolValue(14);
+				return this.b8.BitBoolValue(4);
 			}
 			set
 			{
-				this.b8 = this.b8.BoolToBit(14, value);
+				this.b8 = this.b8.BoolToBit(4, value);
 			}
 		}
 	}

@@ -159,7 +159,7 @@ namespace TaldaLor.API.Model.DatapointTypes
 
 		public DPTColourRGBW()
 		{
-			ID = "232.600";
+			ID = "251.600";
 			Name = "colour rgbw.600";
 			DataLengthInBits = RGBW_DATALENGTH_IN_BITS;
 			Value = new DPTColourRGBWType();

@@ -1,3 +1,4 @@
+using System;
 using TaldaLor.API.Model.Templates;
 
 namespace TaldaLor.API.Model.DatapointTypes
@@ -17,11 +18,11 @@ namespace TaldaLor.API.Model.DatapointTypes
     /// Source: LonMark Object Type 2 (0x0002)<br/>
     /// Units: __mm<br/>
     /// </remarks>
-    public class DPTLengthmm : DPTUInt16
+    public class DPTLengthmm : DPTInt16
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="DPTLengthmm"/> class with default values.
         /// </summary>
-        public DPTLengthmm() : base("8.012", "length (mm)", 1, new ValueLimit(0, 4)) { }
+        public DPTLengthmm() : base("8.012", "length (mm)", 1, new ValueLimit(Int16.MinValue, Int16.MaxValue)) { }
     }
 }

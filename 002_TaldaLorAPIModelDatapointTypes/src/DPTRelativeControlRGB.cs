@@ -6,7 +6,7 @@ using TaldaLor.Interface;
 namespace TaldaLor.API.Model.DatapointTypes
 {
     /// <summary>
-    /// DPT 232.600
+    /// DPT 254.600
     /// </summary>
     public class DPTRelativeControlRGB : StructuredDPT<DPTRelativeControlRGBType>
     {
@@ -16,7 +16,7 @@ namespace TaldaLor.API.Model.DatapointTypes
 
         public DPTRelativeControlRGB()
         {
-            ID = "232.600";
+            ID = "254.600";
             Name = "RelativeControlRGB";
             DataLengthInBits = RGB;
             Value = new DPTRelativeControlRGBType();

@@ -1,7 +1,7 @@
 namespace TaldaLor.API.Model.DatapointTypes
 {
     /// <summary>
-    /// Value of DPT 232.600: a step code and a direction for each of red, green and blue.
+    /// Value of DPT 254.600: a step code and a direction for each of red, green and blue.
     /// </summary>
     public class DPTRelativeControlRGBType
     {

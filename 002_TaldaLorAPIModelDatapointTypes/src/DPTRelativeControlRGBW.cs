@@ -6,7 +6,7 @@ using TaldaLor.Interface;
 namespace TaldaLor.API.Model.DatapointTypes
 {
     /// <summary>
-    /// DPT 251.600
+    /// DPT 252.600
     /// </summary>
     public class DPTRelativeControlRGBW : StructuredDPT<DPTRelativeControlRGBWType>
     {
@@ -16,7 +16,7 @@ namespace TaldaLor.API.Model.DatapointTypes
 
         public DPTRelativeControlRGBW()
         {
-            ID = "251.600";
+            ID = "252.600";
             Name = "RGBW_data";
             DataLengthInBits = RGB;
             Value = new DPTRelativeControlRGBWType();

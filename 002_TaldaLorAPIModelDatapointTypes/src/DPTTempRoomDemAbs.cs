@@ -28,13 +28,10 @@ namespace TaldaLor.API.Model.DatapointTypes
             set => b8 = b8.BoolToBit(1, value);
         }
 
-        /// <summary>
-        /// This flag uses bit 6, not the next bit in sequence after bit 1.
-        /// </summary>
         public bool ShiftLoadPriority
         {
-            get => b8.BitBoolValue(6);
-            set => b8 = b8.BoolToBit(6, value);
+            get => b8.BitBoolValue(2);
+            set => b8 = b8.BoolToBit(2, value);
         }
 
         public bool EmergDem
@@ -63,9 +60,9 @@ namespace TaldaLor.API.Model.DatapointTypes
             if (!base.HandleTelegram(payload))
                 return retVal;
 
-            // Only values 0 to 2 in the fourth byte are accepted; anything higher makes the call
+            // The fourth byte holds the four flags in bits 0 to 3; a higher bit makes the call
             // return false.
-            if (payload[3] > 2)
+            if (payload[3] > 0x0F)
             {
                 Log.Warn("RoomDem has wrong value {0}", payload[3]);
                 return retVal;

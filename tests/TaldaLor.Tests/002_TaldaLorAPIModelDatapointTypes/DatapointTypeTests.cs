@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using TaldaLor.API.Model.DatapointTypes;
 using TaldaLor.API.Model.Templates;
@@ -29,6 +30,7 @@ namespace TaldaLor.API.Model.Tests
             new object[] { new DPTValuePower(), 1234.5f },        // 4-byte float
             new object[] { new DPTCharASCII(), 'A' },             // character
             new object[] { new DPTString8859(), "Grüße" },        // string
+            new object[] { new DPTLengthmm(), -1200.0 },          // 2-byte signed length
         };
 
         [Theory]
@@ -262,6 +264,8 @@ namespace TaldaLor.API.Model.Tests
             new object[] { "DPTSerNum", new DPTSerNumType { ManufacturerCode = 0xC5, IncrementedNumber = 0x01020304 }, "00-00-C5-01-02-03-04" },
             new object[] { "DPTTempSupplyAirSetpSet", new DPTTempSupplyAirSetpSetType { TempSetpCooling = 24.5f, TempSetpHeating = 20, ContrModeAct = ContrModeActValues.Heat, HVACEmergMode = DPTHVACEmergModeValues.EmergPressure }, "00-00-F5-00-C8-01-01" },
             new object[] { "DPTLightActuatorErrorInfo", new DPTLightActuatorErrorInfoType { DefectiveLoad = true, LampFailure = true }, "00-60" },
+            new object[] { "DPTTempRoomDemAbs", new DPTTempRoomDemAbsType { ShiftLoadPriority = true, EmergDem = true }, "00-00-00-0C" },
+            new object[] { "DPTStatusHPM", new DPTStatusHPMType { NoHeatAvailable = true }, "00-00-00-10" },
             new object[] { "DPTMBusAddress", new DPTMBusAddressType { ManufactID = 0x1234, IdentificationNumber = 0x01020304, Version = 7, Medium = Medium.Oil }, "00-12-34-01-02-03-04-07-01" },
         };
 
@@ -276,6 +280,13 @@ namespace TaldaLor.API.Model.Tests
             var receiver = (DatapointType)Activator.CreateInstance(dptType, true);
             Assert.True(receiver.HandleTelegram(sender.GetData()));
             Assert.Equal(bytes, BitConverter.ToString(receiver.GetData()));
+        }
+
+        [Fact]
+        public void ColourTypesHaveTheirOwnIds()
+        {
+            var types = new DatapointType[] { new DPTColourRGB(), new DPTColourRGBW(), new DPTRelativeControlRGB(), new DPTRelativeControlRGBW() };
+            Assert.Equal(types.Length, types.Select(t => t.ID).Distinct().Count());
         }
 
         [Fact]

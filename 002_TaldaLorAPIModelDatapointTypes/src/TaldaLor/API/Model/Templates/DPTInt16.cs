@@ -49,7 +49,7 @@ namespace TaldaLor.API.Model.Templates
             "Long Delta Time Sec", // 8.021
             "Victor Angle", // 8.030
             "Percent U8" // 8.040
-            , "DPT_DeltaTimeMsec", "DPT_DeltaTime10Msec", "DPT_DeltaTime100Msec", "DPT_DeltaTimeSec", "DPT_DeltaTimeMin", "DPT_DeltaTimeHrs", "カウンター値16ビット符号付き", "DPT_Percent_V16"
+            , "DPT_DeltaTimeMsec", "DPT_DeltaTime10Msec", "DPT_DeltaTime100Msec", "DPT_DeltaTimeSec", "DPT_DeltaTimeMin", "DPT_DeltaTimeHrs", "カウンター値16ビット符号付き", "DPT_Percent_V16", "length (mm)"
         };
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace TaldaLor.API.Model.Templates
         public static string[] AVAILABLE_IDS =
         {
             "-",
-            "DPT_Value_1_Ucount"
+            "DPT_Value_1_Count"
             , "DPST-6-1", "14.015"
         };
 
