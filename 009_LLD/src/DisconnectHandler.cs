@@ -63,8 +63,8 @@ internal class DisconnectHandler : ConnectionStateBase
 
     private void processDisconnectResponseIndication(DisconnectResponseIndication aDisconnectResponseIndication)
     {
-        // While IsConnected is still true the connection has not been released, so this response
-        // belongs to no pending disconnect and is dropped.
+        // In routing mode no tunnel was opened, so this response belongs to no pending disconnect
+        // and is dropped.
         if (Context.Settings.IsDiscovering)
         {
             Log.Warn("State machine not in WaitingForCommandDelayed-state, ignoring incoming response...");

@@ -205,7 +205,7 @@ internal class IpCommandQueue : ICommandQueue
     {
         // The format has one placeholder fewer than its arguments, so the data bytes are not part
         // of the logged text.
-        _logger.Info("Datenreceived Event {0}: {1}", args.RemoteEndPoint, _connectionSettings.Connection.LocalEndPoint, BitConverter.ToString(args.Data));
+        _logger.Info("Datenreceived Event {0}: {1}", args.RemoteEndPoint, _connectionSettings?.Connection.LocalEndPoint, BitConverter.ToString(args.Data));
 
         // Parsing and handing on run under the dispose lock, so an indication is never handled on
         // a half-disposed instance.

@@ -123,8 +123,8 @@ namespace TaldaLor.IP.Router
         {
           var _usbDevices = _usbLowLevelDriver.GetHIDDevices();
 
-          // Only HID devices whose vendor ID is in SupportedHidVendorIds are returned. The query
-          // is lazy and is evaluated after the using block has disposed the driver.
+          // Only HID devices whose vendor ID is in SupportedHidVendorIds are returned. The list is
+          // made inside the try, so a failing device read is caught below.
           return
             _usbDevices
               .Where(_device => SupportedHidVendorIds.Contains(_device.VendorID))
@@ -134,7 +134,8 @@ namespace TaldaLor.IP.Router
                                    Path = _device.DevicePath,
                                    SerialNumber = _device.GetTaldaLorSerialNumber(),
                                    DeviceIndex = _device.GetTaldaLorDeviceIndex()
-                                 });
+                                 })
+              .ToList();
         }
       }
       catch (Exception _ex)
@@ -602,6 +603,7 @@ namespace TaldaLor.IP.Router
         async () =>
         {
           TpKnxConnection _tp_interface = null;
+          var _routerSettings = IPRouterHelper.IPRouterSettings;
 
           Action _cleanup = () =>
                             {
@@ -610,13 +612,14 @@ namespace TaldaLor.IP.Router
                                 _tp_interface.Dispose();
                                 _tp_interface = null;
                               }
+                              IPRouterHelper.IPRouterSettings = _routerSettings;
                             };
 
           try
           {
             // This replaces the shared global settings with a fresh instance that only carries the
             // COM port. TpKnxConnection takes its port from IPRouterHelper, so a running router's
-            // settings are overwritten by this test.
+            // settings are swapped out until _cleanup puts them back.
             IPRouterHelper.IPRouterSettings = new IPRouterSettings();
             IPRouterHelper.IPRouterSettings.COMPort = ftdiSerialNumber;
             _tp_interface = new TpKnxConnection();

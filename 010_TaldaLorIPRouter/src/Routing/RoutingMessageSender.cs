@@ -272,9 +272,9 @@ namespace TaldaLor.IP.Router.Routing
                         if (this.busyCounter == 0)
                         {
                             // At zero the whole queue is flushed at once; a new busy arriving
-                            // meanwhile raises the counter and pauses this loop until it is back
-                            // at zero.
-                            while (this.bufferQueue.Count > 0)
+                            // meanwhile raises the counter and ends the flush, and the outer loop
+                            // waits that busy out.
+                            while (this.bufferQueue.Count > 0 && this.busyCounter <= 0)
                             {
                                 if (this.busyCounter <= 0)
                                 {

@@ -83,7 +83,7 @@ namespace TaldaLor.IP.Router.Common.Configuration
             get
             {
                 var isFirstRun = _configManager.ReadAppSetting(WellknowConfig.IsFirstRun);
-                if (!string.IsNullOrEmpty(isFirstRun)) return isFirstRun.Equals(bool.FalseString);
+                if (!string.IsNullOrEmpty(isFirstRun)) return isFirstRun.Equals(bool.TrueString);
                 return true;
             }
             // Stored as "True" or "False" through bool.ToString.

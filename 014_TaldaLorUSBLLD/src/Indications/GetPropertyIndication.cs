@@ -10,7 +10,7 @@ namespace TaldaLor.USB.LLD.Indications
 
     /// <summary>
     /// Reply to a get-property command, accepted only when its second value byte matches the active
-    /// EMI protocol.
+    /// EMI protocol, or under cEMI when it is a property read confirmation (0xFB).
     /// </summary>
     internal class GetPropertyIndication : BaseIndication
     {
@@ -44,7 +44,8 @@ namespace TaldaLor.USB.LLD.Indications
                         indication = null;
                     }
                     else if ((active == UsbEmi.Emi1 && indication.Value[1] != 0x20)
-                          || (active == UsbEmi.Emi2 && indication.Value[1] != 0x21))
+                          || (active == UsbEmi.Emi2 && indication.Value[1] != 0x21)
+                          || (active == UsbEmi.CEmi && indication.Data[0] != 0xFB))
                     {
                         _logFactory.Debug($"Found a Property indication with value {BitConverter.ToString(reportData.First().Content)}.");
                         indication = null;

@@ -64,6 +64,17 @@ namespace TaldaLor.IP.Router.Tests
             Assert.True(service.StopRequested.IsSet);
             Assert.False(worker.Running);
         }
+
+        [Fact]
+        public async System.Threading.Tasks.Task TpPortTestPutsTheRouterSettingsBack()
+        {
+            using var worker = new IPRouterWorker();
+            IPRouterHelper.IPRouterSettings = settings;
+
+            await Record.ExceptionAsync(() => worker.TestTpConnection("/dev/no-such-port", 0, new Telegram()));
+
+            Assert.Same(settings, IPRouterHelper.IPRouterSettings);
+        }
     }
 
     public class KnxConnectionStateTests

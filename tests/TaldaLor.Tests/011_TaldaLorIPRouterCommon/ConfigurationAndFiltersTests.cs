@@ -39,6 +39,8 @@ namespace TaldaLor.IP.Router.Common.Tests
             Assert.Equal(("Stick", "/dev/hid0", "127.0.0.3", "Free", "239.1.2.3"),
                 (loaded.UsbDevice.Name, loaded.UsbDevice.Path, loaded.IpAddress.ToString(), loaded.GroupAddressType, loaded.MulticastAddress.ToString()));
             Assert.Equal((false, true, "a@b.c"), (loaded.IsNormalMode, loaded.SendMailOnConnectionLost, loaded.ConnectionLostEventMailAddress));
+            new ConfigManager().AddOrUpdateAppSetting(WellknowConfig.IsFirstRun, bool.TrueString);
+            Assert.True(new ConfigurationRepository().IsFirstRun);
 
             File.WriteAllText(Path.Combine(Constants.ConfigPath, Constants.ApplicationConfigFileName), "<configuration><appSettings>");
             var restored = new ConfigurationRepository();

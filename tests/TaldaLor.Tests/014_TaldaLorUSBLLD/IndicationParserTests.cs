@@ -46,5 +46,17 @@ namespace TaldaLor.USB.LLD.Tests
 
             Assert.Equal((ConfirmFlag)expected, LDataConfirmIndication.TryParse(reports, UsbEmi.Emi1).ConfirmFlag);
         }
+
+        [Theory]
+        [InlineData(0x29, false)] // L_Data.ind, not the reply
+        [InlineData(0xFB, true)]  // M_PropRead.con
+        public void CEmiPropertyReplyMustBeAPropertyReadConfirmation(byte messageCode, bool taken)
+        {
+            var reports = new ConcurrentQueue<HidReport>();
+            reports.Enqueue(Report(0x13, 0x00, 0x08, 0x00, 0x03, 0x02, 0x02, 0x00, 0x00, messageCode, 0x00, 0x00));
+
+            Assert.Equal(taken, GetPropertyIndication.TryParse(reports, UsbEmi.CEmi) != null);
+            Assert.Equal(taken, reports.IsEmpty);
+        }
     }
 }

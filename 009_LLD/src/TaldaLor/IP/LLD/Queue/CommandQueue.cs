@@ -262,7 +262,7 @@ namespace TaldaLor.IP.LLD.Queue
         /// <param name="e">Is an object that contains the event data.</param>
         private void connection_DataReceived(object sender, IPMessageReceivedEventArgs e)
         {
-            _log.Info("Received data from address: {0} to {1} telegram: {2}", e.remoteIpEndPoint, _connectionSettings.Connection.LocalEndPoint, BitConverter.ToString(e.data));
+            _log.Info("Received data from address: {0} to {1} telegram: {2}", e.remoteIpEndPoint, _connectionSettings?.Connection.LocalEndPoint, BitConverter.ToString(e.data));
 
             // Parsing and state handling run under the same lock as Dispose, so an indication is
             // never handed to a handler that has been disposed and set to null.
