@@ -276,10 +276,7 @@ namespace TaldaLor.IP.Router.Routing
                             // waits that busy out.
                             while (this.bufferQueue.Count > 0 && this.busyCounter <= 0)
                             {
-                                if (this.busyCounter <= 0)
-                                {
-                                    SendMessageFromQueue();
-                                }
+                                SendMessageFromQueue();
                             }
                             // Checked again because a busy received during the flush means the
                             // thread must keep running.
