@@ -5,12 +5,13 @@ namespace TaldaLor.USB.LLD.Indications
     using System.Collections.Generic;
     using System.Linq;
     using TaldaLor.Common.Utils.CommonLogging;
+    using TaldaLor.Interface.Driver.CEmi;
     using TaldaLor.USB.LLD.Connection;
     using TaldaLor.USB.LLD.ProtocolCommon;
 
     /// <summary>
     /// Reply to a get-property command, accepted only when its second value byte matches the active
-    /// EMI protocol, or under cEMI when it is a property read confirmation (0xFB).
+    /// EMI protocol, or under cEMI when it is a property read confirmation.
     /// </summary>
     internal class GetPropertyIndication : BaseIndication
     {
@@ -45,7 +46,7 @@ namespace TaldaLor.USB.LLD.Indications
                     }
                     else if ((active == UsbEmi.Emi1 && indication.Value[1] != 0x20)
                           || (active == UsbEmi.Emi2 && indication.Value[1] != 0x21)
-                          || (active == UsbEmi.CEmi && indication.Data[0] != 0xFB))
+                          || (active == UsbEmi.CEmi && indication.Data[0] != (byte)CEmiMessageCode.PropertyReadConfirmation))
                     {
                         _logFactory.Debug($"Found a Property indication with value {BitConverter.ToString(reportData.First().Content)}.");
                         indication = null;
