@@ -90,7 +90,8 @@ namespace TaldaLor.API.Model.DatapointTypes
 		private static readonly Common.Utils.CommonLogging.LogManagerFactory Log = Common.Utils.CommonLogging.LogManager.GetLogger<DPTStatusHPM>();
 
 		/// <summary>
-		/// The length is 2 * 8 = 16 bits, and the value limit is 0 to 16.
+		/// 2 * 8 = 16 is passed as the factor. The length is the base's 24 bits, which
+		/// GetDataLength makes 4 bytes with the leading byte. The value limit is 0 to 16.
 		/// </summary>
 		public DPTStatusHPM() : base("50.012", "Status_HPM", 2 * 8, new ValueLimit(0, 2 * 8))
 		{

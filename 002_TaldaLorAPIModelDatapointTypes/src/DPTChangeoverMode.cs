@@ -12,8 +12,8 @@ namespace TaldaLor.API.Model.DatapointTypes
     /// This is the implementation of the DPTChangeoverMode data point type.
     /// </summary>
     /// <remarks>
-    /// Name: DPT_HVACContrMode <br />
-    /// Number: 20.102 <br />
+    /// Name: DPT_ChangeoverMode <br />
+    /// Number: 20.107 <br />
     /// Unit: []
     /// </remarks>
     public class DPTChangeoverMode : EnumeratedDPT<DPTChangeoverModeValues>
@@ -28,8 +28,8 @@ namespace TaldaLor.API.Model.DatapointTypes
         /// </summary>
         public DPTChangeoverMode()
         {
-            ID = "20.102";
-            Name = "DPT_HVACContrMode";
+            ID = "20.107";
+            Name = "DPT_ChangeoverMode";
             DataLengthInBits = 8;
             // Auto is the value a new instance reports before anything is assigned.
             Value = DPTChangeoverModeValues.Auto;

@@ -12,7 +12,7 @@ namespace TaldaLor.API.Model.DatapointTypes
 
         public DPTSceneAB()
         {
-            this.ID = "17.001";
+            this.ID = "1.022";
             this.Name = "DPT_SceneAB";
             this.DataLengthInBits = MAX_SIZE;
             // Starts on the enum member whose value is zero.

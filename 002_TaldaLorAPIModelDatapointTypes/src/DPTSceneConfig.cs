@@ -45,7 +45,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         
         public DPTSceneConfig() : base()
         {
-            this.ID = "18.001";
+            this.ID = "238.001";
             this.Name = "DPT_SceneConfig";
             this.DataLengthInBits = 8;
             Value = new DPTSceneConfigType();

@@ -35,7 +35,7 @@ namespace TaldaLor.API.Model.DatapointTypes
         
         public DPTSceneInfo() : base()
         {
-            this.ID = "18.001";
+            this.ID = "26.001";
             this.Name = "DPT_SceneInfo";
             this.DataLengthInBits = 8;
             Value = new DPTSceneInfoType();

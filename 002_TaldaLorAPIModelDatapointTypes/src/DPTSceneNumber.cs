@@ -11,7 +11,7 @@ namespace TaldaLor.API.Model.DatapointTypes
 
         public DPTSceneNumber()
         {
-            this.ID = "18.001";
+            this.ID = "17.001";
             this.Name = "DPT_SceneNumber";
             this.DataLengthInBits = 8;
             Value = 0;

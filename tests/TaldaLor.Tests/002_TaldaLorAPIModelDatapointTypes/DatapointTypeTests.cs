@@ -283,10 +283,15 @@ namespace TaldaLor.API.Model.Tests
         }
 
         [Fact]
-        public void ColourTypesHaveTheirOwnIds()
+        public void ColourAndSceneTypesHaveTheirOwnIds()
         {
-            var types = new DatapointType[] { new DPTColourRGB(), new DPTColourRGBW(), new DPTRelativeControlRGB(), new DPTRelativeControlRGBW() };
-            Assert.Equal(types.Length, types.Select(t => t.ID).Distinct().Count());
+            var groups = new[]
+            {
+                new DatapointType[] { new DPTColourRGB(), new DPTColourRGBW(), new DPTRelativeControlRGB(), new DPTRelativeControlRGBW() },
+                new DatapointType[] { new DPTSceneNumber(), new DPTSceneInfo(), new DPTSceneControl(), new DPTSceneConfig(), new DPTSceneAB() }
+            };
+            foreach (var types in groups)
+                Assert.Equal(types.Length, types.Select(t => t.ID).Distinct().Count());
         }
 
         [Fact]
