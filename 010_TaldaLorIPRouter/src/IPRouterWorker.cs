@@ -546,10 +546,12 @@ namespace TaldaLor.IP.Router
                             else if (_e.CableState != ECableState.Connected)
                             {
                               _tcs.TrySetResult(UsbOpenConnectionStatus.BusLost);
+                              _cleanup();
                             }
                             else
                             {
                               _tcs.TrySetResult(UsbOpenConnectionStatus.Ok);
+                              _cleanup();
                             }
                           };
 
@@ -563,11 +565,12 @@ namespace TaldaLor.IP.Router
                      _cleanup();
                      _tcs.TrySetResult(UsbOpenConnectionStatus.NoModemFound);
                    }
-                   else
+                   else if (!_tcs.Task.IsCompleted)
                    {
                      // If no final state arrives within 13000 ms, the registered callback reports
                      // ConnectionFailed and disposes the connection. A state reported first has
-                     // already disposed the token source, which drops the timer.
+                     // already disposed the token source, which drops the timer; a final state
+                     // raised while opening has already disposed the connection, so no timer is set.
                      _cancel = new System.Threading.CancellationTokenSource(13000);
                      var _token = _cancel.Token;
                      _token.Register(() => _walkAroundDispose());

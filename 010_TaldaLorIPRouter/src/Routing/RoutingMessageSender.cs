@@ -155,15 +155,19 @@ namespace TaldaLor.IP.Router.Routing
                 {
                     // Sending directly while the queue still holds telegrams would overtake them,
                     // so a non-empty queue forces buffering even after the busy counter has fallen
-                    // back to zero.
-                    if (this.busyCounter <= 0 && this.bufferQueue.Count <= 0)
+                    // back to zero. The lock keeps a telegram from being queued between the
+                    // worker's last flush and its stop.
+                    lock (this.threadLock)
                     {
-                        log.Debug(nameof(SendMessageToRoutingMulticastAddress) + " send  -> data[hex]:{0}", BitConverter.ToString(baseCommand.CommandData));
-                        this.routerIpConnection.IPConnection.SendData(baseCommand.Destination, baseCommand.CommandData);
-                    }
-                    else
-                    {
-                        this.bufferQueue.Enqueue(baseCommand);
+                        if (this.busyCounter <= 0 && this.bufferQueue.Count <= 0)
+                        {
+                            log.Debug(nameof(SendMessageToRoutingMulticastAddress) + " send  -> data[hex]:{0}", BitConverter.ToString(baseCommand.CommandData));
+                            this.routerIpConnection.IPConnection.SendData(baseCommand.Destination, baseCommand.CommandData);
+                        }
+                        else
+                        {
+                            this.bufferQueue.Enqueue(baseCommand);
+                        }
                     }
                 }
             }
@@ -273,14 +277,18 @@ namespace TaldaLor.IP.Router.Routing
                         {
                             // At zero the whole queue is flushed at once; a new busy arriving
                             // meanwhile raises the counter and ends the flush, and the outer loop
-                            // waits that busy out.
-                            while (this.bufferQueue.Count > 0 && this.busyCounter <= 0)
+                            // waits that busy out. Senders wait for the lock, so none queues a
+                            // telegram after the flush once the thread is stopped.
+                            lock (this.threadLock)
                             {
-                                SendMessageFromQueue();
+                                while (this.bufferQueue.Count > 0 && this.busyCounter <= 0)
+                                {
+                                    SendMessageFromQueue();
+                                }
+                                // Checked again because a busy received during the flush means the
+                                // thread must keep running.
+                                if (this.busyCounter == 0) StopBusyThread();
                             }
-                            // Checked again because a busy received during the flush means the
-                            // thread must keep running.
-                            if (this.busyCounter == 0) StopBusyThread();
                         }
                     }
                 }

@@ -114,9 +114,7 @@ namespace TaldaLor.IP.Router.Common.Configuration
                 //lets write the value only, if it if not null or empty
                 if (!string.IsNullOrEmpty(value))
                 {
-                    var prodVersion = GetProductionVersion();
-
-                    _configManager.AddOrUpdateAppSetting(WellknowConfig.Version, prodVersion);
+                    _configManager.AddOrUpdateAppSetting(WellknowConfig.Version, value);
                     
                 }
             }

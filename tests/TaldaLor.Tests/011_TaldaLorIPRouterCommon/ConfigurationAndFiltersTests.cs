@@ -33,7 +33,7 @@ namespace TaldaLor.IP.Router.Common.Tests
 
             var loaded = new ConfigurationRepository();
             Assert.True(loaded.HasConfiguration);
-            Assert.False(string.IsNullOrEmpty(loaded.Version));
+            Assert.Equal("any", loaded.Version);
             Assert.Equal(("de", "Router 1", "1.1.20", "127.0.0.2", 9600, "COM3"),
                 (loaded.Language, loaded.DeviceName, loaded.PhysicalAddress, loaded.ZeroMQAddress.ToString(), loaded.BaudRate, loaded.ComPort));
             Assert.Equal(("Stick", "/dev/hid0", "127.0.0.3", "Free", "239.1.2.3"),

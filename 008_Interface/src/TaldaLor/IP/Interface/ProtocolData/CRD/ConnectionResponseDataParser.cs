@@ -32,7 +32,7 @@ namespace TaldaLor.IP.Interface.ProtocolData.CRD
             ConnectionResponseData knxConnectionResponseData = null;
             switch (connectionType)
             {
-                case ConnectionType.DEVICE_MGMT_CONNECTION:
+                case ConnectionType.DeviceManagementConnection:
                     // Each decoder gets the full array, starting again at the length byte.
                     knxConnectionResponseData = DeviceManagementConnectionResponseData.Decode(data);
                     break;

@@ -31,12 +31,12 @@ namespace TaldaLor.IP.Interface.ProtocolData.CRI
             ConnectionRequestInformation knxConnectionRequestInformation = null;
             switch (connectionType)
             {
-                case ConnectionType.TUNNEL_CONNECTION:
+                case ConnectionType.TunnellingConnection:
                     // The decoder receives the whole array, not the bytes after the type, so it
                     // re-reads the header itself.
                     knxConnectionRequestInformation = TunnellingConnectionRequestInformation.Decode(data);
                     break;
-                case ConnectionType.DEVICE_MGMT_CONNECTION:
+                case ConnectionType.DeviceManagementConnection:
                     knxConnectionRequestInformation = new DeviceManagementConnectionRequestInformation();
                     break;
                 default:
