@@ -541,18 +541,16 @@ namespace TaldaLor.IP.Router
                             if (_e.State == EConnectionState.Disconnected)
                             {
                               _tcs.TrySetResult(UsbOpenConnectionStatus.ConnectionSetupFailed);
-                              _cleanup();
                             }
                             else if (_e.CableState != ECableState.Connected)
                             {
                               _tcs.TrySetResult(UsbOpenConnectionStatus.BusLost);
-                              _cleanup();
                             }
                             else
                             {
                               _tcs.TrySetResult(UsbOpenConnectionStatus.Ok);
-                              _cleanup();
                             }
+                            _cleanup();
                           };
 
                    _connection = new UsbKnxConnection(usbDevice);
